@@ -3,7 +3,6 @@ using Quarotor.Common.GUI;
 using Quarotor.Common.Network.Connect;
 using Quarotor.Foundation;
 using Quarotor.Common.Network.AssetBundle;
-using Quarotor.Common.Network.WWW.BakedResource;
 
 using DG.Tweening;
 

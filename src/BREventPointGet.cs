@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Quarotor.Common;
 using Quarotor.Foundation;
 using Quarotor.Common.Network;
+using CombatResult = Quarotor.Common.Network.CombatResult;
 using Quarotor.Common.Resource;
 
 /// <summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Quarotor.Common;
 using Quarotor.Common.GUI;
 using Quarotor.Common.Network;
+using CombatResult = Quarotor.Common.Network.CombatResult;
 using Quarotor.Common.Resource;
 
 /// <summary>

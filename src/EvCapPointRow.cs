@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Quarotor.Common;
 using Quarotor.Common.GUI;
 using Quarotor.Common.Network;
+using CombatResult = Quarotor.Common.Network.CombatResult;
 using Quarotor.Common.Resource;
 
 public class EvCapPointRow : UGUIPanel

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Quarotor.Foundation;
 using Quarotor.Common;
 using Quarotor.Common.Network;
-using Quarotor.Common.Network.WWWDef;
+using static Quarotor.Common.Network.WWWDef;
 
 //報酬を受け取り完了〜確認ポップアップ
 public class HMPopupRewardDone : MonoBehaviour

@@ -5,9 +5,9 @@ using Quarotor.Foundation;
 using Quarotor.Common;
 using Quarotor.Common.GUI;
 using Quarotor.Common.Resource;
-using Quarotor.Common.Resource.ABDef;
+using static Quarotor.Common.Resource.ABDef;
 using Quarotor.Common.Network;
-using Quarotor.Common.Network.WWWDef;
+using static Quarotor.Common.Network.WWWDef;
 using UnityEngine;
 using UnityEngine.UI;
 

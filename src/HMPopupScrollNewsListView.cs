@@ -1,6 +1,6 @@
 using Quarotor.Common;
 using Quarotor.Common.Network;
-using Quarotor.Common.Network.WWWDef;
+using static Quarotor.Common.Network.WWWDef;
 using Quarotor.Common.Resource;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,7 @@ using System;
 using Quarotor.Common;
 using Quarotor.Common.GUI;
 using Quarotor.Common.Network;
-using Quarotor.Common.Network.WWWDef;
+using static Quarotor.Common.Network.WWWDef;
 using Quarotor.Common.Resource;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Quarotor.Foundation;
 using Quarotor.Common.Resource;
-using Quarotor.Common.Resource.ABDef;
+using static Quarotor.Common.Resource.ABDef;
 using UnityEngine;
 
 //イメージ

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Quarotor.Common.Network;
 
 /// <summary>
 /// Fills one shop list row from an SHPItem; child objects are looked up by fixed paths, so renaming

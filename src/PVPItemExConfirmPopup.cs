@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections;
 using Quarotor.Common.GUI;
 using Quarotor.Common.Network;
-using Quarotor.Common.Network.WWWDef;
+using static Quarotor.Common.Network.WWWDef;
 using System;
 using System.Collections.Generic;
-using Quarotor.Common.Resource.ABDef;
+using static Quarotor.Common.Resource.ABDef;
 using UnityEngine.UI;
 
 /// <summary>

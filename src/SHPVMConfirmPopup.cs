@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Quarotor.Common.Network;
 using System.Collections;
 using System.Collections.Generic;
 using Quarotor.Common.GUI;
