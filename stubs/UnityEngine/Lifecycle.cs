@@ -306,7 +306,7 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(Copy(item, map, depth + 1));
 				return list;
 			}
-			if (t.IsValueType || t.IsSerializable)
+			if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false))
 			{
 				object copy = t.IsValueType ? value : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)

@@ -176,7 +176,7 @@ namespace UnityEngine
 				if (!withEngine && t.Assembly == typeof(Object).Assembly) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					if (!Serializable(f.FieldType, 0)) continue;
 					list.Add(f);
@@ -196,8 +196,8 @@ namespace UnityEngine
 				if (element != null) return Serializable(element, 1);
 			}
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsGenericType) return false;
-			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsSerializable;
-			return t.IsSerializable;
+			if (t.IsValueType) return t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false);
+			return t.IsDefined(typeof(SerializableAttribute), false);
 		}
 	}
 }
