@@ -3,7 +3,9 @@
 // event is data: Resources/AnimationEvents.txt (src/Resources/AnimationEvents.txt) lists lines
 // "Name=Method", where Name is a state played with Play, or a trigger/bool parameter set (true);
 // when that state is played or that parameter set, Method is sent (SendMessage) to the animator's
-// object on the next frame, if it is still active.
+// object on the next frame, if it is still active. A line "Entry:Class=Method" is the end event of
+// the default state, which plays when an Animator becomes active and enabled: it is sent when the
+// animator's object carries a component of class Class.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +40,19 @@ namespace UnityEngine
 			foreach (char ch in name) { h ^= ch; h *= 16777619; }
 			names[(int)h] = name;
 			return (int)h;
+		}
+
+		/// <summary>The entry (default state) events for the classes of the object's components.</summary>
+		internal static List<string> EntryMethods(GameObject go)
+		{
+			if (table == null) Load();
+			List<string> result = new List<string>();
+			foreach (Component c in go.components)
+			{
+				List<string> list;
+				if (c != null && table.TryGetValue("Entry:" + c.GetType().Name, out list)) result.AddRange(list);
+			}
+			return result;
 		}
 
 		internal static string Name(int hash)
@@ -78,6 +93,15 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
 		string state;
+		internal bool entered;
+
+		/// <summary>On becoming active and enabled the default state plays (its end event is queued).</summary>
+		internal void Refresh()
+		{
+			bool live = m_Enabled && !destroyed && m_GameObject.activeInHierarchy && m_GameObject.inScene;
+			if (live && !entered) Engine.QueueAnimationEvent(this, null);
+			entered = live;
+		}
 
 		public float speed { get; set; } = 1f;
 

@@ -531,7 +531,8 @@ namespace UnityEngine
 				animationEvents.Remove(e);
 				Behaviour b = e.source as Behaviour;
 				if (e.source.destroyed || !e.source.gameObject.activeInHierarchy || (b != null && !b.enabled)) continue;
-				Lifecycle.SendMessage(e.source.gameObject, e.method, null, true);
+				List<string> methods = e.method != null ? new List<string> { e.method } : AnimationEvents.EntryMethods(e.source.gameObject);
+				foreach (string method in methods) Lifecycle.SendMessage(e.source.gameObject, method, null, true);
 			}
 		}
 

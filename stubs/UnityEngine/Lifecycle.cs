@@ -65,6 +65,8 @@ namespace UnityEngine
 
 		internal static void Refresh(Component c)
 		{
+			Animator animator = c as Animator;
+			if (animator != null) animator.Refresh();
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null || b.destroyed) return;
 			GameObject go = b.m_GameObject;
