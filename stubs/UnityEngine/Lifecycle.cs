@@ -65,6 +65,8 @@ namespace UnityEngine
 
 		internal static void Refresh(Component c)
 		{
+			Animator animator = c as Animator;
+			if (animator != null) animator.Refresh();
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null || b.destroyed) return;
 			GameObject go = b.m_GameObject;
@@ -306,7 +308,7 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(Copy(item, map, depth + 1));
 				return list;
 			}
-			if (t.IsValueType || t.IsSerializable)
+			if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false))
 			{
 				object copy = t.IsValueType ? value : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
