@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component and Behaviour: what is attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -11,13 +9,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_GameObject == null ? null : m_GameObject.transform; } }
 
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
 
@@ -28,10 +20,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName, null); }
-
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

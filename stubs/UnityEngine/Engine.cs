@@ -532,7 +532,7 @@ namespace UnityEngine
 				Behaviour b = e.source as Behaviour;
 				if (e.source.destroyed || !e.source.gameObject.activeInHierarchy || (b != null && !b.enabled)) continue;
 				List<string> methods = e.method != null ? new List<string> { e.method } : AnimationEvents.EntryMethods(e.source.gameObject);
-				foreach (string method in methods) Lifecycle.SendMessage(e.source.gameObject, method, null, true);
+				foreach (string method in methods) Lifecycle.SendMessage(e.source.gameObject, method);
 			}
 		}
 

@@ -15,8 +15,6 @@ namespace UnityEngine
 		/// <summary>An asset (what Resources/bundles return): outside the scene, no lifecycle until instantiated.</summary>
 		internal bool asset;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, null, false, false) { }
 
 		public GameObject(string name, params Type[] components) : this(name, components, false, false) { }
@@ -179,14 +177,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-
-		/// <summary>Calls the method on every MonoBehaviour of the object (an error if none has it).</summary>
-		public void SendMessage(string methodName, object value)
-		{
-			Lifecycle.SendMessage(this, methodName, value, true);
-		}
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
 		/// <summary>The active object at the path ("a/b"; "/a" from a root) in the loaded scenes.</summary>
 		public static GameObject Find(string name)

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -32,7 +31,7 @@ namespace UnityEngine
 		public static Touch GetTouch(int index)
 		{
 			if (index != 0 || touchCount == 0) throw new System.ArgumentException("Index out of bounds.");
-			return new Touch { fingerId = 0, position = Engine.PointerPosition, phase = Down ? TouchPhase.Began : TouchPhase.Ended, tapCount = 1 };
+			return new Touch { fingerId = 0, position = Engine.PointerPosition, phase = Down ? TouchPhase.Began : TouchPhase.Ended };
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Part of the engine stand-in: the MonoBehaviour lifecycle (Awake/OnEnable/OnDisable/OnDestroy,
-// called by name as the engine does), AddComponent, SendMessage and Instantiate's copying.
+// called by name as the engine does), AddComponent, SendMessage (animation events) and
+// Instantiate's copying.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -138,29 +139,20 @@ namespace UnityEngine
 			return rt;
 		}
 
-		internal static void SendMessage(GameObject go, string methodName, object value, bool requireReceiver)
+		/// <summary>Calls the parameterless method on every MonoBehaviour of the object (an error if none has it).</summary>
+		internal static void SendMessage(GameObject go, string methodName)
 		{
 			bool received = false;
 			foreach (Component c in go.components.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
 				if (b == null || b.destroyed) continue;
-				for (Type t = b.GetType(); t != null; t = t.BaseType)
-				{
-					MethodInfo found = null;
-					foreach (MethodInfo mi in t.GetMethods(Any | BindingFlags.DeclaredOnly))
-					{
-						if (mi.Name != methodName || mi.IsGenericMethodDefinition) continue;
-						int n = mi.GetParameters().Length;
-						if (n == 0 || (n == 1 && (value == null || mi.GetParameters()[0].ParameterType.IsInstanceOfType(value)))) { found = mi; break; }
-					}
-					if (found == null) continue;
-					received = true;
-					Invoke(b, found, found.GetParameters().Length == 0 ? null : new object[] { value });
-					break;
-				}
+				MethodInfo m = Method(b.GetType(), methodName);
+				if (m == null) continue;
+				received = true;
+				Invoke(b, m, null);
 			}
-			if (!received && requireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + go.name + ")");
+			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + go.name + ")");
 		}
 
 		/// <summary>Destroys now: OnDisable and OnDestroy (for what was awake), coroutines stop.</summary>

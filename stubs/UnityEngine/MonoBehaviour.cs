@@ -31,8 +31,6 @@ namespace UnityEngine
 
 		/// <summary>Calls the method (by name) after time seconds of game time.</summary>
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }

@@ -27,14 +27,14 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>Hits the pointed object (if it has an enabled Collider, or is a placeholder).</summary>
+		/// <summary>Hits the pointed object (unless its Collider is disabled).</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
 			GameObject go = Engine.Pointed;
 			if (go == null) return false;
-			Collider c = go.GetComponent<Collider>();
-			if (c == null || !c.enabled) return false;
+			Collider c = (Collider)go.Find(typeof(Collider));
+			if (c != null && !c.enabled) return false;
 			hitInfo.m_Transform = go.transform;
 			return true;
 		}
@@ -54,9 +54,10 @@ namespace UnityEngine
 			GameObject go = Engine.Pointed;
 			if (go == null) return new Collider2D[0];
 			System.Collections.Generic.List<Collider2D> hits = new System.Collections.Generic.List<Collider2D>();
-			foreach (Collider2D c in go.GetComponentsInChildren<Collider2D>(false))
+			foreach (Component c in go.components)
 			{
-				if (c.gameObject == go && c.enabled) hits.Add(c);
+				Collider2D collider = c as Collider2D;
+				if (collider != null && collider.enabled) hits.Add(collider);
 			}
 			return hits.ToArray();
 		}

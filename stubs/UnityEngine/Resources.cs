@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
 
-		public byte[] bytes { get { return m_Bytes; } }
-
 		internal static TextAsset Read(string path)
 		{
 			string baseDir = Path.Combine(AppContext.BaseDirectory, "Resources");
