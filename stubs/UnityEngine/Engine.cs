@@ -265,7 +265,7 @@ namespace UnityEngine
 			Time.levelLoadTime = Time.time;
 			Type type = SceneClass(name);
 			if (type == null) return;
-			GameObject go = new GameObject(name, null, true, false);
+			GameObject go = new GameObject(name, null, true, true);
 			go.placeholder = true;
 			Lifecycle.Add(go, type, true);
 			go.asset = false;

@@ -135,6 +135,7 @@ namespace UnityEngine
 				rt.children.Add(child);
 			}
 			old.children.Clear();
+			old.destroyed = true;
 			go.components[0] = rt;
 			return rt;
 		}

@@ -83,13 +83,11 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			T[] result = new T[all.Length];
-			Array.Copy(all, result, all.Length);
-			return result;
+			return (T[])FindObjectsOfType(typeof(T));
 		}
 
-		/// <summary>The components (or GameObjects) of the given type on active objects in the loaded scenes.</summary>
+		/// <summary>The components (or GameObjects) of the given type on active objects in the loaded
+		/// scenes; the array's element type is the given type (so "as T[]" works, as in the engine).</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
@@ -102,7 +100,9 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
 				}
 			}
-			return found.ToArray();
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 	}
 }

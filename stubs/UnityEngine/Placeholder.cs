@@ -6,7 +6,8 @@
 // types (Sprite, AudioClip...) -> a blank object named after the field; arrays and List<T> of
 // them -> ArrayCount of them (named "field[i]"). A component type already being filled further up
 // the same chain is left empty (this stops cycles). Only fields declared by the game's own types
-// are filled, not those of the engine stand-in's own components.
+// are filled, not those of the engine stand-in's own components. Placeholder objects have a
+// RectTransform (most of the game's objects are UI).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,7 +48,7 @@ namespace UnityEngine
 
 		static GameObject NewAsset(string name)
 		{
-			GameObject go = new GameObject(name, null, true, false);
+			GameObject go = new GameObject(name, null, true, true);
 			go.placeholder = true;
 			return go;
 		}
@@ -75,9 +76,9 @@ namespace UnityEngine
 			return Lifecycle.Add(go, type, true);
 		}
 
-		static Transform MakeChild(Transform parent, string name, bool rect)
+		static Transform MakeChild(Transform parent, string name)
 		{
-			GameObject go = new GameObject(name, null, true, rect);
+			GameObject go = new GameObject(name, null, true, true);
 			go.transform.m_Parent = parent;
 			parent.children.Add(go.transform);
 			go.asset = false;
@@ -91,7 +92,7 @@ namespace UnityEngine
 			foreach (string part in path.Split('/'))
 			{
 				if (part.Length == 0) continue;
-				t = t.FindExisting(part) ?? MakeChild(t, part, t is RectTransform);
+				t = t.FindExisting(part) ?? MakeChild(t, part);
 			}
 			return t;
 		}
@@ -145,14 +146,14 @@ namespace UnityEngine
 		{
 			if (ft == typeof(GameObject))
 			{
-				Transform child = MakeChild(owner, name, owner is RectTransform);
+				Transform child = MakeChild(owner, name);
 				child.gameObject.placeholder = true;
 				return child.gameObject;
 			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if (Blocked(ft) || ft.IsAbstract) return null;
-				Transform child = MakeChild(owner, name, owner is RectTransform || ft == typeof(RectTransform));
+				Transform child = MakeChild(owner, name);
 				child.gameObject.placeholder = true;
 				return child.gameObject.GetComponent(ft);
 			}
