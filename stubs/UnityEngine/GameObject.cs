@@ -128,7 +128,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			Component c = FindInChildren(typeof(T), includeInactive);
-			if (c == null && isPlaceholder) c = Placeholder.AddMissing(this, typeof(T));
+			if (c == null && isPlaceholder) c = Placeholder.AddMissingChild(this, typeof(T));
 			return (T)(object)c;
 		}
 

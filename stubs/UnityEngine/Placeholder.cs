@@ -1,6 +1,7 @@
 // Part of the engine stand-in: placeholders for content that is not here (the art, prefabs and
 // scene contents). A placeholder GameObject (and everything under it) makes a missing
-// Transform.Find path of blank children and adds a missing component on GetComponent. Empty
+// Transform.Find path of blank children and adds a missing component on GetComponent (on
+// GetComponentInChildren: a child named after the type, carrying it). Empty
 // serialized fields of Object types are given placeholders when a component is created:
 // GameObject -> a child named after the field; a component type -> a child carrying it; other
 // types (Sprite, AudioClip...) -> a blank object named after the field; arrays and List<T> of
@@ -74,6 +75,13 @@ namespace UnityEngine
 		{
 			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
 			return Lifecycle.Add(go, type, true);
+		}
+
+		/// <summary>GetComponentInChildren on a placeholder: a child named after the type carrying it.</summary>
+		internal static Component AddMissingChild(GameObject go, Type type)
+		{
+			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
+			return Lifecycle.Add(MakeChild(go.transform, type.Name).gameObject, type, true);
 		}
 
 		static Transform MakeChild(Transform parent, string name)
