@@ -457,8 +457,8 @@ public class TitleView : BaseView
 
 			if(loadState == ABDef.LoadState.Success)
 			{
-				voiceStartUp = bundleManager.LoaderList[voiceBundlePath].GetAsset<AudioClip>(VoiceDef.GetVoiceClipName(voiceResID, VoiceDef.VoiceType._title));
-				voiceLoading = bundleManager.LoaderList[voiceBundlePath].GetAsset<AudioClip>(VoiceDef.GetVoiceClipName(voiceResID, VoiceDef.VoiceType._loading));
+				voiceStartUp = bundleManager.LoaderList[voiceBundlePath].GetAsset<AudioClip>(VoiceDef.GetVoiceClipName(voiceResID, VoiceDef.VoiceType._title, 0));
+				voiceLoading = bundleManager.LoaderList[voiceBundlePath].GetAsset<AudioClip>(VoiceDef.GetVoiceClipName(voiceResID, VoiceDef.VoiceType._loading, 0));
 				
 				// This repeats the check used at load time, so LoaderList is indexed only with a
 				// key that was actually requested.

@@ -1376,6 +1376,16 @@ namespace Quarotor.Common.Network
 		}
 
 		/// <summary>
+		/// サーバーのURL: the setting GAME_SERVER_URL (environment variable) followed by path, or
+		/// defaultURL, the address written in the code, when it is not set.
+		/// </summary>
+		public static string GetServerURL(string path, string defaultURL)
+		{
+			string serverURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			return string.IsNullOrEmpty(serverURL) ? defaultURL : serverURL.TrimEnd('/') + path;
+		}
+
+		/// <summary>
 		/// VM決済を使用しているか
 		/// </summary>
 		/// <value></value>

@@ -148,7 +148,7 @@ namespace Quarotor.Common.Network
             InitParams();
             // ErrorApi swaps in an unreachable host, so the connection-error path can be
             // exercised.
-            string url =  "https://mobile.gameserver.example/api/" + WWWDef.GetAPIPath(apiType);
+            string url =  WWWDef.GetServerURL("/api/", "https://mobile.gameserver.example/api/") + WWWDef.GetAPIPath(apiType);
             if ( apiType == WWWDef.APIType.ErrorApi ) {
                 url = "http://www.hogehoge.test.jp";
             }
@@ -258,7 +258,7 @@ namespace Quarotor.Common.Network
             lastApi = apiType;
             InitParams();
 
-            string url = "https://mobile.gameserver.example/api/" + WWWDef.GetAPIPath(apiType);
+            string url = WWWDef.GetServerURL("/api/", "https://mobile.gameserver.example/api/") + WWWDef.GetAPIPath(apiType);
             // Mobile用
             url += WWWDef.GetMobileQuery(url);
 
@@ -341,7 +341,7 @@ namespace Quarotor.Common.Network
                 // サーバー・エラーのチェック
                 genResponseParam = JsonUtil.Deserialize<GeneralResponsParam>(www.text);
                 // 通常エラーは、エラー・ポップで受け止める。
-                if (genResponseParam != null && genResponseParam.api_res != null && (genResponseParam.api_res.code != (int)WWWDef.ResponseCode.Success))
+                if (genResponseParam != null && genResponseParam.api_res != null && (genResponseParam.api_res.code != (int)WWWDef.ResponseCode.Succes))
                 {
                     state = WWWDef.WWWState.ErrorEvent;
                     result = WWWDef.Result.SurverError;
@@ -641,7 +641,7 @@ namespace Quarotor.Common.Network
 
             string jsonStr = JsonUtil.Serialize<GeneralPostParam<T>>(PostParam);
 
-            string url = "https://mobile.gameserver.example/api/" + WWWDef.GetAPIPath(apiType);
+            string url = WWWDef.GetServerURL("/api/", "https://mobile.gameserver.example/api/") + WWWDef.GetAPIPath(apiType);
             // Mobile用
             url += WWWDef.GetMobileQuery(url);
             byte[] postBytes = System.Text.Encoding.Default.GetBytes(jsonStr);

@@ -99,7 +99,7 @@ public class ABDef
 
 	public static string GetRelativePath()
 	{
-        return BaseURL;
+        return Quarotor.Common.Network.WWWDef.GetServerURL("/assetbundles/", BaseURL);
 	}
 
 	//サーバーがそれぞれ分かれている場合、プラットフォームに応じたフォルダを引き当てるために
