@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// オブジェクトをJSONにしてPlayerPrefsに保存する.
+/// オブジェクトをPlayerPrefsに保存する: a string as it is, any other object as its JSON.
 /// </summary>
 public static class PlayerPrefsSerializer
 {
@@ -11,7 +11,8 @@ public static class PlayerPrefsSerializer
 	/// </summary>
 	public static void SaveObj<T>(T obj, string key)
 	{
-		PlayerPrefs.SetString(key, JsonUtil.Serialize(obj));
+		string text = (obj is string) ? (string)(object)obj : JsonUtil.Serialize(obj);
+		PlayerPrefs.SetString(key, text);
 		PlayerPrefs.Save();
 	}
 
@@ -24,7 +25,8 @@ public static class PlayerPrefsSerializer
 		{
 			return default(T);
 		}
-		return JsonUtil.Deserialize<T>(PlayerPrefs.GetString(key));
+		string text = PlayerPrefs.GetString(key);
+		return (typeof(T) == typeof(string)) ? (T)(object)text : JsonUtil.Deserialize<T>(text);
 	}
 	#endregion // Method
 }
