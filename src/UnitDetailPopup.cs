@@ -352,7 +352,7 @@ public class UnitDetailPopup : BaseView {
 
 	void Start()
 	{
-		Quarotor.Common.UAEventSender.SendViewCallEvent( this.GetType().FullName );
+		UAEventSender.SendViewCallEvent( this.GetType().FullName );
 		currentViewPhase = ViewPhase.PopupIn;
 		
 		animator = GetComponent<Animator>();
@@ -1059,12 +1059,12 @@ public class UnitDetailPopup : BaseView {
 			
 			// The marriage icon is only set, never cleared, so the next unit drawn in the same
 			// popup can keep it.
-			charaKind.sprite = Quarotor.Common.CommonDef.LoadMultiple( atlas, sprite );
+			charaKind.sprite = CommonDef.LoadMultiple( atlas, sprite );
 			charaKind.enabled = true;
 		}
 
 		//兵科
-		if( Quarotor.Common.CommonDef.IsNullOrEmpty<Skill_Prm>( selectedUnit.skill ) == false )
+		if( CommonDef.IsNullOrEmpty<Skill_Prm>( selectedUnit.skill ) == false )
 		{
 			switch( (UnitDef.UnitKind)( selectedUnit.kind - 1 ) )
 			{
