@@ -17,8 +17,8 @@ namespace GameServer
 {
 	public sealed partial class Server : IDisposable
 	{
-		/// <summary>api_res.code of a success (WWWManager compares with WWWDef.ResponseCode.Success).</summary>
-		public const int Success = 0;
+		/// <summary>api_res.code of a success: WWWDef.ResponseCode.Succes, which WWWManager compares with.</summary>
+		public const int Success = 1;
 		/// <summary>WWWDef.ResponseCode.DB_Error: no data file for the API.</summary>
 		public const int NoData = 91;
 		/// <summary>WWWDef.ResponseCode.InvalidParameters.</summary>

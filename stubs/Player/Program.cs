@@ -32,9 +32,8 @@ public static class Program
 		bool quit = false;
 		Application.quitting += () => quit = true;
 		Engine.Boot(data);
-		// The server stand-in (stubs/GameServer) is not on this branch yet; with it:
-		// GameServer.Server server = GameServer.Server.Start();
-		// Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+		GameServer.Server server = GameServer.Server.Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		try
 		{
 			Engine.LoadScene(scene);
@@ -47,7 +46,7 @@ public static class Program
 		}
 		finally
 		{
-			// server.Stop();
+			server.Stop();
 		}
 		return 0;
 	}
