@@ -6,11 +6,9 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
 		protected AndroidJavaObject() { }
 
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void Call(string methodName, params object[] args) { }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 		public void Dispose() { }

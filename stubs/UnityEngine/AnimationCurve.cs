@@ -35,8 +35,6 @@ namespace UnityEngine
 			Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
 		}
 
-		public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
-
 		public float Evaluate(float time)
 		{
 			int n = m_Keys.Length;

@@ -63,16 +63,13 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
-
-		public override string ToString() { return string.Format("{0} x {1} @ {2}Hz", width, height, refreshRate); }
 	}
 
 	public static class Screen
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 		public static int sleepTimeout { get; set; }
 	}
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's asset types that src names: Texture, Texture2D, Sprite, Material, Mesh,
 // AudioClip and Font. The art and sound are missing: each is a blank object named after its
-// path; a texture knows only its size, a clip lasts no time.
+// path; a texture knows only its size.
 namespace UnityEngine
 {
 	public class Texture : Object
@@ -28,9 +28,6 @@ namespace UnityEngine
 
 		internal Sprite() { }
 
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-
 		/// <summary>The texture the sprite was cut from; a blank one named after the sprite if it was loaded blank.</summary>
 		public Texture2D texture
 		{
@@ -49,8 +46,6 @@ namespace UnityEngine
 		{
 			Sprite sprite = new Sprite();
 			sprite.m_Texture = texture;
-			sprite.rect = rect;
-			sprite.pivot = pivot;
 			if (texture != null)
 			{
 				sprite.name = texture.name;
@@ -84,14 +79,7 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		internal AudioClip() { }
-
-		/// <summary>The sound is missing: every clip lasts no time.</summary>
-		public float length { get { return 0f; } }
 	}
 
-	public class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public class Font : Object { }
 }

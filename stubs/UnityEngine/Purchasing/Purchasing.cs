@@ -21,17 +21,13 @@ namespace UnityEngine.Purchasing
 
 	public interface IPurchasingModule { }
 	public interface IStoreConfiguration { }
-	public interface IStoreExtension { }
 
 	public interface IGooglePlayConfiguration : IStoreConfiguration
 	{
 		void SetPublicKey(string key);
 	}
 
-	public interface IExtensionProvider
-	{
-		T GetExtension<T>() where T : IStoreExtension;
-	}
+	public interface IExtensionProvider { }
 
 	public interface IStoreListener
 	{
@@ -89,18 +85,14 @@ namespace UnityEngine.Purchasing
 
 	public class ProductMetadata
 	{
-		public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+		public ProductMetadata(string title, string currencyCode, decimal localizedPrice)
 		{
-			localizedPriceString = priceString;
 			localizedTitle = title;
-			localizedDescription = description;
 			isoCurrencyCode = currencyCode;
 			this.localizedPrice = localizedPrice;
 		}
 
-		public string localizedPriceString { get; private set; }
 		public string localizedTitle { get; private set; }
-		public string localizedDescription { get; private set; }
 		public string isoCurrencyCode { get; private set; }
 		public decimal localizedPrice { get; private set; }
 	}
@@ -191,7 +183,7 @@ namespace UnityEngine.Purchasing
 		{
 			this.listener = listener;
 			collection = new ProductCollection(definitions
-				.Select(d => new Product(d, new ProductMetadata("", d.id, "", "JPY", 0m)))
+				.Select(d => new Product(d, new ProductMetadata(d.id, "JPY", 0m)))
 				.ToArray());
 		}
 
@@ -226,8 +218,6 @@ namespace UnityEngine.Purchasing
 				product.transactionID = null;
 			}
 		}
-
-		public T GetExtension<T>() where T : IStoreExtension { return default(T); }
 
 		internal class GooglePlayConfiguration : IGooglePlayConfiguration
 		{

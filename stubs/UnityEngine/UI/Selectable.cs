@@ -76,7 +76,6 @@ namespace UnityEngine.UI
 		[SerializeField] float m_Value;
 		SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 
 		/// <summary>Clamped to min..max; a change fires onValueChanged.</summary>
