@@ -110,6 +110,12 @@ namespace Quarotor.Common.Resource
 			}
 			TextAsset textAsset = bundle.LoadAsset<TextAsset>(ABDef.CRCDataAssetName);
 			CacheWWWC.AbCrcList list = JsonUtil.Deserialize<CacheWWWC.AbCrcList>(textAsset.text);
+			if (list == null)
+			{
+				DebugEx.LogError("LoadCRCList: the bundle holds no CRC list: " + url);
+				www.Dispose();
+				yield break;
+			}
 			crcDict = new Dictionary<string, uint>();
 			for (int i = 0; i < Math.Min(list.assetNames.Count, list.crcs.Count); i++)
 			{
