@@ -163,7 +163,6 @@ namespace Quarotor.Common.Resource
 			string key = ToKey(bundlePath);
 			if (crcDict == null || !crcDict.ContainsKey(key))
 			{
-				DebugEx.LogWarning("CheckCacheHit: not in the CRC list: " + key);
 				return true;
 			}
 			string url = ABDef.GetRelativePath() + ABDef.GetPlatformFolderForAssetBundles() + "/" + key;
