@@ -25,7 +25,7 @@ public class AreaSelectData : SingletonMonoBehaviour< AreaSelectData >
 	#endregion
 
 	#region 出撃決定で使うスカウト情報
-	public SUSResDefine.ScoutType selectScout = SUSResDefine.ScoutType.NONE;
+	public SUSResDefine.ScoutType selectScout = SUSResDefine.ScoutType.None;
 	public int selUnitID = 0;
 	public bool isSupportRequest;
 	public int scoutType = 0;

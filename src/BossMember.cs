@@ -1,0 +1,6 @@
+/// <summary>
+/// レイドボス（RaidEnemyInfo.boss）
+/// </summary>
+public class BossMember
+{
+}

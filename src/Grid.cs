@@ -1,0 +1,6 @@
+/// <summary>
+/// 出撃先のマス（AreaSelectData.grid）
+/// </summary>
+public class Grid
+{
+}

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The program as the Player joins it: the engine stand-in booted on a fresh save folder, the server
+	/// stand-in started and pointed at by GAME_SERVER_URL, and a first scene loaded. One at a time.
+	/// </summary>
+	public sealed class TestGame : IDisposable
+	{
+		public readonly GameServer.Server Server;
+		public readonly string DataDir;
+
+		public TestGame(string scene = "TitleView", string dataDir = null, bool serverUp = true)
+		{
+			DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+			Engine.Boot(DataDir);
+			if (serverUp)
+			{
+				Server = GameServer.Server.Start();
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
+			}
+			else
+			{
+				// A loopback port that nothing listens on: the server is down.
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
+			}
+			Engine.LoadScene(scene);
+		}
+
+		public string Screen => Engine.Screen();
+
+		public void Frames(int n) { Engine.RunFrames(n); }
+
+		public void Click(string path) { Engine.Click(path); }
+
+		public void Type(string path, string text) { Engine.Type(path, text); }
+
+		/// <summary>Runs frames until the screen holds text (or the scene is named text); fails after seconds of game time.</summary>
+		public string WaitFor(string text, float seconds = 30f)
+		{
+			for (float t = 0; t < seconds; t += Engine.FrameStep)
+			{
+				string screen = Screen;
+				if (screen.Contains(text) || Engine.SceneName == text) return screen;
+				Engine.RunFrames(1);
+			}
+			throw new Xunit.Sdk.XunitException("Not on screen after " + seconds + " s: " + text + "\nScene " + Engine.SceneName + "\n" + Screen + "\nErrors:\n" + string.Join("\n", Engine.Errors));
+		}
+
+		/// <summary>The hierarchy path of the first active object whose line on the screen contains text.</summary>
+		public string PathOf(string text)
+		{
+			foreach (string line in Screen.Split('\n'))
+			{
+				if (line.Contains(text)) return line.Trim().Split(' ')[0];
+			}
+			throw new Xunit.Sdk.XunitException("No object with " + text + " on screen:\n" + Screen);
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			if (Server != null) Server.Stop();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		}
+	}
+}
