@@ -13,6 +13,11 @@ public class List_Dispatch
 	/// 表示順
 	/// </summary>
 	public int idx { get; set; }
+
+	/// <summary>
+	/// 遠征先名
+	/// </summary>
+	public string name { get; set; }
 	#endregion
 
 	#region 出発条件

@@ -1,0 +1,6 @@
+/// <summary>
+/// イベントヘックスマップデータ（EventSortieMap の応答。AreaSelectView.eventHexMapData）
+/// </summary>
+public class EventHexMap
+{
+}
