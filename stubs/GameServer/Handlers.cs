@@ -60,6 +60,9 @@ namespace GameServer
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
+					{ "CombatPlayerUnitList", SortieUnitList },
+					{ "TutorialCombatPlayerUnitList", SortieUnitList },
+					{ "DispatchDo", DispatchDo },
 				};
 			}
 		}
@@ -111,6 +114,7 @@ namespace GameServer
 			{
 				data["name"] = p.Name;
 			}
+			AddDispatches(Str(env, "pid"), data);
 			return data;
 		}
 
