@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.AssetBundle and AssetBundleCreateRequest. The content is
 // missing: a bundle is made from any bytes; its name is the text after a leading "UnityFS" header
 // (NULs and blanks trimmed), and every asset asked of it is a placeholder of the asked type
-// named after the asset (LoadAllAssets: one, named after the bundle).
+// named after the asset (LoadAllAssets: one, named after the bundle). Text data is not missing: a
+// TextAsset asked of a bundle holds the bundle's bytes (those after "UnityFS\0name\0" where present).
 using System;
 using System.Text;
 
@@ -11,13 +12,24 @@ namespace UnityEngine
 	{
 		static readonly byte[] Header = Encoding.ASCII.GetBytes("UnityFS");
 
+		byte[] data = new byte[0];
+
 		AssetBundle() { }
 
 		public static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			AssetBundle bundle = new AssetBundle();
 			bundle.name = NameOf(binary);
+			bundle.data = DataOf(binary);
 			return bundle;
+		}
+
+		static byte[] DataOf(byte[] binary)
+		{
+			if (binary == null) return new byte[0];
+			if (NameOf(binary).Length == 0) return binary;
+			int nul = Array.IndexOf(binary, (byte)0, Header.Length + 1);
+			return nul < 0 ? new byte[0] : binary.AsSpan(nul + 1).ToArray();
 		}
 
 		/// <summary>Done on the next frame.</summary>
@@ -33,7 +45,11 @@ namespace UnityEngine
 			{
 				if (binary[i] != Header[i]) return "";
 			}
-			return Encoding.UTF8.GetString(binary, Header.Length, binary.Length - Header.Length).Trim('\0', ' ', '\t', '\r', '\n');
+			int start = Header.Length;
+			while (start < binary.Length && binary[start] == 0) start++;
+			int end = Array.IndexOf(binary, (byte)0, start);
+			if (end < 0) end = binary.Length;
+			return Encoding.UTF8.GetString(binary, start, end - start).Trim(' ', '\t', '\r', '\n');
 		}
 
 		public T LoadAsset<T>(string name) where T : Object
@@ -43,6 +59,7 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
+			if (type == typeof(TextAsset)) return TextAsset.FromBytes(System.IO.Path.GetFileNameWithoutExtension(name), data);
 			return Placeholder.Create(type, System.IO.Path.GetFileNameWithoutExtension(name));
 		}
 

@@ -86,9 +86,15 @@ namespace UnityEngine
 		/// <summary>Loads scene name now (as the first scene is loaded).</summary>
 		public static void LoadScene(string name) { DoLoadScene(name); }
 
+		/// <summary>Runs count frames. Each leaves a millisecond of real time to the threads the game
+		/// starts itself (the bundle cache downloads on one), as a real frame would.</summary>
 		public static void RunFrames(int count)
 		{
-			for (int i = 0; i < count; i++) RunFrame();
+			for (int i = 0; i < count; i++)
+			{
+				RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
 		}
 
 		/// <summary>Runs frames for the given simulated seconds.</summary>

@@ -16,6 +16,14 @@ namespace UnityEngine
 
 		public string text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
 
+		internal static TextAsset FromBytes(string name, byte[] bytes)
+		{
+			TextAsset asset = new TextAsset();
+			asset.name = name;
+			asset.m_Bytes = bytes;
+			return asset;
+		}
+
 		internal static TextAsset Read(string path)
 		{
 			string baseDir = Path.Combine(AppContext.BaseDirectory, "Resources");
