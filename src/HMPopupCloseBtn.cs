@@ -1,0 +1,9 @@
+using Quarotor.Common.GUI;
+
+/// <summary>
+/// HOMEのポップアップを閉じるボタン. The popup polls ClickAction, which is true once the press
+/// has finished blinking.
+/// </summary>
+public class HMPopupCloseBtn : UGUIMenuButton
+{
+}
