@@ -62,7 +62,7 @@ public class TutorialBase : MonoBehaviour
 		if (dispCharCount < line.Length)
 		{
 			dispCharCount += charPerSec * Time.deltaTime;
-			lblMessage.text = line.Substring(0, Mathf.Min((int)dispCharCount, line.Length));
+			lblMessage.text = line.Substring(0, System.Math.Min((int)dispCharCount, line.Length));
 		}
 		return dispCharCount >= line.Length;
 	}
