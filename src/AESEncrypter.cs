@@ -62,7 +62,8 @@ public class AESEncrypter : MonoBehaviour {
 
         var memorystream = new MemoryStream(srcBytes);
         var cryptostream = new CryptoStream(memorystream, decryptor, CryptoStreamMode.Read);
-        cryptostream.Read(decyptedBytes, 0, decyptedBytes.Length);
+        // One Read may return only part of the text on this runtime: read to the end of the stream.
+        cryptostream.ReadAtLeast(decyptedBytes, decyptedBytes.Length, false);
 
         return Encoding.UTF8.GetString(decyptedBytes);
     }
