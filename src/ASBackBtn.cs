@@ -29,6 +29,7 @@ public class ASBackBtn : SpriteMenuButton
 	protected override void Awake()
 	{
 		base.Awake();
+		processingEventSelf = true;
 		
 		Label.GetComponent<Renderer>().sortingLayerName = "UI";
 	}
@@ -38,13 +39,13 @@ public class ASBackBtn : SpriteMenuButton
 		base.Start();
 
 		#region AreaSelectViewへの参照
-		// The view is found through the object named "MainCamera". If that object is missing, the
-		// back button only runs its base behaviour.
+		// The view is found through the object named "MainCamera", else wherever it is.
 		env = GameObject.Find("MainCamera");
 		if(env != null)
 		{
 			areaSelectView = env.GetComponent<AreaSelectView>();
 		}
+		if(areaSelectView == null) areaSelectView = FindObjectOfType<AreaSelectView>();
 		#endregion
 	}
 

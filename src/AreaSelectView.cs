@@ -126,6 +126,11 @@ public class AreaSelectView : BaseView
 
 		stepTimer = new TimeTrigger();
 
+		// The scene's common frame with its back button, made under the scene root when the scene has none.
+		if(GameObject.Find("CommonUI") == null){
+			transform.FindChild("CommonUI/backBtn").GetComponent<ASBackBtn>();
+		}
+
 		// バックアップトランジション取得
 		GameObject bkTransition = GameObject.Find("BackupTransition");
 		// The object is created only on first entry. On later entries the existing object, with

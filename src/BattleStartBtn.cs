@@ -20,6 +20,7 @@ public class BattleStartBtn : SpriteMenuButton
     protected override void Awake()
    	{
 		base.Awake ();
+		processingEventSelf = true;
 		// Moves the label renderer to the UI sorting layer so it draws with the button.
 		Label.GetComponent<Renderer>().sortingLayerName = "UI";
 	}

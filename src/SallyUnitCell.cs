@@ -34,6 +34,12 @@ public class SallyUnitCell : UGUIMenuButton
 
     }
 
+    protected override void Awake()
+    {
+        base.Awake();
+        processingEventSelf = true;
+    }
+
     protected override void OnClickUp()
     {
         // Locks other clickables so one selection is handled at a time.
