@@ -23,6 +23,7 @@ public class ASPopupOKBtn : UGUIMenuButton
 				if( env != null ) {
 					main = env.GetComponent<AreaSelectView>();
 				}
+				if( main == null ) main = FindObjectOfType<AreaSelectView>();
 			}
 			return main;
 		}
@@ -36,6 +37,7 @@ public class ASPopupOKBtn : UGUIMenuButton
 	protected override void Start()
 	{
 		base.Start();
+		processingEventSelf = true;
 	}
 	
 	/// <summary>

@@ -126,9 +126,10 @@ public class AreaSelectView : BaseView
 
 		stepTimer = new TimeTrigger();
 
-		// The scene's common frame with its back button, made under the scene root when the scene has none.
+		// The scene's common frame with its back button and the popup canvas, made under the scene root when the scene has none.
 		if(GameObject.Find("CommonUI") == null){
 			transform.FindChild("CommonUI/backBtn").GetComponent<ASBackBtn>();
+			transform.FindChild("Canvas_Popup");
 		}
 
 		// バックアップトランジション取得
@@ -728,6 +729,7 @@ public class AreaSelectView : BaseView
 			
 			popupObj = (GameObject)Instantiate(popupExpeditionDonePrefab);
 			popupObj.transform.SetParent(cvsPop.transform);
+			popupObj.GetComponentInChildren<ASPopupOKBtn>();		// the prefab's OK button
 			
 			UAEventSender.SendViewCallEvent( "ASPopupExpeditionDone" );
 			
