@@ -60,6 +60,8 @@ namespace GameServer
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
+					{ "CombatStart", CombatStart },
+					{ "CombatResult", CombatResult },
 				};
 			}
 		}
@@ -110,6 +112,10 @@ namespace GameServer
 			if (data != null && p != null)
 			{
 				data["name"] = p.Name;
+			}
+			if (data != null)
+			{
+				data["tkn"] = openToken;
 			}
 			return data;
 		}

@@ -1,0 +1,70 @@
+// Stand-in for the game server: what it keeps of a battle. CombatStart opens the battle of its data
+// file's token, which HomeInfo then reports (tkn) so that the client can offer to resume it; a
+// result closes it. The result answers the data file as the posted battle came out: on a loss
+// (res other than 1) nothing is won, and the members are those posted, in their posted state.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class Server
+	{
+		/// <summary>Token of the battle started and not yet ended; 0 when none.</summary>
+		private int openToken;
+
+		private JsonObject CombatStart(JsonObject env, JsonObject data)
+		{
+			if (data != null && data["token"] is JsonValue v && v.TryGetValue(out int token))
+			{
+				openToken = token;
+			}
+			return data;
+		}
+
+		private JsonObject CombatResult(JsonObject env, JsonObject data)
+		{
+			openToken = 0;
+			if (data == null)
+			{
+				return null;
+			}
+			JsonObject param = Param(env);
+			if (!(param["res"] is JsonValue res && res.TryGetValue(out int r) && r == 1))
+			{
+				data["win_exp"] = 0;
+				data["drop_id"] = 0;
+				data["rwd"] = new JsonArray();
+				data["cap_id"] = new JsonArray();
+				data["liberate"] = new JsonObject { ["state"] = 0, ["sortie_id"] = 0, ["sortie_name"] = "", ["pref_id"] = 0, ["pref_name"] = "" };
+				if (data["pt"] is JsonObject pt)
+				{
+					pt["flg"] = 0;
+				}
+			}
+			var states = new Dictionary<int, int>();
+			if (param["unit"] is JsonArray units)
+			{
+				foreach (JsonNode u in units)
+				{
+					states[(int)u["idx"]] = (int)u["state"];
+				}
+			}
+			var members = new JsonArray();
+			if (data["member"] is JsonArray all)
+			{
+				foreach (JsonNode m in all)
+				{
+					int idx = (int)m["idx"];
+					if (states.ContainsKey(idx))
+					{
+						JsonNode copy = m.DeepClone();
+						copy["state"] = states[idx];
+						members.Add(copy);
+					}
+				}
+			}
+			data["member"] = members;
+			return data;
+		}
+	}
+}
