@@ -63,6 +63,8 @@ namespace GameServer
 					{ "CombatPlayerUnitList", SortieUnitList },
 					{ "TutorialCombatPlayerUnitList", SortieUnitList },
 					{ "DispatchDo", DispatchDo },
+					{ "CombatStart", CombatStart },
+					{ "CombatResult", CombatResult },
 				};
 			}
 		}
@@ -115,6 +117,10 @@ namespace GameServer
 				data["name"] = p.Name;
 			}
 			AddDispatches(Str(env, "pid"), data);
+			if (data != null)
+			{
+				data["tkn"] = openToken;
+			}
 			return data;
 		}
 
