@@ -575,7 +575,7 @@ public class RemodelingPopup : BasePopup {
             for (int i = 0; i < dispNum; i++) {
                 // The second argument is the absolute index in unitDataList, not the row index.
                 Units[i].SetUnitData(unitDataList[firstDataListNo + i], firstDataListNo + i);
-                Units[i].MakePanel();
+                Units[i].MakePanel(0);
                 Units[i].transform.gameObject.SetActive(true);
             }
         }

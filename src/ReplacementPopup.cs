@@ -392,7 +392,7 @@ public class ReplacementPopup : BaseView
 		case ViewPhase.PreLoadVoiceData:
 			if (UpdateVoiceResourceLoadingPhase())
 			{
-				string voiceStr = ReplacementResourceManager.Instance.GetUnitVoice();
+				AudioClip voiceStr = ReplacementResourceManager.Instance.GetUnitVoice();
 
 				soundManager.PlayVoice(voiceStr);
 

@@ -61,6 +61,11 @@ public class SceneLoader : SingletonMonoBehaviour<SceneLoader>
 	/// OrderListViewの開始タブ.
 	/// </summary>
 	public int OrderListViewStartTab { get; set; }
+
+	/// <summary>
+	/// UnitOrganizationViewの開始機能.
+	/// </summary>
+	public UODef.UOFunction uoStartFunction { get; set; }
 	#endregion // Property
 
 	#region Unity

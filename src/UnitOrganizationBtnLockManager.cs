@@ -9,6 +9,16 @@ using System.Linq;//Concat用
 public class UnitOrganizationBtnLockManager : MonoBehaviour {
 
 	/// <summary>
+	/// ボタンの状態
+	/// </summary>
+	public class BtnState {
+		public enum _LIST_ {
+			Unlock,		// 押せる
+			Lock,		// ロック中
+		}
+	}
+
+	/// <summary>
 	/// 全体のボタン（親Object下全体）
 	/// </summary>
 	private UGUIMenuButton[] uguiButtons;
