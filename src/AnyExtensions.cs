@@ -42,6 +42,14 @@ public static class AnyExtensions
     }
 
     /// <summary>
+    /// 配列がnullか空.
+    /// </summary>
+    public static bool IsNullOrEmpty<T>(this T[] array)
+    {
+        return CommonDef.IsNullOrEmpty(array);
+    }
+
+    /// <summary>
     /// Sorts by selector1 first and uses selector2 only to break ties. List.Sort is not stable, so
     /// full ties can come out in any order.
     /// </summary>

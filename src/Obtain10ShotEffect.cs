@@ -189,7 +189,7 @@ public class Obtain10ShotEffect : MonoBehaviour
 		voiceSet.UnloadAllVoices();
 		voiceSet = new UnitVoiceManager();
 		voiceSet.CreateVoiceDict(bundleManager.LoaderList[bundlePathList[index]].Bundle,
-			VoiceDef.VoiceClass._usualy_voice, resultData.chara[loadIndex].voice);
+			VoiceDef.VoiceClass._usualy_voice, resultData.chara[loadIndex].voice, 0);
 
 		charaVoiceClip = voiceSet.GetVoiceClip(VoiceDef.VoiceType._join);
 

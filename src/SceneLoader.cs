@@ -61,6 +61,11 @@ public class SceneLoader : SingletonMonoBehaviour<SceneLoader>
 	/// OrderListViewの開始タブ.
 	/// </summary>
 	public int OrderListViewStartTab { get; set; }
+
+	/// <summary>
+	/// InvestigationViewが最初に開く機能.
+	/// </summary>
+	public IVDefine.InvestigationStartFunction ivStartFunction { get; set; }
 	#endregion // Property
 
 	#region Unity
