@@ -1,5 +1,5 @@
 /// <summary>
-/// 限定製造の開催情報.
+/// 期間限定の製造情報（PlayerPersonalDat.limited / arms_make_limited, WGMakeLineInfo.limited）
 /// </summary>
 public class Limited
 {
