@@ -66,6 +66,11 @@ public class SceneLoader : SingletonMonoBehaviour<SceneLoader>
 	/// UnitOrganizationViewの開始機能.
 	/// </summary>
 	public UODef.UOFunction uoStartFunction { get; set; }
+
+	/// <summary>
+	/// InvestigationViewが最初に開く機能.
+	/// </summary>
+	public IVDefine.InvestigationStartFunction ivStartFunction { get; set; }
 	#endregion // Property
 
 	#region Unity
