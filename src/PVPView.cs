@@ -487,7 +487,7 @@ public class PVPView : BaseView {
 	public void NotifyCloseUnitsRepair (RepairBattalionPopup.Action act) {
 		// On OK the repair request goes out and step 83 shows the result once it has completed;
 		// any other action goes back to the main panel.
-		if(act == RepairBattalionPopup.Action.OK) {
+		if(act == RepairBattalionPopup.Action.Ok) {
 			pvpstep = 83;
 			pvpstate = 0;
 			PostRequest(WWWDef.APIType.RepairUnitDo);

@@ -809,7 +809,12 @@ namespace Quarotor.Common.Network
 			/// <summary>
 			/// 戦闘中チェック
 			/// </summary>
-			BattleProgress																// rte_battle_still_in_progress.php
+			BattleProgress,																// rte_battle_still_in_progress.php
+
+			/// <summary>
+			/// PVP戦闘準備（PVPView の送信分岐にあるのみ。スクリプトは無い）
+			/// </summary>
+			PVPBattleInit
 		};
 
 		/// <summary>
@@ -1290,7 +1295,8 @@ namespace Quarotor.Common.Network
 			"rte_election_do.php",
 			"rte_info_character.php",
 			"rte_info_equipment.php",
-			"rte_battle_still_in_progress.php"
+			"rte_battle_still_in_progress.php",
+			string.Empty
 
 		};
 
