@@ -60,6 +60,12 @@ namespace GameServer
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
+					{ "PVPHome", PVPHome },
+					{ "PVPItemExchangeList", PVPItemExchangeList },
+					{ "PVPItemExchangeDo", PVPItemExchangeDo },
+					{ "RaidHome", RaidHome },
+					{ "RaidRescue", RaidRescue },
+					{ "RaidGetReward", RaidGetReward },
 				};
 			}
 		}
