@@ -145,7 +145,7 @@ public class CDResourceManager : MonoBehaviour {
 
         assetName = VoiceDef.GetVoiceAssetBaseName( unitDetail.voice );
         assetName += VoiceDef.VoiceType._introduction;
-        assetName = VoiceDef.ConvertAssetBaseName( assetName );
+        assetName = VoiceDef.ConvertAssetBaseName( assetName, 0 );
         loadPath = VoiceDef.GetVoiceRootPath( unitDetail.voice ) + assetName;
 
         assetNamesList.Add( assetName );
