@@ -249,7 +249,7 @@ public class RLItemBuyPopup : BasePopup {
 						ImageMixiPointIcon.gameObject.SetActive(true);
 						TxtItemPrice.text += "pt";
 				}
-				ImgItemIcon.sprite = SHPUtil.GetDetailIconSprite((int) SHPItem.ItemId.LineAdd);
+				ImgItemIcon.sprite = SHPUtil.GetDetailIconSprite(SHPUtil.DetailIVAddLine);
 
 				// Locks the menu buttons while the popup is open; Cancel unlocks them again.
 				SingletonMonoBehaviour<MainFunction>.Instance.LockMenuBtn(true);
