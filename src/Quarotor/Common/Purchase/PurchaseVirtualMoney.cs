@@ -666,7 +666,7 @@ namespace Quarotor.Common.Purchase
 
                         break;
 					}
-				case WWWDef.Result.Time_Out:
+				case WWWDef.Result.TimeOut:
 					result.status = ResultPayment.Status.Timeout;
 					break;
 					
@@ -729,7 +729,7 @@ namespace Quarotor.Common.Purchase
                         
                         break;
 					}
-				case WWWDef.Result.Time_Out:
+				case WWWDef.Result.TimeOut:
 					result.status = ResultPayment.Status.Timeout;
 					break;
 					
@@ -821,7 +821,7 @@ namespace Quarotor.Common.Purchase
                         
                         break;
 					}
-				case WWWDef.Result.Time_Out:
+				case WWWDef.Result.TimeOut:
 					result.status = ResultPayment.Status.Timeout;
 					break;
 					
