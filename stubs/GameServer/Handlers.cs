@@ -29,8 +29,6 @@ namespace GameServer
 			{ "PurchaseLicense", LicenceRefused },
 			{ "PurchaseUpdate", InvalidParameters },
 			{ "PurchaseFinish", InvalidParameters },
-			{ "VMPurchaseUpdate", InvalidParameters },
-			{ "VMPurchaseFinish", InvalidParameters },
 		};
 
 		private sealed class Player
@@ -56,6 +54,18 @@ namespace GameServer
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
+					{ "CharaDictionaryDetail", CharaDictionaryDetail },
+					{ "RepairInfo", RepairInfo },
+					{ "RepairDo", RepairDo },
+					{ "RepairRapid", RepairRapid },
+					{ "RearrangeListInfo", RearrangeList },
+					{ "RearrangeBuying", RearrangeBuying },
+					{ "RearrangeExecute", RearrangeExecute },
+					{ "ShopList", ShopList },
+					{ "VMInfo", VMInfo },
+					{ "VMPurchaseStart", VMPurchaseStart },
+					{ "VMPurchaseUpdate", VMPurchaseUpdate },
+					{ "VMPurchaseFinish", VMPurchaseFinish },
 					{ "TakeoverStart", TakeoverStart },
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
@@ -111,6 +121,7 @@ namespace GameServer
 			{
 				data["name"] = p.Name;
 			}
+			AddHomeMisc(data);
 			return data;
 		}
 
