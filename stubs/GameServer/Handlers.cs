@@ -70,6 +70,11 @@ namespace GameServer
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
+					{ "CombatPlayerUnitList", SortieUnitList },
+					{ "TutorialCombatPlayerUnitList", SortieUnitList },
+					{ "DispatchDo", DispatchDo },
+					{ "CombatStart", CombatStart },
+					{ "CombatResult", CombatResult },
 				};
 			}
 		}
@@ -120,6 +125,11 @@ namespace GameServer
 			if (data != null && p != null)
 			{
 				data["name"] = p.Name;
+			}
+			AddDispatches(Str(env, "pid"), data);
+			if (data != null)
+			{
+				data["tkn"] = openToken;
 			}
 			AddHomeMisc(data);
 			return data;
