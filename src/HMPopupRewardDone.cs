@@ -56,7 +56,7 @@ public class HMPopupRewardDone : MonoBehaviour
 		if (!isLoadFinished)
 		{
 			//通信エラー
-			if (netManager.Result == Result.Retry)
+			if (netManager.Result == Result.GenericError)
 			{
 				OnAcceptWWWError();
 			}

@@ -272,7 +272,7 @@ public class HomeSubMenusPanel : BasePopup
 		webViewPopup.transform.localPosition = Vector3.zero;
 		webViewPopup.transform.localScale = Vector3.one;
 
-		webViewPopup.Show(OnCloseHelpPopup, WebViewDefine.Contents.Help, false);
+		webViewPopup.Show(OnCloseHelpPopup, WebViewDefine.Contents.Help, false, false);
 
 		ActionDone(Action.ShowOverPopup);
 	}
@@ -470,7 +470,7 @@ public class HomeSubMenusPanel : BasePopup
 		webViewPopup.transform.localScale = Vector3.one;
 
 		// These pages are opened from the Others menu, so closing one goes back to it.
-		webViewPopup.Show(OnCloseOtherWebview, contents, true);
+		webViewPopup.Show(OnCloseOtherWebview, contents, true, false);
 	}
 
 	private void OnCloseOtherWebview(int act)

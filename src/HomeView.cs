@@ -2197,7 +2197,7 @@ public class HomeView : BaseView
 			img.transform.localScale = Vector3.one;
 			img.transform.localPosition = new Vector3((float)(20 * i), 0, 0);
 			if (i < pvpCost.now) {
-				img.color = HMDefine.EventTxtColor[(int)HMDefine.EventTxtColorType.EventGreen];
+				img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.yellow];
 			}
 			else {
 				img.color = Color.black;
@@ -2221,10 +2221,10 @@ public class HomeView : BaseView
 			img.transform.localPosition = new Vector3((float)(20 * i), 0, 0);
 			if (i < raidCost.now) {
 				if (encount == 0) {
-					img.color = HMDefine.EventTxtColor[(int)HMDefine.EventTxtColorType.EventGreen];
+					img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.yellow];
 				}
 				else {
-					img.color = HMDefine.EventTxtColor[(int)HMDefine.EventTxtColorType.PVPRed];
+					img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.red];
 				}
 			}
 			else {
@@ -2243,34 +2243,34 @@ public class HomeView : BaseView
 		// emergency, 80 to 99 high, 60 to 79 middle, and lower values low. For example, per 85
 		// shows the high message and colors.
 		if (alm.encount == 0) {
-			RCEncount.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Normal];
+			RCEncount.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.None];
 
 			if (alm.per >= 100) {
-				msgMove.SetStringAndStartMove("警報値【危】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Emergency]);
-				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Emergency];
-				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.RaidAlarmType.Emergency];
+				msgMove.SetStringAndStartMove("警報値【危】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger]);
+				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger];
+				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Danger];
 			}
 			else if (alm.per >= 80) {
-				msgMove.SetStringAndStartMove("警報値【高】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.High]);
-				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.High];
-				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.RaidAlarmType.High];
+				msgMove.SetStringAndStartMove("警報値【高】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.High]);
+				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.High];
+				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.High];
 			}
 			else if (alm.per >= 60) {
-				msgMove.SetStringAndStartMove("警報値【中】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Middle]);
-				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Middle];
-				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.RaidAlarmType.Middle];
+				msgMove.SetStringAndStartMove("警報値【中】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Middle]);
+				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Middle];
+				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Middle];
 			}
 			else {
-				msgMove.SetStringAndStartMove("警報値【低】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Low]);
-				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Low];
-				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.RaidAlarmType.Low];
+				msgMove.SetStringAndStartMove("警報値【低】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Small]);
+				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Small];
+				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Small];
 			}
 		}
 		else {
-			msgMove.SetStringAndStartMove("マグマ軍の遊撃要塞出現中", HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Emergency]);
-			RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Normal];
-			RCEncount.color = HMDefine.RaidAlarmColor[(int)HMDefine.RaidAlarmType.Emergency];
-			btnRaid.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.RaidAlarmType.Emergency];
+			msgMove.SetStringAndStartMove("マグマ軍の遊撃要塞出現中", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger]);
+			RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.None];
+			RCEncount.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger];
+			btnRaid.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Danger];
 		}
 	}
 

@@ -55,7 +55,7 @@ public class MessageBox : MonoBehaviour
 		if (IsTyping)
 		{
 			dispCharCount += charPerSec * Time.deltaTime;
-			MessageText.text = message.Substring(0, Mathf.Min((int)dispCharCount, message.Length));
+			MessageText.text = message.Substring(0, System.Math.Min((int)dispCharCount, message.Length));
 		}
 		return message.Length > 0;
 	}

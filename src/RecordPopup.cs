@@ -148,7 +148,7 @@ public class RecordPopup : BasePopup
 				loadPanel.Hide();
 			}
 
-			if (netManager.Result == WWWDef.Result.NetError)
+			if (netManager.Result == WWWDef.Result.GenericError)
 			{
 				loadPanel.Hide();
 			}

@@ -62,6 +62,8 @@ public static class VoiceDef
         _loading,
         _home_touch_ev,
         _home_waiting_ev,
+        _Dispatch_success,
+        _Dispatch_fail,
     }
 
     /// <summary>
