@@ -72,7 +72,7 @@ namespace GameServer
 		{
 			int i;
 			string s;
-			if (o[key] is JsonValue v)
+			if (o != null && o[key] is JsonValue v)
 			{
 				if (v.TryGetValue(out i)) return i;
 				if (v.TryGetValue(out s) && int.TryParse(s, out i)) return i;
