@@ -1,9 +1,9 @@
 // Stand-in for the game server: an HTTP server on 127.0.0.1 that the client reaches through
 // GAME_SERVER_URL. "/api/<script>" answers the API that WWWDef names for <script> with the JSON in
-// data/<ApiName>.json (an APIType member name; api_res {code 0} is added unless the file has its own),
+// data/<ApiName>.json (an APIType member name; api_res {code 1, success} is added unless the file has its own),
 // passed through a state handler when Handlers.cs has one for the API. An API with neither a data file
-// nor a handler answers an error and is logged. "/assetbundles/<path>" answers a few bytes, the file
-// under data/bundles/ whose path ends the request path, or the CRC list ("crc_list").
+// nor a handler answers an error and is logged. "/assetbundles/<path>" answers a bundle: the file
+// under data/bundles/ whose path ends the request path, the CRC list ("crc_list"), or an empty one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,6 @@ namespace GameServer
 		/// <summary>WWWDef.ResponseCode.InvalidParameters.</summary>
 		public const int InvalidParameters = 102;
 
-		private static readonly byte[] BundleBytes = Encoding.ASCII.GetBytes("BUNDLE");
 
 		private readonly HttpListener listener;
 		private readonly Thread thread;
@@ -229,7 +228,9 @@ namespace GameServer
 			return new JsonObject { ["api_res"] = new JsonObject { ["code"] = code, ["msg"] = msg } };
 		}
 
-		/// <summary>Bytes of a bundle: the CRC list, the data/bundles file ending the path, or a few bytes.</summary>
+		/// <summary>Bytes of a bundle: the CRC list, the data/bundles file ending the path, or an empty
+		/// bundle, each framed as "UnityFS\0name\0content" (the client takes only data with that header
+		/// for a bundle; the engine stand-in reads the content as the bundle's text).</summary>
 		private byte[] Bundle(string path)
 		{
 			Dictionary<string, byte[]> files = BundleFiles();
@@ -239,15 +240,24 @@ namespace GameServer
 				string name = string.Join("/", parts, i, parts.Length - i);
 				if (name == "crc_list")
 				{
-					return CrcList(files);
+					return Framed(name, CrcList(files));
 				}
 				byte[] bytes;
 				if (files.TryGetValue(name, out bytes))
 				{
-					return bytes;
+					return Framed(name, bytes);
 				}
 			}
-			return BundleBytes;
+			return Framed("", new byte[0]);
+		}
+
+		private static byte[] Framed(string name, byte[] content)
+		{
+			byte[] head = Encoding.UTF8.GetBytes("UnityFS\0" + name + "\0");
+			byte[] bytes = new byte[head.Length + content.Length];
+			head.CopyTo(bytes, 0);
+			content.CopyTo(bytes, head.Length);
+			return bytes;
 		}
 
 		/// <summary>Files under data/bundles/, keyed by lower-case bundle name ("other/unitresidlist").</summary>
@@ -290,7 +300,7 @@ namespace GameServer
 			{
 				byte[] bytes;
 				assetNames.Add(name);
-				crcs.Add(Crc32(files.TryGetValue(name, out bytes) ? bytes : BundleBytes));
+				crcs.Add(Crc32(files.TryGetValue(name, out bytes) ? Framed(name, bytes) : Framed("", new byte[0])));
 			}
 			return Encoding.UTF8.GetBytes(new JsonObject { ["assetNames"] = assetNames, ["crcs"] = crcs }.ToJsonString());
 		}
