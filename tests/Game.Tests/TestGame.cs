@@ -35,6 +35,13 @@ namespace Game.Tests
 
 		public string Screen => Engine.Screen();
 
+		/// <summary>Quits and starts the program again on the same save folder and server.</summary>
+		public void Restart()
+		{
+			Engine.Boot(DataDir);
+			Engine.LoadScene("TitleView");
+		}
+
 		public void Frames(int n) { Engine.RunFrames(n); }
 
 		public void Click(string path) { Engine.Click(path); }
@@ -51,6 +58,21 @@ namespace Game.Tests
 				Engine.RunFrames(1);
 			}
 			throw new Xunit.Sdk.XunitException("Not on screen after " + seconds + " s: " + text + "\nScene " + Engine.SceneName + "\n" + Screen + "\nErrors:\n" + string.Join("\n", Engine.Errors));
+		}
+
+		/// <summary>Clicks path again every half second until the screen holds text (a view takes clicks
+		/// only once it is ready, and its downloads run on real time).</summary>
+		public string ClickUntil(string path, string text, float seconds = 60f)
+		{
+			for (float t = 0; t < seconds; t += 0.5f)
+			{
+				GameObject target = Engine.Find(path);
+				if (target != null && target.activeInHierarchy) Engine.Click(path);
+				Engine.Wait(0.5f);
+				string screen = Screen;
+				if (screen.Contains(text) || Engine.SceneName == text) return screen;
+			}
+			throw new Xunit.Sdk.XunitException("Not on screen after clicking " + path + ": " + text + "\nScene " + Engine.SceneName + "\n" + Screen + "\nErrors:\n" + string.Join("\n", Engine.Errors));
 		}
 
 		/// <summary>The hierarchy path of the first active object whose line on the screen contains text.</summary>
