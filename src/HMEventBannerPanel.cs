@@ -66,6 +66,11 @@ public class HMEventBannerPanel : MonoBehaviour
 	#endregion // Property
 
 	#region Method
+	private void Awake()
+	{
+		GetButtons();
+	}
+
 	/// <summary>
 	/// バナー画像の読み込みを始める; IsBannerLoaded turns true when it ends.
 	/// </summary>

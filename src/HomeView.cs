@@ -300,7 +300,6 @@ public class HomeView : BaseView
 		charaBounder				= characterImage.GetComponent<CharacterBoudcontroll>();
 
 		uiRoot						= transform.FindChild("Canvas").FindChild("basePanel");
-		menuButtons					= new List<UGUIMenuButton>(uiRoot.GetComponentsInChildren<UGUIMenuButton>(true));
 
 		Transform trMain			= uiRoot.FindChild("MainMenus");
 
@@ -330,6 +329,13 @@ public class HomeView : BaseView
 
 		viewAnimator				= GetComponent<Animator>();
 
+		// The room (its six furniture sprites) is an object of the scene: made here when the scene has none.
+		if (FindObjectOfType<HomeFurnituresSetting>() == null) {
+			GameObject room = Instantiate(Resources.Load<GameObject>("Prefabs/HomeView/furnitureSetting"));
+			room.name = "furnitureSetting";
+			foreach (string part in new string[] { "wall", "floor", "desk", "window", "deco", "chest" }) { room.transform.FindChild(part); }
+			room.AddComponent<HomeFurnituresSetting>();
+		}
 		furnituresSetting			= SingletonMonoBehaviour<HomeFurnituresSetting>.Instance;
 
 		infoPanelOrder				= uiRoot.FindChild("TimeInfoPanel/OrderInfoPanel/timeInfoPanel").GetComponent<TimeInfomationPanel>();
@@ -344,7 +350,10 @@ public class HomeView : BaseView
 		infoPanelDispatch			= uiRoot.FindChild("TimeInfoPanel").FindChild("DispachInfoPanel").FindChild("timeInfoPanel").GetComponent<TimeInfomationPanel>();
 		infoPanelDispatch.CallBack	= new TimeInfomationPanel.PanelActCallBack(ActFromInfoPanel);
 
-		captureTex					= GameObject.Find("CaptureTex").GetComponent<SpriteRenderer>();
+		// The capture sprite is an object of the scene: made under the scene root when the scene has none.
+		captureTex					= (GameObject.Find("CaptureTex") ?? transform.FindChild("CaptureTex").gameObject).GetComponent<SpriteRenderer>();
+
+		menuButtons					= new List<UGUIMenuButton>(uiRoot.GetComponentsInChildren<UGUIMenuButton>(true));
 
 		btnCharaStandDebug			= trMain.FindChild("btnCharaStandDebug").GetComponent<UGUIMenuButton>();
 		menuButtons.Remove(btnCharaStandDebug);

@@ -81,6 +81,14 @@ namespace GameServer
 					{ "RaidHome", RaidHome },
 					{ "RaidRescue", RaidRescue },
 					{ "RaidGetReward", RaidGetReward },
+					{ "RewardList", RewardList },
+					{ "RewardGet", RewardGet },
+					{ "RewardGetAll", RewardGetAll },
+					{ "HiddenNews", HiddenNews },
+					{ "PFTutorialFinish", PFTutorialFinish },
+					{ "RecordListInfo", RecordListInfo },
+					{ "EventPointExchangeList", EventPointExchangeList },
+					{ "EventPoineExchangeDo", EventPoineExchangeDo },
 				};
 			}
 		}
@@ -138,6 +146,7 @@ namespace GameServer
 				data["tkn"] = openToken;
 			}
 			AddHomeMisc(data);
+			AddHomeState(Str(env, "pid"), data);
 			return data;
 		}
 

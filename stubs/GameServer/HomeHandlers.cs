@@ -1,0 +1,185 @@
+// Stand-in for the game server: the values the home screen's requests set and read back (issue 5).
+// The reward box starts, per player, with RewardList.json's "rewards": RewardGet (param.present_id)
+// hands one over and RewardGetAll all of them, and HomeInfo's "rct" counts what is left. A news item
+// reported read (HiddenNews, param.nid) shows as read (nflg 0) in HomeInfo, and PFTutorialFinish ends
+// the player's tutorial (tuto 0). Event points start at EventPointExchangeList.json's "pt" and an
+// exchange (EventPoineExchangeDo, param.exid and num) spends pt × num (refused when short). Values a
+// test sets with SetHome replace the data file's in HomeInfo. No game rules.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class Server
+	{
+		/// <summary>WWWDef.ResponseCode.NoReceiveReward: nothing of that ID in the box.</summary>
+		private const int NoReceiveReward = 81;
+
+		private readonly Dictionary<string, JsonArray> rewardBoxes = new Dictionary<string, JsonArray>();
+		private readonly HashSet<string> newsRead = new HashSet<string>();
+		private readonly HashSet<string> tutorialDone = new HashSet<string>();
+		private readonly Dictionary<string, JsonNode> homeSet = new Dictionary<string, JsonNode>();
+		private readonly Dictionary<int, int> eventExchanged = new Dictionary<int, int>();
+		private int eventPointSpent;
+
+		/// <summary>Sets a HomeInfo value in place of the data file's (a test's returning player: tuto 0...).</summary>
+		public void SetHome(string key, JsonNode value)
+		{
+			lock (homeSet)
+			{
+				homeSet[key] = value;
+			}
+		}
+
+		/// <summary>HomeInfo's values kept here: what a test set, the tutorial's end, read news, the rewards left.</summary>
+		private void AddHomeState(string pid, JsonObject home)
+		{
+			if (home == null)
+			{
+				return;
+			}
+			lock (homeSet)
+			{
+				foreach (KeyValuePair<string, JsonNode> set in homeSet)
+				{
+					home[set.Key] = set.Value == null ? null : set.Value.DeepClone();
+				}
+			}
+			if (tutorialDone.Contains(pid ?? string.Empty))
+			{
+				home["tuto"] = 0;
+			}
+			if (home["news"] is JsonArray news)
+			{
+				foreach (JsonNode item in news)
+				{
+					if (item is JsonObject row && newsRead.Contains((pid ?? string.Empty) + "/" + Num(row, "nid")))
+					{
+						row["nflg"] = 0;
+					}
+				}
+			}
+			home["rct"] = RewardBox(pid).Count;
+		}
+
+		/// <summary>The player's reward box, filled from RewardList.json on first use.</summary>
+		private JsonArray RewardBox(string pid)
+		{
+			pid = pid ?? string.Empty;
+			JsonArray box;
+			if (!rewardBoxes.TryGetValue(pid, out box))
+			{
+				JsonObject list = LoadData("RewardList");
+				box = list != null && list["rewards"] is JsonArray rewards ? (JsonArray)rewards.DeepClone() : new JsonArray();
+				rewardBoxes[pid] = box;
+			}
+			return box;
+		}
+
+		/// <summary>The rewards in the player's box.</summary>
+		private JsonObject RewardList(JsonObject env, JsonObject data)
+		{
+			JsonObject res = data ?? new JsonObject();
+			res["rewards"] = RewardBox(Str(env, "pid")).DeepClone();
+			return res;
+		}
+
+		/// <summary>Hands over the reward whose ID is param.present_id.</summary>
+		private JsonObject RewardGet(JsonObject env, JsonObject data)
+		{
+			JsonArray box = RewardBox(Str(env, "pid"));
+			int id = Num(Param(env), "present_id");
+			foreach (JsonNode item in box)
+			{
+				if (Num((JsonObject)item, "present_id") == id || Num((JsonObject)item, "id") == id)
+				{
+					box.Remove(item);
+					JsonObject res = data ?? new JsonObject();
+					res["rewards"] = new JsonArray(item);
+					return res;
+				}
+			}
+			return Error(NoReceiveReward, "no such reward");
+		}
+
+		/// <summary>Hands over every reward in the box.</summary>
+		private JsonObject RewardGetAll(JsonObject env, JsonObject data)
+		{
+			JsonArray box = RewardBox(Str(env, "pid"));
+			JsonObject res = data ?? new JsonObject();
+			res["rewards"] = box.DeepClone();
+			box.Clear();
+			return res;
+		}
+
+		/// <summary>Marks news param.nid read for the player.</summary>
+		private JsonObject HiddenNews(JsonObject env, JsonObject data)
+		{
+			newsRead.Add((Str(env, "pid") ?? string.Empty) + "/" + Num(Param(env), "nid"));
+			return data ?? new JsonObject();
+		}
+
+		private JsonObject PFTutorialFinish(JsonObject env, JsonObject data)
+		{
+			tutorialDone.Add(Str(env, "pid") ?? string.Empty);
+			return data ?? new JsonObject();
+		}
+
+		/// <summary>The war record with the player's name.</summary>
+		private JsonObject RecordListInfo(JsonObject env, JsonObject data)
+		{
+			Player p = Find(Str(env, "pid"));
+			if (data != null && p != null && data["result"] is JsonObject result)
+			{
+				result["name"] = p.Name;
+			}
+			return data;
+		}
+
+		/// <summary>The exchange lineup with the points left and each item's count so far.</summary>
+		private JsonObject EventPointExchangeList(JsonObject env, JsonObject data)
+		{
+			if (data == null)
+			{
+				return null;
+			}
+			data["pt"] = Num(data, "pt") - eventPointSpent;
+			if (data["lineup"] is JsonArray lineup)
+			{
+				foreach (JsonNode item in lineup)
+				{
+					int done;
+					if (item is JsonObject row && eventExchanged.TryGetValue(Num(row, "exid"), out done))
+					{
+						row["now"] = Num(row, "now") + done;
+					}
+				}
+			}
+			return data;
+		}
+
+		/// <summary>Spends pt × param.num of the lineup item param.exid.</summary>
+		private JsonObject EventPoineExchangeDo(JsonObject env, JsonObject data)
+		{
+			JsonObject list = EventPointExchangeList(env, LoadData("EventPointExchangeList"));
+			int exid = Num(Param(env), "exid");
+			int num = System.Math.Max(1, Num(Param(env), "num"));
+			if (list != null && list["lineup"] is JsonArray lineup)
+			{
+				foreach (JsonNode item in lineup)
+				{
+					JsonObject row = (JsonObject)item;
+					if (Num(row, "exid") == exid && Num(row, "pt") * num <= Num(list, "pt"))
+					{
+						eventPointSpent += Num(row, "pt") * num;
+						int done;
+						eventExchanged.TryGetValue(exid, out done);
+						eventExchanged[exid] = done + num;
+						return data ?? new JsonObject();
+					}
+				}
+			}
+			return Error(InvalidParameters, "not enough points");
+		}
+	}
+}
