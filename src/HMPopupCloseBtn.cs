@@ -1,9 +1,31 @@
+using UnityEngine;
 using Quarotor.Common.GUI;
 
 /// <summary>
-/// HOMEのポップアップを閉じるボタン. The popup polls ClickAction, which is true once the press
-/// has finished blinking.
+/// HOMEのポップアップを閉じるボタン. It handles its own press (as its prefab sets) and, once the
+/// press has finished blinking, reports HOME_POPUP_BTN_CLOSE to HomeView, which closes the popup.
 /// </summary>
 public class HMPopupCloseBtn : UGUIMenuButton
 {
+	#region Member
+	private HomeView main;
+	#endregion // Member
+
+	#region Method
+	protected override void Awake()
+	{
+		base.Awake();
+		processingEventSelf = true;
+	}
+
+	protected override void ActionDone()
+	{
+		base.ActionDone();
+		if (main == null)
+		{
+			main = GameObject.Find("HomeView").GetComponent<HomeView>();
+		}
+		main.hmstat = HomeView.HOME_POPUP_BTN_CLOSE;
+	}
+	#endregion // Method
 }

@@ -991,6 +991,8 @@ public class HomeView : BaseView
 				hmstat	= 0;
 
 				CreatePopup(popupRewardListPrefab);
+				// The list popup's script, as its prefab carries it (made on the stand-in's blank prefab).
+				popupObj.GetComponent<HMPopupReward>();
 				break;
 
 			// 報酬リスト系の処理（報酬単体 or 全報酬受け取り）
@@ -1050,6 +1052,7 @@ public class HomeView : BaseView
 					hmstat	= 0;
 
 					CreatePopup(popupRewardListPrefab);
+					popupObj.GetComponent<HMPopupReward>();
 				}
 				break;
 		}
