@@ -130,6 +130,8 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 			if ((MenuId)i != currentMenu && menuButtons[i].ClickAction())
 			{
 				BtnChange((MenuId)i);
+				// Back under the global canvas first: a view (HomeView) may hold the frame in its scene.
+				transform.SetParent(SingletonMonoBehaviour<GlobalBox>.Instance.MainFunctionCanvas, false);
 				SingletonMonoBehaviour<SceneLoader>.Instance.LoadNextScene(MenuSceneNames[i], SceneLoader.SwitchType.SW_FADE3D, 0.1f);
 				return;
 			}
