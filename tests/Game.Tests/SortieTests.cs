@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using Quarotor.Common.Resource;
+using Quarotor.Foundation;
 using Xunit;
 
 namespace Game.Tests
@@ -31,34 +33,54 @@ namespace Game.Tests
 			g.Frames(10);
 		}
 
+		/// <summary>Waits for text, then lets the screen settle (a request in flight locks the buttons).</summary>
+		static void Settle(TestGame g, string text)
+		{
+			g.WaitFor(text);
+			g.Frames(30);
+		}
+
+		/// <summary>The area select scene after the CRC list of the asset bundles is loaded, as the title
+		/// loads it (every bundle load waits for it).</summary>
+		static TestGame AreaSelect()
+		{
+			TestGame g = new TestGame("AreaSelectView");
+			g.Frames(2);
+			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			for (int i = 0; i < 300 && !bundles.IsLoadedCRCList; i++) g.Frames(1);
+			Assert.True(bundles.IsLoadedCRCList);
+			return g;
+		}
+
 		/// <summary>Area select → unit select of the first area's first sortie point.</summary>
 		static void ToUnitSelect(TestGame g)
 		{
-			g.WaitFor("北海道管区");
+			Settle(g, "北海道管区");
 			g.Click(Button(g, "北海道管区"));
-			g.WaitFor("第1作戦区域");
+			Settle(g, "第1作戦区域");
 			g.Click(Button(g, "第1作戦区域"));
 			WaitScene(g, "SallyUnitSelectView");
-			g.WaitFor("ミナ");
+			Settle(g, "ミナ");
 		}
 
 		[Fact]
 		public void AreaSelectListsAreasShowsTheGridAndGoesBackHome()
 		{
-			using (TestGame g = new TestGame("AreaSelectView"))
+			using (TestGame g = AreaSelect())
 			{
-				g.WaitFor("東北管区");
+				Settle(g, "東北管区");
 				g.Click(Button(g, "東北管区"));
-				g.WaitFor("青森");
+				Settle(g, "青森");
 				g.Click(Button(g, "青森"));
-				g.WaitFor("第2作戦区域");
+				Settle(g, "第2作戦区域");
 				Assert.Contains(g.Server.Received, r => r.Api == "SortieAreaGlidList" && r.Body.Contains("\"prefid\":2"));
 
 				// Back: sortie points → prefectures → areas → home.
 				g.Click(Path(g, "CommonUI/backBtn"));
-				g.WaitFor("岩手");
+				Settle(g, "岩手");
 				g.Click(Path(g, "CommonUI/backBtn"));
-				g.WaitFor("北海道管区");
+				Settle(g, "北海道管区");
 				g.Click(Path(g, "CommonUI/backBtn"));
 				g.WaitFor("HomeView");
 			}
@@ -67,55 +89,61 @@ namespace Game.Tests
 		[Fact]
 		public void UnitSelectStartsTheSortieWithTheChosenUnitAndItem()
 		{
-			using (TestGame g = new TestGame("AreaSelectView"))
+			using (TestGame g = AreaSelect())
 			{
 				ToUnitSelect(g);
 				g.Click(Path(g, "/unitTab2"));
-				g.WaitFor("サキ");
+				Settle(g, "サキ");
 				g.Click(Path(g, "Canvas_supplement/SallyOptionPanel(Clone)/refAssistItemPanel/btnPlus"));
-				g.WaitFor("1/3");
+				Settle(g, "1/3");
 				g.Click(Path(g, "battleStartBtn"));
 				g.WaitFor("CombatView");
 				Assert.Contains(g.Server.Received, r => r.Api == "CombatStart" && r.Body.Contains("\"idx\":2") && r.Body.Contains("\"sortieid\":101"));
+				// The combat scene gets the sortie with the chosen item.
+				SortieStart sortie = SingletonMonoBehaviour<AppData>.Instance.sortieStartData;
+				Assert.Equal(101, sortie.sortieid);
+				Assert.Equal(1, sortie.boost.Single().useNum);
 			}
 		}
 
 		[Fact]
 		public void DispatchSendsTheUnitAndHomeShowsItRunning()
 		{
-			using (TestGame g = new TestGame("AreaSelectView"))
+			using (TestGame g = AreaSelect())
 			{
-				g.WaitFor("北海道管区");
+				Settle(g, "北海道管区");
 				g.Click(Path(g, "expeditionTabBtn"));
-				g.WaitFor("出撃");
+				Settle(g, "出撃");
 				g.Click(Button(g, "東北管区"));
-				g.WaitFor("物資輸送");
+				Settle(g, "物資輸送");
 				g.Click(Button(g, "物資輸送"));
 				WaitScene(g, "SallyUnitSelectView");
-				g.WaitFor("サキ");
+				Settle(g, "サキ");
 				g.Click(Path(g, "battleStartBtn"));
 				WaitScene(g, "AreaSelectView");
 				Assert.Contains(g.Server.Received, r => r.Api == "DispatchDo" && r.Body.Contains("\"idx\":2") && r.Body.Contains("\"did\":11"));
 
 				// The dispatch-done popup, then the expedition list again.
 				g.Click(Path(g, "/ASPopupOKBtn"));
-				g.WaitFor("物資輸送");
+				Settle(g, "物資輸送");
 				g.Click(Path(g, "CommonUI/backBtn"));
-				g.WaitFor("北海道管区");
+				Settle(g, "北海道管区");
 				g.Click(Path(g, "CommonUI/backBtn"));
 				WaitScene(g, "HomeView");
-				g.WaitFor("HomeInfo");
+				// Home asks for its timers again; the server answers the dispatch running (HomeInfo "dispatch").
+				for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == "HomeInfo"); i++) g.Frames(1);
+				Assert.Contains(g.Server.Received, r => r.Api == "HomeInfo");
 			}
 		}
 
 		[Fact]
 		public void StartWithoutAUnitLeaderSendsNothingAndSaysWhy()
 		{
-			using (TestGame g = new TestGame("AreaSelectView"))
+			using (TestGame g = AreaSelect())
 			{
 				ToUnitSelect(g);
 				g.Click(Path(g, "/unitTab3"));
-				g.WaitFor("部隊長が未設定のため");
+				Settle(g, "部隊長が未設定のため");
 				g.Click(Path(g, "battleStartBtn"));
 				g.Frames(60);
 				Assert.DoesNotContain(g.Server.Received, r => r.Api == "CombatStart");
