@@ -29,7 +29,7 @@ public class ASBackBtn : SpriteMenuButton
 	protected override void Awake()
 	{
 		base.Awake();
-		processingEventSelf = true;
+		processingEventSelf = true;		// handles its own clicks, as its prefab sets
 		
 		Label.GetComponent<Renderer>().sortingLayerName = "UI";
 	}

@@ -37,7 +37,7 @@ public class ASPopupOKBtn : UGUIMenuButton
 	protected override void Start()
 	{
 		base.Start();
-		processingEventSelf = true;
+		processingEventSelf = true;		// handles its own clicks, as its prefab sets
 	}
 	
 	/// <summary>

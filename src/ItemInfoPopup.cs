@@ -15,7 +15,7 @@ public class ItemInfoPopup : BasePopup
 	{
 		/// <summary> 何もせず閉じた </summary>
 		Close = 0,
-		/// <summary> アイテムを使った（一覧の更新が要る） </summary>
+		/// <summary> 使うを選んだ（一覧を取り直す） </summary>
 		Mod,
 	}
 	#endregion

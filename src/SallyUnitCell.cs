@@ -37,7 +37,7 @@ public class SallyUnitCell : UGUIMenuButton
     protected override void Awake()
     {
         base.Awake();
-        processingEventSelf = true;
+        processingEventSelf = true;  // handles its own clicks, as its prefab sets
     }
 
     protected override void OnClickUp()
