@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Quarotor.Common.Resource;
 using Quarotor.Foundation;
@@ -107,7 +106,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DispatchSendsTheUnitAndHomeShowsItRunning()
+		public void DispatchSendsTheUnitAndHomeTimesIt()
 		{
 			using (TestGame g = AreaSelect())
 			{
@@ -130,9 +129,10 @@ namespace Game.Tests
 				Settle(g, "北海道管区");
 				g.Click(Path(g, "CommonUI/backBtn"));
 				WaitScene(g, "HomeView");
-				// Home asks for its timers again; the server answers the dispatch running (HomeInfo "dispatch").
-				for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == "HomeInfo"); i++) g.Frames(1);
-				Assert.Contains(g.Server.Received, r => r.Api == "HomeInfo");
+				// Home's dispatch timer panel holds the dispatch running (HomeInfo "dispatch").
+				TimeInfomationPanel timers = UnityEngine.GameObject.Find(Path(g, "DispachInfoPanel/timeInfoPanel")).GetComponent<TimeInfomationPanel>();
+				for (int i = 0; i < 300 && timers.GetActiveCount() == 0; i++) g.Frames(1);
+				Assert.Equal(1, timers.GetActiveCount());
 			}
 		}
 
