@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 7: the combat scene's rules (CombatSkillDef, DamageParamData) and its jobs.</summary>
+	public class CombatTests
+	{
+		static CombatUnitObj Unit(int lv, int maxHp, CombatSkillDef.Kind kind = CombatSkillDef.Kind.None, int val1 = 0, int val2 = 0, int val3 = 0)
+		{
+			CombatUnitObj unit = new GameObject("unit").AddComponent<CombatUnitObj>();
+			unit.Data = new CombatUnitData {
+				idx = 1, unitType = UnitDef.UnitType.Controllable, unitClass = UnitDef.UnitClass.Infantry, girlType = 1,
+				currentHp = maxHp, maxHp = maxHp,
+				atk_Infantry = lv * CombatView.AtkPerLevel, atk_Armor = lv * CombatView.AtkPerLevel, atk_Aviation = lv * CombatView.AtkPerLevel,
+				skill = new List<PvPSkill_Prm> { new PvPSkill_Prm { cls = kind == CombatSkillDef.Kind.None ? 0 : 1, kind = (int)kind, val1 = val1, val2 = val2, val3 = val3 } },
+			};
+			return unit;
+		}
+
+		[Fact]
+		public void DamageFollowsDamageParamDataAndSkillWeights()
+		{
+			using (new TestGame("BlankScene"))
+			{
+				DamageParamData param = new DamageParamData();
+				CombatUnitObj target = Unit(1, 100);
+				// 50^0.7 = 15.46, less 100^0.7 * rate / 4 (6.28 at rate 1, 5.02 at 0.8).
+				Assert.Equal(9, CombatView.CalcDamage(param, Unit(5, 100), target, new CombatSkillDef.SPSkillFactor(null, null), 1f));
+				Assert.Equal(10, CombatView.CalcDamage(param, Unit(5, 100), target, new CombatSkillDef.SPSkillFactor(null, null), 0.8f));
+				// Konjou's val2 15 weighs the attack 1.15: 57.5^0.7 = 17.12.
+				CombatUnitObj konjou = Unit(5, 100, CombatSkillDef.Kind.Konjou, 0, 15);
+				CombatSkillDef.SPSkillFactor factor = new CombatSkillDef.SPSkillFactor(konjou, target);
+				Assert.Equal(1.15f, factor.attackerAtkWeight, 3);
+				Assert.Equal(10, CombatView.CalcDamage(param, konjou, target, factor, 1f));
+				// Shuuchuu's val3 1 doubles the hit weight, and the focused attack is critical (x1.5).
+				CombatUnitObj shuuchuu = Unit(5, 100, CombatSkillDef.Kind.Shuuchuu, 1, 5, 1);
+				factor = new CombatSkillDef.SPSkillFactor(shuuchuu, target);
+				Assert.Equal(2f, factor.attackerHitWeight);
+				Assert.Equal(16, CombatView.CalcDamage(param, shuuchuu, target, factor, 1f));
+				// A weak attacker still does 1.
+				Assert.Equal(1, CombatView.CalcDamage(param, Unit(1, 100), Unit(1, 1000), new CombatSkillDef.SPSkillFactor(null, null), 1f));
+			}
+		}
+
+		/// <summary>An inactive CombatView: its unit lists are empty (null) and it does not start a battle.</summary>
+		static CombatView IdleView()
+		{
+			GameObject go = new GameObject("CombatView");
+			go.SetActive(false);
+			return go.AddComponent<CombatView>();
+		}
+
+		[Fact]
+		public void TurnSkillRaisesAttackOnceFromItsTurn()
+		{
+			using (new TestGame("BlankScene"))
+			{
+				AppData appData = new GameObject("AppData").AddComponent<AppData>();
+				CombatView view = IdleView();
+				CombatUnitObj unit = Unit(5, 100, CombatSkillDef.Kind.KouhanKyouka, 3, 20);
+				appData.combatGameData.turnCount = 2;
+				Assert.False(CombatSkillDef.IsTurnSkillJudgeAndEnchant(unit, view));
+				appData.combatGameData.turnCount = 3;
+				Assert.True(CombatSkillDef.IsTurnSkillJudgeAndEnchant(unit, view));
+				Assert.Equal(60, unit.Data.atk_Infantry);
+				Assert.Equal(new[] { unit }, CombatSkillDef.GetTurnSkillBuffTarget(unit, view));
+				appData.combatGameData.turnCount = 4;
+				Assert.False(CombatSkillDef.IsTurnSkillJudgeAndEnchant(unit, view));
+				Assert.Equal(60, unit.Data.atk_Infantry);
+			}
+		}
+
+		[Fact]
+		public void MikiriFiresOnlyInPvpOrRaidWithinItsTurns()
+		{
+			using (new TestGame("BlankScene"))
+			{
+				AppData appData = new GameObject("AppData").AddComponent<AppData>();
+				CombatView view = IdleView();
+				CombatUnitObj attacker = Unit(5, 100);
+				CombatUnitObj target = Unit(5, 100, CombatSkillDef.Kind.Mikiri, 1, 100);
+				appData.combatGameData.turnCount = 1;
+				appData.combatGameData.combatType = CombatDef.CombatMode.normal;
+				Assert.False(CombatSkillDef.IsAttackSkillJudge(view, attacker, target));
+				appData.combatGameData.combatType = CombatDef.CombatMode.pvp;
+				Assert.True(CombatSkillDef.IsAttackSkillJudge(view, attacker, target));
+				Assert.True(target.Data.IsSkillJudge);
+				appData.combatGameData.turnCount = 2;
+				target.Data.IsSkillJudge = false;
+				Assert.False(CombatSkillDef.IsAttackSkillJudge(view, attacker, target));
+			}
+		}
+	}
+}
