@@ -60,6 +60,9 @@ namespace GameServer
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
+					{ "CombatPlayerUnitList", SortieUnitList },
+					{ "TutorialCombatPlayerUnitList", SortieUnitList },
+					{ "DispatchDo", DispatchDo },
 					{ "CombatStart", CombatStart },
 					{ "CombatResult", CombatResult },
 				};
@@ -113,6 +116,7 @@ namespace GameServer
 			{
 				data["name"] = p.Name;
 			}
+			AddDispatches(Str(env, "pid"), data);
 			if (data != null)
 			{
 				data["tkn"] = openToken;
