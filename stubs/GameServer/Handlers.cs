@@ -53,6 +53,7 @@ namespace GameServer
 				return handlers ??= new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
+					OrganizationHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
