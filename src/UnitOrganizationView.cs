@@ -60,6 +60,14 @@ public class UnitOrganizationView : BaseView
 
     private void Start()
     {
+        // The scene's frame (canvases, sound manager, scene name), made under the scene root when the scene has none.
+        if (GameObject.Find("Canvas") == null)
+        {
+            transform.FindChild("Canvas");
+            transform.FindChild("PopupCanvas");
+            transform.FindChild("UnitOrganizationSoundManager").GetComponent<Quarotor.Common.Audio.UnitOrganizationSoundManager>();
+            transform.FindChild("sceneName").GetComponent<TextMesh>();
+        }
         // The first phase must be set before SwitchView, because InitView reads currentViewPhase
         // to pick which window to initialise.
         currentViewPhase = ViewPhase.Organization;
