@@ -64,6 +64,7 @@ public class UnitOrganizationView : BaseView
         if (GameObject.Find("Canvas") == null)
         {
             transform.FindChild("Canvas");
+            transform.FindChild("ModalCanvas");
             transform.FindChild("PopupCanvas");
             transform.FindChild("UnitOrganizationSoundManager").GetComponent<Quarotor.Common.Audio.UnitOrganizationSoundManager>();
             transform.FindChild("sceneName").GetComponent<TextMesh>();
