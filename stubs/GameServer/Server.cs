@@ -239,15 +239,25 @@ namespace GameServer
 				string name = string.Join("/", parts, i, parts.Length - i);
 				if (name == "crc_list")
 				{
-					return CrcList(files);
+					return AsBundle(name, CrcList(files));
 				}
 				byte[] bytes;
 				if (files.TryGetValue(name, out bytes))
 				{
-					return bytes;
+					return AsBundle(name, bytes);
 				}
 			}
-			return BundleBytes;
+			return AsBundle(parts[parts.Length - 1], BundleBytes);
+		}
+
+		/// <summary>The bytes as the client reads a bundle: the "UnityFS" header, the name, then the data.</summary>
+		private static byte[] AsBundle(string name, byte[] data)
+		{
+			byte[] head = Encoding.UTF8.GetBytes("UnityFS\0" + name + "\0");
+			byte[] all = new byte[head.Length + data.Length];
+			head.CopyTo(all, 0);
+			data.CopyTo(all, head.Length);
+			return all;
 		}
 
 		/// <summary>Files under data/bundles/, keyed by lower-case bundle name ("other/unitresidlist").</summary>
