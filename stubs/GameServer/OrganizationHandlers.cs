@@ -146,7 +146,7 @@ namespace GameServer
 			{
 				["unit"] = new JsonObject
 				{
-					["act_num"] = OrgInt(Org, "act_num"), ["idx"] = idx, ["name"] = "第" + idx + "部隊", ["state"] = 0,
+					["act_num"] = OrgInt(Org, "act_num"), ["idx"] = idx, ["name"] = "第" + idx + "部隊", ["state"] = 1,
 					["have_max"] = OrgInt(Org, "have_max"), ["member"] = member, ["ptl"] = Org["ptl"]?.DeepClone(),
 				},
 				["tuto"] = 0,
