@@ -50,7 +50,7 @@ namespace GameServer
 		{
 			get
 			{
-				return handlers ??= new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
+				return handlers ??= AddInvestigationHandlers(new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
 					{ "PlayerMake", PlayerMake },
@@ -60,7 +60,7 @@ namespace GameServer
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
-				};
+				});
 			}
 		}
 

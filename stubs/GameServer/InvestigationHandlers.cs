@@ -1,0 +1,172 @@
+// Stand-in for the game server's investigation scripts (rte_research_*, rte_weapongirl_*, rte_arms_*,
+// rte_wgm_point_exchange_*): the values a request sets that the client reads back, kept per server
+// instance. A make's answer is the next entry of its data file's "answers" list, in order (no odds).
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public sealed partial class Server
+	{
+		/// <summary>Line idx → [stat, remain] set by a make, a rapid make or a receive.</summary>
+		private readonly Dictionary<int, int[]> invLines = new Dictionary<int, int[]>();
+		/// <summary>Calls answered so far per API with an "answers" list.</summary>
+		private readonly Dictionary<string, int> invAnswered = new Dictionary<string, int>();
+		private readonly HashSet<int> invUnlocked = new HashSet<int>();
+		private readonly HashSet<int> invDiscarded = new HashSet<int>();
+		private int invTechLv;
+		private int invPtSpent;
+
+		private Dictionary<string, System.Func<JsonObject, JsonObject, JsonObject>> AddInvestigationHandlers(Dictionary<string, System.Func<JsonObject, JsonObject, JsonObject>> map)
+		{
+			map["InvResearchBaseInfo"] = (env, data) => { if (data != null && invTechLv > 0) data["lv"] = invTechLv; return data; };
+			map["InvResearchTechLevelUpdate"] = (env, data) => { if (data != null) invTechLv = (int)data["lv"]; return data; };
+			map["InvWeaponGirlLineInfo"] = InvLineInfo;
+			map["InvWeaponGirlMake"] = InvMake;
+			map["InvWeaponGirlMakeLimited"] = InvMake;
+			map["InvWeaponGirlRapidMake"] = (env, data) => SetLine(env, data, 3, 0);
+			map["InvWeaponGirlGet"] = (env, data) => InOrder("InvWeaponGirlGet", SetLine(env, data, 1, 0));
+			map["InvWeaponGirlMake10Limited"] = (env, data) => InOrder("InvWeaponGirlMake10Limited", data);
+			map["InvArmsMake"] = (env, data) => InOrder("InvArmsMake", data);
+			map["InvArmsMakeLimited"] = (env, data) => InOrder("InvArmsMakeLimited", data);
+			map["InvArmsDevTree"] = InvDevTree;
+			map["InvArmsTreeUnlock"] = (env, data) => { invUnlocked.Add(Int(Param(env), "id")); return data; };
+			map["InvArmsOwnList"] = InvOwnList;
+			map["InvArmsDestroy"] = InvDestroy;
+			map["InvExchangeItem"] = (env, data) => { if (data != null) data["pt"] = (int)data["pt"] - invPtSpent; return data; };
+			map["InvExchangeDo"] = InvExchangeDo;
+			return map;
+		}
+
+		/// <summary>The data file's lines with the states that requests have set.</summary>
+		private JsonObject InvLineInfo(JsonObject env, JsonObject data)
+		{
+			if (data != null && data["line"] is JsonArray lines)
+			{
+				foreach (JsonNode line in lines)
+				{
+					int[] set;
+					if (invLines.TryGetValue((int)line["idx"], out set))
+					{
+						line["stat"] = set[0];
+						line["remain"] = set[1];
+					}
+				}
+			}
+			return data;
+		}
+
+		/// <summary>A make runs the line for the data file's "remain" seconds.</summary>
+		private JsonObject InvMake(JsonObject env, JsonObject data)
+		{
+			return SetLine(env, data, 2, data != null && data["remain"] != null ? (int)data["remain"] : 0);
+		}
+
+		private JsonObject SetLine(JsonObject env, JsonObject data, int stat, int remain)
+		{
+			invLines[Int(Param(env), "idx")] = new[] { stat, remain };
+			return data;
+		}
+
+		/// <summary>The next entry of data.answers (from the first again after the last).</summary>
+		private JsonObject InOrder(string api, JsonObject data)
+		{
+			if (data == null || !(data["answers"] is JsonArray answers) || answers.Count == 0)
+			{
+				return data;
+			}
+			int n;
+			invAnswered.TryGetValue(api, out n);
+			invAnswered[api] = n + 1;
+			return answers[n % answers.Count].DeepClone() as JsonObject;
+		}
+
+		/// <summary>Unlocked nodes are done (2); a node named by a done node's "next" becomes selectable (1).</summary>
+		private JsonObject InvDevTree(JsonObject env, JsonObject data)
+		{
+			if (data == null || !(data["lists"] is JsonArray nodes))
+			{
+				return data;
+			}
+			var opened = new HashSet<int>();
+			foreach (JsonNode node in nodes)
+			{
+				if (invUnlocked.Contains((int)node["id"]))
+				{
+					node["state"] = 2;
+					opened.Add(node["next"] != null ? (int)node["next"] : 0);
+				}
+			}
+			foreach (JsonNode node in nodes)
+			{
+				if (opened.Contains((int)node["id"]) && (int)node["state"] == 0)
+				{
+					node["state"] = 1;
+				}
+			}
+			return data;
+		}
+
+		/// <summary>The owned lists without what was discarded.</summary>
+		private JsonObject InvOwnList(JsonObject env, JsonObject data)
+		{
+			if (data == null)
+			{
+				return null;
+			}
+			foreach (string key in new[] { "weapons", "vehicles", "tanks", "items" })
+			{
+				if (data[key] is JsonArray list)
+				{
+					for (int i = list.Count - 1; i >= 0; --i)
+					{
+						if (invDiscarded.Contains((int)list[i]["uid"]))
+						{
+							list.RemoveAt(i);
+						}
+					}
+				}
+			}
+			return data;
+		}
+
+		/// <summary>Discards param.uids ("12,40,7").</summary>
+		private JsonObject InvDestroy(JsonObject env, JsonObject data)
+		{
+			string uids = Str(Param(env), "uids") ?? string.Empty;
+			foreach (string uid in uids.Split(','))
+			{
+				int u;
+				if (int.TryParse(uid, out u))
+				{
+					invDiscarded.Add(u);
+				}
+			}
+			return data;
+		}
+
+		/// <summary>Spends the exchanged item's points (its pt in InvExchangeItem's data times param.num).</summary>
+		private JsonObject InvExchangeDo(JsonObject env, JsonObject data)
+		{
+			JsonObject items = LoadData("InvExchangeItem");
+			int exid = Int(Param(env), "exid");
+			if (items != null && items["lineup"] is JsonArray lineup)
+			{
+				foreach (JsonNode item in lineup)
+				{
+					if ((int)item["exid"] == exid)
+					{
+						invPtSpent += (int)item["pt"] * Int(Param(env), "num");
+					}
+				}
+			}
+			return data;
+		}
+
+		private static int Int(JsonObject o, string key)
+		{
+			int i;
+			return o[key] is JsonValue v && v.TryGetValue(out i) ? i : 0;
+		}
+	}
+}
