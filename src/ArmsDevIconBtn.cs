@@ -28,8 +28,6 @@ public class ArmsDevIconBtn : UGUIMenuButton
 		}
 		string onOff = status == IVResDefine.ICON_STATUS_LOCKED ? IVResDefine.AR_DEV_IMG_ICON_OFF : IVResDefine.AR_DEV_IMG_ICON_ON;
 		ButtonImage.sprite = Resources.Load<Sprite>(IVResDefine.AR_DEV_IMG_PATH + type + onOff);
-		// 開発できるのは選択可能な項目だけ
-		IsEnable = status == IVResDefine.ICON_STATUS_SELECTABLE;
 	}
 
 	protected override void OnClickUp()
@@ -41,7 +39,8 @@ public class ArmsDevIconBtn : UGUIMenuButton
 	protected override void ActionDone()
 	{
 		GameObject disp = GameObject.Find("ArmsDevelopDisp");
-		if (disp != null) {
+		// 開発できるのは選択可能な項目だけ
+		if (disp != null && Status == IVResDefine.ICON_STATUS_SELECTABLE) {
 			disp.GetComponent<ArmsDevelop>().ActionSelBtn(ArmsDevelop.IV_AR_DEV_BTN_ARMS_SEL, iconIdx);
 		}
 		SetIsLockClickableObj(false);

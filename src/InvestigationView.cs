@@ -317,12 +317,16 @@ public class InvestigationView : BaseView
 			if (_ivstep == IV_STEP_BUY_CONFIRM) {
 				break;
 			}
+			int buy = buyItemId;
 			ClosePopup();
-			if (buyItemId > 0) {
-				// 製造材の購入確認
-				_ivstep = IV_STEP_BUY_CONFIRM;
+			if (buy > 0) {
+				// 製造材の購入確認 (ストアでの購入はここでは行わない: はい・いいえとも閉じる)
 				WGMakeConfirmPopup confirm = CreatePopup<WGMakeConfirmPopup>(PopupPrefabPath + "WeaponGirlMakeDisp/PopupWGMakeConfirm", "PopupWGMakeConfirm");
-				confirm.Show(a => { _ivstep = 0; buyItemId = 0; ClosePopup(); });
+				_ivstep = IV_STEP_BUY_CONFIRM;
+				buyItemId = buy;
+				confirm.Show(a => ClosePopup());
+				SetButton(confirm.transform, "btnOK", s => ClosePopup());
+				SetButton(confirm.transform, "btnCancel", s => ClosePopup());
 			} else if (wgMake != null && wgMake.Selected10Shot != null) {
 				// 10連製造の確認で「はい」
 				StartCoroutine(Make10Shot(wgMake.Selected10Shot));
@@ -539,6 +543,8 @@ public class InvestigationView : BaseView
 			yield break;
 		}
 		ArmsDiscard arDiscard = Need<ArmsDiscard>(CreateDisp(IVResDefine.ArmsDiscardDispPrefabPath, "ArmsDiscardDisp"));
+		Need<ARDiscardAllCheckBtn>(Child(dispObj.transform, "btnAllCheck").gameObject);
+		Need<ARDiscardAllNonCheckBtn>(Child(dispObj.transform, "btnAllNonCheck").gameObject);
 		arDiscard.Open();
 		arDiscard.CreatePanel();
 		arDiscard.SwitchTab(arDiscard.SelDispTab);
@@ -657,6 +663,8 @@ public class InvestigationView : BaseView
 
 	private void ClosePopup()
 	{
+		_ivstep = 0;
+		buyItemId = 0;
 		if (popupObj != null) {
 			Destroy(popupObj);
 			popupObj = null;
