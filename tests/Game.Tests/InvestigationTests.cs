@@ -1,0 +1,151 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 9: the investigation scene (InvestigationView) and its four functions.</summary>
+	public class InvestigationTests
+	{
+		const string Root = "MainCamera/root/";
+		const string Portal = Root + "InvestigationPortal/";
+		const string Popup = "MainCamera/Canvas_Popup/";
+
+		static TestGame Open(string function)
+		{
+			var g = new TestGame("InvestigationView");
+			g.WaitFor("Lv.2");
+			if (function != null) g.Click(Portal + function);
+			return g;
+		}
+
+		static void SetSlider(TestGame g, string path, float value)
+		{
+			GameObject.Find(path).GetComponent<Slider>().value = value;
+			g.Frames(1);
+		}
+
+		/// <summary>The body of the last request for api, waiting a few seconds for it.</summary>
+		static string Sent(TestGame g, string api)
+		{
+			for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == api); i++) g.Frames(1);
+			return g.Server.Received.Last(r => r.Api == api).Body;
+		}
+
+		static int Count(string screen, string text)
+		{
+			return Regex.Matches(screen, Regex.Escape(text)).Count;
+		}
+
+		[Fact]
+		public void CharacterMakingStartsReceivesAndRunsTheSpecialModes()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			g.WaitFor("完成");
+			// more fuel than the 800 held is refused: the slider goes back to 800
+			SetSlider(g, d + "material/fuel", 999);
+			Assert.Contains(d + "material/fuel/num \"800\"", g.Screen);
+			SetSlider(g, d + "material/fuel", 300);
+			SetSlider(g, d + "material/ammunition", 200);
+			SetSlider(g, d + "material/steel", 150);
+			g.Click(d + "line1/btnStart");
+			g.WaitFor("製造中 残り01:00:00");
+			Assert.Contains("\"fuel\":300", Sent(g, "InvWeaponGirlMake"));
+			Assert.Contains("\"steel\":150", Sent(g, "InvWeaponGirlMake"));
+
+			g.Click(d + "line2/btnComp");
+			g.WaitFor("武器娘04を獲得しました！");
+
+			g.Click(d + "btnModeSpecial0");
+			g.WaitFor("限定開発");
+			g.Click(d + "line3/btnStart");
+			Assert.Contains("\"id\":1", Sent(g, "InvWeaponGirlMakeLimited"));
+		}
+
+		[Fact]
+		public void TenShotMakeConfirmsAndSends()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			g.WaitFor("完成");
+			g.Click(d + "btnModeSpecial1");
+			g.Click(d + "wgMakePanel/wg10ShotManifacturePanel/btnStart");
+			g.WaitFor("SP製造材×10");
+			g.Click(Popup + "PopupWGConfirm10Shot/btnYes");
+			Assert.Contains("\"id\":2", Sent(g, "InvWeaponGirlMake10Limited"));
+		}
+
+		[Fact]
+		public void ArmsMakingListsPagesAndMakesInBothModes()
+		{
+			using var g = Open("btnArmsMake");
+			const string d = Root + "ArmsMakeDisp/";
+			g.WaitFor("装備製造");
+			SetSlider(g, d + "material/fuel", 120);
+			g.Click(d + "btnList");
+			g.WaitFor("製造確率：10％");
+			g.Click(Popup + "PopupARMakeList/popupPanel/arMakePopupNextPageBtn");
+			g.WaitFor("失敗確率：10％");
+			g.Click(Popup + "PopupARMakeList/popupPanel/btnClose");
+			g.Click(d + "btnStart");
+			g.WaitFor("装備01を製造しました");
+			Assert.Contains("\"fuel\":120", Sent(g, "InvArmsMake"));
+
+			g.Click(Popup + "PopupARMakeDone/popupPanel/popupOKBtn");
+			g.Click(d + "btnModeSpecial");
+			g.WaitFor("特殊開発");
+			g.Click(d + "btnStart");
+			g.WaitFor("装備21を製造しました");
+			Assert.Contains("\"fuel\":100", Sent(g, "InvArmsMakeLimited"));
+		}
+
+		[Fact]
+		public void ArmsDevelopmentUnlocksANodeAndTheTreeUpdates()
+		{
+			using var g = Open("btnArmsDevelop");
+			string screen = g.WaitFor("heiki_hohei_buki_2");
+			Assert.Equal(1, Count(screen, "heiki_hohei_buki_2"));
+			g.Click("MainCamera/Canvas/arDevelopListPanelPrefab(Clone)/armsDevSelBtnPrefab(Clone)");
+			g.Click(g.PathOf("popupStartBtn"));
+			g.WaitFor("popupOKBtn");
+			Assert.Contains("\"id\":1", Sent(g, "InvArmsTreeUnlock"));
+			for (int i = 0; i < 60 && Count(g.Screen, "heiki_hohei_buki_2") < 2; i++) g.Frames(1);
+			Assert.Equal(2, Count(g.Screen, "heiki_hohei_buki_2"));
+		}
+
+		[Fact]
+		public void ArmsDiscardChecksOneAllNoneAndDiscards()
+		{
+			using var g = Open("btnArmsDiscard");
+			const string d = Root + "ArmsDiscardDisp/";
+			g.WaitFor("小銃09");
+			string node = g.PathOf("小銃09").Replace("/lblName", "");
+			g.Click(node);
+			g.WaitFor("選択数 1 / 20");
+			g.Click(d + "btnAllCheck");
+			g.WaitFor("選択数 7 / 20");
+			g.Click(d + "btnAllNonCheck");
+			g.WaitFor("選択数 0 / 20");
+			g.Click(g.PathOf("小銃09").Replace("/lblName", ""));
+			g.Click(g.PathOf("選択数 1 / 20").Replace("mainPanel/selectNodeNum", "arDiscardStartBtn"));
+			g.Click(g.PathOf("popupStartBtn"));
+			for (int i = 0; i < 120 && g.Screen.Contains("小銃09"); i++) g.Frames(1);
+			Assert.Contains("\"uids\":\"9\"", Sent(g, "InvArmsDestroy"));
+			Assert.DoesNotContain("小銃09", g.Screen);
+		}
+
+		[Fact]
+		public void BackButtonsReturnToThePortalThenHome()
+		{
+			using var g = Open("btnArmsMake");
+			g.WaitFor("装備製造");
+			g.Click("MainCamera/Canvas/CommonUI/btnBack");
+			g.WaitFor("InvestigationPortal");
+			g.Click("MainCamera/Canvas/CommonUI/btnBack");
+			g.WaitFor("HomeView");
+		}
+	}
+}
