@@ -29,8 +29,6 @@ namespace GameServer
 			{ "PurchaseLicense", LicenceRefused },
 			{ "PurchaseUpdate", InvalidParameters },
 			{ "PurchaseFinish", InvalidParameters },
-			{ "VMPurchaseUpdate", InvalidParameters },
-			{ "VMPurchaseFinish", InvalidParameters },
 		};
 
 		private sealed class Player
@@ -56,10 +54,33 @@ namespace GameServer
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
+					{ "CharaDictionaryDetail", CharaDictionaryDetail },
+					{ "RepairInfo", RepairInfo },
+					{ "RepairDo", RepairDo },
+					{ "RepairRapid", RepairRapid },
+					{ "RearrangeListInfo", RearrangeList },
+					{ "RearrangeBuying", RearrangeBuying },
+					{ "RearrangeExecute", RearrangeExecute },
+					{ "ShopList", ShopList },
+					{ "VMInfo", VMInfo },
+					{ "VMPurchaseStart", VMPurchaseStart },
+					{ "VMPurchaseUpdate", VMPurchaseUpdate },
+					{ "VMPurchaseFinish", VMPurchaseFinish },
 					{ "TakeoverStart", TakeoverStart },
 					{ "TakeoverInput", TakeoverInput },
 					{ "PFTakeoverInput", PFTakeoverInput },
 					{ "PFTakeoverFinish", PFTakeoverFinish },
+					{ "CombatPlayerUnitList", SortieUnitList },
+					{ "TutorialCombatPlayerUnitList", SortieUnitList },
+					{ "DispatchDo", DispatchDo },
+					{ "CombatStart", CombatStart },
+					{ "CombatResult", CombatResult },
+					{ "PVPHome", PVPHome },
+					{ "PVPItemExchangeList", PVPItemExchangeList },
+					{ "PVPItemExchangeDo", PVPItemExchangeDo },
+					{ "RaidHome", RaidHome },
+					{ "RaidRescue", RaidRescue },
+					{ "RaidGetReward", RaidGetReward },
 				});
 			}
 		}
@@ -111,6 +132,12 @@ namespace GameServer
 			{
 				data["name"] = p.Name;
 			}
+			AddDispatches(Str(env, "pid"), data);
+			if (data != null)
+			{
+				data["tkn"] = openToken;
+			}
+			AddHomeMisc(data);
 			return data;
 		}
 
