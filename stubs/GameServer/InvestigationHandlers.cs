@@ -162,11 +162,5 @@ namespace GameServer
 			}
 			return data;
 		}
-
-		private static int Int(JsonObject o, string key)
-		{
-			int i;
-			return o[key] is JsonValue v && v.TryGetValue(out i) ? i : 0;
-		}
 	}
 }
