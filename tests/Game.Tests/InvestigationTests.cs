@@ -16,9 +16,23 @@ namespace Game.Tests
 		static TestGame Open(string function)
 		{
 			var g = new TestGame("InvestigationView");
-			g.WaitFor("Lv.2");
+			// The title view loads the bundles' CRC list; starting here, the test does it.
+			See(g, "Lv.2");
+			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+			typeof(Quarotor.Common.Resource.AssetBundlesManager).GetField("isLoadedCRCList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bundles, true);
 			if (function != null) g.Click(Portal + function);
 			return g;
+		}
+
+		/// <summary>Runs frames until the screen holds text, leaving real time for the bundle loads' thread.</summary>
+		static string See(TestGame g, string text)
+		{
+			for (int i = 0; i < 2000 && !g.Screen.Contains(text) && Engine.SceneName != text; i++)
+			{
+				g.Frames(1);
+				System.Threading.Thread.Sleep(2);
+			}
+			return g.WaitFor(text, 0.1f);
 		}
 
 		static void SetSlider(TestGame g, string path, float value)
@@ -30,7 +44,11 @@ namespace Game.Tests
 		/// <summary>The body of the last request for api, waiting a few seconds for it.</summary>
 		static string Sent(TestGame g, string api)
 		{
-			for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == api); i++) g.Frames(1);
+			for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == api); i++)
+			{
+				g.Frames(1);
+				System.Threading.Thread.Sleep(2);
+			}
 			return g.Server.Received.Last(r => r.Api == api).Body;
 		}
 
@@ -44,7 +62,7 @@ namespace Game.Tests
 		{
 			using var g = Open("btnWeaponGirlMake");
 			const string d = Root + "WeaponGirlMakeDisp/";
-			g.WaitFor("完成");
+			See(g, "完成");
 			// more fuel than the 800 held is refused: the slider goes back to 800
 			SetSlider(g, d + "material/fuel", 999);
 			Assert.Contains(d + "material/fuel/num \"800\"", g.Screen);
@@ -52,15 +70,15 @@ namespace Game.Tests
 			SetSlider(g, d + "material/ammunition", 200);
 			SetSlider(g, d + "material/steel", 150);
 			g.Click(d + "line1/btnStart");
-			g.WaitFor("製造中 残り01:00:00");
+			See(g, "製造中 残り01:00:00");
 			Assert.Contains("\"fuel\":300", Sent(g, "InvWeaponGirlMake"));
 			Assert.Contains("\"steel\":150", Sent(g, "InvWeaponGirlMake"));
 
 			g.Click(d + "line2/btnComp");
-			g.WaitFor("武器娘04を獲得しました！");
+			See(g, "武器娘04を獲得しました！");
 
 			g.Click(d + "btnModeSpecial0");
-			g.WaitFor("限定開発");
+			See(g, "限定開発");
 			g.Click(d + "line3/btnStart");
 			Assert.Contains("\"id\":1", Sent(g, "InvWeaponGirlMakeLimited"));
 		}
@@ -70,10 +88,10 @@ namespace Game.Tests
 		{
 			using var g = Open("btnWeaponGirlMake");
 			const string d = Root + "WeaponGirlMakeDisp/";
-			g.WaitFor("完成");
+			See(g, "完成");
 			g.Click(d + "btnModeSpecial1");
 			g.Click(d + "wgMakePanel/wg10ShotManifacturePanel/btnStart");
-			g.WaitFor("SP製造材×10");
+			See(g, "SP製造材×10");
 			g.Click(Popup + "PopupWGConfirm10Shot/btnYes");
 			Assert.Contains("\"id\":2", Sent(g, "InvWeaponGirlMake10Limited"));
 		}
@@ -83,22 +101,22 @@ namespace Game.Tests
 		{
 			using var g = Open("btnArmsMake");
 			const string d = Root + "ArmsMakeDisp/";
-			g.WaitFor("装備製造");
+			See(g, "装備製造");
 			SetSlider(g, d + "material/fuel", 120);
 			g.Click(d + "btnList");
-			g.WaitFor("製造確率：10％");
+			See(g, "製造確率：10％");
 			g.Click(Popup + "PopupARMakeList/popupPanel/arMakePopupNextPageBtn");
-			g.WaitFor("失敗確率：10％");
+			See(g, "失敗確率：10％");
 			g.Click(Popup + "PopupARMakeList/popupPanel/btnClose");
 			g.Click(d + "btnStart");
-			g.WaitFor("装備01を製造しました");
+			See(g, "装備01を製造しました");
 			Assert.Contains("\"fuel\":120", Sent(g, "InvArmsMake"));
 
 			g.Click(Popup + "PopupARMakeDone/popupPanel/popupOKBtn");
 			g.Click(d + "btnModeSpecial");
-			g.WaitFor("特殊開発");
+			See(g, "特殊開発");
 			g.Click(d + "btnStart");
-			g.WaitFor("装備21を製造しました");
+			See(g, "装備21を製造しました");
 			Assert.Contains("\"fuel\":100", Sent(g, "InvArmsMakeLimited"));
 		}
 
@@ -106,11 +124,11 @@ namespace Game.Tests
 		public void ArmsDevelopmentUnlocksANodeAndTheTreeUpdates()
 		{
 			using var g = Open("btnArmsDevelop");
-			string screen = g.WaitFor("heiki_hohei_buki_2");
+			string screen = See(g, "heiki_hohei_buki_2");
 			Assert.Equal(1, Count(screen, "heiki_hohei_buki_2"));
 			g.Click("MainCamera/Canvas/arDevelopListPanelPrefab(Clone)/armsDevSelBtnPrefab(Clone)");
 			g.Click(g.PathOf("popupStartBtn"));
-			g.WaitFor("popupOKBtn");
+			See(g, "popupOKBtn");
 			Assert.Contains("\"id\":1", Sent(g, "InvArmsTreeUnlock"));
 			for (int i = 0; i < 60 && Count(g.Screen, "heiki_hohei_buki_2") < 2; i++) g.Frames(1);
 			Assert.Equal(2, Count(g.Screen, "heiki_hohei_buki_2"));
@@ -121,14 +139,14 @@ namespace Game.Tests
 		{
 			using var g = Open("btnArmsDiscard");
 			const string d = Root + "ArmsDiscardDisp/";
-			g.WaitFor("小銃09");
+			See(g, "小銃09");
 			string node = g.PathOf("小銃09").Replace("/lblName", "");
 			g.Click(node);
-			g.WaitFor("選択数 1 / 20");
+			See(g, "選択数 1 / 20");
 			g.Click(d + "btnAllCheck");
-			g.WaitFor("選択数 7 / 20");
+			See(g, "選択数 7 / 20");
 			g.Click(d + "btnAllNonCheck");
-			g.WaitFor("選択数 0 / 20");
+			See(g, "選択数 0 / 20");
 			g.Click(g.PathOf("小銃09").Replace("/lblName", ""));
 			g.Click(g.PathOf("選択数 1 / 20").Replace("mainPanel/selectNodeNum", "arDiscardStartBtn"));
 			g.Click(g.PathOf("popupStartBtn"));
@@ -141,11 +159,11 @@ namespace Game.Tests
 		public void BackButtonsReturnToThePortalThenHome()
 		{
 			using var g = Open("btnArmsMake");
-			g.WaitFor("装備製造");
+			See(g, "装備製造");
 			g.Click("MainCamera/Canvas/CommonUI/btnBack");
-			g.WaitFor("InvestigationPortal");
+			See(g, "InvestigationPortal");
 			g.Click("MainCamera/Canvas/CommonUI/btnBack");
-			g.WaitFor("HomeView");
+			See(g, "HomeView");
 		}
 	}
 }
