@@ -122,6 +122,12 @@ public class InvestigationView : BaseView
 
 	private void Update()
 	{
+		// シーンのボタンはプレハブで自身がイベントを処理する設定: 押下時処理のないボタンも有効にする
+		foreach (UGUIMenuButton btn in GetComponentsInChildren<UGUIMenuButton>()) {
+			if (btn.onClick == null) {
+				btn.onClick = NoAction;
+			}
+		}
 		if (ivstat == 0 || isBusy) {
 			return;
 		}
@@ -683,6 +689,10 @@ public class InvestigationView : BaseView
 	#endregion
 
 	#region 部品
+	private static void NoAction(ClickableObj sender)
+	{
+	}
+
 	/// <summary>
 	/// 子を探し、なければ作る.
 	/// </summary>
