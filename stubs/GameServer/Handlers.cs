@@ -48,7 +48,7 @@ namespace GameServer
 		{
 			get
 			{
-				return handlers ??= new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
+				return handlers ??= AddInvestigationHandlers(new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
 					OrganizationHandlers(),
@@ -90,7 +90,7 @@ namespace GameServer
 					{ "RecordListInfo", RecordListInfo },
 					{ "EventPointExchangeList", EventPointExchangeList },
 					{ "EventPoineExchangeDo", EventPoineExchangeDo },
-				};
+				});
 			}
 		}
 
