@@ -80,6 +80,11 @@ public class PVPView : BaseView {
 		pvpmode = 0;
 		pvpstep = 0;
 		pvpstate = 0;
+		// The scene's frame (main and popup canvases), made under the scene root when the scene has none.
+		if(GameObject.Find("Canvas") == null){
+			transform.FindChild("Canvas");
+			transform.FindChild("Canvas_Popup");
+		}
 		soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
 		//メニュー表示
 		mainFunction.DispMenuList();
