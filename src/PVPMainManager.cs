@@ -79,7 +79,7 @@ public class PVPMainManager : BaseView
 		btnStory.onClick = (sender) => { OnClickPopup(7); };
 		btnRepair.onClick = (sender) => { OnClickPopup(8); };
 		btnUnitChart.onClick = OnClickUnitChart;
-		btnBack.onClick = (sender) => { pvpView.DoBackView(); };
+		btnBack.onClick = (sender) => { btnBack.Prepare(); pvpView.DoBackView(); };
 		objRival.SetActive(false);
 		UpdateData();
 	}
@@ -153,7 +153,6 @@ public class PVPMainManager : BaseView
 				btn.Prepare();
 			}
 		}
-		UpdateData();
 	}
 	#endregion
 
@@ -222,10 +221,13 @@ public class PVPMainManager : BaseView
 		BtnUnlock();
 	}
 
+	/// <summary>
+	/// Every button but back, which stays usable: DoBackView closes whatever panel is open.
+	/// </summary>
 	private void LockAllBtns()
 	{
 		foreach (ClickableObj obj in GetComponentsInChildren<ClickableObj>(true)) {
-			obj.SetLock(true);
+			obj.SetLock(obj != btnBack);
 		}
 	}
 	#endregion

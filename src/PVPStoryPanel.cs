@@ -20,7 +20,8 @@ public class PVPStoryPanel : BaseModal {
 	public PVPView PvPView{
 		get{
 			if(refPvPView == null){
-				refPvPView = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PVPView>();
+				// The view on the camera, wherever it is.
+				refPvPView = FindObjectOfType<PVPView>();
 			}
 			return refPvPView;
 		}

@@ -246,6 +246,8 @@ public class PVPView : BaseView {
 		switch (pvpstep) {
 		case 30:
 			CreatePopup(Resources.Load<GameObject>("Prefabs/PVPView/PVPRuleRoot"));
+			// The prefab carries its PVPRuleManager; a blank one is given it here.
+			popupObj.GetComponent<PVPRuleManager>();
 			pvpstep = 31;
 			break;
 		case 31:
@@ -351,6 +353,8 @@ public class PVPView : BaseView {
 		switch (pvpstep) {
 		case 70:
 			CreatePopup(Resources.Load<GameObject>("Prefabs/PVPView/PVPStoryRoot"));
+			// The prefab carries its PVPStoryPanel; a blank one is given it here.
+			popupObj.GetComponent<PVPStoryPanel>();
 			pvpstep = 71;
 			break;
 		case 71:

@@ -177,6 +177,8 @@ public class RepairBattalionPopup : BasePopup
 			if (raidRoot == null)
 			{
 				var tmpRaidView = Camera.main.GetComponent<RaidView>();
+				// Else the view wherever it is.
+				if (tmpRaidView == null) tmpRaidView = FindObjectOfType<RaidView>();
 				if (tmpRaidView != null)
 				{
 					raidRoot = tmpRaidView.TransCanvas.GetComponentInChildren<RaidMainWindow>();
@@ -194,6 +196,7 @@ public class RepairBattalionPopup : BasePopup
 			if (pvpRoot == null)
 			{
 				pvpRoot = Camera.main.GetComponent<PVPView>();
+				if (pvpRoot == null) pvpRoot = FindObjectOfType<PVPView>();
 			}
 			return pvpRoot;
 		}
