@@ -40,14 +40,12 @@ public class PVPMainManager : BaseView
 	[SerializeField] private UGUIMenuButton btnBCRecovery;
 	[SerializeField] private UGUIMenuButton btnStory;
 	[SerializeField] private UGUIMenuButton btnRepair;
-	[SerializeField] private UGUIMenuButton btnUnitChart;
 	[SerializeField] private UGUIMenuButton btnBack;
 	#endregion
 
 	#region 変数
 	private PVPView refPVPView;
 	private GameObject ngUnitPanel;
-	private PVPUnitAndChartPopup unitChartPopup;
 	#endregion
 
 	#region プロパティ
@@ -78,7 +76,6 @@ public class PVPMainManager : BaseView
 		btnBCRecovery.onClick = (sender) => { OnClickPopup(5); };
 		btnStory.onClick = (sender) => { OnClickPopup(7); };
 		btnRepair.onClick = (sender) => { OnClickPopup(8); };
-		btnUnitChart.onClick = OnClickUnitChart;
 		btnBack.onClick = (sender) => { btnBack.Prepare(); pvpView.DoBackView(); };
 		objRival.SetActive(false);
 		UpdateData();
@@ -200,25 +197,6 @@ public class PVPMainManager : BaseView
 	{
 		LockAllBtns();
 		pvpView.DoPopupShow(mode);
-	}
-
-	/// <summary>
-	/// 兵団の隊員とレーダーチャート
-	/// </summary>
-	private void OnClickUnitChart(ClickableObj sender)
-	{
-		LockAllBtns();
-		unitChartPopup = Instantiate(Resources.Load<PVPUnitAndChartPopup>("Prefabs/PVPView/Popup/PVPUnitAndChartPopup"));
-		unitChartPopup.SetTransform(pvpView.PopupCanvasObj.transform);
-		unitChartPopup.Show(OnCloseUnitChart);
-		unitChartPopup.SetPlayerData();
-		unitChartPopup.ShowPopup();
-	}
-
-	private void OnCloseUnitChart(int act = 0)
-	{
-		Destroy(unitChartPopup.gameObject);
-		BtnUnlock();
 	}
 
 	/// <summary>
