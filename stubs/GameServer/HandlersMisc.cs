@@ -370,11 +370,5 @@ namespace GameServer
 			return res;
 		}
 		#endregion
-
-		private static int Int(JsonObject o, string key)
-		{
-			int i;
-			return o != null && o[key] is JsonValue v && v.TryGetValue(out i) ? i : 0;
-		}
 	}
 }
