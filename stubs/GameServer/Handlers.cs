@@ -75,6 +75,12 @@ namespace GameServer
 					{ "DispatchDo", DispatchDo },
 					{ "CombatStart", CombatStart },
 					{ "CombatResult", CombatResult },
+					{ "PVPHome", PVPHome },
+					{ "PVPItemExchangeList", PVPItemExchangeList },
+					{ "PVPItemExchangeDo", PVPItemExchangeDo },
+					{ "RaidHome", RaidHome },
+					{ "RaidRescue", RaidRescue },
+					{ "RaidGetReward", RaidGetReward },
 				};
 			}
 		}
