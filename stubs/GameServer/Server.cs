@@ -152,7 +152,7 @@ namespace GameServer
 			else if (parts.Length > 1 && parts[0] == "assetbundles")
 			{
 				Record(null, rest, body);
-				Reply(ctx, 200, "application/octet-stream", Bundle(rest.ToLowerInvariant()));
+				Reply(ctx, 200, "application/octet-stream", Framed(rest.ToLowerInvariant(), Bundle(rest.ToLowerInvariant())));
 			}
 			else
 			{
@@ -290,9 +290,24 @@ namespace GameServer
 			{
 				byte[] bytes;
 				assetNames.Add(name);
-				crcs.Add(Crc32(files.TryGetValue(name, out bytes) ? bytes : BundleBytes));
+				crcs.Add(Crc32(Framed(name, files.TryGetValue(name, out bytes) ? bytes : BundleBytes)));
 			}
 			return Encoding.UTF8.GetBytes(new JsonObject { ["assetNames"] = assetNames, ["crcs"] = crcs }.ToJsonString());
+		}
+
+		/// <summary>
+		/// Bytes as the client takes a bundle: CacheWWWC only reads data that starts with the
+		/// "UnityFS" header, so each answer is framed "UnityFS\0name\0bytes" (the engine stand-in's
+		/// AssetBundle reads the name and the bytes back).
+		/// </summary>
+		private static byte[] Framed(string path, byte[] bytes)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			byte[] head = Encoding.UTF8.GetBytes("UnityFS\0" + name + "\0");
+			var framed = new byte[head.Length + bytes.Length];
+			head.CopyTo(framed, 0);
+			bytes.CopyTo(framed, head.Length);
+			return framed;
 		}
 
 		private static uint Crc32(byte[] bytes)
