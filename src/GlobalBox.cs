@@ -110,6 +110,7 @@ public class GlobalBox : SingletonMonoBehaviour<GlobalBox>
 		PutChild<AssetBundlesManager>(transform);
 		PutChild<AreaSelectData>(transform);
 		PutChild<SceneLoader>(transform);
+		PutChild<Purchase>(transform);
 		PutChild<MainFunction>(MainFunctionCanvas);
 		loadPanel = PutChild<LoadPanelFullScreen>(GlobalCanvas);
 		loadPanel.name = "LoadPanel";

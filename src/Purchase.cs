@@ -12,11 +12,12 @@ public class Purchase : SingletonMonoBehaviour<Purchase>
 	#region 購入要求
 	/// <summary>
 	/// Pays with real money: the store flow of PurchaseVirtualMoney (start on the server, store
-	/// purchase, update, finish) runs and reports through onResult.
+	/// purchase, update, finish) runs and reports through onResult. The manager is made from its
+	/// prefab if no view has made it yet.
 	/// </summary>
 	public void RequestPayment(StoreItem item, PurchaseVirtualMoney.OnPurchaseResult onResult)
 	{
-		SingletonMonoBehaviour<PurchaseVirtualMoney>.Instance.StartPurchase(item, onResult);
+		PurchaseVirtualMoney.CreateInstance().StartPurchase(item, onResult);
 	}
 
 	/// <summary>

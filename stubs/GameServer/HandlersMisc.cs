@@ -299,7 +299,7 @@ namespace GameServer
 			return res;
 		}
 
-		/// <summary>A token for the goods whose sku is param.sku.</summary>
+		/// <summary>A token for the goods (or the repair line) whose sku is param.sku.</summary>
 		private JsonObject VMPurchaseStart(JsonObject env, JsonObject data)
 		{
 			shop ??= LoadData("ShopList");
@@ -312,6 +312,15 @@ namespace GameServer
 					vmTokens[tkn] = (JsonObject)n;
 					return PurchaseRes(PurchaseOK, tkn);
 				}
+			}
+			// 修理ラインの追加
+			repair ??= LoadData("RepairInfo");
+			JsonObject line = repair["purchase"] as JsonObject;
+			if (line != null && Str(line, "sku") == sku)
+			{
+				string tkn = "VM" + (vmTokens.Count + 1);
+				vmTokens[tkn] = line;
+				return PurchaseRes(PurchaseOK, tkn);
 			}
 			return PurchaseRes(PurchaseShort, null);
 		}
@@ -329,7 +338,7 @@ namespace GameServer
 			return PurchaseRes(PurchaseOK, null);
 		}
 
-		/// <summary>Gives the goods of the token: each detail's count is added to the owned goods.</summary>
+		/// <summary>Gives the goods of the token: each detail's count is added to the owned goods (a repair line opens the next line).</summary>
 		private JsonObject VMPurchaseFinish(JsonObject env, JsonObject data)
 		{
 			JsonObject goods;
@@ -339,6 +348,18 @@ namespace GameServer
 				return PurchaseRes(PurchaseShort, null);
 			}
 			vmTokens.Remove(tkn);
+			if (goods == repair?["purchase"])
+			{
+				foreach (JsonObject line in RepairLines())
+				{
+					if (Int(line, "state") == 0)
+					{
+						line["state"] = 1;
+						break;
+					}
+				}
+				return PurchaseRes(PurchaseOK, null);
+			}
 			JsonArray owned = (JsonArray)shop["pl_goods"];
 			foreach (JsonNode d in goods["detail"] as JsonArray ?? new JsonArray())
 			{
