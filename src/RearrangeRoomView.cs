@@ -31,6 +31,7 @@ public class RearrangeRoomView : BaseView
 	private HomeFurnituresSetting furnituresSetting;
 	private bool isConnecting;
 	private bool isPreloading;
+	private bool isListed;
 	private FurnitureData placing;
 	#endregion
 
@@ -50,7 +51,6 @@ public class RearrangeRoomView : BaseView
 		gameObject.name = "MainCamera";
 		// 一覧切り替えボタンが名前で探す
 		listDisp = transform.FindChild("Canvas/FurnitureListDisp").GetComponent<FurnitureListDisp>();
-		listDisp.gameObject.SetActive(false);
 		// 切り替えボタンは自身でクリックを処理する
 		buyBtn.onClick = delegate { };
 		changeBtn.onClick = delegate { };
@@ -159,9 +159,9 @@ public class RearrangeRoomView : BaseView
 		listData = JsonUtil.Deserialize<ResRearrangeList>(netManager.GetReponsJSON());
 		appData.playerPersonalData.furnitures = listData.furnitures;
 		lblMessage.text = string.Empty;
-		if (!listDisp.gameObject.activeSelf)
+		if (!isListed)
 		{
-			listDisp.gameObject.SetActive(true);
+			isListed = true;
 			listDisp.ActionSelBtn(FurnitureListDisp.FURNITURE_LIST_BUY);
 		}
 		else
