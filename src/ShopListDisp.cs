@@ -284,9 +284,9 @@ public class ShopListDisp : SHPBaseView {
         }
         int tmpPageIndex = 0;
 
-        // Pager images are enabled in child order, one per banner. PagerList needs at least as
-        // many Image children as there are banners.
-        for (int i = 0; i < dictBannerData.Count; i++) {
+        // Pager images are enabled in child order, one per banner, as far as PagerList has Image
+        // children.
+        for (int i = 0; i < dictBannerData.Count && tmpPageIndex < pagerList.Length; i++) {
             pagerList [tmpPageIndex++].enabled = true;
 		}
         SetBannerPagersPosition (pagerList, dictBannerData.Count);

@@ -242,6 +242,14 @@ public class ShopView : BaseView {
 	}
 	#endregion
 
+	protected override void Awake()
+	{
+		base.Awake();
+		// シーンではこのオブジェクトがメインカメラ (部品は Camera.main から探す)
+		gameObject.tag = "MainCamera";
+		gameObject.AddComponent<Camera>();
+	}
+
 	private void Start()
 	{
 		Initialize();
