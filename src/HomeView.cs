@@ -350,8 +350,8 @@ public class HomeView : BaseView
 		infoPanelDispatch			= uiRoot.FindChild("TimeInfoPanel").FindChild("DispachInfoPanel").FindChild("timeInfoPanel").GetComponent<TimeInfomationPanel>();
 		infoPanelDispatch.CallBack	= new TimeInfomationPanel.PanelActCallBack(ActFromInfoPanel);
 
-		// The capture sprite is an object of the scene: made under the scene root when the scene has none.
-		captureTex					= (GameObject.Find("CaptureTex") ?? transform.FindChild("CaptureTex").gameObject).GetComponent<SpriteRenderer>();
+		// The capture sprite is a root object of the scene: made here when the scene has none.
+		captureTex					= (GameObject.Find("CaptureTex") ?? new GameObject("CaptureTex", typeof(SpriteRenderer))).GetComponent<SpriteRenderer>();
 
 		menuButtons					= new List<UGUIMenuButton>(uiRoot.GetComponentsInChildren<UGUIMenuButton>(true));
 

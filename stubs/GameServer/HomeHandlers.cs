@@ -1,7 +1,9 @@
 // Stand-in for the game server: the values the home screen's requests set and read back (issue 5).
 // The reward box starts, per player, with RewardList.json's "rewards": RewardGet (param.present_id)
 // hands one over and RewardGetAll all of them, and HomeInfo's "rct" counts what is left. A news item
-// reported read (HiddenNews, param.nid) shows as read (nflg 0) in HomeInfo, and PFTutorialFinish ends
+// reported read (HiddenNews, param.nid) shows as read (nflg 0) in HomeInfo, the login bonuses of
+// HomeInfo (lgin, cml, cml_extra, cml_rk, stamp) are given on a player's first HomeInfo only (later
+// ones answer login 0), and PFTutorialFinish ends
 // the player's tutorial (tuto 0). Event points start at EventPointExchangeList.json's "pt" and an
 // exchange (EventPoineExchangeDo, param.exid and num) spends pt × num (refused when short). Values a
 // test sets with SetHome replace the data file's in HomeInfo. No game rules.
@@ -18,6 +20,7 @@ namespace GameServer
 		private readonly Dictionary<string, JsonArray> rewardBoxes = new Dictionary<string, JsonArray>();
 		private readonly HashSet<string> newsRead = new HashSet<string>();
 		private readonly HashSet<string> tutorialDone = new HashSet<string>();
+		private readonly HashSet<string> bonusGiven = new HashSet<string>();
 		private readonly Dictionary<string, JsonNode> homeSet = new Dictionary<string, JsonNode>();
 		private readonly Dictionary<int, int> eventExchanged = new Dictionary<int, int>();
 		private int eventPointSpent;
@@ -57,6 +60,14 @@ namespace GameServer
 					{
 						row["nflg"] = 0;
 					}
+				}
+			}
+			bool given = !bonusGiven.Add(pid ?? string.Empty);
+			foreach (string bonus in new string[] { "lgin", "cml", "cml_extra", "cml_rk", "stamp" })
+			{
+				if (given && home[bonus] is JsonObject info)
+				{
+					info["login"] = 0;
 				}
 			}
 			home["rct"] = RewardBox(pid).Count;
