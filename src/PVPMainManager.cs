@@ -40,14 +40,12 @@ public class PVPMainManager : BaseView
 	[SerializeField] private UGUIMenuButton btnBCRecovery;
 	[SerializeField] private UGUIMenuButton btnStory;
 	[SerializeField] private UGUIMenuButton btnRepair;
-	[SerializeField] private UGUIMenuButton btnUnitChart;
 	[SerializeField] private UGUIMenuButton btnBack;
 	#endregion
 
 	#region 変数
 	private PVPView refPVPView;
 	private GameObject ngUnitPanel;
-	private PVPUnitAndChartPopup unitChartPopup;
 	#endregion
 
 	#region プロパティ
@@ -78,8 +76,7 @@ public class PVPMainManager : BaseView
 		btnBCRecovery.onClick = (sender) => { OnClickPopup(5); };
 		btnStory.onClick = (sender) => { OnClickPopup(7); };
 		btnRepair.onClick = (sender) => { OnClickPopup(8); };
-		btnUnitChart.onClick = OnClickUnitChart;
-		btnBack.onClick = (sender) => { pvpView.DoBackView(); };
+		btnBack.onClick = (sender) => { btnBack.Prepare(); pvpView.DoBackView(); };
 		objRival.SetActive(false);
 		UpdateData();
 	}
@@ -153,7 +150,6 @@ public class PVPMainManager : BaseView
 				btn.Prepare();
 			}
 		}
-		UpdateData();
 	}
 	#endregion
 
@@ -204,28 +200,12 @@ public class PVPMainManager : BaseView
 	}
 
 	/// <summary>
-	/// 兵団の隊員とレーダーチャート
+	/// Every button but back, which stays usable: DoBackView closes whatever panel is open.
 	/// </summary>
-	private void OnClickUnitChart(ClickableObj sender)
-	{
-		LockAllBtns();
-		unitChartPopup = Instantiate(Resources.Load<PVPUnitAndChartPopup>("Prefabs/PVPView/Popup/PVPUnitAndChartPopup"));
-		unitChartPopup.SetTransform(pvpView.PopupCanvasObj.transform);
-		unitChartPopup.Show(OnCloseUnitChart);
-		unitChartPopup.SetPlayerData();
-		unitChartPopup.ShowPopup();
-	}
-
-	private void OnCloseUnitChart(int act = 0)
-	{
-		Destroy(unitChartPopup.gameObject);
-		BtnUnlock();
-	}
-
 	private void LockAllBtns()
 	{
 		foreach (ClickableObj obj in GetComponentsInChildren<ClickableObj>(true)) {
-			obj.SetLock(true);
+			obj.SetLock(obj != btnBack);
 		}
 	}
 	#endregion

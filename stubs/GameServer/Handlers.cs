@@ -48,9 +48,10 @@ namespace GameServer
 		{
 			get
 			{
-				return handlers ??= new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
+				return handlers ??= AddInvestigationHandlers(new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
+					OrganizationHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
@@ -89,7 +90,7 @@ namespace GameServer
 					{ "RecordListInfo", RecordListInfo },
 					{ "EventPointExchangeList", EventPointExchangeList },
 					{ "EventPoineExchangeDo", EventPoineExchangeDo },
-				};
+				});
 			}
 		}
 
