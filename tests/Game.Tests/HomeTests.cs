@@ -24,40 +24,35 @@ namespace Game.Tests
 			{
 				g.Server.SetHome("tuto", 0);
 			}
-			g.WaitFor("AttentionPanel(Clone)");
-			g.Click(Title + "AttentionPanel(Clone)");
-			ClickUntil(g, Title + "btnGameStart", "ConfirmTOSPopup(Clone)/btnAgree");
-			ClickUntil(g, Title + "ConfirmTOSPopup(Clone)/btnAgree", "ResourceInfoPopup(Clone)/imgPanelBack/btnDecide");
-			ClickUntil(g, Title + "ResourceInfoPopup(Clone)/imgPanelBack/btnDecide", "nameField");
-			g.Type(Title + "NameInputPopup/imgPanelBack/nameField", "テスト提督");
-			ClickUntil(g, Title + "NameInputPopup/imgPanelBack/btnNext", "btnToyama", Title + "NameInputPopup/imgPanelBack/btnYes");
-			ClickUntil(g, "PostSelectionView/mainCanvas/basePanel/btnToyama", "PostAreaInfoPanel(Clone)/imgPanelBack/btnDecide");
-			ClickUntil(g, "PostSelectionView/mainCanvas/basePanel/PostAreaInfoPanel(Clone)/imgPanelBack/btnDecide", returning ? "LoginBonusPopup(Clone)" : "HomeTutorialBox(Clone)");
+			g.ClickUntil(Title + "btnGameStart", "btnAgree");
+			g.ClickUntil(g.PathOf("btnAgree"), "btnDecide");
+			g.ClickUntil(g.PathOf("btnDecide"), "nameField");
+			g.Frames(10);
+			g.Type(g.PathOf("nameField"), "テスト提督");
+			g.Frames(10);
+			g.Click(g.PathOf("btnNext"));
+			g.Frames(30);
+			g.Click(g.PathOf("btnYes"));
+			g.WaitFor("PostSelectionView");
+			g.ClickUntil(g.PathOf("btnToyama"), "btnDecide");
+			g.ClickUntil(g.PathOf("btnDecide"), returning ? "LoginBonusPopup(Clone)" : "HomeTutorialBox(Clone)");
+			g.Frames(10);
 			if (returning && !keepPopups)
 			{
-				ClickUntil(g, Base + "LoginBonusPopup(Clone)/imgPanelBack/btnClose", "PopupScrollNews(Clone)");
-				g.Click(Base + "PopupScrollNews(Clone)/btnClose");
-				g.Frames(30);
+				g.ClickUntil(Base + "LoginBonusPopup(Clone)/imgPanelBack/btnClose", "PopupScrollNews(Clone)");
+				ClickUntilGone(g, Base + "PopupScrollNews(Clone)/btnClose");
 			}
 		}
 
-		/// <summary>Clicks path (then next, if given) until text is on the screen (a view takes clicks only once ready).</summary>
-		static void ClickUntil(TestGame g, string path, string text, string next = null)
+		/// <summary>Clicks path every half second until it is gone (a popup's button may wait for its loads).</summary>
+		static void ClickUntilGone(TestGame g, string path)
 		{
-			for (int i = 0; i < 40 && !g.Screen.Contains(text); i++)
+			for (int i = 0; i < 60 && g.Screen.Contains(path); i++)
 			{
-				if (Engine.Find(path) != null && Engine.Find(path).activeInHierarchy)
-				{
-					g.Click(path);
-				}
-				if (next != null && Engine.Find(next) != null && Engine.Find(next).activeInHierarchy)
-				{
-					g.Click(next);
-				}
-				g.Frames(30);
+				g.Click(path);
+				g.Frames(15);
 			}
-			g.WaitFor(text, 60f);
-			g.Frames(10);
+			Assert.DoesNotContain(path, g.Screen);
 		}
 
 		[Fact]
@@ -70,7 +65,7 @@ namespace Game.Tests
 				Assert.Contains("PlayerInfoPanel/lblName \"テスト提督\"", g.Screen);
 				Assert.Contains("PlayerInfoPanel/lblLv \"1\"", g.Screen);
 				Assert.Contains("MaterialInfoPanel/lblFuel \"500\"", g.Screen);
-				ClickUntil(g, Base + "TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "timeInfoButton1/lblTime \"完了\"");
+				g.ClickUntil(Base + "TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "timeInfoButton1/lblTime \"完了\"");
 				Assert.Contains("timeInfoButton0/lblTime \"01:0", g.Screen);
 			}
 		}
@@ -84,11 +79,9 @@ namespace Game.Tests
 				g.WaitFor("lblBonusTitle \"ログインボーナス 1日目\"");
 				Assert.Contains("rewardItem_1/lblDesc \"燃料 ×100\"", g.Screen);
 				g.Click(Base + "LoginBonusPopup(Clone)/imgPanelBack/btnClose");
-				g.WaitFor("imgBanner [image: news_welcome]");
+				g.WaitFor("PopupScrollNewsRow(Clone)/btnGoto/lblMenu \"移動\"");
 				Assert.DoesNotContain("LoginBonusPopup(Clone)", g.Screen);
-				g.Click(Base + "PopupScrollNews(Clone)/btnClose");
-				g.Frames(30);
-				Assert.DoesNotContain("PopupScrollNews(Clone)", g.Screen);
+				ClickUntilGone(g, Base + "PopupScrollNews(Clone)/btnClose");
 			}
 		}
 
@@ -100,13 +93,13 @@ namespace Game.Tests
 				ToHome(g, true);
 				string list = Base + "popupRewardListPrefab(Clone)/";
 				string done = Base + "popupRewardConfPrefab(Clone)/";
-				ClickUntil(g, Base + "MainMenus/btnReward", "lblCount \"3件\"");
-				ClickUntil(g, list + "rowList[1]", "rowList[0]/txtName \"着任祝い 弾薬\"");
+				g.ClickUntil(Base + "MainMenus/btnReward", "lblCount \"3件\"");
+				g.ClickUntil(list + "rowList[1]", "rowList[0]/txtName \"着任祝い 弾薬\"");
 				Assert.Contains(g.Server.Received, r => r.Api == "RewardGet" && r.Body.Contains("\"present_id\":2"));
-				ClickUntil(g, done + "btnClose", "lblCount \"2件\"");
+				g.ClickUntil(done + "btnClose", "lblCount \"2件\"");
 				Assert.Contains("btnReward/baloon/dispNumText \"2\"", g.Screen);
-				ClickUntil(g, list + "btnGetAll", "popupRewardConfPrefab(Clone)/rowList[1]/txtName \"着任祝い 鋼材\"");
-				ClickUntil(g, done + "btnClose", "lblCount \"0件\"");
+				g.ClickUntil(list + "btnGetAll", "popupRewardConfPrefab(Clone)/rowList[1]/txtName \"着任祝い 鋼材\"");
+				g.ClickUntil(done + "btnClose", "lblCount \"0件\"");
 				int sent = g.Server.Received.Count;
 				g.Click(list + "btnGetAll");
 				g.Frames(30);
@@ -118,38 +111,34 @@ namespace Game.Tests
 		[Fact]
 		public void SubMenuShowsRecordKeepsVolumesAndIssuesTheTakeoverCode()
 		{
-			string dataDir;
 			using (TestGame g = new TestGame())
 			{
-				dataDir = g.DataDir;
 				ToHome(g, true);
-				ClickUntil(g, Base + "btnSideMenu", "SideMenusPanel/MenusRoot/btnRecord");
-				ClickUntil(g, Base + "SideMenusPanel/MenusRoot/btnRecord", "recordMyName \"テスト提督\"");
+				g.ClickUntil(Base + "btnSideMenu", "SideMenusPanel/MenusRoot/btnRecord");
+				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnRecord", "recordMyName \"テスト提督\"");
 				g.Click(Base + "PopupRecord(Clone)/btnClose");
 				g.Frames(10);
 				Assert.DoesNotContain("PopupRecord(Clone)", g.Screen);
 
 				string panel = Base + "SysConfPopup(Clone)/imgPanelBack/imgPanelFront/";
-				ClickUntil(g, Base + "SideMenusPanel/MenusRoot/btnOption", "sldVoice");
+				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnOption", "sldVoice");
 				Engine.Find(panel + "sldBGM").GetComponent<Slider>().value = 0.25f;
 				Engine.Find(panel + "sldVoice").GetComponent<Slider>().value = 0.75f;
 				g.Click(panel + "btnClose");
 				g.Frames(10);
 				Assert.DoesNotContain("SysConfPopup(Clone)", g.Screen);
 
-				ClickUntil(g, Base + "SideMenusPanel/MenusRoot/btnOther", "OtherMenusPopup(Clone)/menusRoot/btnTakeOver");
-				ClickUntil(g, Base + "OtherMenusPopup(Clone)/menusRoot/btnTakeOver", "inputPassword");
+				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnOther", "OtherMenusPopup(Clone)/menusRoot/btnTakeOver");
+				g.ClickUntil(Base + "OtherMenusPopup(Clone)/menusRoot/btnTakeOver", "inputPassword");
 				string takeover = Base + "CreateTakeoverCodePopup(Clone)/imgPanelBack/";
 				g.Type(takeover + "inputPassword", "pass1234");
-				ClickUntil(g, takeover + "btnIssue", "lblCode \"TK");
+				g.ClickUntil(takeover + "btnIssue", "lblCode \"TK");
 				g.Click(takeover + "btnClose");
 				g.WaitFor("OtherMenusPopup(Clone)/menusRoot/btnTakeOver");
 				g.Click(Base + "OtherMenusPopup(Clone)/btnClose");
 				g.Frames(10);
 				Assert.DoesNotContain("OtherMenusPopup(Clone)", g.Screen);
-			}
-			using (TestGame g = new TestGame("TitleView", dataDir))
-			{
+				g.Restart();
 				g.Frames(10);
 				Assert.Equal(0.25f, SingletonMonoBehaviour<AppData>.Instance.savedata.volumeBGM);
 				Assert.Equal(0.75f, SoundManager.Instance.SourceVoice.volume);
@@ -162,12 +151,12 @@ namespace Game.Tests
 			using (TestGame g = new TestGame())
 			{
 				ToHome(g, true);
-				ClickUntil(g, Base + "MainMenus/btnSally", "AreaSelectView/CommonUI/backBtn");
-				ClickUntil(g, "AreaSelectView/CommonUI/backBtn", Base + "MainMenus/btnRepair");
-				ClickUntil(g, Base + "MainMenus/btnRepair", "MainCamera/backHomeBtn");
-				ClickUntil(g, "MainCamera/backHomeBtn", Base + "MainFunction/MenuList/btnAreaSelect");
-				ClickUntil(g, Base + "MainFunction/MenuList/btnAreaSelect", "AreaSelectView/CommonUI/backBtn");
-				ClickUntil(g, "AreaSelectView/CommonUI/backBtn", "PlayerInfoPanel/lblName \"テスト提督\"");
+				g.ClickUntil(Base + "MainMenus/btnSally", "AreaSelectView/CommonUI/backBtn");
+				g.ClickUntil("AreaSelectView/CommonUI/backBtn", Base + "MainMenus/btnRepair");
+				g.ClickUntil(Base + "MainMenus/btnRepair", "MainCamera/backHomeBtn");
+				g.ClickUntil("MainCamera/backHomeBtn", Base + "MainFunction/MenuList/btnAreaSelect");
+				g.ClickUntil(Base + "MainFunction/MenuList/btnAreaSelect", "AreaSelectView/CommonUI/backBtn");
+				g.ClickUntil("AreaSelectView/CommonUI/backBtn", "PlayerInfoPanel/lblName \"テスト提督\"");
 			}
 		}
 
@@ -188,7 +177,7 @@ namespace Game.Tests
 				g.Click(g.PathOf("AppEndPopup(Clone)/imgPanelBack/btnNo"));
 				g.Frames(30);
 				Assert.True(closed);
-				ClickUntil(g, Base + "MainMenus/btnReward", "lblCount \"3件\"");
+				g.ClickUntil(Base + "MainMenus/btnReward", "lblCount \"3件\"");
 			}
 		}
 	}
