@@ -48,9 +48,10 @@ namespace GameServer
 		{
 			get
 			{
-				return handlers ??= new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
+				return handlers ??= AddInvestigationHandlers(new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
+					OrganizationHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
@@ -81,7 +82,15 @@ namespace GameServer
 					{ "RaidHome", RaidHome },
 					{ "RaidRescue", RaidRescue },
 					{ "RaidGetReward", RaidGetReward },
-				};
+					{ "RewardList", RewardList },
+					{ "RewardGet", RewardGet },
+					{ "RewardGetAll", RewardGetAll },
+					{ "HiddenNews", HiddenNews },
+					{ "PFTutorialFinish", PFTutorialFinish },
+					{ "RecordListInfo", RecordListInfo },
+					{ "EventPointExchangeList", EventPointExchangeList },
+					{ "EventPoineExchangeDo", EventPoineExchangeDo },
+				});
 			}
 		}
 
@@ -138,6 +147,7 @@ namespace GameServer
 				data["tkn"] = openToken;
 			}
 			AddHomeMisc(data);
+			AddHomeState(Str(env, "pid"), data);
 			return data;
 		}
 
