@@ -10,8 +10,7 @@ public class BRCompliteDisp : BRBaseView
 	private BattleResultView main;
 
 	/// <summary>
-	/// Resolved lazily from the object named "MainCamera" and cached; stays null if that object or
-	/// its BattleResultView is absent, so every caller below would then throw.
+	/// Resolved lazily from the object named "MainCamera", else wherever it is, and cached.
 	/// </summary>
 	private BattleResultView Main {
 		get {
@@ -20,6 +19,7 @@ public class BRCompliteDisp : BRBaseView
 				if( env != null ) {
 					main = env.GetComponent<BattleResultView>();
 				}
+				if( main == null ) main = FindObjectOfType<BattleResultView>();
 			}
 			return main;
 		}

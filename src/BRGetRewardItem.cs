@@ -16,7 +16,7 @@ public class BRGetRewardItem : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Looked up on the main camera, as the other result windows do.
+	/// The result view of the scene.
 	/// </summary>
 	private BattleResultView BtlResultView
 	{
@@ -24,7 +24,7 @@ public class BRGetRewardItem : MonoBehaviour
 		{
 			if (refBtlResultView == null)
 			{
-				refBtlResultView = Camera.main.GetComponent<BattleResultView>();
+				refBtlResultView = FindObjectOfType<BattleResultView>();
 			}
 			return refBtlResultView;
 		}

@@ -20,8 +20,7 @@ public class BRGetSpoilsDisp : BRBaseView
   // 戦果データをいじるのにmain.resultDataを使いたかったので、作りました
   protected GameObject env;
   /// <summary>
-  /// Filled in Start from the BattleResultView on the object tagged MainCamera; stays null if that
-  /// object or component is absent, and Init then throws on main.resultData.
+  /// Filled in Start from the BattleResultView on the object tagged MainCamera, else wherever it is.
   /// </summary>
   private BattleResultView main;
 
@@ -54,6 +53,7 @@ public class BRGetSpoilsDisp : BRBaseView
     {
       main = env.GetComponent<BattleResultView>();
     }
+    if (main == null) main = FindObjectOfType<BattleResultView>();
   }
 
   /// <summary>

@@ -39,6 +39,7 @@ public class BROpenAreaDisp : BRBaseView
         {
           main = env.GetComponent<BattleResultView>();
         }
+        if (main == null) main = FindObjectOfType<BattleResultView>();
       }
       return main;
     }

@@ -98,6 +98,7 @@ public class CombatView : BaseView
 			CombatSkillDef.PlayBuffTargetsEffect(unit, players, enemies, this);
 		}
 
+		yield return new WaitForSeconds(ActionWait);
 		while (!IsDefeated(PlayerUnits) && !IsDefeated(EnemyUnits)) {
 			game.turnCount++;
 			DispTurn();

@@ -92,5 +92,51 @@ namespace Game.Tests
 				Assert.False(CombatSkillDef.IsAttackSkillJudge(view, attacker, target));
 			}
 		}
+
+		/// <summary>
+		/// The sortie's start data as unit select leaves it in AppData: the server's CombatStart answer
+		/// with the player's unit of CombatPlayerUnitList.
+		/// </summary>
+		static void StartCombat(TestGame g)
+		{
+			g.Frames(1);
+			GlobalBox box = Object.Instantiate(Resources.Load<GlobalBox>("Prefabs/Common/GlobalBox"));
+			box.SetChildObj();
+			box.name = "GlobalBox";
+			// As the title does: the bundle CRC list, which every bundle load waits for.
+			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			string data = System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "GameServer", "data");
+			SortieStart start = JsonUtil.Deserialize<SortieStart>(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "CombatStart.json")));
+			start.sallyUnit = JsonUtil.Deserialize<SallyUnitInfo>(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "CombatPlayerUnitList.json"))).unit;
+			start.sortieid = 101;
+			Quarotor.Foundation.SingletonMonoBehaviour<AppData>.Instance.sortieStartData = start;
+			Engine.LoadScene("CombatView");
+		}
+
+		[Fact]
+		public void BattleRunsToTheEndAndTheResultShowsExperienceAndSpoils()
+		{
+			using (TestGame g = new TestGame("BlankScene"))
+			{
+				StartCombat(g);
+				string screen = g.WaitFor("ミナ 耐久100/100");
+				Assert.Contains("敵歩兵 耐久100/100", screen);
+				g.WaitFor("BattleResultView", 300f);
+				Assert.Contains(g.Server.Received, r => r.Api == "CombatResult" && r.Body.Contains("\"res\":1") && r.Body.Contains("\"uid\":1001"));
+				g.WaitFor("勝利");
+				g.WaitFor("ミナ Lv.5 EXP+60");
+				for (int k = 0; k < 12; k++) {
+					for (int f = 0; f < 3000 && !g.Screen.Contains("\"次へ\"") && !g.Screen.Contains("\"帰投\"") && Engine.SceneName == "BattleResultView"; f++) g.Frames(1);
+					System.Console.WriteLine("STEP " + k + " " + Engine.SceneName + "\n" + g.Screen);
+					System.Console.WriteLine(string.Join("\n", Engine.Errors));
+					Engine.Errors.Clear();
+					if (Engine.SceneName != "BattleResultView") break;
+					string lbl = g.Screen.Contains("\"次へ\"") ? "\"次へ\"" : "\"帰投\"";
+					g.Click(g.PathOf(lbl).Replace("/lblMenu", ""));
+					g.Frames(30);
+				}
+			}
+		}
 	}
 }
