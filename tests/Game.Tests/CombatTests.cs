@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -93,49 +94,76 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>
-		/// The sortie's start data as unit select leaves it in AppData: the server's CombatStart answer
-		/// with the player's unit of CombatPlayerUnitList.
-		/// </summary>
-		static void StartCombat(TestGame g)
+		/// <summary>The button whose label line holds text (the label's parent).</summary>
+		static string Button(TestGame g, string text)
 		{
-			g.Frames(1);
-			GlobalBox box = Object.Instantiate(Resources.Load<GlobalBox>("Prefabs/Common/GlobalBox"));
-			box.SetChildObj();
-			box.name = "GlobalBox";
-			// As the title does: the bundle CRC list, which every bundle load waits for.
-			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			string data = System.IO.Path.Combine(System.AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "GameServer", "data");
-			SortieStart start = JsonUtil.Deserialize<SortieStart>(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "CombatStart.json")));
-			start.sallyUnit = JsonUtil.Deserialize<SallyUnitInfo>(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "CombatPlayerUnitList.json"))).unit;
-			start.sortieid = 101;
-			Quarotor.Foundation.SingletonMonoBehaviour<AppData>.Instance.sortieStartData = start;
-			Engine.LoadScene("CombatView");
+			string path = g.PathOf(text);
+			return path.Substring(0, path.LastIndexOf('/'));
 		}
 
-		[Fact]
-		public void BattleRunsToTheEndAndTheResultShowsExperienceAndSpoils()
+		/// <summary>
+		/// As a player does: the title until its start-up data is in, area select, the first sortie
+		/// point, unit select's start; then the combat scene loads.
+		/// </summary>
+		static TestGame Sortie()
 		{
-			using (TestGame g = new TestGame("BlankScene"))
+			TestGame g = new TestGame("TitleView");
+			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+			for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+			UnityEngine.SceneManagement.SceneManager.LoadScene("AreaSelectView");
+			g.WaitFor("北海道管区");
+			g.Click(Button(g, "北海道管区"));
+			g.WaitFor("第1作戦区域");
+			g.Click(Button(g, "第1作戦区域"));
+			g.WaitFor("SallyUnitSelectView");
+			g.WaitFor("ミナ");
+			g.ClickUntil(g.PathOf("battleStartBtn"), "CombatView");
+			return g;
+		}
+
+		const string Next = "BattleResultView/transCanvas/Button(Clone)";
+
+		[Fact]
+		public void SortieFightsToTheEndAndTheResultLeadsBack()
+		{
+			using (TestGame g = Sortie())
 			{
-				StartCombat(g);
 				string screen = g.WaitFor("ミナ 耐久100/100");
 				Assert.Contains("敵歩兵 耐久100/100", screen);
 				g.WaitFor("BattleResultView", 300f);
-				Assert.Contains(g.Server.Received, r => r.Api == "CombatResult" && r.Body.Contains("\"res\":1") && r.Body.Contains("\"uid\":1001"));
-				g.WaitFor("勝利");
-				g.WaitFor("ミナ Lv.5 EXP+60");
-				for (int k = 0; k < 12; k++) {
-					for (int f = 0; f < 3000 && !g.Screen.Contains("\"次へ\"") && !g.Screen.Contains("\"帰投\"") && Engine.SceneName == "BattleResultView"; f++) g.Frames(1);
-					System.Console.WriteLine("STEP " + k + " " + Engine.SceneName + "\n" + g.Screen);
-					System.Console.WriteLine(string.Join("\n", Engine.Errors));
-					Engine.Errors.Clear();
-					if (Engine.SceneName != "BattleResultView") break;
-					string lbl = g.Screen.Contains("\"次へ\"") ? "\"次へ\"" : "\"帰投\"";
-					g.Click(g.PathOf(lbl).Replace("/lblMenu", ""));
-					g.Frames(30);
-				}
+				// Each unit's HP and state, as the battle left them.
+				string posted = g.Server.Received.Last(r => r.Api == "CombatResult").Body;
+				Assert.Contains("\"res\":1", posted);
+				Assert.Matches("\"idx\":1,\"uid\":1001,\"hp\":\\d+,\"state\":\\d", posted);
+				Assert.Matches("\"idx\":2,\"uid\":1002,\"hp\":\\d+,\"state\":\\d", posted);
+
+				screen = g.WaitFor("ミナ Lv.5 EXP+60");
+				Assert.Contains("勝利", screen);
+				Assert.Contains("ユイ Lv.5 EXP+30", screen);
+				g.ClickUntil(Next, "燃料");
+				g.ClickUntil(Next, "リンを鹵獲しました");
+				g.ClickUntil(Next, "lblPossessionPoint \"150\"");
+				g.ClickUntil(Next, "HomeView");
+				Assert.False(AppData.Instance.savedata.isCombatSuspendFlag);
+			}
+		}
+
+		[Fact]
+		public void ABattleLeftHalfWayIsOfferedAgainAtHome()
+		{
+			using (TestGame g = Sortie())
+			{
+				g.Server.SetHome("tuto", 0);
+				g.WaitFor("ターン2");
+				Assert.True(AppData.Instance.savedata.isCombatSuspendFlag);
+
+				// The program stops in the combat scene and starts again: home offers the battle.
+				g.Restart();
+				var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+				for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+				UnityEngine.SceneManagement.SceneManager.LoadScene("HomeView");
+				string screen = g.WaitFor("中断データ");
+				System.Console.WriteLine(screen);
 			}
 		}
 	}
