@@ -148,22 +148,47 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void ABattleLeftHalfWayIsOfferedAgainAtHome()
+		/// <summary>A battle left at turn 2: the program stops and starts again, and home offers it.</summary>
+		static TestGame Suspended()
 		{
-			using (TestGame g = Sortie())
-			{
-				g.Server.SetHome("tuto", 0);
-				g.WaitFor("ターン2");
-				Assert.True(AppData.Instance.savedata.isCombatSuspendFlag);
+			TestGame g = Sortie();
+			g.Server.SetHome("tuto", 0);
+			g.WaitFor("ターン2");
+			Assert.True(AppData.Instance.savedata.isCombatSuspendFlag);
+			g.Restart();
+			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+			for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+			UnityEngine.SceneManagement.SceneManager.LoadScene("HomeView");
+			g.WaitFor("中断データ");
+			return g;
+		}
 
-				// The program stops in the combat scene and starts again: home offers the battle.
-				g.Restart();
-				var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-				for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
-				UnityEngine.SceneManagement.SceneManager.LoadScene("HomeView");
-				string screen = g.WaitFor("中断データ");
-				System.Console.WriteLine(screen);
+		[Fact]
+		public void ABattleLeftHalfWayResumesWhereItStood()
+		{
+			using (TestGame g = Suspended())
+			{
+				CombatGameData saved = AppData.Instance.combatGameData;
+				string mina = "ミナ 耐久" + saved.playerUnitList[0].currentHp + "/100";
+				g.ClickUntil(g.PathOf("btnYes").Replace("/lblMenu", ""), "CombatView");
+				string screen = g.WaitFor(mina);
+				Assert.Contains("ターン" + saved.turnCount, screen);
+				g.WaitFor("BattleResultView", 300f);
+				Assert.Contains("\"res\":1", g.Server.Received.Last(r => r.Api == "CombatResult").Body);
+			}
+		}
+
+		[Fact]
+		public void ABattleLeftHalfWayIsRetreatedFrom()
+		{
+			using (TestGame g = Suspended())
+			{
+				g.Click(g.PathOf("btnNo").Replace("/lblMenu", ""));
+				for (int f = 0; f < 300 && !g.Server.Received.Any(r => r.Api == "CombatResult" && r.Body.Contains("\"res\":2")); f++) g.Frames(1);
+				Assert.Contains(g.Server.Received, r => r.Api == "CombatResult" && r.Body.Contains("\"res\":2") && r.Body.Contains("\"uid\":1001"));
+				g.Frames(60);
+				Assert.False(AppData.Instance.savedata.isCombatSuspendFlag);
+				Assert.DoesNotContain("中断データ", g.Screen);
 			}
 		}
 	}
