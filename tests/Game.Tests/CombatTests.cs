@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -90,6 +91,104 @@ namespace Game.Tests
 				appData.combatGameData.turnCount = 2;
 				target.Data.IsSkillJudge = false;
 				Assert.False(CombatSkillDef.IsAttackSkillJudge(view, attacker, target));
+			}
+		}
+
+		/// <summary>The button whose label line holds text (the label's parent).</summary>
+		static string Button(TestGame g, string text)
+		{
+			string path = g.PathOf(text);
+			return path.Substring(0, path.LastIndexOf('/'));
+		}
+
+		/// <summary>
+		/// As a player does: the title until its start-up data is in, area select, the first sortie
+		/// point, unit select's start; then the combat scene loads.
+		/// </summary>
+		static TestGame Sortie()
+		{
+			TestGame g = new TestGame("TitleView");
+			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+			for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+			UnityEngine.SceneManagement.SceneManager.LoadScene("AreaSelectView");
+			g.WaitFor("北海道管区");
+			g.Click(Button(g, "北海道管区"));
+			g.WaitFor("第1作戦区域");
+			g.Click(Button(g, "第1作戦区域"));
+			g.WaitFor("SallyUnitSelectView");
+			g.WaitFor("ミナ");
+			g.ClickUntil(g.PathOf("battleStartBtn"), "CombatView");
+			return g;
+		}
+
+		const string Next = "BattleResultView/transCanvas/Button(Clone)";
+
+		[Fact]
+		public void SortieFightsToTheEndAndTheResultLeadsBack()
+		{
+			using (TestGame g = Sortie())
+			{
+				string screen = g.WaitFor("ミナ 耐久100/100");
+				Assert.Contains("敵歩兵 耐久100/100", screen);
+				g.WaitFor("BattleResultView", 300f);
+				// Each unit's HP and state, as the battle left them.
+				string posted = g.Server.Received.Last(r => r.Api == "CombatResult").Body;
+				Assert.Contains("\"res\":1", posted);
+				Assert.Matches("\"idx\":1,\"uid\":1001,\"hp\":\\d+,\"state\":\\d", posted);
+				Assert.Matches("\"idx\":2,\"uid\":1002,\"hp\":\\d+,\"state\":\\d", posted);
+
+				screen = g.WaitFor("ミナ Lv.5 EXP+60");
+				Assert.Contains("勝利", screen);
+				Assert.Contains("ユイ Lv.5 EXP+30", screen);
+				g.ClickUntil(Next, "燃料");
+				g.ClickUntil(Next, "リンを鹵獲しました");
+				g.ClickUntil(Next, "lblPossessionPoint \"150\"");
+				g.ClickUntil(Next, "HomeView");
+				Assert.False(AppData.Instance.savedata.isCombatSuspendFlag);
+			}
+		}
+
+		/// <summary>A battle left at turn 2: the program stops and starts again, and home offers it.</summary>
+		static TestGame Suspended()
+		{
+			TestGame g = Sortie();
+			g.Server.SetHome("tuto", 0);
+			g.WaitFor("ターン2");
+			Assert.True(AppData.Instance.savedata.isCombatSuspendFlag);
+			g.Restart();
+			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
+			for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+			UnityEngine.SceneManagement.SceneManager.LoadScene("HomeView");
+			g.WaitFor("中断データ");
+			return g;
+		}
+
+		[Fact]
+		public void ABattleLeftHalfWayResumesWhereItStood()
+		{
+			using (TestGame g = Suspended())
+			{
+				CombatGameData saved = AppData.Instance.combatGameData;
+				string mina = "ミナ 耐久" + saved.playerUnitList[0].currentHp + "/100";
+				g.ClickUntil(g.PathOf("btnYes").Replace("/lblMenu", ""), "CombatView");
+				string screen = g.WaitFor(mina);
+				Assert.Contains("ターン" + saved.turnCount, screen);
+				g.WaitFor("BattleResultView", 300f);
+				Assert.Contains("\"res\":1", g.Server.Received.Last(r => r.Api == "CombatResult").Body);
+			}
+		}
+
+		[Fact]
+		public void ABattleLeftHalfWayIsRetreatedFrom()
+		{
+			using (TestGame g = Suspended())
+			{
+				g.Click(g.PathOf("btnNo").Replace("/lblMenu", ""));
+				for (int f = 0; f < 300 && !g.Server.Received.Any(r => r.Api == "CombatResult" && r.Body.Contains("\"res\":2")); f++) g.Frames(1);
+				Assert.Contains(g.Server.Received, r => r.Api == "CombatResult" && r.Body.Contains("\"res\":2") && r.Body.Contains("\"uid\":1001"));
+				g.Frames(60);
+				Assert.False(AppData.Instance.savedata.isCombatSuspendFlag);
+				Assert.DoesNotContain("中断データ", g.Screen);
 			}
 		}
 	}
