@@ -717,7 +717,7 @@ public class UnitList : BaseView {
     /// </summary>
     public void CloseUnitSortPopup(UODef.SelectedPopUpBtn sel) {
         BtnLockManager.SetIsUsedUGUIBtnAll(false);
-        Destroy(unitSortPopup);
+        Destroy(unitSortPopup.gameObject);
         if (sel != UODef.SelectedPopUpBtn.No) {
             //キャラクター一覧にいるときのタイプ情報及びソートタイプ情報を
             //AppDataに記録しておく
