@@ -62,6 +62,7 @@ public class ArmsMake : MonoBehaviour
 			InputInvestVal(i);
 		}
 		RefreshMaterial();
+		InvestigationView.UnlockAllClickable();
 	}
 
 	/// <summary>

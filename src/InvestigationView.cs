@@ -138,6 +138,7 @@ public class InvestigationView : BaseView
 		case Func.ArmsDevelop:		OnArmsDevelopStat(stat);	break;
 		case Func.ArmsDiscard:		OnArmsDiscardStat(stat);	break;
 		}
+		UnlockAllClickable();
 	}
 	#endregion
 
@@ -691,6 +692,16 @@ public class InvestigationView : BaseView
 	#region 部品
 	private static void NoAction(ClickableObj sender)
 	{
+	}
+
+	/// <summary>
+	/// 押されたボタンが掛けた全クリック可能オブジェクトのロックを、処理を受け付けたところで外す.
+	/// </summary>
+	public static void UnlockAllClickable()
+	{
+		foreach (ClickableObj clickable in FindObjectsOfType<ClickableObj>()) {
+			clickable.SetLock(false);
+		}
 	}
 
 	/// <summary>

@@ -109,6 +109,7 @@ public class WeaponGirlMake : MonoBehaviour
 		wgMakePanel.Set10ShotPanel(isLimited ? (IVResDefine.GachaType)SelectedGacha.type : IVResDefine.GachaType.Normal,
 			isLimited ? mode - IVResDefine.WG_MAKE_MODE_SPECIAL_SEL1 : 0);
 		SetSPChara();
+		InvestigationView.UnlockAllClickable();
 	}
 
 	/// <summary>
@@ -145,6 +146,7 @@ public class WeaponGirlMake : MonoBehaviour
 			}
 			break;
 		}
+		InvestigationView.UnlockAllClickable();
 	}
 
 	/// <summary>
@@ -163,6 +165,7 @@ public class WeaponGirlMake : MonoBehaviour
 			}
 			break;
 		}
+		InvestigationView.UnlockAllClickable();
 	}
 
 	/// <summary>
@@ -185,6 +188,7 @@ public class WeaponGirlMake : MonoBehaviour
 	/// </summary>
 	public void SPCharaChangeBtn(bool isPrev)
 	{
+		InvestigationView.UnlockAllClickable();
 		if (SelectedGacha == null || SelectedGacha.recommend == null || SelectedGacha.recommend.Length == 0) {
 			return;
 		}

@@ -20,7 +20,7 @@ namespace Game.Tests
 			See(g, "Lv.2");
 			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
 			typeof(Quarotor.Common.Resource.AssetBundlesManager).GetField("isLoadedCRCList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bundles, true);
-			if (function != null) g.Click(Portal + function);
+			if (function != null) Tap(g, Portal + function);
 			return g;
 		}
 
@@ -33,6 +33,17 @@ namespace Game.Tests
 				System.Threading.Thread.Sleep(2);
 			}
 			return g.WaitFor(text, 0.1f);
+		}
+
+		/// <summary>Clicks path and lets the button's press blink end (the next press is refused until then).</summary>
+		static void Tap(TestGame g, string path)
+		{
+			g.Click(path);
+			for (int i = 0; i < 60; i++)
+			{
+				g.Frames(1);
+				System.Threading.Thread.Sleep(1);
+			}
 		}
 
 		static void SetSlider(TestGame g, string path, float value)
@@ -69,17 +80,17 @@ namespace Game.Tests
 			SetSlider(g, d + "material/fuel", 300);
 			SetSlider(g, d + "material/ammunition", 200);
 			SetSlider(g, d + "material/steel", 150);
-			g.Click(d + "line1/btnStart");
+			Tap(g, d + "line1/btnStart");
 			See(g, "製造中 残り01:00:00");
 			Assert.Contains("\"fuel\":300", Sent(g, "InvWeaponGirlMake"));
 			Assert.Contains("\"steel\":150", Sent(g, "InvWeaponGirlMake"));
 
-			g.Click(d + "line2/btnComp");
+			Tap(g, d + "line2/btnComp");
 			See(g, "武器娘04を獲得しました！");
 
-			g.Click(d + "btnModeSpecial0");
+			Tap(g, d + "btnModeSpecial0");
 			See(g, "限定開発");
-			g.Click(d + "line3/btnStart");
+			Tap(g, d + "line3/btnStart");
 			Assert.Contains("\"id\":1", Sent(g, "InvWeaponGirlMakeLimited"));
 		}
 
@@ -89,10 +100,11 @@ namespace Game.Tests
 			using var g = Open("btnWeaponGirlMake");
 			const string d = Root + "WeaponGirlMakeDisp/";
 			See(g, "完成");
-			g.Click(d + "btnModeSpecial1");
-			g.Click(d + "wgMakePanel/wg10ShotManifacturePanel/btnStart");
+			Tap(g, d + "btnModeSpecial1");
 			See(g, "SP製造材×10");
-			g.Click(Popup + "PopupWGConfirm10Shot/btnYes");
+			Tap(g, d + "wgMakePanel/wg10ShotManifacturePanel/btnStart");
+			See(g, "所持数:20");
+			Tap(g, Popup + "PopupWGConfirm10Shot/btnYes");
 			Assert.Contains("\"id\":2", Sent(g, "InvWeaponGirlMake10Limited"));
 		}
 
@@ -103,19 +115,19 @@ namespace Game.Tests
 			const string d = Root + "ArmsMakeDisp/";
 			See(g, "装備製造");
 			SetSlider(g, d + "material/fuel", 120);
-			g.Click(d + "btnList");
+			Tap(g, d + "btnList");
 			See(g, "製造確率：10％");
-			g.Click(Popup + "PopupARMakeList/popupPanel/arMakePopupNextPageBtn");
+			Tap(g, Popup + "PopupARMakeList/popupPanel/arMakePopupNextPageBtn");
 			See(g, "失敗確率：10％");
-			g.Click(Popup + "PopupARMakeList/popupPanel/btnClose");
-			g.Click(d + "btnStart");
+			Tap(g, Popup + "PopupARMakeList/popupPanel/btnClose");
+			Tap(g, d + "btnStart");
 			See(g, "装備01を製造しました");
 			Assert.Contains("\"fuel\":120", Sent(g, "InvArmsMake"));
 
-			g.Click(Popup + "PopupARMakeDone/popupPanel/popupOKBtn");
-			g.Click(d + "btnModeSpecial");
+			Tap(g, Popup + "PopupARMakeDone/popupPanel/popupOKBtn");
+			Tap(g, d + "btnModeSpecial");
 			See(g, "特殊開発");
-			g.Click(d + "btnStart");
+			Tap(g, d + "btnStart");
 			See(g, "装備21を製造しました");
 			Assert.Contains("\"fuel\":100", Sent(g, "InvArmsMakeLimited"));
 		}
@@ -126,11 +138,12 @@ namespace Game.Tests
 			using var g = Open("btnArmsDevelop");
 			string screen = See(g, "heiki_hohei_buki_2");
 			Assert.Equal(1, Count(screen, "heiki_hohei_buki_2"));
-			g.Click("MainCamera/Canvas/arDevelopListPanelPrefab(Clone)/armsDevSelBtnPrefab(Clone)");
-			g.Click(g.PathOf("popupStartBtn"));
+			Tap(g, "MainCamera/Canvas/arDevelopListPanelPrefab(Clone)/armsDevSelBtnPrefab(Clone)");
+			See(g, "popupStartBtn");
+			Tap(g, g.PathOf("popupStartBtn"));
 			See(g, "popupOKBtn");
 			Assert.Contains("\"id\":1", Sent(g, "InvArmsTreeUnlock"));
-			for (int i = 0; i < 60 && Count(g.Screen, "heiki_hohei_buki_2") < 2; i++) g.Frames(1);
+			for (int i = 0; i < 60 && Count(g.Screen, "heiki_hohei_buki_2") < 2; i++) { g.Frames(1); System.Threading.Thread.Sleep(2); }
 			Assert.Equal(2, Count(g.Screen, "heiki_hohei_buki_2"));
 		}
 
@@ -141,16 +154,18 @@ namespace Game.Tests
 			const string d = Root + "ArmsDiscardDisp/";
 			See(g, "小銃09");
 			string node = g.PathOf("小銃09").Replace("/lblName", "");
-			g.Click(node);
+			Tap(g, node);
 			See(g, "選択数 1 / 20");
-			g.Click(d + "btnAllCheck");
+			Tap(g, d + "btnAllCheck");
 			See(g, "選択数 7 / 20");
-			g.Click(d + "btnAllNonCheck");
+			Tap(g, d + "btnAllNonCheck");
 			See(g, "選択数 0 / 20");
-			g.Click(g.PathOf("小銃09").Replace("/lblName", ""));
-			g.Click(g.PathOf("選択数 1 / 20").Replace("mainPanel/selectNodeNum", "arDiscardStartBtn"));
-			g.Click(g.PathOf("popupStartBtn"));
-			for (int i = 0; i < 120 && g.Screen.Contains("小銃09"); i++) g.Frames(1);
+			Tap(g, g.PathOf("小銃09").Replace("/lblName", ""));
+			See(g, "選択数 1 / 20");
+			Tap(g, g.PathOf("選択数 1 / 20").Replace("mainPanel/selectNodeNum", "arDiscardStartBtn"));
+			See(g, "popupStartBtn");
+			Tap(g, g.PathOf("popupStartBtn"));
+			for (int i = 0; i < 120 && g.Screen.Contains("小銃09"); i++) { g.Frames(1); System.Threading.Thread.Sleep(2); }
 			Assert.Contains("\"uids\":\"9\"", Sent(g, "InvArmsDestroy"));
 			Assert.DoesNotContain("小銃09", g.Screen);
 		}
@@ -160,9 +175,9 @@ namespace Game.Tests
 		{
 			using var g = Open("btnArmsMake");
 			See(g, "装備製造");
-			g.Click("MainCamera/Canvas/CommonUI/btnBack");
+			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
 			See(g, "InvestigationPortal");
-			g.Click("MainCamera/Canvas/CommonUI/btnBack");
+			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
 			See(g, "HomeView");
 		}
 	}
