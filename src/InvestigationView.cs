@@ -84,6 +84,7 @@ public class InvestigationView : BaseView
 	private Transform transCanvas;
 	private Transform transRoot;
 	private GameObject commonUI;
+	private InvestigationBackGUIBtn backBtn;
 	private Func func = Func.Portal;
 	private bool isStartFromPortal;
 	private GameObject dispObj;			// 表示中の機能画面
@@ -110,7 +111,7 @@ public class InvestigationView : BaseView
 		transPopupCanvas = Child(transform, "Canvas_Popup");
 		transRoot = Child(transform, "root");
 		commonUI = Child(transCanvas, "CommonUI").gameObject;
-		Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
+		backBtn = Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
 	}
 
 	private void Start()
@@ -179,6 +180,8 @@ public class InvestigationView : BaseView
 		}
 		if (func != Func.Portal && isStartFromPortal) {
 			OpenFunction(Func.Portal, 0);
+			// 戻るボタンはポータルでもう一度使う
+			backBtn.Prepare();
 			return;
 		}
 		CloseFunction();
@@ -511,6 +514,7 @@ public class InvestigationView : BaseView
 		switch (stat) {
 		case ArmsDevelop.IV_AR_DEV_BTN_ARMS_SEL:
 			ShowPopup(arDevelop.CreatePopupDevArmsInfo());
+			Need<IVPopupStartBtn>(Child(popupObj.transform, "popupPanel/popupStartBtn").gameObject);
 			SetButton(popupObj.transform, "popupPanel/popupCancelBtn", s => ClosePopup());
 			break;
 		case IV_BTN_POPUP_START:
