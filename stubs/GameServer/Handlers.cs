@@ -51,6 +51,7 @@ namespace GameServer
 				return handlers ??= AddInvestigationHandlers(new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
+					OrganizationHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
@@ -81,6 +82,14 @@ namespace GameServer
 					{ "RaidHome", RaidHome },
 					{ "RaidRescue", RaidRescue },
 					{ "RaidGetReward", RaidGetReward },
+					{ "RewardList", RewardList },
+					{ "RewardGet", RewardGet },
+					{ "RewardGetAll", RewardGetAll },
+					{ "HiddenNews", HiddenNews },
+					{ "PFTutorialFinish", PFTutorialFinish },
+					{ "RecordListInfo", RecordListInfo },
+					{ "EventPointExchangeList", EventPointExchangeList },
+					{ "EventPoineExchangeDo", EventPoineExchangeDo },
 				});
 			}
 		}
@@ -138,6 +147,7 @@ namespace GameServer
 				data["tkn"] = openToken;
 			}
 			AddHomeMisc(data);
+			AddHomeState(Str(env, "pid"), data);
 			return data;
 		}
 
