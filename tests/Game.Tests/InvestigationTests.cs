@@ -171,6 +171,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ExchangeConfirmsSendsAndShowsTheDonePopup()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, "完成");
+			Tap(g, d + "btnModeSpecial0");
+			See(g, "120Pt");
+			Tap(g, d + "wgMakePanel/btnPoint");
+			See(g, "高速製造材");
+			Tap(g, Popup + "IVItemExModal(Clone)/btnItem0_0");
+			See(g, "所持限定製造Pt");
+			Tap(g, Popup + "IVExchangeConfPopup(Clone)/btnPlus");
+			See(g, "2個");
+			Tap(g, Popup + "IVExchangeConfPopup(Clone)/btnExchange");
+			See(g, "2個交換しました。");
+			Assert.Contains("\"num\":2", Sent(g, "InvExchangeDo"));
+		}
+
+		[Fact]
 		public void BackButtonsReturnToThePortalThenHome()
 		{
 			using var g = Open("btnArmsMake");
