@@ -168,6 +168,17 @@ namespace Game.Tests
 			for (int i = 0; i < 120 && g.Screen.Contains("小銃09"); i++) { g.Frames(1); System.Threading.Thread.Sleep(2); }
 			Assert.Contains("\"uids\":\"9\"", Sent(g, "InvArmsDestroy"));
 			Assert.DoesNotContain("小銃09", g.Screen);
+
+			// the sort popup: obtain order, ascending, puts 小銃01 first
+			Tap(g, Root.Replace("root/", "") + "Canvas/armsDiscardListPanelPrefab(Clone)/btnChangeSort");
+			See(g, "PopupARDiscardListSort");
+			Tap(g, g.PathOf("PopupARDiscardListSort").Split(' ')[0] + "/btnAscend");
+			Tap(g, g.PathOf("PopupARDiscardListSort").Split(' ')[0] + "/btnChange");
+			for (int i = 0; i < 120 && g.Screen.Contains("PopupARDiscardListSort"); i++) { g.Frames(1); System.Threading.Thread.Sleep(2); }
+			string list = g.Screen;
+			Assert.Contains("小銃01", list);
+			Assert.True(list.IndexOf("小銃01") < list.IndexOf("小銃02"), list);
+			Assert.DoesNotContain("小銃08", list);
 		}
 
 		[Fact]
