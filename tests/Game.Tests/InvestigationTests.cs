@@ -88,6 +88,14 @@ namespace Game.Tests
 			Tap(g, d + "line2/btnComp");
 			See(g, "武器娘04を獲得しました！");
 
+			// the make list, 15 a page
+			Tap(g, d + "btnList");
+			See(g, "製造確率：5％");
+			Assert.DoesNotContain("武器娘16", g.Screen);
+			Tap(g, Popup + "PopupWGMakeList/popupPanel/wgMakePopupNextPageBtn");
+			See(g, "武器娘16");
+			Tap(g, Popup + "PopupWGMakeList/popupPanel/btnClose");
+
 			Tap(g, d + "btnModeSpecial0");
 			See(g, "限定開発");
 			Tap(g, d + "line3/btnStart");
