@@ -119,7 +119,8 @@ public class MNVUnitResManager : MonoBehaviour {
         // Success call.
         playerUnitVoiceList = new List<UnitVoiceManager>();
 
-        if (abLoadState == ABDef.LoadState.Success)
+        // Ready: a unit without members asks for no bundles.
+        if (abLoadState == ABDef.LoadState.Success || abLoadState == ABDef.LoadState.Ready)
         {
             int MaxIndex = _ManeuverView.mnvUnitInfoData.unit.member.Count;
             int bNameIndex = 0;

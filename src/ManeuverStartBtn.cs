@@ -25,6 +25,13 @@ public class ManeuverStartBtn : UGUIMenuButton
 	}
 	
 	
+	protected override void Awake()
+	{
+		base.Awake();
+		// The button handles its own clicks, as its prefab sets.
+		processingEventSelf = true;
+	}
+
 	//UGUIMenuButton
 	protected override void Start()
 	{

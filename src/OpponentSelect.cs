@@ -20,6 +20,8 @@ public class OpponentSelect : MNVBaseView
 				if (env != null) {
 					refManueverView = env.GetComponent<ManeuverView>();
 				}
+				// Else the view wherever it is.
+				if (refManueverView == null) refManueverView = FindObjectOfType<ManeuverView>();
 			}
 			return refManueverView;
 		}

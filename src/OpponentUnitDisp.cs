@@ -43,7 +43,7 @@ public class OpponentUnitDisp : MNVBaseView
 
 	#region プロパティ
 	/// <summary>
-	/// The view is looked up on the object named "MainCamera", as OpponentSelect does.
+	/// The view is looked up on the object named "MainCamera", as OpponentSelect does, else wherever it is.
 	/// </summary>
 	private ManeuverView manueverView
 	{
@@ -52,6 +52,9 @@ public class OpponentUnitDisp : MNVBaseView
 				env = GameObject.Find("MainCamera");
 				if (env != null) {
 					refManueverView = env.GetComponent<ManeuverView>();
+				}
+				if (refManueverView == null) {
+					refManueverView = FindObjectOfType<ManeuverView>();
 				}
 			}
 			return refManueverView;

@@ -78,6 +78,7 @@ namespace GameServer
 					{ "PVPHome", PVPHome },
 					{ "PVPItemExchangeList", PVPItemExchangeList },
 					{ "PVPItemExchangeDo", PVPItemExchangeDo },
+					{ "ManeuverPlayerUnitList", ManeuverPlayerUnitList },
 					{ "RaidHome", RaidHome },
 					{ "RaidRescue", RaidRescue },
 					{ "RaidGetReward", RaidGetReward },

@@ -1,7 +1,9 @@
 // Stand-in for the game server: the values the PVP and raid screens set and read back. The PVP
 // medal balance starts at PVPItemExchangeList.json's "coin" and an exchange spends coin × num of the
 // item (refused when the balance is short); PVPHome shows the same balance. A raid boss whose reward
-// was taken leaves RaidHome's list, and a relief request (open) is kept on its boss. No game rules.
+// was taken leaves RaidHome's list, and a relief request (open) is kept on its boss. The maneuver
+// unit list answers the unit param.idx of its data file's "units". No game rules.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -56,6 +58,18 @@ namespace GameServer
 			JsonObject res = data ?? new JsonObject();
 			res["coin"] = MedalBalance();
 			return res;
+		}
+
+		/// <summary>The player's unit number param.idx (1-based) of the data file's units, as "unit".</summary>
+		private JsonObject ManeuverPlayerUnitList(JsonObject env, JsonObject data)
+		{
+			if (data?["units"] is JsonArray units)
+			{
+				int idx = Math.Clamp(Num(Param(env), "idx"), 1, units.Count) - 1;
+				data["unit"] = units[idx].DeepClone();
+				data.Remove("units");
+			}
+			return data;
 		}
 
 		/// <summary>The raid bosses, without those whose reward was taken, with their relief state.</summary>
