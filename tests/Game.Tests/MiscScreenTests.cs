@@ -1,0 +1,91 @@
+using System.Linq;
+using Quarotor.Common.Resource;
+using Quarotor.Foundation;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Issues 15, 16 and 18: the character dictionary, the repair line and the room rearranging, each
+	/// started at its scene with the bundles' CRC list loaded as the title loads it.
+	/// </summary>
+	public class MiscScreenTests
+	{
+		static TestGame Start(string scene)
+		{
+			TestGame g = new TestGame(scene);
+			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			return g;
+		}
+
+		[Fact]
+		public void DictionaryListsCardsShowsDetailAndStandAndSwitchesTabs()
+		{
+			using (TestGame g = Start("CharaDictionaryView"))
+			{
+				g.WaitFor("夕凪 サキ");
+				Assert.Contains("？？？", g.Screen);
+				g.Click("MainCamera/cdBaseManager/cardBtnList[0]");
+				g.WaitFor("朝の見回りを欠かさない隊員。");
+				Assert.Contains(g.Server.Received, r => r.Api == "CharaDictionaryDetail" && r.Body.Contains("\"chid\":1001"));
+				g.WaitFor("imgSD [image: ]");
+				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/standBtn");
+				g.WaitFor("popupDictCharaStandPrefab(Clone)/StandUnit");
+				g.Frames(30);
+				g.Click("MainCamera/popupDictCharaStandPrefab(Clone)/CloseBtn");
+				g.Frames(30);
+				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/closeBtn");
+				g.Frames(30);
+				Assert.DoesNotContain("popupDictChara", g.Screen);
+				g.Click("MainCamera/cdBaseManager/cdTabBtn[2]");
+				g.WaitFor("守備隊 第一班");
+				g.Click("MainCamera/backBtn");
+				g.WaitFor("HomeView");
+			}
+		}
+
+		[Fact]
+		public void RepairStartsOnALineAndRapidRepairUsesTheItem()
+		{
+			using (TestGame g = Start("RepairLineView"))
+			{
+				g.WaitFor("朝霧 ミナ HP 40/100");
+				g.Click("MainCamera/Units/Unit0");
+				g.Frames(30);
+				g.Click("MainCamera/startBtn");
+				g.WaitFor("Line0/lblTime \"00:0");
+				Assert.Contains(g.Server.Received, r => r.Api == "RepairDo" && r.Body.Contains("\"uids\":[11]"));
+				g.Click("MainCamera/Lines/Line0/btnFast");
+				g.WaitFor("lblItemNum \"0\"");
+				Assert.Contains(g.Server.Received, r => r.Api == "RepairRapid" && r.Body.Contains("\"idx\":1"));
+				// A line dearer than the balance: the buy popup, then the purchase is refused.
+				g.Click("MainCamera/Lines/Line2/btnAddLine");
+				g.WaitFor("修理施設追加");
+				g.Click("GlobalBox/globalBoxCanvas/basePanel/PopupAddLineConf(Clone)/popupBuyBtn");
+				g.WaitFor("購入できませんでした");
+				Assert.Contains("Line2/lblName \"未購入\"", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void RearrangeBuysWithinTheBalanceAndPlacesOwnedFurniture()
+		{
+			using (TestGame g = Start("RearrangeRoomView"))
+			{
+				g.WaitFor("絨毯の床 500");
+				g.Click("MainCamera/Canvas/FurnitureListDisp/List/Row1");
+				g.WaitFor("コインが足りません");
+				Assert.DoesNotContain(g.Server.Received, r => r.Api == "RearrangeBuying");
+				g.Click("MainCamera/Canvas/FurnitureListDisp/List/Row0");
+				g.WaitFor("lblCoin \"100\"");
+				g.Click("MainCamera/changeBtn");
+				g.WaitFor("家具変更");
+				string row = g.PathOf("\"木目の壁\"");
+				g.Click(row.Substring(0, row.LastIndexOf('/')));
+				g.WaitFor("木目の壁 (配置中)");
+				Assert.Contains(g.Server.Received, r => r.Api == "RearrangeExecute" && r.Body.Contains("\"fid\":102"));
+			}
+		}
+	}
+}
