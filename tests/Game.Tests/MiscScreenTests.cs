@@ -87,5 +87,27 @@ namespace Game.Tests
 				Assert.Contains(g.Server.Received, r => r.Api == "RearrangeExecute" && r.Body.Contains("\"fid\":102"));
 			}
 		}
+
+		/// <summary>Issue 17: CheckView (started alone) shows the image-check window.</summary>
+		[Fact]
+		public void CheckViewShowsTheImageCheckWindow()
+		{
+			using (TestGame g = new TestGame("CheckView"))
+			{
+				g.WaitFor("transCanvas/checkPrefabPath(Clone)/btnLoad");
+				Assert.Contains("checkPrefabPath(Clone)/inputText [input: \"\"]", g.Screen);
+			}
+		}
+
+		/// <summary>Issue 17: DebugFunctionView (started alone) lists its functions.</summary>
+		[Fact]
+		public void DebugFunctionViewListsItsFunctions()
+		{
+			using (TestGame g = new TestGame("DebugFunctionView"))
+			{
+				g.WaitFor("DebugFunc_AddMaterial");
+				Assert.Contains("Functions/DebugFunc_AllBattalionUnlock/doBtn", g.Screen);
+			}
+		}
 	}
 }
