@@ -248,6 +248,9 @@ public class ShopView : BaseView {
 		// シーンではこのオブジェクトがメインカメラ (部品は Camera.main から探す)
 		gameObject.tag = "MainCamera";
 		gameObject.AddComponent<Camera>();
+		// The scene's canvas with the list panel, which the popups find by name.
+		winShopListDisp.transform.SetParent(transform.FindChild("Canvas"), false);
+		winShopListDisp.name = "ShopViewPanel";
 	}
 
 	private void Start()
@@ -676,6 +679,7 @@ public class ShopView : BaseView {
 				shpstat = SHOP_VIEW_STAT_NONE;
 
 				CreatePopup (winShopListDisp.GetPrefabPopupItemBuyConf ());
+				popupObj.GetComponent<SHPConfirmPopup>();		// the prefab's popup
 				break;
 			case 2:
 				shpmode = 2;
@@ -1287,6 +1291,7 @@ public class ShopView : BaseView {
 
 			// 獲得ウィンドウを表示表示
 			CreatePopup (winShopListDisp.GetPrefabPopupItemBuyDone ());
+			popupObj.GetComponent<SHPBuyDone>();		// the prefab's popup
 			mainFunction.HideAllFunction();
 			// voiceSalesClerk is filled in step 10, so a payment result before the entrance would
 			// index null.
