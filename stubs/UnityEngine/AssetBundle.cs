@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.AssetBundle and AssetBundleCreateRequest. The content is
 // missing: a bundle is made from any bytes; its name is the text after a leading "UnityFS" header
 // (NULs and blanks trimmed), and every asset asked of it is a placeholder of the asked type
-// named after the asset (LoadAllAssets: one, named after the bundle). Text data is not missing: a
+// named after the asset (LoadAllAssets: one named after the bundle, or one per line of the bundle's
+// data when it lists asset names). Text data is not missing: a
 // TextAsset asked of a bundle holds the bundle's bytes (those after "UnityFS\0name\0" where present).
 using System;
 using System.Text;
@@ -65,7 +66,10 @@ namespace UnityEngine
 
 		public T[] LoadAllAssets<T>() where T : Object
 		{
-			return new T[] { LoadAsset<T>(name) };
+			// A bundle of several assets lists their names, one a line, as its data.
+			string[] names = Encoding.UTF8.GetString(data).Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+			if (typeof(T) == typeof(TextAsset) || name.Length == 0 || names.Length == 0) return new T[] { LoadAsset<T>(name) };
+			return Array.ConvertAll(names, n => LoadAsset<T>(n.Trim()));
 		}
 
 		public void Unload(bool unloadAllLoadedObjects) { }
