@@ -52,6 +52,7 @@ namespace GameServer
 				{
 					{ "PlayerCheck", PlayerCheck },
 					OrganizationHandlers(),
+					FriendHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },

@@ -37,6 +37,7 @@ namespace Quarotor.Friend
         [SerializeField]
         private Transform transPopupCanvas;
 
+        [System.NonSerialized]
         public FriendWindow friendWindow;
 
         /// <summary>
@@ -58,6 +59,16 @@ namespace Quarotor.Friend
         public Transform TransPopuupCanvas { get { return transPopupCanvas; } }
 
 
+
+        /// <summary>
+        /// シーンではこのオブジェクトがメインカメラ (FriendWindow は Camera.main から探す)
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            gameObject.tag = "MainCamera";
+            gameObject.AddComponent<Camera>();
+        }
 
         /// <summary>
         /// 初期化
