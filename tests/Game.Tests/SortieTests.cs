@@ -1,5 +1,4 @@
 using System.Linq;
-using Quarotor.Common.Resource;
 using Quarotor.Foundation;
 using Xunit;
 
@@ -39,16 +38,33 @@ namespace Game.Tests
 			g.Frames(30);
 		}
 
-		/// <summary>The area select scene after the CRC list of the asset bundles is loaded, as the title
-		/// loads it (every bundle load waits for it).</summary>
+		/// <summary>Title → name → post → home (a player past the tutorial, its start-up popups closed) → area select.</summary>
 		static TestGame AreaSelect()
 		{
-			TestGame g = new TestGame("AreaSelectView");
-			g.Frames(2);
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			for (int i = 0; i < 300 && !bundles.IsLoadedCRCList; i++) g.Frames(1);
-			Assert.True(bundles.IsLoadedCRCList);
+			const string title = "TitleView/mainCanvas/basePanel/";
+			const string home = "HomeView/Canvas/basePanel/";
+			TestGame g = new TestGame();
+			g.Server.SetHome("tuto", 0);
+			g.ClickUntil(title + "btnGameStart", "btnAgree");
+			g.ClickUntil(g.PathOf("btnAgree"), "btnDecide");
+			g.ClickUntil(g.PathOf("btnDecide"), "nameField");
+			g.Frames(10);
+			g.Type(g.PathOf("nameField"), "テスト提督");
+			g.Frames(10);
+			g.Click(g.PathOf("btnNext"));
+			g.Frames(30);
+			g.Click(g.PathOf("btnYes"));
+			g.WaitFor("PostSelectionView");
+			g.ClickUntil(g.PathOf("btnToyama"), "btnDecide");
+			g.ClickUntil(g.PathOf("btnDecide"), "LoginBonusPopup(Clone)");
+			g.Frames(10);
+			g.ClickUntil(home + "LoginBonusPopup(Clone)/imgPanelBack/btnClose", "PopupScrollNews(Clone)");
+			for (int i = 0; i < 60 && g.Screen.Contains("PopupScrollNews(Clone)/btnClose"); i++)
+			{
+				g.Click(home + "PopupScrollNews(Clone)/btnClose");
+				g.Frames(15);
+			}
+			g.ClickUntil(home + "MainMenus/btnSally", "AreaSelectView/CommonUI/backBtn");
 			return g;
 		}
 
@@ -82,6 +98,7 @@ namespace Game.Tests
 				Settle(g, "北海道管区");
 				g.Click(Path(g, "CommonUI/backBtn"));
 				g.WaitFor("HomeView");
+				g.WaitFor("PlayerInfoPanel/lblName \"テスト提督\"");
 			}
 		}
 
@@ -129,10 +146,8 @@ namespace Game.Tests
 				Settle(g, "北海道管区");
 				g.Click(Path(g, "CommonUI/backBtn"));
 				WaitScene(g, "HomeView");
-				// Home's dispatch timer panel holds the dispatch running (HomeInfo "dispatch").
-				TimeInfomationPanel timers = UnityEngine.GameObject.Find(Path(g, "DispachInfoPanel/timeInfoPanel")).GetComponent<TimeInfomationPanel>();
-				for (int i = 0; i < 300 && timers.GetActiveCount() == 0; i++) g.Frames(1);
-				Assert.Equal(1, timers.GetActiveCount());
+				// Home's dispatch timer shows the dispatch running (HomeInfo "dispatch": 1800 s).
+				g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/DispachInfoPanel/timeInfoPanel", "timeInfoButton0/lblTime \"00:29:");
 			}
 		}
 
