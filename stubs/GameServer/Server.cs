@@ -247,6 +247,10 @@ namespace GameServer
 				{
 					return Framed(name, bytes);
 				}
+				if (ListedNames(files).Contains(name))
+				{
+					return Framed(name, new byte[0]);
+				}
 			}
 			return Framed("", new byte[0]);
 		}
@@ -281,6 +285,20 @@ namespace GameServer
 		/// </summary>
 		private byte[] CrcList(Dictionary<string, byte[]> files)
 		{
+			var assetNames = new JsonArray();
+			var crcs = new JsonArray();
+			foreach (string name in ListedNames(files))
+			{
+				byte[] bytes;
+				assetNames.Add(name);
+				crcs.Add(Crc32(Framed(name, files.TryGetValue(name, out bytes) ? bytes : new byte[0])));
+			}
+			return Encoding.UTF8.GetBytes(new JsonObject { ["assetNames"] = assetNames, ["crcs"] = crcs }.ToJsonString());
+		}
+
+		/// <summary>The bundles the CRC list names: data/crc_list.txt ("#" starts a comment line) and data/bundles/.</summary>
+		private List<string> ListedNames(Dictionary<string, byte[]> files)
+		{
 			var names = new List<string>(files.Keys);
 			string listFile = Path.Combine(dataDir, "crc_list.txt");
 			if (File.Exists(listFile))
@@ -294,15 +312,7 @@ namespace GameServer
 					}
 				}
 			}
-			var assetNames = new JsonArray();
-			var crcs = new JsonArray();
-			foreach (string name in names)
-			{
-				byte[] bytes;
-				assetNames.Add(name);
-				crcs.Add(Crc32(files.TryGetValue(name, out bytes) ? Framed(name, bytes) : Framed("", new byte[0])));
-			}
-			return Encoding.UTF8.GetBytes(new JsonObject { ["assetNames"] = assetNames, ["crcs"] = crcs }.ToJsonString());
+			return names;
 		}
 
 		private static uint Crc32(byte[] bytes)

@@ -528,7 +528,8 @@ namespace UnityEngine
 			animationEvents.Add(new AnimationEventCall { source = source, method = method, frame = Time.frameCount });
 		}
 
-		/// <summary>End events queued in an earlier frame go to the animator's object if it is still active.</summary>
+		/// <summary>End events queued in an earlier frame go to the animator's object if it is still active. The
+		/// table is shared by every prefab, so a state's event needs no receiver.</summary>
 		static void RunAnimationEvents()
 		{
 			foreach (AnimationEventCall e in animationEvents.ToArray())
@@ -538,7 +539,7 @@ namespace UnityEngine
 				Behaviour b = e.source as Behaviour;
 				if (e.source.destroyed || !e.source.gameObject.activeInHierarchy || (b != null && !b.enabled)) continue;
 				List<string> methods = e.method != null ? new List<string> { e.method } : AnimationEvents.EntryMethods(e.source.gameObject);
-				foreach (string method in methods) Lifecycle.SendMessage(e.source.gameObject, method);
+				foreach (string method in methods) Lifecycle.SendMessage(e.source.gameObject, method, false);
 			}
 		}
 
