@@ -13,6 +13,9 @@ namespace Game.Tests
 		const string Win = "UnitOrganizationView/Canvas/winOrganization(Clone)/";
 		const string Slots = Win + "UnitsParenet/UnitInformation";
 		const string Modal = "UnitOrganizationView/transModalCanvas/";
+		const string List = "UnitOrganizationView/Canvas/winUnitList(Clone)/";
+		const string Detail = "UnitOrganizationView/Canvas/UnitDetailPopup(Clone)/";
+		const string Popups = "UnitOrganizationView/PopupCanvas/";
 
 		/// <summary>The title runs until its start-up data (the bundle CRC list) is in, then the
 		/// organization scene is opened, as the home menu opens it; it waits for battalion 1.</summary>
@@ -31,6 +34,30 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == api); i++) g.Frames(1);
 			return g.Server.Received.Last(r => r.Api == api).Body;
+		}
+
+		/// <summary>The text of the first object whose path ends with end.</summary>
+		static string Text(TestGame g, string end)
+		{
+			string line = g.Screen.Split('\n').First(l => l.Split(' ')[0].Trim().EndsWith(end) || l.Trim().Split(' ')[0].EndsWith(end));
+			int q = line.IndexOf('"');
+			return q < 0 ? null : line.Substring(q).Trim().Trim('"');
+		}
+
+		/// <summary>From battalion 1 to the unit list (sorted by the saved key, first obtained last).</summary>
+		static void ToUnitList(TestGame g)
+		{
+			g.Click(Win + "btnUnitList");
+			g.WaitFor("unit8/charaNameVal");
+			g.Frames(30);
+		}
+
+		/// <summary>Opens the detail of the unit list's slot n and waits for it.</summary>
+		static void ToDetail(TestGame g, int n, string name)
+		{
+			g.Click(List + "unit" + n + "/btnSelect");
+			g.WaitFor("lblName \"" + name + "\"");
+			g.Frames(30);
 		}
 
 		static string Level(TestGame g, int slot)
@@ -68,6 +95,64 @@ namespace Game.Tests
 			Assert.Equal("Lv.5", Level(g, 1));
 			Assert.Equal("", Level(g, 2));
 			Assert.Equal("", Level(g, 3));
+		}
+	
+		[Fact]
+		public void UnitListSortsByThePopupsKeyAndOpensADetail()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			Assert.Equal("ツバサ", Text(g, List + "unit1/charaNameVal"));
+			Assert.Equal("ミナ", Text(g, List + "unit8/charaNameVal"));
+
+			// Lv., ascending: the lowest level first
+			g.Click(List + "btnSort");
+			g.WaitFor("sortBtn2/lblMenu");
+			g.Frames(10);
+			g.Click(Popups + "UnitSortPopup(Clone)/sortBtn2");
+			g.Frames(30);	// a pressed button blinks before another press counts
+			g.Click(Popups + "UnitSortPopup(Clone)/btnAscend");
+			g.Frames(30);
+			g.Click(Popups + "UnitSortPopup(Clone)/btnYes");
+			g.WaitFor("sortStr \"Lv.\"");
+			g.Frames(30);
+			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + "unit" + i + "/charaNameVal")).ToArray();
+			Assert.Equal(new[] { "ミナ", "ユイ", "サキ", "アオイ", "リン", "ハナ", "カエデ", "ツバサ" }, names);
+			Assert.DoesNotContain("UnitSortPopup(Clone)", g.Screen);
+
+			// the detail with its status and radar chart
+			ToDetail(g, 3, "サキ");
+			Assert.Equal("Lv.11", Text(g, Detail + "lblLevel"));
+			Assert.Equal(":28", Text(g, Detail + "statusPanel/lblAtkSol"));
+			Assert.Equal("120", Text(g, Detail + "raderChart/lblPower"));
+			Assert.Equal("30", Text(g, Detail + "raderChart/lblStatusList[0]"));
+		}
+
+		[Fact]
+		public void EquippingAndUnequippingAWeaponShowsInTheDetail()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			ToDetail(g, 8, "ミナ");
+			Assert.Equal("M4カービン", Text(g, Detail + "equipList[0]/nameVal"));
+
+			// slot 2: the equipment list of the slot's type; RPG-7 is put on
+			g.Click(Detail + "equipList[1]/btnSelect");
+			g.WaitFor("\"RPG-7\"");
+			g.Frames(10);
+			g.Click(g.PathOf("\"RPG-7\"").Replace("/nameVal", "/btnSelect"));
+			g.Frames(10);
+			g.Click(Popups + "EquipmentPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"ucid\":1001,\"idx\":2,\"eaid\":2003", Sent(g, "OrganizationCharaEquipDo"));
+			g.WaitFor("equipList[1]/nameVal \"RPG-7\"");
+
+			// slot 1's rifle taken off
+			g.Frames(30);
+			g.Click(Detail + "equipList[0]/btnRelease");
+			g.Frames(120);
+			Assert.Contains("\"ucid\":1001,\"idx\":1,\"eaid\":0", Sent(g, "OrganizationCharaEquipDo"));
+			Assert.Equal("", Text(g, Detail + "equipList[0]/nameVal"));
+			Assert.Equal("RPG-7", Text(g, Detail + "equipList[1]/nameVal"));
 		}
 	}
 }
