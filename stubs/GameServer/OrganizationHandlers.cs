@@ -29,7 +29,8 @@ namespace GameServer
 	{
 		private JsonObject org;
 
-		/// <summary>The organization handlers, keyed by API name.</summary>
+		/// <summary>The organization handlers, keyed by API name. The discharge list leaves out the
+		/// protected characters (prt).</summary>
 		private Dictionary<string, Func<JsonObject, JsonObject, JsonObject>> OrganizationHandlers()
 		{
 			return new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
@@ -46,7 +47,7 @@ namespace GameServer
 				{ "PvPChangeBattalionName", PvPChangeName },
 				{ "OrganizationCharaEquipList", OrgEquipList },
 				{ "OrganizationCharaEquipDo", OrgEquipDo },
-				{ "OrganizationCharaDischargeList", (e, d) => new JsonObject { ["have_max"] = OrgInt(Org, "have_max"), ["dis_list"] = Members(Chars) } },
+				{ "OrganizationCharaDischargeList", (e, d) => new JsonObject { ["have_max"] = OrgInt(Org, "have_max"), ["dis_list"] = Members(Chars.OfType<JsonObject>().Where(c => OrgInt(c, "prt") == 0)) } },
 				{ "OrganizationCharaDischargeOne", OrgDischargeOne },
 				{ "OrganizationCharaDischargeDo", OrgDischargeDo },
 				{ "OrganizationCharaCustomList", OrgCustomList },

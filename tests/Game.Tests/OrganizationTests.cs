@@ -154,5 +154,30 @@ namespace Game.Tests
 			Assert.Equal("", Text(g, Detail + "equipList[0]/nameVal"));
 			Assert.Equal("RPG-7", Text(g, Detail + "equipList[1]/nameVal"));
 		}
+	
+		[Fact]
+		public void DischargeSendsTheChosenCharacterAndLeavesOutTheProtectedOne()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			g.Click(List + "btnDischarge");
+			const string d = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
+			g.WaitFor("listArea/unit1/charaNameVal");
+			g.Frames(30);
+			// ツバサ is protected (prt 1): she is not in the list to choose from
+			Assert.Equal("カエデ", Text(g, d + "listArea/unit1/charaNameVal"));
+			Assert.DoesNotContain(d + "listArea/unit1/charaNameVal \"ツバサ\"", g.Screen);
+			Assert.DoesNotContain("\"ツバサ\"", string.Join("\n", g.Screen.Split('\n').Where(l => l.Contains("DischargePopup"))));
+
+			g.Click(d + "listArea/unit1/btnListSelect");
+			g.Frames(30);
+			Assert.Equal("カエデ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
+			g.Click(d + "btnPopupYes");
+			g.WaitFor("DischargeCheckPopup(Clone)/btnPopupYes");
+			g.Frames(10);
+			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"cids\":1007", Sent(g, "OrganizationCharaDischargeDo"));
+			g.WaitFor("DischargeResultPopup(Clone)/fuelVal \"10\"");
+		}
 	}
 }
