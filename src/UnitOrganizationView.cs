@@ -66,7 +66,12 @@ public class UnitOrganizationView : BaseView
             transform.FindChild("Canvas");
             transform.FindChild("ModalCanvas");
             transform.FindChild("PopupCanvas");
-            transform.FindChild("UnitOrganizationSoundManager").GetComponent<Quarotor.Common.Audio.UnitOrganizationSoundManager>();
+            var sound = transform.FindChild("UnitOrganizationSoundManager").GetComponent<Quarotor.Common.Audio.UnitOrganizationSoundManager>();
+            // the scene's sound manager holds five SE clips (index 0 to 4)
+            for (int i = sound.SEClips.Count; i < 5; i++)
+            {
+                sound.SEClips.Add(Resources.Load<AudioClip>("Sounds/UnitOrganization/SE" + i));
+            }
             transform.FindChild("sceneName").GetComponent<TextMesh>();
         }
         // The first phase must be set before SwitchView, because InitView reads currentViewPhase
