@@ -23,6 +23,11 @@ namespace Game.Tests
 		{
 			var g = new TestGame("TitleView");
 			g.WaitFor("titlebackground");
+			// the player's materials, as the home screen shows them from HomeInfo
+			var main = Quarotor.Foundation.SingletonMonoBehaviour<MainFunction>.Instance;
+			main.PlayerFuel = "500";
+			main.PlayerAmmo = "500";
+			main.PlayerSteel = "500";
 			UnityEngine.SceneManagement.SceneManager.LoadScene("UnitOrganizationView");
 			g.WaitFor("\"Lv.11\"");
 			g.Frames(30);
@@ -178,6 +183,56 @@ namespace Game.Tests
 			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
 			Assert.Contains("\"cids\":1007", Sent(g, "OrganizationCharaDischargeDo"));
 			g.WaitFor("DischargeResultPopup(Clone)/fuelVal \"10\"");
+		}
+	
+		[Fact]
+		public void RemodelingPromotionAndPurgationConfirmSendAndShowTheirResult()
+		{
+			using (var g = Open())
+			{
+				// remodeling ミナ with リン as material: the check popup lists her, then the result
+				ToUnitList(g);
+				ToDetail(g, 8, "ミナ");
+				g.Click(Detail + "btnRemodeling");
+				const string r = Popups + "RemodelingPopup(Clone)/";
+				g.WaitFor("listArea/unit3/charaNameVal \"リン\"");
+				g.Frames(30);
+				g.Click(r + "listArea/unit3/btnListSelect");
+				g.Frames(30);
+				Assert.Equal("リン", Text(g, r + "sourceArea/material1/charaNameVal"));
+				g.Click(r + "btnPopupYes");
+				g.WaitFor("materialNames \"リン Lv.17\"");
+				g.Frames(10);
+				g.Click(Popups + "RemodelingCheckPopup(Clone)/btnPopupYes");
+				Assert.Contains("\"ucid\":1001,\"cids\":\"1005\"", Sent(g, "OrganizationCharaCustomDo"));
+				g.WaitFor("RemodelingResultPopup(Clone)/prmNewLv \"5\"");
+			}
+			using (var g = Open())
+			{
+				// promotion of ミナ: the costs from the server, then the next rank's card
+				ToUnitList(g);
+				ToDetail(g, 8, "ミナ");
+				g.Click(Detail + "btnPromotion");
+				const string p = Popups + "PromotionPopup(Clone)/";
+				g.WaitFor("needFuelStr \"200\"");
+				Assert.Contains(p + "cardImageAfter [image: c_101_card_03]", g.Screen);
+				g.Frames(10);
+				g.Click(p + "btnPopupYes");
+				Assert.Contains("\"ucid\":1001", Sent(g, "OrganizationCharaRankupDo"));
+				g.WaitFor("PromotionResultPopup(Clone)/cardImage [image: c_101_card_03]");
+			}
+			using (var g = Open())
+			{
+				// purgation (awakening) of ユイ: the needs, then the awakened card
+				ToUnitList(g);
+				ToDetail(g, 7, "ユイ");
+				g.Click(Detail + "btnPurgation");
+				g.WaitFor("needItemStr \"1 (所持数 1)\"");
+				g.Frames(10);
+				g.Click(Popups + "PurgationPopup(Clone)/btnPopupYes");
+				Assert.Contains("\"ucid\":1002", Sent(g, "OrganizationCharaPurgationDo"));
+				g.WaitFor("PurgationDonePopup(Clone)/cardImageAfter [image: c_102e_card_02]");
+			}
 		}
 	}
 }
