@@ -234,5 +234,42 @@ namespace Game.Tests
 				g.WaitFor("PurgationDonePopup(Clone)/cardImageAfter [image: c_102e_card_02]");
 			}
 		}
+	
+		[Fact]
+		public void PvPBattalionIsRenamedAndChangesItsMembers()
+		{
+			using var g = Open();
+			g.Click(Win + "listBtnTabUnit[4]");
+			g.WaitFor("txtPvPBattalionName \"対人戦陣\"");
+			g.Frames(30);
+			const string pvp = Win + "PVPParent/PVPUnitInformation";
+			Assert.Equal("Lv.8", Text(g, pvp + "2/lblCharaLevel"));
+
+			// an empty name is refused without a request; a name is sent and shown
+			g.Click(Win + "btnPvPNameEdit");
+			const string n = Modal + "PvPNameInputPopup/";
+			g.WaitFor("nameField [input: \"対人戦陣\"]");
+			g.Type(n + "nameField", "");
+			g.Click(n + "btnOK");
+			g.WaitFor("lblError \"戦陣名を入力してください\"");
+			Assert.DoesNotContain(g.Server.Received, r => r.Api == "PvPChangeBattalionName");
+			g.Frames(30);
+			g.Type(n + "nameField", "Steel");
+			g.Click(n + "btnOK");
+			Assert.Contains("\"name\":\"Steel\"", Sent(g, "PvPChangeBattalionName"));
+			g.WaitFor("txtPvPBattalionName \"Steel\"");
+			Assert.DoesNotContain("PvPNameInputPopup", g.Screen);
+
+			// slot 3 gets カエデ (Lv.23)
+			g.Frames(30);
+			g.Click(pvp + "3/btnChange");
+			g.WaitFor("unitListArea/unit2/charaNameVal \"カエデ\"");
+			g.Frames(30);
+			g.Click(Modal + "ReplacementPopup(Clone)/unitListArea/unit2/btnListSelect");
+			g.Frames(30);
+			g.Click(Modal + "ReplacementPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"midx\":3,\"bcid\":0,\"ecid\":1007", Sent(g, "PvPOrganizationUnitMemberDo"));
+			g.WaitFor("PVPUnitInformation3/lblCharaLevel \"Lv.23\"");
+		}
 	}
 }
