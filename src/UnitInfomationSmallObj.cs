@@ -119,6 +119,9 @@ public class UnitInfomationSmallObj : MonoBehaviour
 	public void ClearPanel()
 	{
 		this.transform.Find("unitParameter").gameObject.SetActive(false);
+		charaNameVal.text = string.Empty;
+		charaLevelVal.text = string.Empty;
+		charaBanner.sprite = null;
 		unitData = null;
 		isSelect = false;
 	}

@@ -183,6 +183,16 @@ namespace Game.Tests
 			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
 			Assert.Contains("\"cids\":1007", Sent(g, "OrganizationCharaDischargeDo"));
 			g.WaitFor("DischargeResultPopup(Clone)/fuelVal \"10\"");
+
+			// back on the unit list, カエデ is gone from it
+			g.Frames(30);
+			g.Click(Popups + "DischargeResultPopup(Clone)/btnPopupYes");
+			g.Frames(60);
+			g.Click(d + "btnPopupNo");
+			g.WaitFor("AllUnitNum \"7/100\"");
+			g.Frames(30);
+			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + "unit" + i + "/charaNameVal")).ToArray();
+			Assert.Equal(new[] { "ツバサ", "ハナ", "リン", "アオイ", "サキ", "ユイ", "ミナ", "" }, names);
 		}
 	
 		[Fact]
