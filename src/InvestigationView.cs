@@ -84,6 +84,7 @@ public class InvestigationView : BaseView
 	private Transform transCanvas;
 	private Transform transRoot;
 	private GameObject commonUI;
+	private InvestigationBackGUIBtn backBtn;
 	private Func func = Func.Portal;
 	private bool isStartFromPortal;
 	private GameObject dispObj;			// 表示中の機能画面
@@ -110,7 +111,7 @@ public class InvestigationView : BaseView
 		transPopupCanvas = Child(transform, "Canvas_Popup");
 		transRoot = Child(transform, "root");
 		commonUI = Child(transCanvas, "CommonUI").gameObject;
-		Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
+		backBtn = Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
 	}
 
 	private void Start()
@@ -122,6 +123,12 @@ public class InvestigationView : BaseView
 
 	private void Update()
 	{
+		// シーンのボタンはプレハブで自身がイベントを処理する設定: 押下時処理のないボタンも有効にする
+		foreach (UGUIMenuButton btn in GetComponentsInChildren<UGUIMenuButton>()) {
+			if (btn.onClick == null) {
+				btn.onClick = NoAction;
+			}
+		}
 		if (ivstat == 0 || isBusy) {
 			return;
 		}
@@ -132,6 +139,7 @@ public class InvestigationView : BaseView
 		case Func.ArmsDevelop:		OnArmsDevelopStat(stat);	break;
 		case Func.ArmsDiscard:		OnArmsDiscardStat(stat);	break;
 		}
+		UnlockAllClickable();
 	}
 	#endregion
 
@@ -172,6 +180,8 @@ public class InvestigationView : BaseView
 		}
 		if (func != Func.Portal && isStartFromPortal) {
 			OpenFunction(Func.Portal, 0);
+			// 戻るボタンはポータルでもう一度使う
+			backBtn.Prepare();
 			return;
 		}
 		CloseFunction();
@@ -317,12 +327,16 @@ public class InvestigationView : BaseView
 			if (_ivstep == IV_STEP_BUY_CONFIRM) {
 				break;
 			}
+			int buy = buyItemId;
 			ClosePopup();
-			if (buyItemId > 0) {
-				// 製造材の購入確認
-				_ivstep = IV_STEP_BUY_CONFIRM;
+			if (buy > 0) {
+				// 製造材の購入確認 (ストアでの購入はここでは行わない: はい・いいえとも閉じる)
 				WGMakeConfirmPopup confirm = CreatePopup<WGMakeConfirmPopup>(PopupPrefabPath + "WeaponGirlMakeDisp/PopupWGMakeConfirm", "PopupWGMakeConfirm");
-				confirm.Show(a => { _ivstep = 0; buyItemId = 0; ClosePopup(); });
+				_ivstep = IV_STEP_BUY_CONFIRM;
+				buyItemId = buy;
+				confirm.Show(a => ClosePopup());
+				SetButton(confirm.transform, "btnOK", s => ClosePopup());
+				SetButton(confirm.transform, "btnCancel", s => ClosePopup());
 			} else if (wgMake != null && wgMake.Selected10Shot != null) {
 				// 10連製造の確認で「はい」
 				StartCoroutine(Make10Shot(wgMake.Selected10Shot));
@@ -500,6 +514,7 @@ public class InvestigationView : BaseView
 		switch (stat) {
 		case ArmsDevelop.IV_AR_DEV_BTN_ARMS_SEL:
 			ShowPopup(arDevelop.CreatePopupDevArmsInfo());
+			Need<IVPopupStartBtn>(Child(popupObj.transform, "popupPanel/popupStartBtn").gameObject);
 			SetButton(popupObj.transform, "popupPanel/popupCancelBtn", s => ClosePopup());
 			break;
 		case IV_BTN_POPUP_START:
@@ -539,6 +554,8 @@ public class InvestigationView : BaseView
 			yield break;
 		}
 		ArmsDiscard arDiscard = Need<ArmsDiscard>(CreateDisp(IVResDefine.ArmsDiscardDispPrefabPath, "ArmsDiscardDisp"));
+		Need<ARDiscardAllCheckBtn>(Child(dispObj.transform, "btnAllCheck").gameObject);
+		Need<ARDiscardAllNonCheckBtn>(Child(dispObj.transform, "btnAllNonCheck").gameObject);
 		arDiscard.Open();
 		arDiscard.CreatePanel();
 		arDiscard.SwitchTab(arDiscard.SelDispTab);
@@ -657,6 +674,8 @@ public class InvestigationView : BaseView
 
 	private void ClosePopup()
 	{
+		_ivstep = 0;
+		buyItemId = 0;
 		if (popupObj != null) {
 			Destroy(popupObj);
 			popupObj = null;
@@ -675,6 +694,20 @@ public class InvestigationView : BaseView
 	#endregion
 
 	#region 部品
+	private static void NoAction(ClickableObj sender)
+	{
+	}
+
+	/// <summary>
+	/// 押されたボタンが掛けた全クリック可能オブジェクトのロックを、処理を受け付けたところで外す.
+	/// </summary>
+	public static void UnlockAllClickable()
+	{
+		foreach (ClickableObj clickable in FindObjectsOfType<ClickableObj>()) {
+			clickable.SetLock(false);
+		}
+	}
+
 	/// <summary>
 	/// 子を探し、なければ作る.
 	/// </summary>

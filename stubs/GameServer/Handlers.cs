@@ -48,10 +48,11 @@ namespace GameServer
 		{
 			get
 			{
-				return handlers ??= new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
+				return handlers ??= AddInvestigationHandlers(new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 				{
 					{ "PlayerCheck", PlayerCheck },
 					OrganizationHandlers(),
+					FriendHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
@@ -79,10 +80,19 @@ namespace GameServer
 					{ "PVPHome", PVPHome },
 					{ "PVPItemExchangeList", PVPItemExchangeList },
 					{ "PVPItemExchangeDo", PVPItemExchangeDo },
+					{ "ManeuverPlayerUnitList", ManeuverPlayerUnitList },
 					{ "RaidHome", RaidHome },
 					{ "RaidRescue", RaidRescue },
 					{ "RaidGetReward", RaidGetReward },
-				};
+					{ "RewardList", RewardList },
+					{ "RewardGet", RewardGet },
+					{ "RewardGetAll", RewardGetAll },
+					{ "HiddenNews", HiddenNews },
+					{ "PFTutorialFinish", PFTutorialFinish },
+					{ "RecordListInfo", RecordListInfo },
+					{ "EventPointExchangeList", EventPointExchangeList },
+					{ "EventPoineExchangeDo", EventPoineExchangeDo },
+				});
 			}
 		}
 
@@ -139,6 +149,7 @@ namespace GameServer
 				data["tkn"] = openToken;
 			}
 			AddHomeMisc(data);
+			AddHomeState(Str(env, "pid"), data);
 			return data;
 		}
 

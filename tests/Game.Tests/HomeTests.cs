@@ -1,0 +1,184 @@
+using System;
+using System.Text.Json.Nodes;
+using Quarotor.Common.Audio;
+using Quarotor.Foundation;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 5: the home scene and its popups, reached from the title as a new player.</summary>
+	public class HomeTests
+	{
+		const string Base = "HomeView/Canvas/basePanel/";
+		const string Title = "TitleView/mainCanvas/basePanel/";
+
+		/// <summary>
+		/// Title → name → post → home. returning: the server answers a player past the tutorial, whose
+		/// startup popups (login bonus, news) are closed unless keepPopups.
+		/// </summary>
+		static void ToHome(TestGame g, bool returning, bool keepPopups = false)
+		{
+			if (returning)
+			{
+				g.Server.SetHome("tuto", 0);
+			}
+			g.ClickUntil(Title + "btnGameStart", "btnAgree");
+			g.ClickUntil(g.PathOf("btnAgree"), "btnDecide");
+			g.ClickUntil(g.PathOf("btnDecide"), "nameField");
+			g.Frames(10);
+			g.Type(g.PathOf("nameField"), "テスト提督");
+			g.Frames(10);
+			g.Click(g.PathOf("btnNext"));
+			g.Frames(30);
+			g.Click(g.PathOf("btnYes"));
+			g.WaitFor("PostSelectionView");
+			g.ClickUntil(g.PathOf("btnToyama"), "btnDecide");
+			g.ClickUntil(g.PathOf("btnDecide"), returning ? "LoginBonusPopup(Clone)" : "HomeTutorialBox(Clone)");
+			g.Frames(10);
+			if (returning && !keepPopups)
+			{
+				g.ClickUntil(Base + "LoginBonusPopup(Clone)/imgPanelBack/btnClose", "PopupScrollNews(Clone)");
+				ClickUntilGone(g, Base + "PopupScrollNews(Clone)/btnClose");
+			}
+		}
+
+		/// <summary>Clicks path every half second until it is gone (a popup's button may wait for its loads).</summary>
+		static void ClickUntilGone(TestGame g, string path)
+		{
+			for (int i = 0; i < 60 && g.Screen.Contains(path); i++)
+			{
+				g.Click(path);
+				g.Frames(15);
+			}
+			Assert.DoesNotContain(path, g.Screen);
+		}
+
+		[Fact]
+		public void HomeShowsThePlayerAndTheLineTimers()
+		{
+			using (TestGame g = new TestGame())
+			{
+				g.Server.SetHome("make", JsonNode.Parse("[{\"idx\":1,\"remain\":3725,\"fin\":0},{\"idx\":2,\"remain\":0,\"fin\":1}]"));
+				ToHome(g, true);
+				Assert.Contains("PlayerInfoPanel/lblName \"テスト提督\"", g.Screen);
+				Assert.Contains("PlayerInfoPanel/lblLv \"1\"", g.Screen);
+				Assert.Contains("MaterialInfoPanel/lblFuel \"500\"", g.Screen);
+				g.ClickUntil(Base + "TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "timeInfoButton1/lblTime \"完了\"");
+				Assert.Contains("timeInfoButton0/lblTime \"01:0", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void LoginBonusAndNewsOpenFromHomeInfoAndClose()
+		{
+			using (TestGame g = new TestGame())
+			{
+				ToHome(g, true, true);
+				g.WaitFor("lblBonusTitle \"ログインボーナス 1日目\"");
+				Assert.Contains("rewardItem_1/lblDesc \"燃料 ×100\"", g.Screen);
+				g.Click(Base + "LoginBonusPopup(Clone)/imgPanelBack/btnClose");
+				g.WaitFor("PopupScrollNewsRow(Clone)/btnGoto/lblMenu \"移動\"");
+				Assert.DoesNotContain("LoginBonusPopup(Clone)", g.Screen);
+				ClickUntilGone(g, Base + "PopupScrollNews(Clone)/btnClose");
+			}
+		}
+
+		[Fact]
+		public void RewardBoxTakesOneThenAllAndThenNothing()
+		{
+			using (TestGame g = new TestGame())
+			{
+				ToHome(g, true);
+				string list = Base + "popupRewardListPrefab(Clone)/";
+				string done = Base + "popupRewardConfPrefab(Clone)/";
+				g.ClickUntil(Base + "MainMenus/btnReward", "lblCount \"3件\"");
+				g.ClickUntil(list + "rowList[1]", "rowList[0]/txtName \"着任祝い 弾薬\"");
+				Assert.Contains(g.Server.Received, r => r.Api == "RewardGet" && r.Body.Contains("\"present_id\":2"));
+				g.ClickUntil(done + "btnClose", "lblCount \"2件\"");
+				Assert.Contains("btnReward/baloon/dispNumText \"2\"", g.Screen);
+				g.ClickUntil(list + "btnGetAll", "popupRewardConfPrefab(Clone)/rowList[1]/txtName \"着任祝い 鋼材\"");
+				g.ClickUntil(done + "btnClose", "lblCount \"0件\"");
+				int sent = g.Server.Received.Count;
+				g.Click(list + "btnGetAll");
+				g.Frames(30);
+				Assert.Equal(sent, g.Server.Received.Count);
+				Assert.Contains("lblCount \"0件\"", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void SubMenuShowsRecordKeepsVolumesAndIssuesTheTakeoverCode()
+		{
+			using (TestGame g = new TestGame())
+			{
+				ToHome(g, true);
+				g.ClickUntil(Base + "btnSideMenu", "SideMenusPanel/MenusRoot/btnRecord");
+				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnRecord", "recordMyName \"テスト提督\"");
+				g.Click(Base + "PopupRecord(Clone)/btnClose");
+				g.Frames(10);
+				Assert.DoesNotContain("PopupRecord(Clone)", g.Screen);
+
+				string panel = Base + "SysConfPopup(Clone)/imgPanelBack/imgPanelFront/";
+				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnOption", "sldVoice");
+				Engine.Find(panel + "sldBGM").GetComponent<Slider>().value = 0.25f;
+				Engine.Find(panel + "sldVoice").GetComponent<Slider>().value = 0.75f;
+				g.Click(panel + "btnClose");
+				g.Frames(10);
+				Assert.DoesNotContain("SysConfPopup(Clone)", g.Screen);
+
+				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnOther", "OtherMenusPopup(Clone)/menusRoot/btnTakeOver");
+				g.ClickUntil(Base + "OtherMenusPopup(Clone)/menusRoot/btnTakeOver", "inputPassword");
+				string takeover = Base + "CreateTakeoverCodePopup(Clone)/imgPanelBack/";
+				g.Type(takeover + "inputPassword", "pass1234");
+				g.ClickUntil(takeover + "btnIssue", "lblCode \"TK");
+				g.Click(takeover + "btnClose");
+				g.WaitFor("OtherMenusPopup(Clone)/menusRoot/btnTakeOver");
+				g.Click(Base + "OtherMenusPopup(Clone)/btnClose");
+				g.Frames(10);
+				Assert.DoesNotContain("OtherMenusPopup(Clone)", g.Screen);
+				g.Restart();
+				g.Frames(10);
+				Assert.Equal(0.25f, SingletonMonoBehaviour<AppData>.Instance.savedata.volumeBGM);
+				Assert.Equal(0.75f, SoundManager.Instance.SourceVoice.volume);
+			}
+		}
+
+		[Fact]
+		public void MenuButtonsLeaveForTheirScenesAndBackReturnsHome()
+		{
+			using (TestGame g = new TestGame())
+			{
+				ToHome(g, true);
+				g.ClickUntil(Base + "MainMenus/btnSally", "AreaSelectView/CommonUI/backBtn");
+				g.ClickUntil("AreaSelectView/CommonUI/backBtn", Base + "MainMenus/btnRepair");
+				g.ClickUntil(Base + "MainMenus/btnRepair", "MainCamera/backHomeBtn");
+				g.ClickUntil("MainCamera/backHomeBtn", Base + "MainFunction/MenuList/btnAreaSelect");
+				g.ClickUntil(Base + "MainFunction/MenuList/btnAreaSelect", "AreaSelectView/CommonUI/backBtn");
+				g.ClickUntil("AreaSelectView/CommonUI/backBtn", "PlayerInfoPanel/lblName \"テスト提督\"");
+			}
+		}
+
+		[Fact]
+		public void AppEndPopupFreezesHomeUntilNo()
+		{
+			using (TestGame g = new TestGame())
+			{
+				ToHome(g, true);
+				bool closed = false;
+				AppEndPopup popup = UnityEngine.Object.Instantiate(Resources.Load<AppEndPopup>("Prefabs/Common/Popup/AppEndPopup"));
+				popup.transform.SetParent(SingletonMonoBehaviour<GlobalBox>.Instance.GlobalCanvas);
+				popup.Show(act => closed = true);
+				g.Frames(10);
+				g.Click(Base + "MainMenus/btnReward");
+				g.Frames(30);
+				Assert.DoesNotContain("popupRewardListPrefab(Clone)", g.Screen);
+				g.Click(g.PathOf("AppEndPopup(Clone)/imgPanelBack/btnNo"));
+				g.Frames(30);
+				Assert.True(closed);
+				g.ClickUntil(Base + "MainMenus/btnReward", "lblCount \"3件\"");
+			}
+		}
+	}
+}
