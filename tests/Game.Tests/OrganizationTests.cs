@@ -13,6 +13,9 @@ namespace Game.Tests
 		const string Win = "UnitOrganizationView/Canvas/winOrganization(Clone)/";
 		const string Slots = Win + "UnitsParenet/UnitInformation";
 		const string Modal = "UnitOrganizationView/transModalCanvas/";
+		const string List = "UnitOrganizationView/Canvas/winUnitList(Clone)/";
+		const string Detail = "UnitOrganizationView/Canvas/UnitDetailPopup(Clone)/";
+		const string Popups = "UnitOrganizationView/PopupCanvas/";
 
 		/// <summary>The title runs until its start-up data (the bundle CRC list) is in, then the
 		/// organization scene is opened, as the home menu opens it; it waits for battalion 1.</summary>
@@ -20,6 +23,11 @@ namespace Game.Tests
 		{
 			var g = new TestGame("TitleView");
 			g.WaitFor("titlebackground");
+			// the player's materials, as the home screen shows them from HomeInfo
+			var main = Quarotor.Foundation.SingletonMonoBehaviour<MainFunction>.Instance;
+			main.PlayerFuel = "500";
+			main.PlayerAmmo = "500";
+			main.PlayerSteel = "500";
 			UnityEngine.SceneManagement.SceneManager.LoadScene("UnitOrganizationView");
 			g.WaitFor("\"Lv.11\"");
 			g.Frames(30);
@@ -31,6 +39,30 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 300 && !g.Server.Received.Any(r => r.Api == api); i++) g.Frames(1);
 			return g.Server.Received.Last(r => r.Api == api).Body;
+		}
+
+		/// <summary>The text of the first object whose path ends with end.</summary>
+		static string Text(TestGame g, string end)
+		{
+			string line = g.Screen.Split('\n').First(l => l.Split(' ')[0].Trim().EndsWith(end) || l.Trim().Split(' ')[0].EndsWith(end));
+			int q = line.IndexOf('"');
+			return q < 0 ? null : line.Substring(q).Trim().Trim('"');
+		}
+
+		/// <summary>From battalion 1 to the unit list (sorted by the saved key, first obtained last).</summary>
+		static void ToUnitList(TestGame g)
+		{
+			g.Click(Win + "btnUnitList");
+			g.WaitFor("unit8/charaNameVal");
+			g.Frames(30);
+		}
+
+		/// <summary>Opens the detail of the unit list's slot n and waits for it.</summary>
+		static void ToDetail(TestGame g, int n, string name)
+		{
+			g.Click(List + "unit" + n + "/btnSelect");
+			g.WaitFor("lblName \"" + name + "\"");
+			g.Frames(30);
 		}
 
 		static string Level(TestGame g, int slot)
@@ -68,6 +100,186 @@ namespace Game.Tests
 			Assert.Equal("Lv.5", Level(g, 1));
 			Assert.Equal("", Level(g, 2));
 			Assert.Equal("", Level(g, 3));
+		}
+	
+		[Fact]
+		public void UnitListSortsByThePopupsKeyAndOpensADetail()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			Assert.Equal("ツバサ", Text(g, List + "unit1/charaNameVal"));
+			Assert.Equal("ミナ", Text(g, List + "unit8/charaNameVal"));
+
+			// Lv., ascending: the lowest level first
+			g.Click(List + "btnSort");
+			g.WaitFor("sortBtn2/lblMenu");
+			g.Frames(10);
+			g.Click(Popups + "UnitSortPopup(Clone)/sortBtn2");
+			g.Frames(30);	// a pressed button blinks before another press counts
+			g.Click(Popups + "UnitSortPopup(Clone)/btnAscend");
+			g.Frames(30);
+			g.Click(Popups + "UnitSortPopup(Clone)/btnYes");
+			g.WaitFor("sortStr \"Lv.\"");
+			g.Frames(30);
+			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + "unit" + i + "/charaNameVal")).ToArray();
+			Assert.Equal(new[] { "ミナ", "ユイ", "サキ", "アオイ", "リン", "ハナ", "カエデ", "ツバサ" }, names);
+			Assert.DoesNotContain("UnitSortPopup(Clone)", g.Screen);
+
+			// the detail with its status and radar chart
+			ToDetail(g, 3, "サキ");
+			Assert.Equal("Lv.11", Text(g, Detail + "lblLevel"));
+			Assert.Equal(":28", Text(g, Detail + "statusPanel/lblAtkSol"));
+			Assert.Equal("120", Text(g, Detail + "raderChart/lblPower"));
+			Assert.Equal("30", Text(g, Detail + "raderChart/lblStatusList[0]"));
+		}
+
+		[Fact]
+		public void EquippingAndUnequippingAWeaponShowsInTheDetail()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			ToDetail(g, 8, "ミナ");
+			Assert.Equal("M4カービン", Text(g, Detail + "equipList[0]/nameVal"));
+
+			// slot 2: the equipment list of the slot's type; RPG-7 is put on
+			g.Click(Detail + "equipList[1]/btnSelect");
+			g.WaitFor("\"RPG-7\"");
+			g.Frames(10);
+			g.Click(g.PathOf("\"RPG-7\"").Replace("/nameVal", "/btnSelect"));
+			g.Frames(10);
+			g.Click(Popups + "EquipmentPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"ucid\":1001,\"idx\":2,\"eaid\":2003", Sent(g, "OrganizationCharaEquipDo"));
+			g.WaitFor("equipList[1]/nameVal \"RPG-7\"");
+
+			// slot 1's rifle taken off
+			g.Frames(30);
+			g.Click(Detail + "equipList[0]/btnRelease");
+			g.Frames(120);
+			Assert.Contains("\"ucid\":1001,\"idx\":1,\"eaid\":0", Sent(g, "OrganizationCharaEquipDo"));
+			Assert.Equal("", Text(g, Detail + "equipList[0]/nameVal"));
+			Assert.Equal("RPG-7", Text(g, Detail + "equipList[1]/nameVal"));
+		}
+	
+		[Fact]
+		public void DischargeSendsTheChosenCharacterAndLeavesOutTheProtectedOne()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			g.Click(List + "btnDischarge");
+			const string d = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
+			g.WaitFor("listArea/unit1/charaNameVal");
+			g.Frames(30);
+			// ツバサ is protected (prt 1): she is not in the list to choose from
+			Assert.Equal("カエデ", Text(g, d + "listArea/unit1/charaNameVal"));
+			Assert.DoesNotContain(d + "listArea/unit1/charaNameVal \"ツバサ\"", g.Screen);
+			Assert.DoesNotContain("\"ツバサ\"", string.Join("\n", g.Screen.Split('\n').Where(l => l.Contains("DischargePopup"))));
+
+			g.Click(d + "listArea/unit1/btnListSelect");
+			g.Frames(30);
+			Assert.Equal("カエデ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
+			g.Click(d + "btnPopupYes");
+			g.WaitFor("DischargeCheckPopup(Clone)/btnPopupYes");
+			g.Frames(10);
+			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"cids\":1007", Sent(g, "OrganizationCharaDischargeDo"));
+			g.WaitFor("DischargeResultPopup(Clone)/fuelVal \"10\"");
+
+			// back on the unit list, カエデ is gone from it
+			g.Frames(30);
+			g.Click(Popups + "DischargeResultPopup(Clone)/btnPopupYes");
+			g.Frames(60);
+			g.Click(d + "btnPopupNo");
+			g.WaitFor("AllUnitNum \"7/100\"");
+			g.Frames(30);
+			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + "unit" + i + "/charaNameVal")).ToArray();
+			Assert.Equal(new[] { "ツバサ", "ハナ", "リン", "アオイ", "サキ", "ユイ", "ミナ", "" }, names);
+		}
+	
+		[Fact]
+		public void RemodelingPromotionAndPurgationConfirmSendAndShowTheirResult()
+		{
+			using (var g = Open())
+			{
+				// remodeling ミナ with リン as material: the check popup lists her, then the result
+				ToUnitList(g);
+				ToDetail(g, 8, "ミナ");
+				g.Click(Detail + "btnRemodeling");
+				const string r = Popups + "RemodelingPopup(Clone)/";
+				g.WaitFor("listArea/unit3/charaNameVal \"リン\"");
+				g.Frames(30);
+				g.Click(r + "listArea/unit3/btnListSelect");
+				g.Frames(30);
+				Assert.Equal("リン", Text(g, r + "sourceArea/material1/charaNameVal"));
+				g.Click(r + "btnPopupYes");
+				g.WaitFor("materialNames \"リン Lv.17\"");
+				g.Frames(10);
+				g.Click(Popups + "RemodelingCheckPopup(Clone)/btnPopupYes");
+				Assert.Contains("\"ucid\":1001,\"cids\":\"1005\"", Sent(g, "OrganizationCharaCustomDo"));
+				g.WaitFor("RemodelingResultPopup(Clone)/prmNewLv \"5\"");
+			}
+			using (var g = Open())
+			{
+				// promotion of ミナ: the costs from the server, then the next rank's card
+				ToUnitList(g);
+				ToDetail(g, 8, "ミナ");
+				g.Click(Detail + "btnPromotion");
+				const string p = Popups + "PromotionPopup(Clone)/";
+				g.WaitFor("needFuelStr \"200\"");
+				Assert.Contains(p + "cardImageAfter [image: c_101_card_03]", g.Screen);
+				g.Frames(10);
+				g.Click(p + "btnPopupYes");
+				Assert.Contains("\"ucid\":1001", Sent(g, "OrganizationCharaRankupDo"));
+				g.WaitFor("PromotionResultPopup(Clone)/cardImage [image: c_101_card_03]");
+			}
+			using (var g = Open())
+			{
+				// purgation (awakening) of ユイ: the needs, then the awakened card
+				ToUnitList(g);
+				ToDetail(g, 7, "ユイ");
+				g.Click(Detail + "btnPurgation");
+				g.WaitFor("needItemStr \"1 (所持数 1)\"");
+				g.Frames(10);
+				g.Click(Popups + "PurgationPopup(Clone)/btnPopupYes");
+				Assert.Contains("\"ucid\":1002", Sent(g, "OrganizationCharaPurgationDo"));
+				g.WaitFor("PurgationDonePopup(Clone)/cardImageAfter [image: c_102e_card_02]");
+			}
+		}
+	
+		[Fact]
+		public void PvPBattalionIsRenamedAndChangesItsMembers()
+		{
+			using var g = Open();
+			g.Click(Win + "listBtnTabUnit[4]");
+			g.WaitFor("txtPvPBattalionName \"対人戦陣\"");
+			g.Frames(30);
+			const string pvp = Win + "PVPParent/PVPUnitInformation";
+			Assert.Equal("Lv.8", Text(g, pvp + "2/lblCharaLevel"));
+
+			// an empty name is refused without a request; a name is sent and shown
+			g.Click(Win + "btnPvPNameEdit");
+			const string n = Modal + "PvPNameInputPopup/";
+			g.WaitFor("nameField [input: \"対人戦陣\"]");
+			g.Type(n + "nameField", "");
+			g.Click(n + "btnOK");
+			g.WaitFor("lblError \"戦陣名を入力してください\"");
+			Assert.DoesNotContain(g.Server.Received, r => r.Api == "PvPChangeBattalionName");
+			g.Frames(30);
+			g.Type(n + "nameField", "Steel");
+			g.Click(n + "btnOK");
+			Assert.Contains("\"name\":\"Steel\"", Sent(g, "PvPChangeBattalionName"));
+			g.WaitFor("txtPvPBattalionName \"Steel\"");
+			Assert.DoesNotContain("PvPNameInputPopup", g.Screen);
+
+			// slot 3 gets カエデ (Lv.23)
+			g.Frames(30);
+			g.Click(pvp + "3/btnChange");
+			g.WaitFor("unitListArea/unit2/charaNameVal \"カエデ\"");
+			g.Frames(30);
+			g.Click(Modal + "ReplacementPopup(Clone)/unitListArea/unit2/btnListSelect");
+			g.Frames(30);
+			g.Click(Modal + "ReplacementPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"midx\":3,\"bcid\":0,\"ecid\":1007", Sent(g, "PvPOrganizationUnitMemberDo"));
+			g.WaitFor("PVPUnitInformation3/lblCharaLevel \"Lv.23\"");
 		}
 	}
 }
