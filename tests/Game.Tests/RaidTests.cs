@@ -1,0 +1,109 @@
+using System.Linq;
+using Quarotor.Common.Resource;
+using Quarotor.Foundation;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 13: the raid window (RaidView), from the raid scene.</summary>
+	public class RaidTests
+	{
+		const string Window = "RaidView/transCanvas/RaidMainWindow(Clone)";
+		const string Popups = "RaidView/transPopupCanvas";
+
+		/// <summary>The raid scene, with the bundle CRC list loaded as the title loads it.</summary>
+		static TestGame Start()
+		{
+			TestGame g = new TestGame("RaidView");
+			g.Frames(1);
+			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			g.WaitFor("マグマ軍遊撃要塞");
+			return g;
+		}
+
+		/// <summary>Clicks path until text leaves the screen (a popup takes clicks once its images are in).</summary>
+		internal static void ClickUntilGone(TestGame g, string path, string text)
+		{
+			for (int i = 0; i < 60 && g.Screen.Contains(text); i++)
+			{
+				if (g.Screen.Contains(path + "\n")) g.Click(path);
+				g.Frames(15);
+			}
+			Assert.DoesNotContain(text, g.Screen);
+		}
+
+		[Fact]
+		public void ListsTheBossesWithTheirHpAndShowsARecord()
+		{
+			using (TestGame g = Start())
+			{
+				Assert.Contains("6,000/10,000", g.Screen);
+				Assert.Contains("マグマ軍重装甲艦", g.Screen);
+				g.Click(Window + "/transBossList/boss301/btnRecord");
+				g.WaitFor("RaidRecordModal(Clone)/lblUserJoin \"9回\"");
+				Assert.Contains("lblBossName \"マグマ軍遊撃要塞\"", g.Screen);
+				Assert.Contains(g.Server.Received, r => r.Api == "RaidRecord" && r.Body.Contains("\"rbid\":301"));
+			}
+		}
+
+		[Fact]
+		public void AttackGoesToTheRaidBattleAndPostsTheResult()
+		{
+			using (TestGame g = Start())
+			{
+				g.Click(Window + "/transBossList/boss301/btnAttack");
+				g.WaitFor("CombatView");
+				Assert.Contains(g.Server.Received, r => r.Api == "RaidBattleStart" && r.Body.Contains("\"rbid\":301"));
+				g.WaitFor("BattleResultView", 180f);
+				Assert.Contains(g.Server.Received, r => r.Api == "RaidResult" && r.Body.Contains("\"rbid\":301") && r.Body.Contains("\"rbdid\":9001"));
+			}
+		}
+
+		[Fact]
+		public void ReliefRewardAndRule()
+		{
+			using (TestGame g = Start())
+			{
+				g.Click(Window + "/transBossList/boss301/btnRelief");
+				g.WaitFor("RaidReliefPopup(Clone)/btnAllRelief");
+				g.Click(Popups + "/RaidReliefPopup(Clone)/btnAllRelief");
+				g.Frames(30);
+				Assert.Contains(g.Server.Received, r => r.Api == "RaidRescue" && r.Body.Contains("\"rbid\":301") && r.Body.Contains("\"open\":2"));
+				Assert.DoesNotContain("RaidReliefPopup", g.Screen);
+
+				// The beaten boss's reward: the popup, then the boss leaves the list.
+				g.Click(Window + "/transBossList/boss302/btnReward");
+				g.WaitFor("司令官の貢献度：25%");
+				Assert.Contains("高速修理材", g.Screen);
+				Assert.Contains(g.Server.Received, r => r.Api == "RaidGetReward" && r.Body.Contains("\"rbid\":302"));
+				g.Click(Popups + "/RaidRewardPopup(Clone)/btnClose");
+				g.Frames(60);
+				Assert.DoesNotContain("boss302", g.Screen);
+
+				g.Click(Window + "/btnRule");
+				g.WaitFor("RaidRulePopup(Clone)/imgRule");
+				ClickUntilGone(g, Popups + "/RaidRulePopup(Clone)/btnClose", "RaidRulePopup");
+			}
+		}
+
+		[Fact]
+		public void RepairsTheUnitThroughTheRepairPopups()
+		{
+			using (TestGame g = Start())
+			{
+				g.Click(Window + "/btnRepair");
+				g.WaitFor("UnitInfo/UnitName \"第一部隊\"");
+				g.Frames(5);
+				g.Click(Popups + "/RepairBattalionConfPopup(Clone)/popup/popupYesBtn");
+				g.WaitFor("RepairBattalionResultPopup(Clone)/popup/popupCloseBtn");
+				Assert.Contains(g.Server.Received, r => r.Api == "RepairUnitDo");
+				int homes = g.Server.Received.Count(r => r.Api == "RaidHome");
+				g.Click(Popups + "/RepairBattalionResultPopup(Clone)/popup/popupCloseBtn");
+				g.Frames(60);
+				Assert.DoesNotContain("RepairBattalionResultPopup", g.Screen);
+				Assert.True(g.Server.Received.Count(r => r.Api == "RaidHome") > homes);
+			}
+		}
+	}
+}
