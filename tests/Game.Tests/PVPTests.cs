@@ -1,0 +1,125 @@
+using System.Linq;
+using Quarotor.Common.Resource;
+using Quarotor.Foundation;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 12: PVP (PVPView), from the PVP scene.</summary>
+	public class PVPTests
+	{
+		const string Main = "PVPView/Canvas/PVPMainRoot(Clone)";
+		const string Popups = "PVPView/Canvas_Popup";
+
+		/// <summary>The PVP scene, with the bundle CRC list loaded as the title loads it.</summary>
+		static TestGame Start()
+		{
+			TestGame g = new TestGame("PVPView");
+			g.Frames(1);
+			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			g.WaitFor("lblClassName \"ブロンズ\"");
+			return g;
+		}
+
+		[Fact]
+		public void HomeShowsClassPointsCoinsAndAnOpponentsUnits()
+		{
+			using (TestGame g = Start())
+			{
+				Assert.Contains("lblPoint \"1,250pt\"", g.Screen);
+				Assert.Contains("lblCoinNum \"×100\"", g.Screen);
+				g.Click(Main + "/btnRanking");
+				g.WaitFor("lblPlayerName \"ランカーA\"");
+				string row = g.PathOf("lblPlayerName \"ランカーA\"");
+				g.Click(row.Substring(0, row.LastIndexOf('/')) + "/btnUnitDisp");
+				g.WaitFor("総合戦力:9800");
+				Assert.Contains("UnitCheckPopup(Clone)/playerUnitRow/lblPlayerName \"ランカーA\"", g.Screen);
+				Assert.Contains(g.Server.Received, r => r.Api == "FriendDetail" && r.Body.Contains("\"other_pid\":200011"));
+			}
+		}
+
+		[Fact]
+		public void BattleGoesToThePvpBattleAndPostsTheResult()
+		{
+			using (TestGame g = Start())
+			{
+				g.Click(Main + "/btnBattle");
+				g.WaitFor("lblRivalName \"対戦相手C\"");
+				g.WaitFor("CombatView");
+				Assert.Contains(g.Server.Received, r => r.Api == "PVPBattleStart");
+				g.WaitFor("BattleResultView", 180f);
+				Assert.Contains(g.Server.Received, r => r.Api == "PVPResult" && r.Body.Contains("\"tkn\":2"));
+			}
+		}
+
+		[Fact]
+		public void RankingRuleAndStoryOpenAndClose()
+		{
+			using (TestGame g = Start())
+			{
+				g.Click(Main + "/btnRanking");
+				g.WaitFor("lblPlayerName \"ランカーB\"");
+				Assert.Contains(g.Server.Received, r => r.Api == "PVPRanking");
+				RaidTests.ClickUntilGone(g, Popups + "/PVPRankingModal(Clone)/btnBack", "PVPRankingModal");
+
+				g.Click(Main + "/btnRule");
+				g.WaitFor("PVPRuleRoot(Clone)/imgRule");
+				RaidTests.ClickUntilGone(g, Main + "/btnBack", "PVPRuleRoot");
+
+				g.Click(Main + "/btnStory");
+				g.WaitFor("PVPStoryRoot(Clone)/imgStory");
+				RaidTests.ClickUntilGone(g, Popups + "/PVPStoryRoot(Clone)/btnClose", "PVPStoryRoot");
+				Assert.Equal("PVPView", g.Screen.Split('\n')[0]);
+			}
+		}
+
+		[Fact]
+		public void ExchangesAnItemForMedalsAndRefusesADearerOne()
+		{
+			using (TestGame g = Start())
+			{
+				const string Modal = Popups + "/PVPItemExModal(Clone)";
+				const string Confirm = Popups + "/PVPItemExConfirmPopup(Clone)";
+				g.Click(Main + "/btnItemEx");
+				g.WaitFor("lblName \"特別勲章\"");
+
+				// 500 medals against 100 held: the exchange button stays off.
+				g.Click(Modal + "/transItems/item3");
+				g.WaitFor("lblNeedCoins \"500\"");
+				g.Click(Confirm + "/btnExchange");
+				g.Frames(30);
+				Assert.DoesNotContain(g.Server.Received, r => r.Api == "PVPItemExchangeDo");
+				RaidTests.ClickUntilGone(g, Confirm + "/btnCancel", "PVPItemExConfirmPopup");
+
+				g.Click(Modal + "/transItems/item1");
+				g.WaitFor("lblNeedCoins \"30\"");
+				g.Click(Confirm + "/btnExchange");
+				g.WaitFor("popupItemExDone/pnlItem/lblName \"高速修理材\"");
+				Assert.Contains(g.Server.Received, r => r.Api == "PVPItemExchangeDo" && r.Body.Contains("\"exid\":1") && r.Body.Contains("\"num\":1"));
+				RaidTests.ClickUntilGone(g, Confirm + "/popupItemExDone/btnClose", "PVPItemExConfirmPopup");
+				g.WaitFor("lblMyCoin \"×70\"");
+				RaidTests.ClickUntilGone(g, Modal + "/btnBack", "PVPItemExModal");
+				Assert.Contains("lblCoinNum \"×70\"", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void RepairsTheBattalionThroughTheRepairPopups()
+		{
+			using (TestGame g = Start())
+			{
+				g.Click(Main + "/btnRepair");
+				g.WaitFor("UnitInfo/UnitName \"PVP兵団\"");
+				g.Frames(5);
+				g.Click(Popups + "/RepairBattalionConfPopup(Clone)/popup/popupYesBtn");
+				g.WaitFor("RepairBattalionResultPopup(Clone)/popup/popupCloseBtn");
+				Assert.Contains(g.Server.Received, r => r.Api == "RepairUnitDo");
+				int homes = g.Server.Received.Count(r => r.Api == "PVPHome");
+				RaidTests.ClickUntilGone(g, Popups + "/RepairBattalionResultPopup(Clone)/popup/popupCloseBtn", "RepairBattalionResultPopup");
+				g.WaitFor("lblClassName \"ブロンズ\"");
+				Assert.True(g.Server.Received.Count(r => r.Api == "PVPHome") > homes);
+			}
+		}
+	}
+}
