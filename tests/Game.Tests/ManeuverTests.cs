@@ -1,0 +1,65 @@
+using System.Linq;
+using Quarotor.Common.Resource;
+using Quarotor.Foundation;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 11: the maneuver (ManeuverView), from the maneuver scene.</summary>
+	public class ManeuverTests
+	{
+		const string Node = "ManeuverView/Canvas/maneuverListViewPrefab(Clone)/Content/opponentNodePrefab(Clone)/opponentNodeBody";
+		const string Disp = "ManeuverView/OpponentUnitDisp";
+
+		/// <summary>The maneuver scene with the bundle CRC list loaded as the title loads it; the first
+		/// opponent chosen, its units and the player's first unit shown.</summary>
+		static TestGame ChooseFirstOpponent()
+		{
+			TestGame g = new TestGame("ManeuverView");
+			g.Frames(1);
+			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			g.WaitFor("lblUserName \"演習相手A\"");
+			Assert.Contains("lblUserName \"演習相手B\"", g.Screen);
+			g.Click(Node + "/btnSelect");
+			g.WaitFor("charaName \"ハルカ\"");
+			Assert.Contains("opponentCharaGroupPrefab(Clone)/charaBanner2/charaName \"カエデ\"", g.Screen);
+			return g;
+		}
+
+		[Fact]
+		public void StartsTheManeuverWithTheChosenOpponentAndUnit()
+		{
+			using (TestGame g = ChooseFirstOpponent())
+			{
+				g.Click(Disp + "/btnManeuverStart");
+				g.WaitFor("CombatView");
+				Assert.Contains(g.Server.Received, r => r.Api == "ManeuverStart" && r.Body.Contains("\"idx\":1") && r.Body.Contains("\"oid\":200001"));
+				g.WaitFor("BattleResultView", 180f);
+				Assert.Contains(g.Server.Received, r => r.Api == "ManeuverResult" && r.Body.Contains("\"opid\":200001"));
+			}
+		}
+
+		[Fact]
+		public void AnEmptyUnitCannotStartAndBackGoesHome()
+		{
+			using (TestGame g = ChooseFirstOpponent())
+			{
+				g.Click(Disp + "/unitDispPrefab(Clone)/unitTab2");
+				g.WaitFor("unitName \"第二部隊\"");
+				g.Frames(10);
+				g.Click(Disp + "/btnManeuverStart");
+				g.Frames(60);
+				Assert.Equal("ManeuverView", g.Screen.Split('\n')[0]);
+				Assert.DoesNotContain(g.Server.Received, r => r.Api == "ManeuverStart");
+				Assert.Contains(g.Server.Received, r => r.Api == "ManeuverPlayerUnitList" && r.Body.Contains("\"idx\":2"));
+
+				// Back: the unit screen → the opponent list → home.
+				g.Click("ManeuverView/CommonUI/backBtn");
+				g.WaitFor("lblUserName \"演習相手A\"");
+				g.Click("ManeuverView/CommonUI/backBtn");
+				g.WaitFor("HomeView");
+			}
+		}
+	}
+}
