@@ -45,13 +45,6 @@ public class DigitSegments : MonoBehaviour
 	private Coroutine routine;
 	#endregion
 
-	#region プロパティ
-	/// <summary>
-	/// 表示中の数字
-	/// </summary>
-	public int Number { get { return number; } }
-	#endregion
-
 	#region 表示
 	/// <summary>
 	/// 数字を即時に表示する（0〜9 の範囲に丸める）

@@ -9,9 +9,8 @@ using Quarotor.Common.Network;
 public class OpponentUnitDisp : MNVBaseView
 {
 	#region 定義
-	public const int OPP_UNIT_BTN_NONE = 0;
+	/// <summary>部隊の切り替えボタン（ManeuverUnitCell）</summary>
 	public const int OPP_UNIT_BTN_SEL = 1;
-	public const int OPP_UNIT_BTN_START = 2;
 
 	/// <summary>部隊タブの最大数</summary>
 	private const int UNIT_TAB_MAX = 4;
@@ -59,10 +58,6 @@ public class OpponentUnitDisp : MNVBaseView
 			}
 			return refManueverView;
 		}
-	}
-
-	public int SelectedUnitID {
-		get { return selectedUnitID; }
 	}
 	#endregion
 

@@ -27,7 +27,6 @@ public class PVPMainManager : BaseView
 	[SerializeField] private Text lblUnitCheck;
 
 	[Header("Rival Info")]
-	[SerializeField] private GameObject objRival;
 	[SerializeField] private Text lblRivalName;
 	[SerializeField] private Text lblRivalLv;
 	[SerializeField] private Text lblRivalUnitName;
@@ -77,7 +76,6 @@ public class PVPMainManager : BaseView
 		btnStory.onClick = (sender) => { OnClickPopup(7); };
 		btnRepair.onClick = (sender) => { OnClickPopup(8); };
 		btnBack.onClick = (sender) => { btnBack.Prepare(); pvpView.DoBackView(); };
-		objRival.SetActive(false);
 		UpdateData();
 	}
 	#endregion
@@ -160,7 +158,6 @@ public class PVPMainManager : BaseView
 	public IEnumerator WaitForLoadEnemyUnit()
 	{
 		PVPRivalInfo rival = pvpView.resPVPBtlConf.rival;
-		objRival.SetActive(true);
 		lblRivalName.text = rival.name;
 		lblRivalLv.text = string.Format("Lv.{0}", rival.lv);
 		lblRivalUnitName.text = rival.unit.name;

@@ -100,7 +100,6 @@ namespace Quarotor.Raid
 		/// <summary>ボスの SD 画像（画像キーごと）</summary>
 		public class RaidCharaSD
 		{
-			public string key;
 			public Sprite sprite;
 		}
 
@@ -331,7 +330,6 @@ namespace Quarotor.Raid
 			if( !dictCharaSD.TryGetValue( key, out sd ) )
 			{
 				sd = new RaidCharaSD();
-				sd.key = key;
 				sd.sprite = Resources.Load<Sprite>( "Images/RaidView/Boss/" + key );
 				dictCharaSD[key] = sd;
 			}
