@@ -1292,6 +1292,7 @@ public class ShopView : BaseView {
 			// 獲得ウィンドウを表示表示
 			CreatePopup (winShopListDisp.GetPrefabPopupItemBuyDone ());
 			popupObj.GetComponent<SHPBuyDone>();		// the prefab's popup
+			popupObj.GetComponentInChildren<SHPPopupCloseBtn>();		// and its close button
 			mainFunction.HideAllFunction();
 			// voiceSalesClerk is filled in step 10, so a payment result before the entrance would
 			// index null.
