@@ -151,9 +151,11 @@ public class ShopListDisp : SHPBaseView {
         int cnt = 0;
         foreach (var b in btnMenues) {
             if (btn == b) {
-                // ChangePanelColors is indexed by button position, so it needs an entry for every
-                // menu button.
-                bgPanel.color = ChangePanelColors [cnt];
+                // ChangePanelColors is indexed by button position; a button past its entries keeps
+                // the panel colour.
+                if (ChangePanelColors != null && cnt < ChangePanelColors.Length) {
+                    bgPanel.color = ChangePanelColors [cnt];
+                }
                 ReloadKindOfItemList (cnt + 1);
                 break;
             }
