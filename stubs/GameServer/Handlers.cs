@@ -52,6 +52,7 @@ namespace GameServer
 				{
 					{ "PlayerCheck", PlayerCheck },
 					OrganizationHandlers(),
+					FriendHandlers(),
 					{ "PlayerMake", PlayerMake },
 					{ "SessionStart", SessionStart },
 					{ "HomeInfo", HomeInfo },
@@ -79,6 +80,7 @@ namespace GameServer
 					{ "PVPHome", PVPHome },
 					{ "PVPItemExchangeList", PVPItemExchangeList },
 					{ "PVPItemExchangeDo", PVPItemExchangeDo },
+					{ "ManeuverPlayerUnitList", ManeuverPlayerUnitList },
 					{ "RaidHome", RaidHome },
 					{ "RaidRescue", RaidRescue },
 					{ "RaidGetReward", RaidGetReward },
