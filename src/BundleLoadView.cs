@@ -19,7 +19,8 @@ public class BundleLoadView : BaseView
 	private GeneralInfoPopup finishLoadPopup;
 	private GeneralConfirmPopup confirmCancelPopup;
 
-	private const string CharaIntroImageBaseURL = "http://content.example/images/";
+	// Read through GAME_SERVER_URL (WWWDef.GetServerURL), the address in the code by default.
+	private static string CharaIntroImageBaseURL { get { return Quarotor.Common.Network.WWWDef.GetServerURL("/images/", "http://content.example/images/"); } }
 	private const string FileListScript = "chara_intro_file_list.php";
 	private const string MobileQuery = "?pf=mobile";
 	private const float CharaInfoTimeout = 10f;
