@@ -109,5 +109,19 @@ namespace Game.Tests
 				Assert.Contains("Functions/DebugFunc_AllBattalionUnlock/doBtn", g.Screen);
 			}
 		}
+
+		/// <summary>Issue 17: BundleLoadView downloads, reports it and returns home; its image address is the server stand-in.</summary>
+		[Fact]
+		public void BundleLoadDownloadsAndReturnsHome()
+		{
+			using (TestGame g = Start("BundleLoadView"))
+			{
+				g.WaitFor("ダウンロード完了");
+				Assert.Contains(g.Server.Received, r => r.Script.Contains("images/"));
+				g.Frames(30);
+				g.Click(g.PathOf("btnDecide"));
+				g.WaitFor("HomeView");
+			}
+		}
 	}
 }
