@@ -29,7 +29,7 @@ namespace Game.Tests
 				g.Click("MainCamera/cdBaseManager/cardBtnList[0]");
 				g.WaitFor("朝の見回りを欠かさない隊員。");
 				Assert.Contains(g.Server.Received, r => r.Api == "CharaDictionaryDetail" && r.Body.Contains("\"chid\":1001"));
-				g.WaitFor("imgSD [image: ]");
+				g.WaitFor("imgSD [image: ch_1001_sd]");
 				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/standBtn");
 				g.WaitFor("popupDictCharaStandPrefab(Clone)/StandUnit");
 				g.Frames(30);
@@ -107,6 +107,20 @@ namespace Game.Tests
 			{
 				g.WaitFor("DebugFunc_AddMaterial");
 				Assert.Contains("Functions/DebugFunc_AllBattalionUnlock/doBtn", g.Screen);
+			}
+		}
+
+		/// <summary>Issue 17: BundleLoadView downloads, reports it and returns home; its image address is the server stand-in.</summary>
+		[Fact]
+		public void BundleLoadDownloadsAndReturnsHome()
+		{
+			using (TestGame g = Start("BundleLoadView"))
+			{
+				g.WaitFor("ダウンロード完了");
+				Assert.Contains(g.Server.Received, r => r.Script.Contains("images/"));
+				g.Frames(30);
+				g.Click(g.PathOf("btnDecide"));
+				g.WaitFor("HomeView");
 			}
 		}
 	}
