@@ -1,0 +1,98 @@
+using System.Linq;
+using Quarotor.Common.Resource;
+using Quarotor.Foundation;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 14: the friend window (FriendView), from its own scene.</summary>
+	public class FriendTests
+	{
+		/// <summary>The friend scene after the CRC list of the asset bundles is loaded, as the title loads it.</summary>
+		static TestGame Open()
+		{
+			TestGame g = new TestGame("FriendView");
+			g.Frames(2);
+			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
+			bundles.StartCoroutine(bundles.LoadCRCList(false));
+			for (int i = 0; i < 300 && !bundles.IsLoadedCRCList; i++) g.Frames(1);
+			Assert.True(bundles.IsLoadedCRCList);
+			return g;
+		}
+
+		const string Window = "FriendView/transCanvas/FriendWindow(Clone)/";
+		const string Modal = "FriendView/transPopupCanvas/FriendSearchModal/";
+
+		/// <summary>The button whose label line holds text (the label's parent).</summary>
+		static string Button(TestGame g, string text)
+		{
+			string path = g.PathOf(text);
+			return path.Substring(0, path.LastIndexOf('/'));
+		}
+
+		static void Dump(TestGame g)
+		{
+			System.Console.WriteLine(string.Join("\n", g.Screen.Split('\n').Where(l => !l.Contains("GlobalBox") && !l.Contains("eventCamera") && !l.Contains("buttonSprite") && !l.Contains("overlaySp"))));
+			System.Console.WriteLine(string.Join("\n", g.Server.Received.Select(r => r.Api + " " + r.Body)));
+			System.Console.WriteLine(string.Join("\n", UnityEngine.Engine.Errors));
+		}
+
+		[Fact]
+		public void TabsListFriendsAndRequestsAndARowOpensItsUnits()
+		{
+			using (TestGame g = Open())
+			{
+				g.WaitFor("ハルカ");
+				Assert.Contains("戦友数：1/20人", g.Screen);
+				g.ClickUntil(Window + "btnUnapproved", "ユウキ");
+				Assert.Contains("承認する", g.Screen);
+				Assert.DoesNotContain("ハルカ", g.Screen);
+				g.ClickUntil(Window + "btnApplying", "カナデ");
+				Assert.Contains("取り消し", g.Screen);
+				g.ClickUntil(Window + "btnFriend", "ハルカ");
+				g.ClickUntil(g.PathOf("ハルカ").Replace("lblPlayerName", "btnLeft"), "総合戦力:9800");
+				Assert.Contains(g.Server.Received, r => r.Api == "FriendDetail" && r.Body.Contains("\"other_pid\":200001"));
+				Assert.Contains("Lv.28", g.Screen);
+				g.Frames(30);
+				g.Click(g.PathOf("UnitCheckPopup(Clone)/btnClose"));
+				g.Frames(60);
+				Assert.DoesNotContain("UnitCheckPopup", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void SearchByPlayerIdFindsAPlayerAndSendsARequest()
+		{
+			using (TestGame g = Open())
+			{
+				g.WaitFor("ハルカ");
+				g.ClickUntil(Window + "btnUserSearch", "ソウマ");
+				g.ClickUntil(Modal + "btnNameSearch", Modal + "inputFieldObjs");
+				Assert.DoesNotContain("ソウマ", g.Screen);
+
+				// An empty keyword finds nobody: no rows, the caution line shown.
+				g.ClickUntil(Modal + "btnSearch", Modal + "lblCaution \"\"");
+				Assert.Contains(g.Server.Received, r => r.Api == "FriendSearch" && r.Body.Contains("\"mode\":0,\"kwd\":\"\""));
+				Assert.DoesNotContain(Modal + "scrUsers/Content/pnlFriendRow", g.Screen);
+				Assert.Contains(Modal + "lblCaution \"\"", g.Screen);
+
+				g.Type(Modal + "fieldName", "200004");
+				g.ClickUntil(Modal + "btnSearch", "ソウマ");
+				Assert.DoesNotContain("ミナト", g.Screen);
+				g.ClickUntil(Button(g, "申請する"), "申請しました。");
+				Assert.Contains(g.Server.Received, r => r.Api == "FriendRequest" && r.Body.Contains("\"other_pid\":200004"));
+				Assert.Contains("取り消し", g.Screen);
+
+				// The request now shows in the applying tab.
+				g.Frames(30);
+				g.Click(g.PathOf("DonePopup(Clone)/btnClose"));
+				g.Frames(30);
+				g.Click(Modal + "btnClose");
+				for (int i = 0; i < 300 && g.Screen.Contains("FriendSearchModal"); i++) g.Frames(1);
+				Assert.DoesNotContain("FriendSearchModal", g.Screen);
+				g.ClickUntil(Window + "btnApplying", "ソウマ");
+				Assert.Contains("カナデ", g.Screen);
+			}
+		}
+	}
+}
