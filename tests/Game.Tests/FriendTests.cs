@@ -30,11 +30,15 @@ namespace Game.Tests
 			return path.Substring(0, path.LastIndexOf('/'));
 		}
 
-		static void Dump(TestGame g)
+		/// <summary>Clicks the popup's button at path (whose line holds end) every half second until gone is off the screen.</summary>
+		static void ClickAway(TestGame g, string end, string gone)
 		{
-			System.Console.WriteLine(string.Join("\n", g.Screen.Split('\n').Where(l => !l.Contains("GlobalBox") && !l.Contains("eventCamera") && !l.Contains("buttonSprite") && !l.Contains("overlaySp"))));
-			System.Console.WriteLine(string.Join("\n", g.Server.Received.Select(r => r.Api + " " + r.Body)));
-			System.Console.WriteLine(string.Join("\n", UnityEngine.Engine.Errors));
+			for (int i = 0; i < 120 && g.Screen.Contains(gone); i++)
+			{
+				if (g.Screen.Contains(end)) g.Click(g.PathOf(end));
+				g.Frames(30);
+			}
+			Assert.DoesNotContain(gone, g.Screen);
 		}
 
 		[Fact]
@@ -53,10 +57,7 @@ namespace Game.Tests
 				g.ClickUntil(g.PathOf("ハルカ").Replace("lblPlayerName", "btnLeft"), "総合戦力:9800");
 				Assert.Contains(g.Server.Received, r => r.Api == "FriendDetail" && r.Body.Contains("\"other_pid\":200001"));
 				Assert.Contains("Lv.28", g.Screen);
-				g.Frames(30);
-				g.Click(g.PathOf("UnitCheckPopup(Clone)/btnClose"));
-				g.Frames(60);
-				Assert.DoesNotContain("UnitCheckPopup", g.Screen);
+				ClickAway(g, "UnitCheckPopup(Clone)/btnClose", "UnitCheckPopup");
 			}
 		}
 
@@ -84,14 +85,37 @@ namespace Game.Tests
 				Assert.Contains("取り消し", g.Screen);
 
 				// The request now shows in the applying tab.
-				g.Frames(30);
-				g.Click(g.PathOf("DonePopup(Clone)/btnClose"));
-				g.Frames(30);
-				g.Click(Modal + "btnClose");
-				for (int i = 0; i < 300 && g.Screen.Contains("FriendSearchModal"); i++) g.Frames(1);
-				Assert.DoesNotContain("FriendSearchModal", g.Screen);
+				ClickAway(g, "DonePopup(Clone)/btnClose", "DonePopup");
+				ClickAway(g, Modal + "btnClose", "FriendSearchModal");
 				g.ClickUntil(Window + "btnApplying", "ソウマ");
 				Assert.Contains("カナデ", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void ApproveMovesARequestToFriendsDeleteRemovesAFriendAndHelpOpensAndCloses()
+		{
+			using (TestGame g = Open())
+			{
+				g.WaitFor("ハルカ");
+				g.ClickUntil(Window + "btnUnapproved", "ユウキ");
+				g.ClickUntil(Button(g, "承認する"), "承認しました。");
+				Assert.Contains(g.Server.Received, r => r.Api == "FriendApprove" && r.Body.Contains("\"other_pid\":200002"));
+				ClickAway(g, "DonePopup(Clone)/btnClose", "DonePopup");
+				g.ClickUntil(Window + "btnFriend", "戦友数：2/20人");
+				Assert.Contains("ユウキ", g.Screen);
+				Assert.Contains("ハルカ", g.Screen);
+
+				g.ClickUntil(g.PathOf("ハルカ").Replace("lblPlayerName", "btnRight"), "本当に戦友を解除しますか？");
+				g.ClickUntil(g.PathOf("ConfirmPopup(Clone)/btnYes"), "戦友を解除しました。");
+				Assert.Contains(g.Server.Received, r => r.Api == "FriendDelete" && r.Body.Contains("\"other_pid\":200001"));
+				ClickAway(g, "DonePopup(Clone)/btnClose", "DonePopup");
+				g.WaitFor("戦友数：1/20人");
+				Assert.DoesNotContain("ハルカ", g.Screen);
+
+				g.ClickUntil(Window + "btnHelp", "FriendHelpPopup");
+				Assert.Contains("戦友申請は「検索」画面", g.Screen);
+				ClickAway(g, "FriendHelpPopup(Clone)/btnClose", "FriendHelpPopup");
 			}
 		}
 	}
