@@ -84,6 +84,7 @@ public class InvestigationView : BaseView
 	private Transform transCanvas;
 	private Transform transRoot;
 	private GameObject commonUI;
+	private InvestigationBackGUIBtn backBtn;
 	private Func func = Func.Portal;
 	private bool isStartFromPortal;
 	private GameObject dispObj;			// 表示中の機能画面
@@ -110,7 +111,7 @@ public class InvestigationView : BaseView
 		transPopupCanvas = Child(transform, "Canvas_Popup");
 		transRoot = Child(transform, "root");
 		commonUI = Child(transCanvas, "CommonUI").gameObject;
-		Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
+		backBtn = Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
 	}
 
 	private void Start()
@@ -138,6 +139,7 @@ public class InvestigationView : BaseView
 		case Func.ArmsDevelop:		OnArmsDevelopStat(stat);	break;
 		case Func.ArmsDiscard:		OnArmsDiscardStat(stat);	break;
 		}
+		UnlockAllClickable();
 	}
 	#endregion
 
@@ -178,6 +180,8 @@ public class InvestigationView : BaseView
 		}
 		if (func != Func.Portal && isStartFromPortal) {
 			OpenFunction(Func.Portal, 0);
+			// 戻るボタンはポータルでもう一度使う
+			backBtn.Prepare();
 			return;
 		}
 		CloseFunction();
@@ -510,6 +514,7 @@ public class InvestigationView : BaseView
 		switch (stat) {
 		case ArmsDevelop.IV_AR_DEV_BTN_ARMS_SEL:
 			ShowPopup(arDevelop.CreatePopupDevArmsInfo());
+			Need<IVPopupStartBtn>(Child(popupObj.transform, "popupPanel/popupStartBtn").gameObject);
 			SetButton(popupObj.transform, "popupPanel/popupCancelBtn", s => ClosePopup());
 			break;
 		case IV_BTN_POPUP_START:
@@ -691,6 +696,16 @@ public class InvestigationView : BaseView
 	#region 部品
 	private static void NoAction(ClickableObj sender)
 	{
+	}
+
+	/// <summary>
+	/// 押されたボタンが掛けた全クリック可能オブジェクトのロックを、処理を受け付けたところで外す.
+	/// </summary>
+	public static void UnlockAllClickable()
+	{
+		foreach (ClickableObj clickable in FindObjectsOfType<ClickableObj>()) {
+			clickable.SetLock(false);
+		}
 	}
 
 	/// <summary>
