@@ -539,7 +539,15 @@ namespace UnityEngine
 				Behaviour b = e.source as Behaviour;
 				if (e.source.destroyed || !e.source.gameObject.activeInHierarchy || (b != null && !b.enabled)) continue;
 				List<string> methods = e.method != null ? new List<string> { e.method } : AnimationEvents.EntryMethods(e.source.gameObject);
-				foreach (string method in methods) Lifecycle.SendMessage(e.source.gameObject, method, false);
+				foreach (string method in methods)
+				{
+					// An animator the stand-in made for a serialized field sits on a child of its owner:
+					// where its object has no receiver, the event goes to the nearest parent that has one.
+					for (Transform t = e.source.transform; t != null; t = t.parent)
+					{
+						if (Lifecycle.SendMessage(t.gameObject, method, false) || !t.gameObject.placeholder) break;
+					}
+				}
 			}
 		}
 

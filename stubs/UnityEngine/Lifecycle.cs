@@ -141,7 +141,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the parameterless method on every MonoBehaviour of the object (an error if none has it).</summary>
-		internal static void SendMessage(GameObject go, string methodName, bool requireReceiver = true)
+		internal static bool SendMessage(GameObject go, string methodName, bool requireReceiver = true)
 		{
 			bool received = false;
 			foreach (Component c in go.components.ToArray())
@@ -154,6 +154,7 @@ namespace UnityEngine
 				Invoke(b, m, null);
 			}
 			if (!received && requireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver! (" + go.name + ")");
+			return received;
 		}
 
 		/// <summary>Destroys now: OnDisable and OnDestroy (for what was awake), coroutines stop.</summary>

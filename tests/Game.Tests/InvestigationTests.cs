@@ -103,7 +103,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TenShotMakeConfirmsAndSends()
+		public void TenShotMakeConfirmsSendsAndShowsTheResult()
 		{
 			using var g = Open("btnWeaponGirlMake");
 			const string d = Root + "WeaponGirlMakeDisp/";
@@ -114,6 +114,7 @@ namespace Game.Tests
 			See(g, "所持数:20");
 			Tap(g, Popup + "PopupWGConfirm10Shot/btnYes");
 			Assert.Contains("\"id\":2", Sent(g, "InvWeaponGirlMake10Limited"));
+			See(g, "武器娘01を獲得しました！");
 		}
 
 		[Fact]
