@@ -43,6 +43,7 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 	#region Member
 	private GameObject menuList;
 	private UGUIMenuButton[] menuButtons;
+	private BackHomeBtn btnHome;
 	private PlayerInfoPanel playerInfoPanel;
 	private MaterialPanelSet materialInfoPanel;
 	private Text lblName;
@@ -102,6 +103,9 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 		{
 			menuButtons[i] = menuList.transform.FindChild("btn" + ((MenuId)i).ToString().Substring(4)).GetComponent<UGUIMenuButton>();
 		}
+		// ホームボタン: it acts by itself (loads HomeView) and is on, so blocked, in HomeView.
+		btnHome = menuList.transform.FindChild("btnHome").GetComponent<BackHomeBtn>();
+		btnHome.onClick = delegate { };
 		imgRaidEncount = menuButtons[(int)MenuId.MenuRaid].transform.FindChild("imgEncount").gameObject;
 		lblRaidAlarm = menuButtons[(int)MenuId.MenuRaid].transform.FindChild("lblAlarm").GetComponent<Text>();
 
@@ -157,6 +161,7 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 			button.Prepare();
 		}
 		LockMenuBtn(false);
+		btnHome.IsOn = (sceneName == CommonDef.SceneNameHomeView);
 		BtnChange((MenuId)Array.IndexOf(MenuSceneNames, sceneName));
 
 		if (Array.IndexOf(CommonDef.MainFunctionALLHideScenes, sceneName) >= 0)
@@ -204,6 +209,7 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 		{
 			button.SetLock(isLock);
 		}
+		btnHome.SetLock(isLock);
 		playerInfoPanel.GetComponent<ClickableObj>().SetLock(isLock);
 	}
 
