@@ -150,13 +150,36 @@ namespace Game.Tests
 		{
 			using (TestGame g = new TestGame())
 			{
+				g.Server.SetHome("lv", 10);	// maneuver (5) and PVP (10) are open
 				ToHome(g, true);
-				g.ClickUntil(Base + "MainMenus/btnSally", "AreaSelectView/CommonUI/backBtn");
-				g.ClickUntil("AreaSelectView/CommonUI/backBtn", Base + "MainMenus/btnRepair");
-				g.ClickUntil(Base + "MainMenus/btnRepair", "MainCamera/backHomeBtn");
-				g.ClickUntil("MainCamera/backHomeBtn", Base + "MainFunction/MenuList/btnAreaSelect");
-				g.ClickUntil(Base + "MainFunction/MenuList/btnAreaSelect", "AreaSelectView/CommonUI/backBtn");
-				g.ClickUntil("AreaSelectView/CommonUI/backBtn", "PlayerInfoPanel/lblName \"テスト提督\"");
+				const string Frame = "MainFunction/MenuList/";
+				const string FrameHome = "GlobalBox/mainFunctionCanvas/MainFunction/MenuList/btnHome";
+				// home button (under basePanel), the scene it leaves for, that scene's back button
+				string[,] trips = {
+					{ "MainMenus/btnSally", "AreaSelectView", "AreaSelectView/CommonUI/backBtn" },
+					{ "MainMenus/btnRepair", "RepairLineView", "MainCamera/backHomeBtn" },
+					{ Frame + "btnAreaSelect", "AreaSelectView", "AreaSelectView/CommonUI/backBtn" },
+					{ "MainMenus/btnForm", "UnitOrganizationView", FrameHome },
+					{ "MainMenus/btnInvestigation", "InvestigationView", "MainCamera/Canvas/CommonUI/btnBack" },
+					{ Frame + "btnInvestigation", "InvestigationView", "MainCamera/Canvas/CommonUI/btnBack" },
+					{ "MainMenus/btnShop", "ShopView", "ShopView/btnBack" },
+					{ "MainMenus/btnPvP", "PVPView", "PVPView/Canvas/PVPMainRoot(Clone)/btnBack" },
+					{ Frame + "btnPVP", "PVPView", "PVPView/Canvas/PVPMainRoot(Clone)/btnBack" },
+					{ "MainMenus/btnRaid", "RaidView", FrameHome },
+					{ Frame + "btnRaid", "RaidView", FrameHome },
+					{ "MainMenus/btnManeuvers", "ManeuverView", "ManeuverView/CommonUI/backBtn" },
+					{ "SideMenusPanel/MenusRoot/btnDictionary", "CharaDictionaryView", "MainCamera/backBtn" },
+				};
+				for (int i = 0; i < trips.GetLength(0); i++)
+				{
+					if (trips[i, 0].StartsWith("SideMenusPanel"))
+					{
+						g.ClickUntil(Base + "btnSideMenu", Base + trips[i, 0]);
+					}
+					g.ClickUntil(Base + trips[i, 0], trips[i, 1]);
+					g.ClickUntil(trips[i, 2], Base + "MainMenus/btnRepair", 90f);
+					g.WaitFor("PlayerInfoPanel/lblName \"テスト提督\"");
+				}
 			}
 		}
 
