@@ -1,13 +1,14 @@
 using System.Linq;
 using Quarotor.Common.Resource;
 using Quarotor.Foundation;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
 	/// Issues 15, 16 and 18: the character dictionary, the repair line and the room rearranging, each
-	/// started at its scene with the bundles' CRC list loaded as the title loads it.
+	/// started at its scene with the bundles' CRC list loaded as the title loads it (the rearranging from home).
 	/// </summary>
 	public class MiscScreenTests
 	{
@@ -71,9 +72,13 @@ namespace Game.Tests
 		[Fact]
 		public void RearrangeBuysWithinTheBalanceAndPlacesOwnedFurniture()
 		{
-			using (TestGame g = Start("RearrangeRoomView"))
+			using (TestGame g = new TestGame())
 			{
-				g.WaitFor("絨毯の床 500");
+				// From home, so that the room (HomeFurnituresSetting) is carried into the scene.
+				string home = "HomeView/Canvas/basePanel/";
+				HomeTests.ToHome(g, true);
+				g.ClickUntil(home + "btnSideMenu", "SideMenusPanel/MenusRoot/btnRearrangeRoom");
+				g.ClickUntil(home + "SideMenusPanel/MenusRoot/btnRearrangeRoom", "絨毯の床 500");
 				g.Click("MainCamera/Canvas/FurnitureListDisp/List/Row1");
 				g.WaitFor("コインが足りません");
 				Assert.DoesNotContain(g.Server.Received, r => r.Api == "RearrangeBuying");
@@ -85,6 +90,18 @@ namespace Game.Tests
 				g.Click(row.Substring(0, row.LastIndexOf('/')));
 				g.WaitFor("木目の壁 (配置中)");
 				Assert.Contains(g.Server.Received, r => r.Api == "RearrangeExecute" && r.Body.Contains("\"fid\":102"));
+				// Back home the room shows it, and HomeInfo carries it on the next visit.
+				g.ClickUntil("MainCamera/backBtn", home + "MainMenus/btnRepair");
+				Assert.Equal("f_102", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
+				g.ClickUntil(home + "MainMenus/btnSally", "AreaSelectView");
+				g.ClickUntil("AreaSelectView/CommonUI/backBtn", home + "MainMenus/btnRepair");
+				for (int i = 0; i < 100 && Engine.Find("furnitureSetting/floor").GetComponent<SpriteRenderer>().sprite == null; i++)
+				{
+					g.Frames(10);
+					System.Threading.Thread.Sleep(10);	// the bundles load on real time
+				}
+				Assert.Equal("f_102", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
+				Assert.Equal("f_201", Engine.Find("furnitureSetting/floor").GetComponent<SpriteRenderer>().sprite.name);
 			}
 		}
 
