@@ -29,7 +29,7 @@ namespace Game.Tests
 				g.Click("MainCamera/cdBaseManager/cardBtnList[0]");
 				g.WaitFor("朝の見回りを欠かさない隊員。");
 				Assert.Contains(g.Server.Received, r => r.Api == "CharaDictionaryDetail" && r.Body.Contains("\"chid\":1001"));
-				g.WaitFor("imgSD [image: ]");
+				g.WaitFor("imgSD [image: ch_1001_sd]");
 				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/standBtn");
 				g.WaitFor("popupDictCharaStandPrefab(Clone)/StandUnit");
 				g.Frames(30);
