@@ -281,5 +281,20 @@ namespace Game.Tests
 			Assert.Contains("\"midx\":3,\"bcid\":0,\"ecid\":1007", Sent(g, "PvPOrganizationUnitMemberDo"));
 			g.WaitFor("PVPUnitInformation3/lblCharaLevel \"Lv.23\"");
 		}
+	
+		[Fact]
+		public void UsingAnItemSendsItAndShowsTheNewAffectionAndCount()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			ToDetail(g, 8, "ミナ");
+			g.Click(Detail + "btnUseItem");
+			g.WaitFor("item0/lblMenu \"補給物資 x3\"");
+			g.Frames(10);
+			g.Click(Popups + "ItemListModal(Clone)/item0");
+			Assert.Contains("\"ucid\":1001,\"iid\":1", Sent(g, "OrganizationUseItem"));
+			g.WaitFor("item0/lblMenu \"補給物資 x2\"");
+			Assert.Equal("5", Text(g, Detail + "lblLove"));
+		}
 	}
 }
