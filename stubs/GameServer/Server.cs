@@ -23,6 +23,11 @@ namespace GameServer
 		public const int NoData = 91;
 		/// <summary>WWWDef.ResponseCode.InvalidParameters.</summary>
 		public const int InvalidParameters = 102;
+		/// <summary>WWWDef.ResponseCode.Maintenance.</summary>
+		public const int Maintenance = 3;
+
+		/// <summary>Off (null) by default; a test sets the maintenance window ({"start", "end"}) and every API then answers it with code Maintenance.</summary>
+		public volatile JsonObject MaintenanceWindow;
 
 
 		private readonly HttpListener listener;
@@ -168,6 +173,14 @@ namespace GameServer
 			{
 				Log(api + " refused");
 				return Error(refusal, "GameServer stand-in: " + api + " is refused");
+			}
+
+			JsonObject window = MaintenanceWindow;
+			if (window != null)
+			{
+				JsonObject closed = (JsonObject)window.DeepClone();
+				closed["api_res"] = new JsonObject { ["code"] = Maintenance, ["msg"] = "GameServer stand-in: maintenance" };
+				return closed;
 			}
 
 			JsonObject env;

@@ -15,7 +15,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The first active object whose path ends with end (or contains it, for clones).</summary>
-		static string Path(TestGame g, string end)
+		internal static string Path(TestGame g, string end)
 		{
 			foreach (string line in g.Screen.Split('\n'))
 			{
@@ -39,7 +39,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Title → name → post → home (a player past the tutorial, its start-up popups closed) → area select.</summary>
-		static TestGame AreaSelect()
+		internal static TestGame AreaSelect()
 		{
 			const string title = "TitleView/mainCanvas/basePanel/";
 			const string home = "HomeView/Canvas/basePanel/";
@@ -69,7 +69,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Area select → unit select of the first area's first sortie point.</summary>
-		static void ToUnitSelect(TestGame g)
+		internal static void ToUnitSelect(TestGame g)
 		{
 			Settle(g, "北海道管区");
 			g.Click(Button(g, "北海道管区"));
