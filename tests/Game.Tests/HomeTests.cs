@@ -18,7 +18,7 @@ namespace Game.Tests
 		/// Title → name → post → home. returning: the server answers a player past the tutorial, whose
 		/// startup popups (login bonus, news) are closed unless keepPopups.
 		/// </summary>
-		static void ToHome(TestGame g, bool returning, bool keepPopups = false)
+		internal static void ToHome(TestGame g, bool returning, bool keepPopups = false)
 		{
 			if (returning)
 			{

@@ -1,5 +1,7 @@
+using System.IO;
 using Quarotor.Common.Resource;
 using Quarotor.Foundation;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -59,6 +61,54 @@ namespace Game.Tests
 				g.WaitFor("コイン 100");
 				Assert.Contains("TxtPrice \"600円\"", g.Screen);
 				Assert.Contains("txtVMOwn \"500\"", g.Screen);
+			}
+		}
+
+		/// <summary>Title → home (which makes and sets up the store manager) → shop.</summary>
+		static TestGame StartFromHome()
+		{
+			TestGame g = new TestGame();
+			HomeTests.ToHome(g, true);
+			g.ClickUntil(g.PathOf("btnShop"), "高速修理材");
+			g.Frames(60);
+			return g;
+		}
+
+		[Fact]
+		public void CoinPackGoesToTheStoreWhichAnswersUnpaidAndNothingIsCredited()
+		{
+			using (TestGame g = StartFromHome())
+			{
+				g.ClickUntil(g.PathOf("btnVMBuy"), "コイン 100");
+				g.Frames(30);
+				StringWriter log = new StringWriter();
+				Engine.Log = log;
+				try
+				{
+					// The pack's button blinks, then the store flow runs; the list reports its end in the log.
+					g.Click(g.PathOf("RickaDataRow(Clone)/btnConfirm"));
+					for (int i = 0; i < 1800 && !log.ToString().Contains("仮想通貨購入失敗"); i++) g.Frames(1);
+				}
+				finally
+				{
+					Engine.Log = null;
+				}
+				Assert.Contains(g.Server.Received, r => r.Api == "PurchaseStart" && r.Body.Contains("vm_coin_100"));
+				Assert.Contains("OnPurchaseFailed:PaymentDeclined", log.ToString());
+				Assert.DoesNotContain(g.Server.Received, r => r.Api == "PurchaseUpdate" || r.Api == "PurchaseFinish");
+				// The failure shows the (emptied, red) message line; the balance is reloaded unchanged.
+				g.WaitFor("txtMessage \"\"");
+				g.WaitFor("txtVMOwn \"500\"");
+			}
+		}
+
+		[Fact]
+		public void BackButtonReturnsHome()
+		{
+			using (TestGame g = StartFromHome())
+			{
+				g.ClickUntil("ShopView/btnBack", "HomeView", 120f);
+				Assert.Equal("HomeView", Engine.SceneName);
 			}
 		}
 	}
