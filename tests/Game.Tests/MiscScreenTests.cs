@@ -32,12 +32,8 @@ namespace Game.Tests
 				g.WaitFor("imgSD [image: ch_1001_sd]");
 				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/standBtn");
 				g.WaitFor("popupDictCharaStandPrefab(Clone)/StandUnit");
-				g.Frames(30);
-				g.Click("MainCamera/popupDictCharaStandPrefab(Clone)/CloseBtn");
-				g.Frames(30);
-				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/closeBtn");
-				g.Frames(30);
-				Assert.DoesNotContain("popupDictChara", g.Screen);
+				RaidTests.ClickUntilGone(g, "MainCamera/popupDictCharaStandPrefab(Clone)/CloseBtn", "popupDictCharaStandPrefab");
+				RaidTests.ClickUntilGone(g, "MainCamera/popupDictCharaInfoPrefab(Clone)/closeBtn", "popupDictChara");
 				g.Click("MainCamera/cdBaseManager/cdTabBtn[2]");
 				g.WaitFor("守備隊 第一班");
 				g.Click("MainCamera/backBtn");
