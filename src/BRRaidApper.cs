@@ -21,6 +21,7 @@ public class BRRaidApper : BaseWindow
             if (refBtlResultView == null)
             {
                 refBtlResultView = Camera.main.GetComponent<BattleResultView>();
+                if (refBtlResultView == null) refBtlResultView = FindObjectOfType<BattleResultView>();
             }
             return refBtlResultView;
         }
