@@ -57,6 +57,16 @@ namespace Game.Tests
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidBattleStart" && r.Body.Contains("\"rbid\":301"));
 				g.WaitFor("BattleResultView", 180f);
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidResult" && r.Body.Contains("\"rbid\":301") && r.Body.Contains("\"rbdid\":9001"));
+
+				// Won (the stand-in's unit outclasses the boss): experience, then the raid reward.
+				g.WaitFor("lblResult \"勝利\"");
+				g.WaitFor("Button(Clone)/lblMenu \"次へ\"");
+				g.Click("BattleResultView/transCanvas/Button(Clone)");
+				g.WaitFor("lblDmg \"今回与えたダメージ：12%\"");
+				System.IO.File.WriteAllText("/tmp/raidres-screen.txt", g.Screen + "\nERR\n" + string.Join("\n", UnityEngine.Engine.Errors));
+				g.Click("BattleResultView/transCanvas/RaidReward(Clone)/btnClose");
+				g.WaitFor("RaidView");
+				g.WaitFor("マグマ軍遊撃要塞");
 			}
 		}
 
