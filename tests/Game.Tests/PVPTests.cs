@@ -50,6 +50,13 @@ namespace Game.Tests
 				Assert.Contains(g.Server.Received, r => r.Api == "PVPBattleStart");
 				g.WaitFor("BattleResultView", 180f);
 				Assert.Contains(g.Server.Received, r => r.Api == "PVPResult" && r.Body.Contains("\"tkn\":2"));
+				// The points screen (lost against the stronger rival), then back to PVP home.
+				g.WaitFor("lblLeader \"ハルカ\"");
+				g.WaitFor("TotalPoint \"1,260\"");
+				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");
+				g.Click(g.PathOf("lblMenu \"帰還\"").Replace("/lblMenu", ""));
+				g.WaitFor("PVPView", 5f);
+				g.WaitFor("lblClassName \"ブロンズ\"");
 			}
 		}
 

@@ -63,9 +63,13 @@ namespace Game.Tests
 				g.WaitFor("Button(Clone)/lblMenu \"次へ\"");
 				g.Click("BattleResultView/transCanvas/Button(Clone)");
 				g.WaitFor("lblDmg \"今回与えたダメージ：12%\"");
-				System.IO.File.WriteAllText("/tmp/raidres-screen.txt", g.Screen + "\nERR\n" + string.Join("\n", UnityEngine.Engine.Errors));
+				string screen = g.Screen;
+				Assert.Contains("lblTotalDmg \"与えたダメージ合計：52%\"", screen);
+				Assert.Contains("lblTitle3 \"成\"", screen);
+				Assert.Contains("RwdFuel/lblNum \"100\"", screen);
+				Assert.Contains("RewardItem(Clone)/lblName \"高速修理材\"", screen);
 				g.Click("BattleResultView/transCanvas/RaidReward(Clone)/btnClose");
-				g.WaitFor("RaidView");
+				g.WaitFor("RaidView", 5f);
 				g.WaitFor("マグマ軍遊撃要塞");
 			}
 		}
