@@ -61,6 +61,7 @@ namespace Game.Tests
 				// Won (the stand-in's unit outclasses the boss): experience, then the raid reward.
 				g.WaitFor("lblResult \"勝利\"");
 				g.WaitFor("Button(Clone)/lblMenu \"次へ\"");
+				Assert.Contains("CharaStat(Clone) \"ハルカ Lv.30 EXP+20\"", g.Screen);
 				g.Click("BattleResultView/transCanvas/Button(Clone)");
 				g.WaitFor("lblDmg \"今回与えたダメージ：12%\"");
 				string screen = g.Screen;
