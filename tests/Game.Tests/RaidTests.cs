@@ -57,6 +57,21 @@ namespace Game.Tests
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidBattleStart" && r.Body.Contains("\"rbid\":301"));
 				g.WaitFor("BattleResultView", 180f);
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidResult" && r.Body.Contains("\"rbid\":301") && r.Body.Contains("\"rbdid\":9001"));
+
+				// Won (the stand-in's unit outclasses the boss): experience, then the raid reward.
+				g.WaitFor("lblResult \"勝利\"");
+				g.WaitFor("Button(Clone)/lblMenu \"次へ\"");
+				Assert.Contains("CharaStat(Clone) \"ハルカ Lv.30 EXP+20\"", g.Screen);
+				g.Click("BattleResultView/transCanvas/Button(Clone)");
+				g.WaitFor("lblDmg \"今回与えたダメージ：12%\"");
+				string screen = g.Screen;
+				Assert.Contains("lblTotalDmg \"与えたダメージ合計：52%\"", screen);
+				Assert.Contains("lblTitle3 \"成\"", screen);
+				Assert.Contains("RwdFuel/lblNum \"100\"", screen);
+				Assert.Contains("RewardItem(Clone)/lblName \"高速修理材\"", screen);
+				g.Click("BattleResultView/transCanvas/RaidReward(Clone)/btnClose");
+				g.WaitFor("RaidView", 5f);
+				g.WaitFor("マグマ軍遊撃要塞");
 			}
 		}
 
