@@ -109,7 +109,7 @@ namespace Game.Tests
 		{
 			TestGame g = new TestGame("TitleView");
 			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-			for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+			g.FramesUntil(() => bundles.IsLoadedCRCList);
 			UnityEngine.SceneManagement.SceneManager.LoadScene("AreaSelectView");
 			g.WaitFor("北海道管区");
 			g.Click(Button(g, "北海道管区"));
@@ -157,7 +157,7 @@ namespace Game.Tests
 			Assert.True(AppData.Instance.savedata.isCombatSuspendFlag);
 			g.Restart();
 			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-			for (int f = 0; f < 600 && !bundles.IsLoadedCRCList; f++) g.Frames(1);
+			g.FramesUntil(() => bundles.IsLoadedCRCList);
 			UnityEngine.SceneManagement.SceneManager.LoadScene("HomeView");
 			g.WaitFor("中断データ");
 			return g;

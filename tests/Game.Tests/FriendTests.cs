@@ -15,7 +15,7 @@ namespace Game.Tests
 			g.Frames(2);
 			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
 			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			for (int i = 0; i < 300 && !bundles.IsLoadedCRCList; i++) g.Frames(1);
+			g.FramesUntil(() => bundles.IsLoadedCRCList);
 			Assert.True(bundles.IsLoadedCRCList);
 			return g;
 		}

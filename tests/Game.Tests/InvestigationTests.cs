@@ -152,7 +152,7 @@ namespace Game.Tests
 			Tap(g, g.PathOf("popupStartBtn"));
 			See(g, "popupOKBtn");
 			Assert.Contains("\"id\":1", Sent(g, "InvArmsTreeUnlock"));
-			for (int i = 0; i < 60 && Count(g.Screen, "heiki_hohei_buki_2") < 2; i++) { g.Frames(1); System.Threading.Thread.Sleep(2); }
+			g.FramesUntil(() => Count(g.Screen, "heiki_hohei_buki_2") >= 2);
 			Assert.Equal(2, Count(g.Screen, "heiki_hohei_buki_2"));
 		}
 

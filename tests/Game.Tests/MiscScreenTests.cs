@@ -91,11 +91,7 @@ namespace Game.Tests
 				Assert.Equal("f_102", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
 				g.ClickUntil(home + "MainMenus/btnSally", "AreaSelectView");
 				g.ClickUntil("AreaSelectView/CommonUI/backBtn", home + "MainMenus/btnRepair");
-				for (int i = 0; i < 100 && Engine.Find("furnitureSetting/floor").GetComponent<SpriteRenderer>().sprite == null; i++)
-				{
-					g.Frames(10);
-					System.Threading.Thread.Sleep(10);	// the bundles load on real time
-				}
+				g.FramesUntil(() => Engine.Find("furnitureSetting/floor").GetComponent<SpriteRenderer>().sprite != null);
 				Assert.Equal("f_102", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
 				Assert.Equal("f_201", Engine.Find("furnitureSetting/floor").GetComponent<SpriteRenderer>().sprite.name);
 			}

@@ -48,10 +48,12 @@ namespace Game.Tests
 
 		public void Type(string path, string text) { Engine.Type(path, text); }
 
-		/// <summary>Runs frames until the screen holds text (or the scene is named text); fails after seconds of game time.</summary>
+		/// <summary>Runs frames until the screen holds text (or the scene is named text); fails after seconds of game
+		/// time, and not before ten seconds of real time (the bundle downloads run on a real thread).</summary>
 		public string WaitFor(string text, float seconds = 30f)
 		{
-			for (float t = 0; t < seconds; t += Engine.FrameStep)
+			System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+			for (float t = 0; t < seconds || real.Elapsed.TotalSeconds < RealSeconds; t += Engine.FrameStep)
 			{
 				string screen = Screen;
 				if (screen.Contains(text) || Engine.SceneName == text) return screen;
@@ -60,11 +62,26 @@ namespace Game.Tests
 			throw new Xunit.Sdk.XunitException("Not on screen after " + seconds + " s: " + text + "\nScene " + Engine.SceneName + "\n" + Screen + "\nErrors:\n" + string.Join("\n", Engine.Errors));
 		}
 
+		const double RealSeconds = 10;
+
+		/// <summary>Runs frames until done holds, for 20 s of game time and at least ten of real time.</summary>
+		public bool FramesUntil(Func<bool> done)
+		{
+			System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+			for (int f = 0; !done(); f++)
+			{
+				if (f >= 600 && real.Elapsed.TotalSeconds >= RealSeconds) return false;
+				Engine.RunFrames(1);
+			}
+			return true;
+		}
+
 		/// <summary>Clicks path again every half second until the screen holds text (a view takes clicks
 		/// only once it is ready, and its downloads run on real time).</summary>
 		public string ClickUntil(string path, string text, float seconds = 60f)
 		{
-			for (float t = 0; t < seconds; t += 0.5f)
+			System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+			for (float t = 0; t < seconds || real.Elapsed.TotalSeconds < RealSeconds; t += 0.5f)
 			{
 				GameObject target = Engine.Find(path);
 				if (target != null && target.activeInHierarchy) Engine.Click(path);
