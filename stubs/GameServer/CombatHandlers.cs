@@ -1,7 +1,9 @@
 // Stand-in for the game server: what it keeps of a battle. CombatStart opens the battle of its data
 // file's token, which HomeInfo then reports (tkn) so that the client can offer to resume it; a
-// result closes it. The result answers the data file as the posted battle came out: on a loss
-// (res other than 1) nothing is won, and the members are those posted, in their posted state.
+// result closes it. The tutorial battle's result moves the player's tutorial to Repair and, won, hands
+// over the first captured unit (drop_*), which the result's tutorial text tells of. The result
+// answers the data file as the posted battle came out: on a loss (res other than 1) nothing is won,
+// and the members are those posted, in their posted state.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -24,9 +26,18 @@ namespace GameServer
 		private JsonObject CombatResult(JsonObject env, JsonObject data)
 		{
 			openToken = 0;
+			bool tutorial = TutorialStage(Str(env, "pid")) == TutorialCombat;
+			NextTutorialStage(Str(env, "pid"), TutorialCombat, TutorialRepair);
 			if (data == null)
 			{
 				return null;
+			}
+			if (tutorial && data["cap_id"] is JsonArray caps && caps.Count > 0)
+			{
+				data["drop_id"] = caps[0]["after_id"].DeepClone();
+				data["drop_name"] = caps[0]["after_name"].DeepClone();
+				data["drop_img"] = caps[0]["after_img"].DeepClone();
+				data["drop_voice"] = caps[0]["after_voice"].DeepClone();
 			}
 			JsonObject param = Param(env);
 			if (!(param["res"] is JsonValue res && res.TryGetValue(out int r) && r == 1))

@@ -74,6 +74,7 @@ namespace GameServer
 					{ "PFTakeoverFinish", PFTakeoverFinish },
 					{ "CombatPlayerUnitList", SortieUnitList },
 					{ "TutorialCombatPlayerUnitList", SortieUnitList },
+					{ "SortieAllowList", SortieAllowList },
 					{ "DispatchDo", DispatchDo },
 					{ "CombatStart", CombatStart },
 					{ "CombatResult", CombatResult },
@@ -122,6 +123,7 @@ namespace GameServer
 			string pid = (++lastPlayer).ToString();
 			var p = new Player { Name = name, Icd = "IC" + pid };
 			players[pid] = p;
+			tutorialStage[pid] = TutorialCombat;
 			JsonObject res = data ?? new JsonObject();
 			res["uid"] = pid;
 			res["icd"] = p.Icd;

@@ -1,6 +1,6 @@
 // Stand-in for the game server: the state handlers of the character dictionary, repair, room
 // rearranging and shop APIs. They keep per instance only what a request sets and the client reads
-// back: the repair lines and their units, the owned furniture, the room set and its coin balance,
+// back: the repair lines and their units (RepairInfo's tuto 1 during the repair tutorial), the owned furniture, the room set and its coin balance,
 // the virtual money balance and the owned shop goods. Starting values come from the data files.
 using System;
 using System.Collections.Generic;
@@ -74,7 +74,12 @@ namespace GameServer
 		{
 			repair ??= data;
 			UpdateRepairs();
-			return (JsonObject)repair.DeepClone();
+			JsonObject res = (JsonObject)repair.DeepClone();
+			if (TutorialStage(Str(env, "pid")) == TutorialRepair)
+			{
+				res["tuto"] = 1;
+			}
+			return res;
 		}
 
 		/// <summary>Puts each unit of param.uids on a free line; with param.fast it is repaired at once for one item.</summary>
@@ -112,6 +117,7 @@ namespace GameServer
 				line["rate"] = Int(unit, "rate");
 				line["repair_mem"] = unit;
 			}
+			NextTutorialStage(Str(env, "pid"), TutorialRepair, TutorialFinish);
 			return (JsonObject)repair.DeepClone();
 		}
 

@@ -3,10 +3,13 @@
 // hands one over and RewardGetAll all of them, and HomeInfo's "rct" counts what is left. A news item
 // reported read (HiddenNews, param.nid) shows as read (nflg 0) in HomeInfo, the login bonuses of
 // HomeInfo (lgin, cml, cml_extra, cml_rk, stamp) are given on a player's first HomeInfo only (later
-// ones answer login 0), and PFTutorialFinish ends
-// the player's tutorial (tuto 0). Event points start at EventPointExchangeList.json's "pt" and an
-// exchange (EventPoineExchangeDo, param.exid and num) spends pt × num (refused when short). Values a
-// test sets with SetHome replace the data file's in HomeInfo. No game rules.
+// ones answer login 0). Each player's tutorial stage (HomeInfo's tuto, TutorialDef.HomeStartTutorial)
+// is 1 (Combat) for a player PlayerMake makes, 3 (Repair) after the tutorial battle's CombatResult,
+// 4 (Finish) once a repair is started (RepairDo), answered once, then 0; Mission (2) is skipped, its
+// screen (OrderListView) has no code. PFTutorialFinish ends the tutorial (tuto 0). Event points start
+// at EventPointExchangeList.json's "pt" and an exchange (EventPoineExchangeDo, param.exid and num)
+// spends pt × num (refused when short). Values a test sets with SetHome replace the data file's in
+// HomeInfo (a set tuto is every player's stage). No game rules.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -16,10 +19,12 @@ namespace GameServer
 	{
 		/// <summary>WWWDef.ResponseCode.NoReceiveReward: nothing of that ID in the box.</summary>
 		private const int NoReceiveReward = 81;
+		/// <summary>Tutorial stages (TutorialDef.HomeStartTutorial) that the stand-in answers.</summary>
+		private const int TutorialNone = 0, TutorialCombat = 1, TutorialRepair = 3, TutorialFinish = 4;
 
 		private readonly Dictionary<string, JsonArray> rewardBoxes = new Dictionary<string, JsonArray>();
 		private readonly HashSet<string> newsRead = new HashSet<string>();
-		private readonly HashSet<string> tutorialDone = new HashSet<string>();
+		private readonly Dictionary<string, int> tutorialStage = new Dictionary<string, int>();
 		private readonly HashSet<string> bonusGiven = new HashSet<string>();
 		private readonly Dictionary<string, JsonNode> homeSet = new Dictionary<string, JsonNode>();
 		private readonly Dictionary<int, int> eventExchanged = new Dictionary<int, int>();
@@ -34,12 +39,40 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>HomeInfo's values kept here: what a test set, the tutorial's end, read news, the rewards left.</summary>
+		/// <summary>The player's tutorial stage: what a test set as HomeInfo's tuto, else the kept one (0 for a player not made here).</summary>
+		private int TutorialStage(string pid)
+		{
+			int stage;
+			lock (homeSet)
+			{
+				if (homeSet.TryGetValue("tuto", out JsonNode set))
+				{
+					return (int)set;
+				}
+			}
+			return tutorialStage.TryGetValue(pid ?? string.Empty, out stage) ? stage : TutorialNone;
+		}
+
+		/// <summary>Moves the player's tutorial to stage to when it is at stage from.</summary>
+		private void NextTutorialStage(string pid, int from, int to)
+		{
+			if (TutorialStage(pid) == from)
+			{
+				tutorialStage[pid ?? string.Empty] = to;
+			}
+		}
+
+		/// <summary>HomeInfo's values kept here: the tutorial stage, what a test set, read news, the rewards left.</summary>
 		private void AddHomeState(string pid, JsonObject home)
 		{
 			if (home == null)
 			{
 				return;
+			}
+			if (tutorialStage.ContainsKey(pid ?? string.Empty))
+			{
+				home["tuto"] = TutorialStage(pid);
+				NextTutorialStage(pid, TutorialFinish, TutorialNone);
 			}
 			lock (homeSet)
 			{
@@ -47,10 +80,6 @@ namespace GameServer
 				{
 					home[set.Key] = set.Value == null ? null : set.Value.DeepClone();
 				}
-			}
-			if (tutorialDone.Contains(pid ?? string.Empty))
-			{
-				home["tuto"] = 0;
 			}
 			if (home["news"] is JsonArray news)
 			{
@@ -132,7 +161,7 @@ namespace GameServer
 
 		private JsonObject PFTutorialFinish(JsonObject env, JsonObject data)
 		{
-			tutorialDone.Add(Str(env, "pid") ?? string.Empty);
+			tutorialStage[Str(env, "pid") ?? string.Empty] = TutorialNone;
 			return data ?? new JsonObject();
 		}
 

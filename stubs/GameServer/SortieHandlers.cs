@@ -1,6 +1,7 @@
 // Stand-in for the game server: the sortie and dispatch state (issue 6). The unit list answers the
 // unit the request names (param.idx, counted from 1) out of the data file's "units"; a dispatch
 // (param.idx, param.did) is kept per player with its end time and shown in HomeInfo's "dispatch".
+// The area list answers tuto 1 during the combat tutorial (the area select's tutorial).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -17,6 +18,16 @@ namespace GameServer
 		}
 
 		private readonly Dictionary<string, List<Dispatching>> dispatches = new Dictionary<string, List<Dispatching>>();
+
+		/// <summary>The data file with tuto 1 while the player is in the combat tutorial.</summary>
+		private JsonObject SortieAllowList(JsonObject env, JsonObject data)
+		{
+			if (data != null && TutorialStage(Str(env, "pid")) == TutorialCombat)
+			{
+				data["tuto"] = 1;
+			}
+			return data;
+		}
 
 		/// <summary>The data file with "unit" set to units[param.idx - 1] (the first unit if none is named).</summary>
 		private JsonObject SortieUnitList(JsonObject env, JsonObject data)
