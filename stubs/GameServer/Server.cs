@@ -49,8 +49,9 @@ namespace GameServer
 			}
 		}
 
-		private Server(HttpListener listener, string baseUrl)
+		private Server(HttpListener listener, string baseUrl, string stateDir)
 		{
+			LoadState(stateDir);
 			string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
 			dataDir = Path.Combine(dir, "data");
 			scripts = new ScriptTable(Path.Combine(dir, "WWWDef.cs"));
@@ -60,8 +61,8 @@ namespace GameServer
 			thread.Start();
 		}
 
-		/// <summary>Starts serving on a free loopback port.</summary>
-		public static Server Start()
+		/// <summary>Starts serving on a free loopback port, keeping its state in folder stateDir (none if null).</summary>
+		public static Server Start(string stateDir = null)
 		{
 			for (int attempt = 0; ; attempt++)
 			{
@@ -76,7 +77,7 @@ namespace GameServer
 				try
 				{
 					listener.Start();
-					return new Server(listener, baseUrl);
+					return new Server(listener, baseUrl, stateDir);
 				}
 				catch (HttpListenerException)
 				{
@@ -151,6 +152,7 @@ namespace GameServer
 					return;
 				}
 				JsonObject answer = Answer(api, body);
+				SaveState();
 				Reply(ctx, 200, "application/json", Encoding.UTF8.GetBytes(answer.ToJsonString()));
 			}
 			else if (parts.Length > 1 && parts[0] == "assetbundles")

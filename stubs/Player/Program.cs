@@ -1,8 +1,9 @@
 // The Player: stands in for the engine's player. It boots the engine stand-in (save folder from
 // --data DIR), starts the server stand-in on a free loopback port and points the game at it
-// (GAME_SERVER_URL), loads the first scene (TitleView, or --scene NAME) and then runs the
-// commands read one per line from standard input or --script FILE:
-//   frames N | wait S | click PATH | type PATH TEXT | screen | scene | quit
+// (GAME_SERVER_URL), keeping the server's state in the save folder, loads the first scene
+// (TitleView, or --scene NAME) and then runs the commands read one per line from standard input
+// or --script FILE:
+//   frames N | wait S | click PATH | type PATH TEXT | load NAME | screen | scene | quit
 // (a PATH with blanks in "type" is written in double quotes). Errors the game logs are printed
 // to standard error as they happen; a frame's exception does not stop the run.
 using System;
@@ -32,7 +33,7 @@ public static class Program
 		bool quit = false;
 		Application.quitting += () => quit = true;
 		Engine.Boot(data);
-		GameServer.Server server = GameServer.Server.Start();
+		GameServer.Server server = GameServer.Server.Start(Application.persistentDataPath);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		try
 		{
@@ -81,6 +82,7 @@ public static class Program
 					}
 					Engine.Type(path, text);
 					break;
+				case "load": Engine.LoadScene(rest); break;
 				case "screen": Console.Write(Engine.Screen()); break;
 				case "scene": Console.WriteLine(Engine.SceneName); break;
 				case "quit": return false;

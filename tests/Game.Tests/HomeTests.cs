@@ -45,7 +45,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Clicks path every half second until it is gone (a popup's button may wait for its loads).</summary>
-		static void ClickUntilGone(TestGame g, string path)
+		internal static void ClickUntilGone(TestGame g, string path)
 		{
 			for (int i = 0; i < 60 && g.Screen.Contains(path); i++)
 			{

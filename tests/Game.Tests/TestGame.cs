@@ -22,7 +22,7 @@ namespace Game.Tests
 			Engine.Boot(DataDir);
 			if (serverUp)
 			{
-				Server = GameServer.Server.Start();
+				Server = GameServer.Server.Start(DataDir);
 				Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
 			}
 			else
