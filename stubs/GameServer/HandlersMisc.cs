@@ -1,7 +1,8 @@
 // Stand-in for the game server: the state handlers of the character dictionary, repair, room
 // rearranging and shop APIs. They keep per instance only what a request sets and the client reads
-// back: the repair lines and their units (RepairInfo's tuto 1 during the repair tutorial), the owned furniture, the room set and its coin balance,
-// the virtual money balance and the owned shop goods. Starting values come from the data files.
+// back: the repair lines and their units (RepairInfo's tuto 1 during the repair tutorial), the owned
+// furniture, the room set and its coin balance, the virtual money balance and the owned shop goods.
+// Starting values come from the data files.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
