@@ -44,6 +44,26 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// Title → home as a returning player → each button in turn (paths under home's basePanel) until
+		/// text shows: a scene opened as the program opens it, after the title has loaded the bundle list.
+		/// </summary>
+		internal static TestGame Open(string text, params string[] buttons)
+		{
+			return Open(new TestGame(), text, buttons);
+		}
+
+		/// <summary>As Open, on a game whose server the test has set (the level a locked menu needs).</summary>
+		internal static TestGame Open(TestGame g, string text, params string[] buttons)
+		{
+			ToHome(g, true);
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				g.ClickUntil(Base + buttons[i], i + 1 < buttons.Length ? Base + buttons[i + 1] : text);
+			}
+			return g;
+		}
+
 		/// <summary>Clicks path every half second until it is gone (a popup's button may wait for its loads).</summary>
 		static void ClickUntilGone(TestGame g, string path)
 		{

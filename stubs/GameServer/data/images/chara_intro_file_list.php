@@ -1,0 +1,1 @@
+["intro_01.png","intro_02.png"]
