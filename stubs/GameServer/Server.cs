@@ -4,6 +4,7 @@
 // passed through a state handler when Handlers.cs has one for the API. An API with neither a data file
 // nor a handler answers an error and is logged. "/assetbundles/<path>" answers a bundle: the file
 // under data/bundles/ whose path ends the request path, the CRC list ("crc_list"), or an empty one.
+// "/images/<name>" answers the file data/images/<name> (BundleLoadView's intro image list and its blank images).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -157,6 +158,11 @@ namespace GameServer
 			{
 				Record(null, rest, body);
 				Reply(ctx, 200, "application/octet-stream", Bundle(rest.ToLowerInvariant()));
+			}
+			else if (parts.Length > 1 && parts[0] == "images" && File.Exists(Path.Combine(dataDir, "images", rest)))
+			{
+				Record(null, path, body);
+				Reply(ctx, 200, "application/octet-stream", File.ReadAllBytes(Path.Combine(dataDir, "images", rest)));
 			}
 			else
 			{
