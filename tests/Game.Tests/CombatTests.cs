@@ -94,29 +94,14 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The button whose label line holds text (the label's parent).</summary>
-		static string Button(TestGame g, string text)
-		{
-			string path = g.PathOf(text);
-			return path.Substring(0, path.LastIndexOf('/'));
-		}
-
 		/// <summary>
-		/// As a player does: the title until its start-up data is in, area select, the first sortie
-		/// point, unit select's start; then the combat scene loads.
+		/// As a player does: title, home, area select, the first sortie point, unit select's start;
+		/// then the combat scene loads.
 		/// </summary>
 		static TestGame Sortie()
 		{
-			TestGame g = new TestGame("TitleView");
-			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-			g.FramesUntil(() => bundles.IsLoadedCRCList);
-			UnityEngine.SceneManagement.SceneManager.LoadScene("AreaSelectView");
-			g.WaitFor("北海道管区");
-			g.Click(Button(g, "北海道管区"));
-			g.WaitFor("第1作戦区域");
-			g.Click(Button(g, "第1作戦区域"));
-			g.WaitFor("SallyUnitSelectView");
-			g.WaitFor("ミナ");
+			TestGame g = SortieTests.AreaSelect();
+			SortieTests.ToUnitSelect(g);
 			g.ClickUntil(g.PathOf("battleStartBtn"), "CombatView");
 			return g;
 		}
@@ -152,14 +137,10 @@ namespace Game.Tests
 		static TestGame Suspended()
 		{
 			TestGame g = Sortie();
-			g.Server.SetHome("tuto", 0);
 			g.WaitFor("ターン2");
 			Assert.True(AppData.Instance.savedata.isCombatSuspendFlag);
 			g.Restart();
-			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-			g.FramesUntil(() => bundles.IsLoadedCRCList);
-			UnityEngine.SceneManagement.SceneManager.LoadScene("HomeView");
-			g.WaitFor("中断データ");
+			g.ClickUntil("TitleView/mainCanvas/basePanel/btnGameStart", "中断データ");
 			return g;
 		}
 

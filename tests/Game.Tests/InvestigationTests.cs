@@ -15,11 +15,8 @@ namespace Game.Tests
 
 		static TestGame Open(string function)
 		{
-			var g = new TestGame("InvestigationView");
-			// The title view loads the bundles' CRC list; starting here, the test does it.
+			var g = HomeTests.Open(Portal, "MainMenus/btnInvestigation");
 			See(g, "Lv.2");
-			var bundles = Quarotor.Foundation.SingletonMonoBehaviour<Quarotor.Common.Resource.AssetBundlesManager>.Instance;
-			typeof(Quarotor.Common.Resource.AssetBundlesManager).GetField("isLoadedCRCList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bundles, true);
 			if (function != null) Tap(g, Portal + function);
 			return g;
 		}
@@ -74,9 +71,9 @@ namespace Game.Tests
 			using var g = Open("btnWeaponGirlMake");
 			const string d = Root + "WeaponGirlMakeDisp/";
 			See(g, "完成");
-			// more fuel than the 800 held is refused: the slider goes back to 800
+			// more fuel than the 500 held is refused: the slider goes back to 500
 			SetSlider(g, d + "material/fuel", 999);
-			Assert.Contains(d + "material/fuel/num \"800\"", g.Screen);
+			Assert.Contains(d + "material/fuel/num \"500\"", g.Screen);
 			SetSlider(g, d + "material/fuel", 300);
 			SetSlider(g, d + "material/ammunition", 200);
 			SetSlider(g, d + "material/steel", 150);

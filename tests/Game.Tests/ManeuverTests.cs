@@ -11,15 +11,13 @@ namespace Game.Tests
 		const string Node = "ManeuverView/Canvas/maneuverListViewPrefab(Clone)/Content/opponentNodePrefab(Clone)/opponentNodeBody";
 		const string Disp = "ManeuverView/OpponentUnitDisp";
 
-		/// <summary>The maneuver scene with the bundle CRC list loaded as the title loads it; the first
-		/// opponent chosen, its units and the player's first unit shown.</summary>
+		/// <summary>Title → home of a player at level 5 (maneuvers open there) → the maneuver button; the
+		/// first opponent chosen, its units and the player's first unit shown.</summary>
 		static TestGame ChooseFirstOpponent()
 		{
-			TestGame g = new TestGame("ManeuverView");
-			g.Frames(1);
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			g.WaitFor("lblUserName \"演習相手A\"");
+			TestGame g = new TestGame();
+			g.Server.SetHome("lv", 5);
+			HomeTests.Open(g, "lblUserName \"演習相手A\"", "MainMenus/btnManeuvers");
 			Assert.Contains("lblUserName \"演習相手B\"", g.Screen);
 			g.Click(Node + "/btnSelect");
 			g.WaitFor("charaName \"ハルカ\"");

@@ -23,7 +23,7 @@ namespace Game.Tests
 		[Fact]
 		public void DictionaryListsCardsShowsDetailAndStandAndSwitchesTabs()
 		{
-			using (TestGame g = Start("CharaDictionaryView"))
+			using (TestGame g = HomeTests.Open("夕凪 サキ", "btnSideMenu", "SideMenusPanel/MenusRoot/btnDictionary"))
 			{
 				g.WaitFor("夕凪 サキ");
 				Assert.Contains("？？？", g.Screen);
@@ -45,7 +45,7 @@ namespace Game.Tests
 		[Fact]
 		public void RepairStartsOnALineAndRapidRepairUsesTheItem()
 		{
-			using (TestGame g = Start("RepairLineView"))
+			using (TestGame g = HomeTests.Open("朝霧 ミナ HP 40/100", "MainMenus/btnRepair"))
 			{
 				g.WaitFor("朝霧 ミナ HP 40/100");
 				g.Click("MainCamera/Units/Unit0");
@@ -68,13 +68,10 @@ namespace Game.Tests
 		[Fact]
 		public void RearrangeBuysWithinTheBalanceAndPlacesOwnedFurniture()
 		{
-			using (TestGame g = new TestGame())
+			// From home, so that the room (HomeFurnituresSetting) is carried into the scene.
+			using (TestGame g = HomeTests.Open("絨毯の床 500", "btnSideMenu", "SideMenusPanel/MenusRoot/btnRearrangeRoom"))
 			{
-				// From home, so that the room (HomeFurnituresSetting) is carried into the scene.
 				string home = "HomeView/Canvas/basePanel/";
-				HomeTests.ToHome(g, true);
-				g.ClickUntil(home + "btnSideMenu", "SideMenusPanel/MenusRoot/btnRearrangeRoom");
-				g.ClickUntil(home + "SideMenusPanel/MenusRoot/btnRearrangeRoom", "絨毯の床 500");
 				g.Click("MainCamera/Canvas/FurnitureListDisp/List/Row1");
 				g.WaitFor("コインが足りません");
 				Assert.DoesNotContain(g.Server.Received, r => r.Api == "RearrangeBuying");

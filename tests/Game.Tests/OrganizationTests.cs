@@ -17,19 +17,10 @@ namespace Game.Tests
 		const string Detail = "UnitOrganizationView/Canvas/UnitDetailPopup(Clone)/";
 		const string Popups = "UnitOrganizationView/PopupCanvas/";
 
-		/// <summary>The title runs until its start-up data (the bundle CRC list) is in, then the
-		/// organization scene is opened, as the home menu opens it; it waits for battalion 1.</summary>
+		/// <summary>Title → home → the organization button, as a player opens it; it waits for battalion 1.</summary>
 		static TestGame Open()
 		{
-			var g = new TestGame("TitleView");
-			g.WaitFor("titlebackground");
-			// the player's materials, as the home screen shows them from HomeInfo
-			var main = Quarotor.Foundation.SingletonMonoBehaviour<MainFunction>.Instance;
-			main.PlayerFuel = "500";
-			main.PlayerAmmo = "500";
-			main.PlayerSteel = "500";
-			UnityEngine.SceneManagement.SceneManager.LoadScene("UnitOrganizationView");
-			g.WaitFor("\"Lv.11\"");
+			var g = HomeTests.Open("\"Lv.11\"", "MainMenus/btnForm");
 			g.Frames(30);
 			return g;
 		}

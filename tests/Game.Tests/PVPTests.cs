@@ -11,15 +11,12 @@ namespace Game.Tests
 		const string Main = "PVPView/Canvas/PVPMainRoot(Clone)";
 		const string Popups = "PVPView/Canvas_Popup";
 
-		/// <summary>The PVP scene, with the bundle CRC list loaded as the title loads it.</summary>
+		/// <summary>Title → home of a player at level 10 (PVP opens there) → the PVP button.</summary>
 		static TestGame Start()
 		{
-			TestGame g = new TestGame("PVPView");
-			g.Frames(1);
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			g.WaitFor("lblClassName \"ブロンズ\"");
-			return g;
+			TestGame g = new TestGame();
+			g.Server.SetHome("lv", 10);
+			return HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP");
 		}
 
 		[Fact]

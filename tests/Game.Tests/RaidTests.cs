@@ -11,15 +11,10 @@ namespace Game.Tests
 		const string Window = "RaidView/transCanvas/RaidMainWindow(Clone)";
 		const string Popups = "RaidView/transPopupCanvas";
 
-		/// <summary>The raid scene, with the bundle CRC list loaded as the title loads it.</summary>
+		/// <summary>Title → home → the raid button.</summary>
 		static TestGame Start()
 		{
-			TestGame g = new TestGame("RaidView");
-			g.Frames(1);
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			g.WaitFor("マグマ軍遊撃要塞");
-			return g;
+			return HomeTests.Open("マグマ軍遊撃要塞", "MainMenus/btnRaid");
 		}
 
 		/// <summary>Clicks path until text leaves the screen (a popup takes clicks once its images are in).</summary>

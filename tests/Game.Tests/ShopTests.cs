@@ -6,20 +6,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>
-	/// Issue 10: the shop, started at its scene with the bundles' CRC list loaded as the title loads it.
-	/// </summary>
+	/// <summary>Issue 10: the shop, from home.</summary>
 	public class ShopTests
 	{
 		const string Panel = "ShopView/Canvas/ShopViewPanel";
 		const string Row = Panel + "/scrItems/Content/rowDataPrefab(Clone)";
 
+		/// <summary>Title → home (which makes and sets up the store manager) → shop.</summary>
 		static TestGame Start()
 		{
-			TestGame g = new TestGame("ShopView");
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			g.WaitFor("高速修理材");
+			TestGame g = HomeTests.Open("高速修理材", "MainMenus/btnShop");
 			g.Frames(60);
 			return g;
 		}
@@ -64,20 +60,10 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Title → home (which makes and sets up the store manager) → shop.</summary>
-		static TestGame StartFromHome()
-		{
-			TestGame g = new TestGame();
-			HomeTests.ToHome(g, true);
-			g.ClickUntil(g.PathOf("btnShop"), "高速修理材");
-			g.Frames(60);
-			return g;
-		}
-
 		[Fact]
 		public void CoinPackGoesToTheStoreWhichAnswersUnpaidAndNothingIsCredited()
 		{
-			using (TestGame g = StartFromHome())
+			using (TestGame g = Start())
 			{
 				g.ClickUntil(g.PathOf("btnVMBuy"), "コイン 100");
 				g.Frames(30);
@@ -105,7 +91,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackButtonReturnsHome()
 		{
-			using (TestGame g = StartFromHome())
+			using (TestGame g = Start())
 			{
 				g.ClickUntil("ShopView/btnBack", "HomeView", 120f);
 				Assert.Equal("HomeView", Engine.SceneName);

@@ -41,31 +41,7 @@ namespace Game.Tests
 		/// <summary>Title → name → post → home (a player past the tutorial, its start-up popups closed) → area select.</summary>
 		internal static TestGame AreaSelect()
 		{
-			const string title = "TitleView/mainCanvas/basePanel/";
-			const string home = "HomeView/Canvas/basePanel/";
-			TestGame g = new TestGame();
-			g.Server.SetHome("tuto", 0);
-			g.ClickUntil(title + "btnGameStart", "btnAgree");
-			g.ClickUntil(g.PathOf("btnAgree"), "btnDecide");
-			g.ClickUntil(g.PathOf("btnDecide"), "nameField");
-			g.Frames(10);
-			g.Type(g.PathOf("nameField"), "テスト提督");
-			g.Frames(10);
-			g.Click(g.PathOf("btnNext"));
-			g.Frames(30);
-			g.Click(g.PathOf("btnYes"));
-			g.WaitFor("PostSelectionView");
-			g.ClickUntil(g.PathOf("btnToyama"), "btnDecide");
-			g.ClickUntil(g.PathOf("btnDecide"), "LoginBonusPopup(Clone)");
-			g.Frames(10);
-			g.ClickUntil(home + "LoginBonusPopup(Clone)/imgPanelBack/btnClose", "PopupScrollNews(Clone)");
-			for (int i = 0; i < 60 && g.Screen.Contains("PopupScrollNews(Clone)/btnClose"); i++)
-			{
-				g.Click(home + "PopupScrollNews(Clone)/btnClose");
-				g.Frames(15);
-			}
-			g.ClickUntil(home + "MainMenus/btnSally", "AreaSelectView/CommonUI/backBtn");
-			return g;
+			return HomeTests.Open("AreaSelectView/CommonUI/backBtn", "MainMenus/btnSally");
 		}
 
 		/// <summary>Area select → unit select of the first area's first sortie point.</summary>
