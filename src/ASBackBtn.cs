@@ -29,7 +29,6 @@ public class ASBackBtn : SpriteMenuButton
 	protected override void Awake()
 	{
 		base.Awake();
-		processingEventSelf = true;		// handles its own clicks, as its prefab sets
 		
 		Label.GetComponent<Renderer>().sortingLayerName = "UI";
 	}
@@ -39,13 +38,13 @@ public class ASBackBtn : SpriteMenuButton
 		base.Start();
 
 		#region AreaSelectViewへの参照
-		// The view is found through the object named "MainCamera", else wherever it is.
+		// The view is found through the object named "MainCamera". If that object is missing, the
+		// back button only runs its base behaviour.
 		env = GameObject.Find("MainCamera");
 		if(env != null)
 		{
 			areaSelectView = env.GetComponent<AreaSelectView>();
 		}
-		if(areaSelectView == null) areaSelectView = FindObjectOfType<AreaSelectView>();
 		#endregion
 	}
 

@@ -23,7 +23,6 @@ public class ASPopupOKBtn : UGUIMenuButton
 				if( env != null ) {
 					main = env.GetComponent<AreaSelectView>();
 				}
-				if( main == null ) main = FindObjectOfType<AreaSelectView>();
 			}
 			return main;
 		}
@@ -37,7 +36,6 @@ public class ASPopupOKBtn : UGUIMenuButton
 	protected override void Start()
 	{
 		base.Start();
-		processingEventSelf = true;		// handles its own clicks, as its prefab sets
 	}
 	
 	/// <summary>

@@ -126,12 +126,6 @@ public class AreaSelectView : BaseView
 
 		stepTimer = new TimeTrigger();
 
-		// The scene's common frame with its back button and the popup canvas, made under the scene root when the scene has none.
-		if(GameObject.Find("CommonUI") == null){
-			transform.FindChild("CommonUI/backBtn").GetComponent<ASBackBtn>();
-			transform.FindChild("Canvas_Popup");
-		}
-
 		// バックアップトランジション取得
 		GameObject bkTransition = GameObject.Find("BackupTransition");
 		// The object is created only on first entry. On later entries the existing object, with
@@ -729,7 +723,6 @@ public class AreaSelectView : BaseView
 			
 			popupObj = (GameObject)Instantiate(popupExpeditionDonePrefab);
 			popupObj.transform.SetParent(cvsPop.transform);
-			popupObj.GetComponentInChildren<ASPopupOKBtn>();		// the prefab's OK button
 			
 			UAEventSender.SendViewCallEvent( "ASPopupExpeditionDone" );
 			

@@ -10,7 +10,8 @@ public class BRCompliteDisp : BRBaseView
 	private BattleResultView main;
 
 	/// <summary>
-	/// Resolved lazily from the object named "MainCamera", else wherever it is, and cached.
+	/// Resolved lazily from the object named "MainCamera" and cached; stays null if that object or
+	/// its BattleResultView is absent, so every caller below would then throw.
 	/// </summary>
 	private BattleResultView Main {
 		get {
@@ -19,7 +20,6 @@ public class BRCompliteDisp : BRBaseView
 				if( env != null ) {
 					main = env.GetComponent<BattleResultView>();
 				}
-				if( main == null ) main = FindObjectOfType<BattleResultView>();
 			}
 			return main;
 		}

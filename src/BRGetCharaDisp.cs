@@ -16,7 +16,6 @@ public class BRGetCharaDisp : BRBaseView
 				if( env != null ) {
 					main = env.GetComponent<BattleResultView>();
 				}
-				if( main == null ) main = FindObjectOfType<BattleResultView>();
 			}
 			return main;
 		}

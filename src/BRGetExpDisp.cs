@@ -33,7 +33,7 @@ public class BRGetExpDisp : BRBaseView
 	private BattleResultView Main {
 		get {
 			if (main == null) {
-				main = FindObjectOfType<BattleResultView>();
+				main = Camera.main.GetComponent<BattleResultView>();
 			}
 			return main;
 		}

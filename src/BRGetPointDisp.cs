@@ -20,7 +20,7 @@ public class BRGetPointDisp : MonoBehaviour
 	private BattleResultView Main {
 		get {
 			if (main == null) {
-				main = FindObjectOfType<BattleResultView>();
+				main = Camera.main.GetComponent<BattleResultView>();
 			}
 			return main;
 		}

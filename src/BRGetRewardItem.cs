@@ -24,7 +24,7 @@ public class BRGetRewardItem : MonoBehaviour
 		{
 			if (refBtlResultView == null)
 			{
-				refBtlResultView = FindObjectOfType<BattleResultView>();
+				refBtlResultView = Camera.main.GetComponent<BattleResultView>();
 			}
 			return refBtlResultView;
 		}

@@ -20,7 +20,8 @@ public class BRGetSpoilsDisp : BRBaseView
   // 戦果データをいじるのにmain.resultDataを使いたかったので、作りました
   protected GameObject env;
   /// <summary>
-  /// Filled in Start from the BattleResultView on the object tagged MainCamera, else wherever it is.
+  /// Filled in Start from the BattleResultView on the object tagged MainCamera; stays null if that
+  /// object or component is absent, and Init then throws on main.resultData.
   /// </summary>
   private BattleResultView main;
 
@@ -53,7 +54,6 @@ public class BRGetSpoilsDisp : BRBaseView
     {
       main = env.GetComponent<BattleResultView>();
     }
-    if (main == null) main = FindObjectOfType<BattleResultView>();
   }
 
   /// <summary>

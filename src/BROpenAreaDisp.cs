@@ -39,7 +39,6 @@ public class BROpenAreaDisp : BRBaseView
         {
           main = env.GetComponent<BattleResultView>();
         }
-        if (main == null) main = FindObjectOfType<BattleResultView>();
       }
       return main;
     }

@@ -21,7 +21,6 @@ public class BRRaidApper : BaseWindow
             if (refBtlResultView == null)
             {
                 refBtlResultView = Camera.main.GetComponent<BattleResultView>();
-                if (refBtlResultView == null) refBtlResultView = FindObjectOfType<BattleResultView>();
             }
             return refBtlResultView;
         }

@@ -22,7 +22,6 @@ public class BRRaidBossVanish : BaseWindow
             if (refBtlResultView == null)
             {
                 refBtlResultView = Camera.main.GetComponent<BattleResultView>();
-                if (refBtlResultView == null) refBtlResultView = FindObjectOfType<BattleResultView>();
             }
             return refBtlResultView;
         }

@@ -91,7 +91,6 @@ public class BRRaidReward : BaseWindow
             if (refBtlResultView == null)
             {
                 refBtlResultView = Camera.main.GetComponent<BattleResultView>();
-                if (refBtlResultView == null) refBtlResultView = FindObjectOfType<BattleResultView>();
             }
             return refBtlResultView;
         }

@@ -190,7 +190,7 @@ public class BRSetPoint : MonoBehaviour
 
   #region public function
   /// <summary>
-  /// Lazy lookup on Camera.main, else wherever it is; cached once found, retried while null.
+  /// Lazy lookup on Camera.main; cached once found, retried while null.
   /// </summary>
   public BattleResultView BtlResultView
   {
@@ -199,7 +199,6 @@ public class BRSetPoint : MonoBehaviour
       if(refbtlResultView == null)
       {
         refbtlResultView = Camera.main.GetComponent<BattleResultView>();
-        if (refbtlResultView == null) refbtlResultView = FindObjectOfType<BattleResultView>();
       }
       return refbtlResultView;
     }

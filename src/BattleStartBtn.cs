@@ -20,7 +20,6 @@ public class BattleStartBtn : SpriteMenuButton
     protected override void Awake()
    	{
 		base.Awake ();
-		processingEventSelf = true;		// handles its own clicks, as its prefab sets
 		// Moves the label renderer to the UI sorting layer so it draws with the button.
 		Label.GetComponent<Renderer>().sortingLayerName = "UI";
 	}

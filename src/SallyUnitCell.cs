@@ -34,12 +34,6 @@ public class SallyUnitCell : UGUIMenuButton
 
     }
 
-    protected override void Awake()
-    {
-        base.Awake();
-        processingEventSelf = true;  // handles its own clicks, as its prefab sets
-    }
-
     protected override void OnClickUp()
     {
         // Locks other clickables so one selection is handled at a time.

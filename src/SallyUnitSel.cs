@@ -64,7 +64,6 @@ public class SallyUnitSel : SUSBaseView {
 				if (env != null) {
 					refSUSView = env.GetComponent<SallyUnitSelectView>();
 				}
-				if (refSUSView == null) refSUSView = FindObjectOfType<SallyUnitSelectView>();
 			}
 			return refSUSView;
 		}
@@ -109,7 +108,6 @@ public class SallyUnitSel : SUSBaseView {
 		selectedUnitID = selUnitID;
 		/* select状態に応じたtabタッチ状態設定 */
 		for (int i = 0; i < susView.sallyUnitInfoData.unit.act_num; i++) {
-			unitDispObj.transform.FindChild ("unitTab" + (i + 1).ToString ()).GetComponent<SallyUnitCell> ().sallyUnitID = i;
 			// The selected tab's cell is switched off so it cannot be pressed again, and only its
 			// panel image is shown.
 			if (selectedUnitID == i) {

@@ -95,14 +95,6 @@ public class SallyUnitSelectView : BaseView {
 		
 		mainFunction = SingletonMonoBehaviour<MainFunction>.Instance;
 		susmode = 0;
-
-		// The scene's frame (canvases, back button, the window's scene name), made under the scene root when the scene has none.
-		if(GameObject.Find("Canvas") == null){
-			transform.FindChild("Canvas");
-			transform.FindChild("Canvas_supplement");
-			transform.FindChild("CommonUI/backBtn").GetComponent<SUSBackBtn>();
-			winSallyUnitSel.name = "SallyUnitSelect";
-		}
 	}
 	
 	// Update is called once per frame

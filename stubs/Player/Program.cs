@@ -2,8 +2,9 @@
 // --data DIR), starts the server stand-in on a free loopback port and points the game at it
 // (GAME_SERVER_URL), loads the first scene (TitleView, or --scene NAME) and then runs the
 // commands read one per line from standard input or --script FILE:
-//   frames N | wait S | click PATH | type PATH TEXT | screen | scene | quit
-// (a PATH with blanks in "type" is written in double quotes). Errors the game logs are printed
+//   frames N | wait S | click PATH | type PATH TEXT | slide PATH VALUE | screen | scene | quit
+// (a PATH with blanks in "type" is written in double quotes; a same-named sibling after the first
+// is NAME#2, NAME#3..., as screen prints it). Errors the game logs are printed
 // to standard error as they happen; a frame's exception does not stop the run.
 using System;
 using System.Globalization;
@@ -80,6 +81,11 @@ public static class Program
 						text = cut < 0 ? "" : rest.Substring(cut + 1);
 					}
 					Engine.Type(path, text);
+					break;
+				case "slide":
+					int at = rest.LastIndexOf(' ');
+					if (at < 0) throw new FormatException("slide PATH VALUE");
+					Engine.Slide(rest.Substring(0, at).Trim('"'), float.Parse(rest.Substring(at + 1), CultureInfo.InvariantCulture));
 					break;
 				case "screen": Console.Write(Engine.Screen()); break;
 				case "scene": Console.WriteLine(Engine.SceneName); break;

@@ -61,7 +61,7 @@ namespace UnityEngine
 		public Object LoadAsset(string name, Type type)
 		{
 			if (type == typeof(TextAsset)) return TextAsset.FromBytes(System.IO.Path.GetFileNameWithoutExtension(name), data);
-			return Placeholder.Create(type, System.IO.Path.GetFileNameWithoutExtension(name));
+			return Placeholder.Create(type, System.IO.Path.GetFileNameWithoutExtension(name), name);
 		}
 
 		public T[] LoadAllAssets<T>() where T : Object

@@ -11,6 +11,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -143,7 +144,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The object at the hierarchy path ("Root/Child/..."), preferring an active one.</summary>
+		/// <summary>The object at the hierarchy path ("Root/Child/..."), preferring an active one. "Name#N" is the
+		/// Nth active sibling of that name (as Screen prints it; the first is plain).</summary>
 		public static GameObject Find(string path)
 		{
 			if (string.IsNullOrEmpty(path)) return null;
@@ -166,18 +168,40 @@ namespace UnityEngine
 				if (fallback == null) fallback = t.gameObject;
 				return null;
 			}
+			string name = parts[index];
+			int nth = 0, hash = name.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth)) name = name.Substring(0, hash);
+			int seen = 0;
 			foreach (Transform child in t.children)
 			{
-				if (child.gameObject.name != parts[index]) continue;
+				if (child.gameObject.name != name) continue;
+				if (nth > 0 && (!child.gameObject.activeSelf || ++seen != nth)) continue;
 				GameObject hit = Match(child, parts, index + 1, ref fallback);
-				if (hit != null) return hit;
+				if (hit != null || nth > 0) return hit;
 			}
 			return null;
 		}
 
+		/// <summary>Moves the Slider at the path to value, as a drag does (its change event fires).</summary>
+		public static void Slide(string path, float value)
+		{
+			GameObject go = Find(path);
+			Slider slider = go == null ? null : (Slider)go.Find(typeof(Slider));
+			if (slider == null || !go.activeInHierarchy) throw new ArgumentException("No active Slider at " + path);
+			try
+			{
+				slider.value = value;
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+
 		/// <summary>The screen: every active object of the scene roots (then those kept across loads)
 		/// in hierarchy order, one line each, indented, as its path, with each (enabled) Text's text,
-		/// Image's sprite name, InputField's value, and [button] on an interactable Button.</summary>
+		/// Image's sprite name, InputField's value, and [button] on an interactable Button. A same-named
+		/// sibling after the first is printed "Name#2", "Name#3"...</summary>
 		public static string Screen()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -201,7 +225,15 @@ namespace UnityEngine
 				if (button != null && button.IsInteractable()) sb.Append(" [button]");
 			}
 			sb.Append('\n');
-			foreach (Transform child in go.transform.children.ToArray()) Print(sb, child.gameObject, path + "/" + child.gameObject.name, depth + 1);
+			Dictionary<string, int> seen = new Dictionary<string, int>();
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				string name = child.gameObject.name;
+				int n;
+				seen.TryGetValue(name, out n);
+				if (child.gameObject.activeSelf) seen[name] = ++n;
+				Print(sb, child.gameObject, path + "/" + (n > 1 ? name + "#" + n : name), depth + 1);
+			}
 		}
 
 		static string Escape(string s)
@@ -273,7 +305,9 @@ namespace UnityEngine
 			if (type == null) return;
 			GameObject go = new GameObject(name, null, true, true);
 			go.placeholder = true;
+			go.factKey = name;
 			Lifecycle.Add(go, type, true);
+			PrefabFacts.Apply(go, name);
 			go.asset = false;
 			AddRoot(go);
 			Lifecycle.Refresh(go);
@@ -282,7 +316,12 @@ namespace UnityEngine
 		/// <summary>The MonoBehaviour class with that simple name in the loaded assemblies.</summary>
 		static Type SceneClass(string name)
 		{
-			if (name == "BlankScene") return null;
+			return name == "BlankScene" ? null : ClassNamed(name, typeof(MonoBehaviour));
+		}
+
+		/// <summary>The class of that simple name deriving from baseType (not abstract) in the loaded assemblies.</summary>
+		internal static Type ClassNamed(string name, Type baseType)
+		{
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				string an = asm.GetName().Name;
@@ -292,7 +331,7 @@ namespace UnityEngine
 				catch (ReflectionTypeLoadException e) { types = e.Types; }
 				foreach (Type t in types)
 				{
-					if (t != null && t.Name == name && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) return t;
+					if (t != null && t.Name == name && !t.IsAbstract && !t.IsGenericTypeDefinition && baseType.IsAssignableFrom(t)) return t;
 				}
 			}
 			return null;

@@ -14,6 +14,10 @@ namespace UnityEngine
 		internal bool placeholder;
 		/// <summary>An asset (what Resources/bundles return): outside the scene, no lifecycle until instantiated.</summary>
 		internal bool asset;
+		/// <summary>The key of the prefab or scene facts this placeholder root was made for (see PrefabFacts).</summary>
+		internal string factKey;
+		/// <summary>The scene's main camera by the facts: GameObject.Find("MainCamera") finds it.</summary>
+		internal bool sceneCamera;
 
 		public GameObject(string name) : this(name, null, false, false) { }
 
@@ -194,7 +198,7 @@ namespace UnityEngine
 					if (hit != null) return hit;
 					continue;
 				}
-				if (root.name != first) continue;
+				if (!root.Named(first)) continue;
 				Transform t = slash < 0 ? root.transform : root.transform.FindExisting(path.Substring(slash + 1));
 				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
@@ -213,7 +217,7 @@ namespace UnityEngine
 		static GameObject FindActiveByName(GameObject go, string name)
 		{
 			if (!go.activeSelfFlag) return null;
-			if (go.name == name) return go;
+			if (go.Named(name)) return go;
 			foreach (Transform child in go.transform.children.ToArray())
 			{
 				GameObject hit = FindActiveByName(child.gameObject, name);
@@ -221,6 +225,9 @@ namespace UnityEngine
 			}
 			return null;
 		}
+
+		/// <summary>Named so, or the scene's main camera asked for as "MainCamera".</summary>
+		bool Named(string n) { return name == n || (sceneCamera && n == "MainCamera"); }
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{

@@ -235,6 +235,8 @@ namespace UnityEngine
 			dst.layer = src.layer;
 			dst.tag = src.tag;
 			dst.placeholder = src.placeholder;
+			dst.factKey = src.factKey;
+			dst.sceneCamera = src.sceneCamera;
 			map[src] = dst;
 			Transform st = src.transform, dt = dst.transform;
 			map[st] = dt;

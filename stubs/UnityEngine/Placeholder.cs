@@ -8,7 +8,8 @@
 // them -> ArrayCount of them (named "field[i]"). A component type already being filled further up
 // the same chain is left empty (this stops cycles). Only fields declared by the game's own types
 // are filled, not those of the engine stand-in's own components. Placeholder objects have a
-// RectTransform (most of the game's objects are UI).
+// RectTransform (most of the game's objects are UI). The facts of a missing prefab or scene that a
+// placeholder can't guess are applied as it is made (see PrefabFacts).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,30 +28,32 @@ namespace UnityEngine
 
 		public static T Create<T>(string name) where T : Object
 		{
-			return (T)Create(typeof(T), name);
+			return (T)Create(typeof(T), name, name);
 		}
 
 		/// <summary>A placeholder asset: for GameObject (or Object) a blank GameObject outside the
 		/// scene; for a component type such a GameObject carrying it (the component is returned);
-		/// otherwise a blank object of the type. All named name.</summary>
-		public static Object Create(Type type, string name)
+		/// otherwise a blank object of the type. All named name; the facts of key (its path) apply.</summary>
+		public static Object Create(Type type, string name, string key)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object))
 			{
-				return NewAsset(name);
+				return NewAsset(name, key);
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = NewAsset(name);
+				GameObject go = NewAsset(name, key);
 				return go.GetComponent(type);
 			}
 			return Blank(type, name);
 		}
 
-		static GameObject NewAsset(string name)
+		static GameObject NewAsset(string name, string key)
 		{
 			GameObject go = new GameObject(name, null, true, true);
 			go.placeholder = true;
+			go.factKey = key;
+			PrefabFacts.Apply(go, key);
 			return go;
 		}
 
@@ -116,17 +119,19 @@ namespace UnityEngine
 				{
 					Type ft = f.FieldType;
 					object value = f.GetValue(c);
+					PrefabFacts.Fact fact = PrefabFacts.FieldFact(c, f.Name);
 					if (typeof(Object).IsAssignableFrom(ft))
 					{
-						if (ReferenceEquals(value, null)) f.SetValue(c, Make(ft, f.Name, c.transform));
+						if (ReferenceEquals(value, null)) f.SetValue(c, fact != null && fact.value != null ? PrefabFacts.Reference(c, fact, ft) : Make(ft, f.Name, c.transform));
 						continue;
 					}
 					Type element = ElementType(ft);
 					if (element == null || !typeof(Object).IsAssignableFrom(element)) continue;
 					if (value != null && ((ICollection)value).Count > 0) continue;
-					if (Blocked(element)) continue;
-					IList items = ft.IsArray ? (IList)Array.CreateInstance(element, ArrayCount) : (IList)Activator.CreateInstance(ft);
-					for (int i = 0; i < ArrayCount; i++)
+					if (Blocked(element) || (fact != null && fact.value == "none")) continue;
+					int count = fact != null && fact.count >= 0 ? fact.count : ArrayCount;
+					IList items = ft.IsArray ? (IList)Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(ft);
+					for (int i = 0; i < count; i++)
 					{
 						Object item = Make(element, f.Name + "[" + i + "]", c.transform);
 						if (ft.IsArray) items[i] = item;
@@ -150,23 +155,29 @@ namespace UnityEngine
 			return null;
 		}
 
-		static Object Make(Type ft, string name, Transform owner)
+		/// <summary>A placeholder for an empty field of owner's component (the facts of its path apply).</summary>
+		internal static Object Make(Type ft, string name, Transform owner)
 		{
 			if (ft == typeof(GameObject))
 			{
-				Transform child = MakeChild(owner, name);
-				child.gameObject.placeholder = true;
-				return child.gameObject;
+				return MakeFieldChild(owner, name).gameObject;
 			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if (Blocked(ft) || ft.IsAbstract) return null;
-				Transform child = MakeChild(owner, name);
-				child.gameObject.placeholder = true;
-				return child.gameObject.GetComponent(ft);
+				return MakeFieldChild(owner, name).gameObject.GetComponent(ft);
 			}
 			if (ft == typeof(Object)) return null;
 			return Blank(ft, name);
+		}
+
+		static Transform MakeFieldChild(Transform owner, string name)
+		{
+			Transform child = MakeChild(owner, name);
+			child.gameObject.placeholder = true;
+			string key = PrefabFacts.Key(child.gameObject);
+			if (key != null) PrefabFacts.Apply(child.gameObject, key);
+			return child;
 		}
 
 		/// <summary>The fields the engine serializes (public or [SerializeField], not static, readonly or

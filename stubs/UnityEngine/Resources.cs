@@ -67,9 +67,9 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
 			{
-				return Placeholder.Create(type, Path.GetFileName(path));
+				return Placeholder.Create(type, Path.GetFileName(path), path);
 			}
-			return Placeholder.Create(type, path);
+			return Placeholder.Create(type, path, path);
 		}
 
 		/// <summary>A sheet's sprites are not here: none.</summary>

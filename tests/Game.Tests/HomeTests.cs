@@ -79,7 +79,7 @@ namespace Game.Tests
 				g.WaitFor("lblBonusTitle \"ログインボーナス 1日目\"");
 				Assert.Contains("rewardItem_1/lblDesc \"燃料 ×100\"", g.Screen);
 				g.Click(Base + "LoginBonusPopup(Clone)/imgPanelBack/btnClose");
-				g.WaitFor("PopupScrollNewsRow(Clone)/btnGoto/lblMenu \"移動\"");
+				g.WaitFor("/btnGoto/lblMenu \"移動\"");
 				Assert.DoesNotContain("LoginBonusPopup(Clone)", g.Screen);
 				ClickUntilGone(g, Base + "PopupScrollNews(Clone)/btnClose");
 			}
@@ -122,11 +122,13 @@ namespace Game.Tests
 
 				string panel = Base + "SysConfPopup(Clone)/imgPanelBack/imgPanelFront/";
 				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnOption", "sldVoice");
-				Engine.Find(panel + "sldBGM").GetComponent<Slider>().value = 0.25f;
-				Engine.Find(panel + "sldVoice").GetComponent<Slider>().value = 0.75f;
+				g.Slide(panel + "sldBGM", 0.25f);
+				g.Slide(panel + "sldVoice", 0.75f);
 				g.Click(panel + "btnClose");
 				g.Frames(10);
 				Assert.DoesNotContain("SysConfPopup(Clone)", g.Screen);
+				Assert.Equal(0.25f, SingletonMonoBehaviour<AppData>.Instance.savedata.volumeBGM);
+				Assert.Equal(0.75f, SingletonMonoBehaviour<AppData>.Instance.savedata.volumeVoice);
 
 				g.ClickUntil(Base + "SideMenusPanel/MenusRoot/btnOther", "OtherMenusPopup(Clone)/menusRoot/btnTakeOver");
 				g.ClickUntil(Base + "OtherMenusPopup(Clone)/menusRoot/btnTakeOver", "inputPassword");

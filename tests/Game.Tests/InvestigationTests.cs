@@ -48,7 +48,7 @@ namespace Game.Tests
 
 		static void SetSlider(TestGame g, string path, float value)
 		{
-			GameObject.Find(path).GetComponent<Slider>().value = value;
+			g.Slide(path, value);
 			g.Frames(1);
 		}
 

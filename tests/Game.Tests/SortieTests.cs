@@ -1,5 +1,6 @@
 using System.Linq;
 using Quarotor.Foundation;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -108,6 +109,9 @@ namespace Game.Tests
 			using (TestGame g = AreaSelect())
 			{
 				ToUnitSelect(g);
+				// One option panel, the one the window makes itself, and no error in making it.
+				Assert.Single(g.Screen.Split('\n'), l => l.Trim().EndsWith("/SallyOptionPanel(Clone)"));
+				Assert.DoesNotContain(Engine.Errors, e => e.Contains("SallyOptionPanel"));
 				g.Click(Path(g, "/unitTab2"));
 				Settle(g, "サキ");
 				g.Click(Path(g, "Canvas_supplement/SallyOptionPanel(Clone)/refAssistItemPanel/btnPlus"));

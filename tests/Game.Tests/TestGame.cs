@@ -48,6 +48,8 @@ namespace Game.Tests
 
 		public void Type(string path, string text) { Engine.Type(path, text); }
 
+		public void Slide(string path, float value) { Engine.Slide(path, value); }
+
 		/// <summary>Runs frames until the screen holds text (or the scene is named text); fails after seconds of game
 		/// time, and not before ten seconds of real time (the bundle downloads run on a real thread).</summary>
 		public string WaitFor(string text, float seconds = 30f)
