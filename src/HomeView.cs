@@ -300,6 +300,7 @@ public class HomeView : BaseView
 		charaBounder				= characterImage.GetComponent<CharacterBoudcontroll>();
 
 		uiRoot						= transform.FindChild("Canvas").FindChild("basePanel");
+		menuButtons					= new List<UGUIMenuButton>(uiRoot.GetComponentsInChildren<UGUIMenuButton>(true));
 
 		Transform trMain			= uiRoot.FindChild("MainMenus");
 
@@ -329,13 +330,6 @@ public class HomeView : BaseView
 
 		viewAnimator				= GetComponent<Animator>();
 
-		// The room (its six furniture sprites) is an object of the scene: made here when the scene has none.
-		if (FindObjectOfType<HomeFurnituresSetting>() == null) {
-			GameObject room = Instantiate(Resources.Load<GameObject>("Prefabs/HomeView/furnitureSetting"));
-			room.name = "furnitureSetting";
-			foreach (string part in new string[] { "wall", "floor", "desk", "window", "deco", "chest" }) { room.transform.FindChild(part); }
-			room.AddComponent<HomeFurnituresSetting>();
-		}
 		furnituresSetting			= SingletonMonoBehaviour<HomeFurnituresSetting>.Instance;
 
 		infoPanelOrder				= uiRoot.FindChild("TimeInfoPanel/OrderInfoPanel/timeInfoPanel").GetComponent<TimeInfomationPanel>();
@@ -350,10 +344,7 @@ public class HomeView : BaseView
 		infoPanelDispatch			= uiRoot.FindChild("TimeInfoPanel").FindChild("DispachInfoPanel").FindChild("timeInfoPanel").GetComponent<TimeInfomationPanel>();
 		infoPanelDispatch.CallBack	= new TimeInfomationPanel.PanelActCallBack(ActFromInfoPanel);
 
-		// The capture sprite is a root object of the scene: made here when the scene has none.
-		captureTex					= (GameObject.Find("CaptureTex") ?? new GameObject("CaptureTex", typeof(SpriteRenderer))).GetComponent<SpriteRenderer>();
-
-		menuButtons					= new List<UGUIMenuButton>(uiRoot.GetComponentsInChildren<UGUIMenuButton>(true));
+		captureTex					= GameObject.Find("CaptureTex").GetComponent<SpriteRenderer>();
 
 		btnCharaStandDebug			= trMain.FindChild("btnCharaStandDebug").GetComponent<UGUIMenuButton>();
 		menuButtons.Remove(btnCharaStandDebug);
@@ -991,8 +982,6 @@ public class HomeView : BaseView
 				hmstat	= 0;
 
 				CreatePopup(popupRewardListPrefab);
-				// The list popup's script, as its prefab carries it (made on the stand-in's blank prefab).
-				popupObj.GetComponent<HMPopupReward>();
 				break;
 
 			// 報酬リスト系の処理（報酬単体 or 全報酬受け取り）
@@ -1052,7 +1041,6 @@ public class HomeView : BaseView
 					hmstat	= 0;
 
 					CreatePopup(popupRewardListPrefab);
-					popupObj.GetComponent<HMPopupReward>();
 				}
 				break;
 		}

@@ -310,6 +310,15 @@ namespace UnityEngine
 			PrefabFacts.Apply(go, name);
 			go.asset = false;
 			AddRoot(go);
+			// The scene's other root objects, by the facts, awake first.
+			List<GameObject> others = new List<GameObject>();
+			foreach (string root in PrefabFacts.SceneRoots(name)) others.Add(Placeholder.NewAsset(root, name + ":" + root));
+			foreach (GameObject other in others)
+			{
+				other.asset = false;
+				AddRoot(other);
+			}
+			foreach (GameObject other in others) Lifecycle.Refresh(other);
 			Lifecycle.Refresh(go);
 		}
 

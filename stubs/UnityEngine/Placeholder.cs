@@ -48,7 +48,7 @@ namespace UnityEngine
 			return Blank(type, name);
 		}
 
-		static GameObject NewAsset(string name, string key)
+		internal static GameObject NewAsset(string name, string key)
 		{
 			GameObject go = new GameObject(name, null, true, true);
 			go.placeholder = true;
@@ -173,6 +173,8 @@ namespace UnityEngine
 
 		static Transform MakeFieldChild(Transform owner, string name)
 		{
+			string ownerKey = PrefabFacts.Key(owner.gameObject);
+			if (ownerKey != null && PrefabFacts.IsPrefab(ownerKey + "/" + name)) return NewAsset(name, ownerKey + "/" + name).transform;
 			Transform child = MakeChild(owner, name);
 			child.gameObject.placeholder = true;
 			string key = PrefabFacts.Key(child.gameObject);

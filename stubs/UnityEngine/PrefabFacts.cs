@@ -28,6 +28,8 @@ namespace UnityEngine
 			public string value;
 			public int count = -1;
 			public bool camera;
+			public bool prefab;
+			public string root;
 		}
 
 		static List<Fact> facts;
@@ -55,6 +57,8 @@ namespace UnityEngine
 				Fact f = new Fact { path = (cut < 0 ? line : line.Substring(0, cut)).TrimEnd('/') };
 				string rest = cut < 0 ? "" : line.Substring(cut + 1).Trim();
 				if (rest == "camera") f.camera = true;
+				else if (rest == "prefab") f.prefab = true;
+				else if (rest.StartsWith("root ")) f.root = rest.Substring(5).Trim();
 				else if (rest.StartsWith("+")) f.component = rest.Substring(1).Trim();
 				else if (rest.Length > 0)
 				{
@@ -89,6 +93,37 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>The other root objects that the scene holds (their facts are under "Scene:Name").</summary>
+		internal static List<string> SceneRoots(string scene)
+		{
+			List<string> names = new List<string>();
+			foreach (Fact f in All)
+			{
+				if (f.root != null && f.path == scene) names.Add(f.root);
+			}
+			return names;
+		}
+
+		/// <summary>The facts say the field placeholder at key holds a prefab (an asset outside the scene).</summary>
+		internal static bool IsPrefab(string key)
+		{
+			foreach (Fact f in All)
+			{
+				if (f.prefab && f.path == key) return true;
+			}
+			return false;
+		}
+
+		/// <summary>The path is at or below a prefab field placeholder under key (that prefab is made apart).</summary>
+		static bool InPrefab(string path, string key)
+		{
+			foreach (Fact f in All)
+			{
+				if (f.prefab && f.path.StartsWith(key + "/") && (path == f.path || path.StartsWith(f.path + "/"))) return true;
+			}
+			return false;
+		}
+
 		/// <summary>The fact of the component's field on its object (null if none).</summary>
 		internal static Fact FieldFact(Component c, string field)
 		{
@@ -121,7 +156,7 @@ namespace UnityEngine
 			if (All.Count == 0) return;
 			foreach (Fact f in All)
 			{
-				if (f.path != key && !f.path.StartsWith(key + "/")) continue;
+				if ((f.path != key && !f.path.StartsWith(key + "/")) || f.root != null || InPrefab(f.path, key)) continue;
 				Transform t = f.path == key ? go.transform : Placeholder.MakePath(go.transform, f.path.Substring(key.Length + 1));
 				GameObject target = t.gameObject;
 				if (f.camera)
@@ -131,7 +166,7 @@ namespace UnityEngine
 					target.GetComponent(typeof(Camera));
 					continue;
 				}
-				if (f.component == null) continue;
+				if (f.component == null || f.prefab) continue;
 				Type type = TypeNamed(f.component);
 				if (type == null)
 				{
