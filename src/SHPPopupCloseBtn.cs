@@ -11,13 +11,6 @@ public class SHPPopupCloseBtn : UGUIMenuButton {
         get{ return shopView = shopView??Camera.main.gameObject.GetComponent<ShopView>(); }
     }
 
-    protected override void Awake()
-    {
-        base.Awake();
-        // Handles its own click, as its prefab sets.
-        processingEventSelf = true;
-    }
-
     protected override void ActionDone()
     {
         // Closing a popup returns to the list refresh phase instead of the buy phases.

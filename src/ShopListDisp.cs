@@ -151,11 +151,9 @@ public class ShopListDisp : SHPBaseView {
         int cnt = 0;
         foreach (var b in btnMenues) {
             if (btn == b) {
-                // ChangePanelColors is indexed by button position; a button past its entries keeps
-                // the panel colour.
-                if (ChangePanelColors != null && cnt < ChangePanelColors.Length) {
-                    bgPanel.color = ChangePanelColors [cnt];
-                }
+                // ChangePanelColors is indexed by button position, so it needs an entry for every
+                // menu button.
+                bgPanel.color = ChangePanelColors [cnt];
                 ReloadKindOfItemList (cnt + 1);
                 break;
             }
@@ -286,9 +284,9 @@ public class ShopListDisp : SHPBaseView {
         }
         int tmpPageIndex = 0;
 
-        // Pager images are enabled in child order, one per banner, as far as PagerList has Image
-        // children.
-        for (int i = 0; i < dictBannerData.Count && tmpPageIndex < pagerList.Length; i++) {
+        // Pager images are enabled in child order, one per banner. PagerList needs at least as
+        // many Image children as there are banners.
+        for (int i = 0; i < dictBannerData.Count; i++) {
             pagerList [tmpPageIndex++].enabled = true;
 		}
         SetBannerPagersPosition (pagerList, dictBannerData.Count);

@@ -242,17 +242,6 @@ public class ShopView : BaseView {
 	}
 	#endregion
 
-	protected override void Awake()
-	{
-		base.Awake();
-		// シーンではこのオブジェクトがメインカメラ (部品は Camera.main から探す)
-		gameObject.tag = "MainCamera";
-		gameObject.AddComponent<Camera>();
-		// The scene's canvas with the list panel, which the popups find by name.
-		winShopListDisp.transform.SetParent(transform.FindChild("Canvas"), false);
-		winShopListDisp.name = "ShopViewPanel";
-	}
-
 	private void Start()
 	{
 		Initialize();
@@ -679,7 +668,6 @@ public class ShopView : BaseView {
 				shpstat = SHOP_VIEW_STAT_NONE;
 
 				CreatePopup (winShopListDisp.GetPrefabPopupItemBuyConf ());
-				popupObj.GetComponent<SHPConfirmPopup>();		// the prefab's popup
 				break;
 			case 2:
 				shpmode = 2;
@@ -1291,8 +1279,6 @@ public class ShopView : BaseView {
 
 			// 獲得ウィンドウを表示表示
 			CreatePopup (winShopListDisp.GetPrefabPopupItemBuyDone ());
-			popupObj.GetComponent<SHPBuyDone>();		// the prefab's popup
-			popupObj.GetComponentInChildren<SHPPopupCloseBtn>();		// and its close button
 			mainFunction.HideAllFunction();
 			// voiceSalesClerk is filled in step 10, so a payment result before the entrance would
 			// index null.
