@@ -405,7 +405,6 @@ public class DischargePopup : BaseView {
             unitObj.transform.localScale = Vector3.one;
             unitObj.Init(UODef.UnitInfoLongType.infoList);
             unitObj.gameObject.SetActive(false);
-            unitObj.gameObject.name = "unit" + (i + 1);	// each row named by its place
             Units.Add(unitObj);
         }
     }

@@ -551,7 +551,6 @@ public class EquipmentPopup : BaseView
             equip.transform.localPosition = new Vector3(startX, startY + yGap * i, 0.0f);
             equip.transform.localScale = Vector3.one;
             equip.gameObject.SetActive(false);
-            equip.gameObject.name = "equipment" + (i + 1);	// each row named by its place
             equipments.Add(equip);
         }
     }

@@ -293,16 +293,6 @@ public class Organization : BaseView {
 	protected override void Awake(){
 
 		base.Awake();
-		// The stand-in's blank window has fewer tabs than the five it is made with (four battalions
-		// and the PvP one, index 4); the missing ones are made here, each tab numbered by its index.
-		if (listBtnTabUnit.Count < 5) {
-			for (int i = listBtnTabUnit.Count; i < 5; i++) {
-				listBtnTabUnit.Add(transform.FindChild("listBtnTabUnit[" + i + "]").GetComponent<RadioButtonObj>());
-			}
-			for (int i = 0; i < 5; i++) {
-				listBtnTabUnit[i].TagNo = i;
-			}
-		}
 
 		currentViewPhase = ViewPhase.OrganizationIn;
 		selectBattalionNo = 0;

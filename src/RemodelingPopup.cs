@@ -542,7 +542,6 @@ public class RemodelingPopup : BasePopup {
 			obj.transform.localPosition = new Vector3(CHARA_UNIT_PANEL_POS[i, 0], CHARA_UNIT_PANEL_POS[i, 1], 0);
 			obj.transform.localScale = Vector3.one;
 			obj.gameObject.SetActive(false);
-			obj.gameObject.name = "unit" + (i + 1);	// each row named by its place
 			Units.Add(obj);
 		}
     }
@@ -633,7 +632,6 @@ public class RemodelingPopup : BasePopup {
             obj.transform.localPosition = new Vector3(CHARA_SELECTEDUNIT_PANEL_POS[i, 0], CHARA_SELECTEDUNIT_PANEL_POS[i, 1], 0);
 			obj.transform.localScale = Vector3.one;
 			obj.gameObject.SetActive(true);
-			obj.gameObject.name = "material" + (i + 1);	// each slot named by its place
 			selectedMaterialUnitObj.Add(obj);
         }
     }

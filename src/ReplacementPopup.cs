@@ -424,7 +424,6 @@ public class ReplacementPopup : BaseView
 			unit.Init(UODef.UnitInfoLongType.infoList);
 			unit.gameObject.SetActive(false);
 			
-			unit.gameObject.name = "unit" + (i + 1);	// each row named by its place
 			Units.Add(unit);
 		}
 	}

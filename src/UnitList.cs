@@ -351,7 +351,6 @@ public class UnitList : BaseView {
                 0);
             obj.transform.localScale = Vector3.one;
             obj.gameObject.SetActive(false);
-            obj.gameObject.name = "unit" + (i + 1);	// each slot named by its place
             Units.Add(obj);
         }
     }

@@ -60,20 +60,6 @@ public class UnitOrganizationView : BaseView
 
     private void Start()
     {
-        // The scene's frame (canvases, sound manager, scene name), made under the scene root when the scene has none.
-        if (GameObject.Find("Canvas") == null)
-        {
-            transform.FindChild("Canvas");
-            transform.FindChild("ModalCanvas");
-            transform.FindChild("PopupCanvas");
-            var sound = transform.FindChild("UnitOrganizationSoundManager").GetComponent<Quarotor.Common.Audio.UnitOrganizationSoundManager>();
-            // the scene's sound manager holds five SE clips (index 0 to 4)
-            for (int i = sound.SEClips.Count; i < 5; i++)
-            {
-                sound.SEClips.Add(Resources.Load<AudioClip>("Sounds/UnitOrganization/SE" + i));
-            }
-            transform.FindChild("sceneName").GetComponent<TextMesh>();
-        }
         // The first phase must be set before SwitchView, because InitView reads currentViewPhase
         // to pick which window to initialise.
         currentViewPhase = ViewPhase.Organization;

@@ -144,17 +144,12 @@ public class UnitSortPopup : CustomBehaviour
 
         IsClose = false;
 
-        // Both radio buttons share one handler, which reads the order from the button's TagNo
-        // (set here as the prefab sets it).
-        if (btnAscend != null) {
-            btnAscend.TagNo = (int)SortUtil.OrderMenuList.Ascending;
+        // Both radio buttons share one handler, which reads the order from the button's TagNo.
+        if (btnAscend != null)
             btnAscend.onClick = OnClickOrder;
-        }
 
-        if (btnDescend != null) {
-            btnDescend.TagNo = (int)SortUtil.OrderMenuList.Descending;
+        if (btnDescend != null)
             btnDescend.onClick = OnClickOrder;
-        }
     }
 
     /// <summary>
@@ -363,7 +358,6 @@ public class UnitSortPopup : CustomBehaviour
                 sortBtn.IsUsed = true;
             }
 
-            sortBtn.gameObject.name = "sortBtn" + listType;	// each button named by its sort type
             // リストに登録
             sortBtnList.Add(sortBtn);
             cnt++;

@@ -312,7 +312,7 @@ namespace UnityEngine
 			AddRoot(go);
 			// The scene's other root objects, by the facts, awake first.
 			List<GameObject> others = new List<GameObject>();
-			foreach (string root in PrefabFacts.SceneRoots(name)) others.Add(Placeholder.NewAsset(root, name + ":" + root));
+			foreach (string root in PrefabFacts.SceneRoots(name)) others.Add(Placeholder.Facts(Placeholder.NewAsset(root, name + ":" + root)));
 			foreach (GameObject other in others)
 			{
 				other.asset = false;

@@ -38,12 +38,14 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject) || type == typeof(Object))
 			{
-				return NewAsset(name, key);
+				return Facts(NewAsset(name, key));
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject go = NewAsset(name, key);
-				return go.GetComponent(type);
+				Component c = go.GetComponent(type);
+				Facts(go);
+				return c;
 			}
 			return Blank(type, name);
 		}
@@ -53,7 +55,14 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, null, true, true);
 			go.placeholder = true;
 			go.factKey = key;
-			PrefabFacts.Apply(go, key);
+			return go;
+		}
+
+		/// <summary>Applies the facts of the placeholder's key once its own component is there (its fields filled).</summary>
+		internal static GameObject Facts(GameObject go)
+		{
+			string key = PrefabFacts.Key(go);
+			if (key != null) PrefabFacts.Apply(go, key);
 			return go;
 		}
 
@@ -160,12 +169,15 @@ namespace UnityEngine
 		{
 			if (ft == typeof(GameObject))
 			{
-				return MakeFieldChild(owner, name).gameObject;
+				return Facts(MakeFieldChild(owner, name).gameObject);
 			}
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if (Blocked(ft) || ft.IsAbstract) return null;
-				return MakeFieldChild(owner, name).gameObject.GetComponent(ft);
+				GameObject go = MakeFieldChild(owner, name).gameObject;
+				Component c = go.GetComponent(ft);
+				Facts(go);
+				return c;
 			}
 			if (ft == typeof(Object)) return null;
 			return Blank(ft, name);
@@ -177,8 +189,6 @@ namespace UnityEngine
 			if (ownerKey != null && PrefabFacts.IsPrefab(ownerKey + "/" + name)) return NewAsset(name, ownerKey + "/" + name).transform;
 			Transform child = MakeChild(owner, name);
 			child.gameObject.placeholder = true;
-			string key = PrefabFacts.Key(child.gameObject);
-			if (key != null) PrefabFacts.Apply(child.gameObject, key);
 			return child;
 		}
 

@@ -12,7 +12,7 @@ namespace Game.Tests
 	{
 		const string Win = "UnitOrganizationView/Canvas/winOrganization(Clone)/";
 		const string Slots = Win + "UnitsParenet/UnitInformation";
-		const string Modal = "UnitOrganizationView/transModalCanvas/";
+		const string Modal = "UnitOrganizationView/ModalCanvas/";
 		const string List = "UnitOrganizationView/Canvas/winUnitList(Clone)/";
 		const string Detail = "UnitOrganizationView/Canvas/UnitDetailPopup(Clone)/";
 		const string Popups = "UnitOrganizationView/PopupCanvas/";
@@ -53,17 +53,20 @@ namespace Game.Tests
 		static void ToUnitList(TestGame g)
 		{
 			g.Click(Win + "btnUnitList");
-			g.WaitFor("unit8/charaNameVal");
+			g.WaitFor("UnitInfomationSmall(Clone)#8/charaNameVal");
 			g.Frames(30);
 		}
 
 		/// <summary>Opens the detail of the unit list's slot n and waits for it.</summary>
 		static void ToDetail(TestGame g, int n, string name)
 		{
-			g.Click(List + "unit" + n + "/btnSelect");
+			g.Click(List + Nth("UnitInfomationSmall(Clone)", n) + "/btnSelect");
 			g.WaitFor("lblName \"" + name + "\"");
 			g.Frames(30);
 		}
+
+		/// <summary>The nth of same-named siblings, as the screen names it (the first plain, then #2, #3...).</summary>
+		static string Nth(string name, int n) { return n > 1 ? name + "#" + n : name; }
 
 		static string Level(TestGame g, int slot)
 		{
@@ -107,21 +110,21 @@ namespace Game.Tests
 		{
 			using var g = Open();
 			ToUnitList(g);
-			Assert.Equal("ツバサ", Text(g, List + "unit1/charaNameVal"));
-			Assert.Equal("ミナ", Text(g, List + "unit8/charaNameVal"));
+			Assert.Equal("ツバサ", Text(g, List + "UnitInfomationSmall(Clone)/charaNameVal"));
+			Assert.Equal("ミナ", Text(g, List + "UnitInfomationSmall(Clone)#8/charaNameVal"));
 
 			// Lv., ascending: the lowest level first
 			g.Click(List + "btnSort");
-			g.WaitFor("sortBtn2/lblMenu");
+			g.WaitFor("baseSortBtn(Clone)#3/lblMenu");
 			g.Frames(10);
-			g.Click(Popups + "UnitSortPopup(Clone)/sortBtn2");
+			g.Click(Popups + "UnitSortPopup(Clone)/baseSortBtn(Clone)#3");
 			g.Frames(30);	// a pressed button blinks before another press counts
 			g.Click(Popups + "UnitSortPopup(Clone)/btnAscend");
 			g.Frames(30);
 			g.Click(Popups + "UnitSortPopup(Clone)/btnYes");
 			g.WaitFor("sortStr \"Lv.\"");
 			g.Frames(30);
-			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + "unit" + i + "/charaNameVal")).ToArray();
+			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + Nth("UnitInfomationSmall(Clone)", i) + "/charaNameVal")).ToArray();
 			Assert.Equal(new[] { "ミナ", "ユイ", "サキ", "アオイ", "リン", "ハナ", "カエデ", "ツバサ" }, names);
 			Assert.DoesNotContain("UnitSortPopup(Clone)", g.Screen);
 
@@ -167,14 +170,14 @@ namespace Game.Tests
 			ToUnitList(g);
 			g.Click(List + "btnDischarge");
 			const string d = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
-			g.WaitFor("listArea/unit1/charaNameVal");
+			g.WaitFor("listArea/unitInformationLong(Clone)/charaNameVal");
 			g.Frames(30);
 			// ツバサ is protected (prt 1): she is not in the list to choose from
-			Assert.Equal("カエデ", Text(g, d + "listArea/unit1/charaNameVal"));
-			Assert.DoesNotContain(d + "listArea/unit1/charaNameVal \"ツバサ\"", g.Screen);
+			Assert.Equal("カエデ", Text(g, d + "listArea/unitInformationLong(Clone)/charaNameVal"));
+			Assert.DoesNotContain(d + "listArea/unitInformationLong(Clone)/charaNameVal \"ツバサ\"", g.Screen);
 			Assert.DoesNotContain("\"ツバサ\"", string.Join("\n", g.Screen.Split('\n').Where(l => l.Contains("DischargePopup"))));
 
-			g.Click(d + "listArea/unit1/btnListSelect");
+			g.Click(d + "listArea/unitInformationLong(Clone)/btnListSelect");
 			g.Frames(30);
 			Assert.Equal("カエデ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
 			g.Click(d + "btnPopupYes");
@@ -191,7 +194,7 @@ namespace Game.Tests
 			g.Click(d + "btnPopupNo");
 			g.WaitFor("AllUnitNum \"7/100\"");
 			g.Frames(30);
-			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + "unit" + i + "/charaNameVal")).ToArray();
+			string[] names = Enumerable.Range(1, 8).Select(i => Text(g, List + Nth("UnitInfomationSmall(Clone)", i) + "/charaNameVal")).ToArray();
 			Assert.Equal(new[] { "ツバサ", "ハナ", "リン", "アオイ", "サキ", "ユイ", "ミナ", "" }, names);
 		}
 	
@@ -205,11 +208,11 @@ namespace Game.Tests
 				ToDetail(g, 8, "ミナ");
 				g.Click(Detail + "btnRemodeling");
 				const string r = Popups + "RemodelingPopup(Clone)/";
-				g.WaitFor("listArea/unit3/charaNameVal \"リン\"");
+				g.WaitFor("listArea/UnitInfomationMaterial(Clone)#3/charaNameVal \"リン\"");
 				g.Frames(30);
-				g.Click(r + "listArea/unit3/btnListSelect");
+				g.Click(r + "listArea/UnitInfomationMaterial(Clone)#3/btnListSelect");
 				g.Frames(30);
-				Assert.Equal("リン", Text(g, r + "sourceArea/material1/charaNameVal"));
+				Assert.Equal("リン", Text(g, r + "sourceArea/MaterialPanel(Clone)/charaNameVal"));
 				g.Click(r + "btnPopupYes");
 				g.WaitFor("materialNames \"リン Lv.17\"");
 				g.Frames(10);
@@ -273,9 +276,9 @@ namespace Game.Tests
 			// slot 3 gets カエデ (Lv.23)
 			g.Frames(30);
 			g.Click(pvp + "3/btnChange");
-			g.WaitFor("unitListArea/unit2/charaNameVal \"カエデ\"");
+			g.WaitFor("unitListArea/unitInformationLong(Clone)#2/charaNameVal \"カエデ\"");
 			g.Frames(30);
-			g.Click(Modal + "ReplacementPopup(Clone)/unitListArea/unit2/btnListSelect");
+			g.Click(Modal + "ReplacementPopup(Clone)/unitListArea/unitInformationLong(Clone)#2/btnListSelect");
 			g.Frames(30);
 			g.Click(Modal + "ReplacementPopup(Clone)/btnPopupYes");
 			Assert.Contains("\"midx\":3,\"bcid\":0,\"ecid\":1007", Sent(g, "PvPOrganizationUnitMemberDo"));

@@ -11,7 +11,7 @@ namespace Quarotor.Common.GUI {
         [SerializeField]
         private int tagNo = 0;
 
-        public int TagNo { get { return tagNo; } set { tagNo = value; } }
+        public int TagNo { get { return tagNo; } }
 
         private bool isOn = false;
 
