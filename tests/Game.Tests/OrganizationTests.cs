@@ -249,6 +249,21 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void BattalionTabsCanBeChosenAgain()
+		{
+			using var g = Open();
+			// battalion 2 (アオイ, Lv.14), battalion 1 again (ミナ, Lv.5), and battalion 2 again
+			g.Click(Win + "listBtnTabUnit[1]");
+			g.WaitFor(Slots + "1/lblCharaLevel \"Lv.14\"");
+			g.Frames(30);
+			g.Click(Win + "listBtnTabUnit[0]");
+			g.WaitFor(Slots + "1/lblCharaLevel \"Lv.5\"");
+			g.Frames(30);
+			g.Click(Win + "listBtnTabUnit[1]");
+			g.WaitFor(Slots + "1/lblCharaLevel \"Lv.14\"");
+		}
+
+		[Fact]
 		public void PvPBattalionIsRenamedAndChangesItsMembers()
 		{
 			using var g = Open();
