@@ -3,8 +3,9 @@
 // (GAME_SERVER_URL), keeping the server's state in the save folder, loads the first scene
 // (TitleView, or --scene NAME) and then runs the commands read one per line from standard input
 // or --script FILE:
-//   frames N | wait S | click PATH | type PATH TEXT | load NAME | screen | scene | quit
-// (a PATH with blanks in "type" is written in double quotes). Errors the game logs are printed
+//   frames N | wait S | click PATH | type PATH TEXT | slide PATH VALUE | load NAME | screen | scene | quit
+// (a PATH with blanks in "type" is written in double quotes; a same-named sibling after the first
+// is NAME#2, NAME#3..., as screen prints it). Errors the game logs are printed
 // to standard error as they happen; a frame's exception does not stop the run.
 using System;
 using System.Globalization;
@@ -81,6 +82,11 @@ public static class Program
 						text = cut < 0 ? "" : rest.Substring(cut + 1);
 					}
 					Engine.Type(path, text);
+					break;
+				case "slide":
+					int at = rest.LastIndexOf(' ');
+					if (at < 0) throw new FormatException("slide PATH VALUE");
+					Engine.Slide(rest.Substring(0, at).Trim('"'), float.Parse(rest.Substring(at + 1), CultureInfo.InvariantCulture));
 					break;
 				case "load": Engine.LoadScene(rest); break;
 				case "screen": Console.Write(Engine.Screen()); break;
