@@ -31,6 +31,8 @@ public class CombatGameData
 	public bool isUsedReconnaissance { get; set; }
 	public bool isSuccessReconnaissance { get; set; }
 	public bool isUsedSupportBombing { get; set; }
+	/// <summary> The start data the battle was built from, kept so that a resumed battle's result has it. </summary>
+	public SortieStart sortieStart { get; set; }
 	#endregion
 
 	public CombatGameData()
@@ -63,5 +65,6 @@ public class CombatGameData
 		isUsedReconnaissance = false;
 		isSuccessReconnaissance = false;
 		isUsedSupportBombing = false;
+		sortieStart = null;
 	}
 }

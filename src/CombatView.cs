@@ -64,6 +64,7 @@ public class CombatView : BaseView
 		if (appData.savedata.isCombatSuspendFlag && game.playerUnitList.Count > 0) {
 			// 中断データから再開
 			combatMode = game.combatType;
+			appData.sortieStartData = game.sortieStart;
 		}
 		else if (appData.sortieStartData != null && appData.sortieStartData.sallyUnit != null) {
 			combatMode = (loadView != null) ? loadView.CallFromCombatType() : CombatDef.CombatMode.normal;
@@ -247,6 +248,7 @@ public class CombatView : BaseView
 		if (start.boost != null) {
 			game.boostItem = start.boost;
 		}
+		game.sortieStart = start;
 	}
 
 	static CombatUnitData UnitData(UnitMember member)

@@ -175,6 +175,9 @@ namespace Game.Tests
 				Assert.Contains("ターン" + saved.turnCount, screen);
 				g.WaitFor("BattleResultView", 300f);
 				Assert.Contains("\"res\":1", g.Server.Received.Last(r => r.Api == "CombatResult").Body);
+				// The result has what the resumed battle kept: the event point page leads on, home.
+				g.ClickUntil(Next, "lblPossessionPoint \"150\"");
+				g.ClickUntil(Next, "HomeView");
 			}
 		}
 
