@@ -125,6 +125,11 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 
 	private void Update()
 	{
+		// A scene without a view (OrderListView) prepares nothing: the home button leads home from it.
+		if (btnHome.IsOn && SceneManager.GetActiveScene().name != CommonDef.SceneNameHomeView)
+		{
+			btnHome.IsOn = false;
+		}
 		if (!IsDispSideMenu || IsButtonLockInAnimation)
 		{
 			return;

@@ -148,6 +148,11 @@ public class SceneLoader : SingletonMonoBehaviour<SceneLoader>
 		{
 			return true;
 		}
+		// The cover of a switch under way is the next scene's to close.
+		if (isLoading)
+		{
+			return false;
+		}
 		closeCount += Time.deltaTime;
 		if (closeCount >= fadeTime)
 		{

@@ -1,0 +1,36 @@
+using System.Linq;
+using Quarotor.Foundation;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 22: faults a user meets from the title in the classes written here, each reached as a user does.</summary>
+	public class MendTests
+	{
+		const string Base = "HomeView/Canvas/basePanel/";
+		const string Frame = "GlobalBox/mainFunctionCanvas/MainFunction/MenuList/";
+
+		/// <summary>A player past the tutorial at level 10 (PVP open), at home from the title.</summary>
+		static TestGame Home()
+		{
+			TestGame g = new TestGame();
+			g.Server.SetHome("lv", 10);
+			HomeTests.ToHome(g, true);
+			return g;
+		}
+
+		[Fact]
+		public void TheFrameLeavesPvpForRaidAndAnEmptySceneForHome()
+		{
+			using (TestGame g = Home())
+			{
+				g.ClickUntil(Base + "MainMenus/btnPvP", "lblClassName \"ブロンズ\"");
+				g.ClickUntil(Frame + "btnRaid", "RaidView");
+				g.ClickUntil(Frame + "btnHome", "HomeView");
+				g.ClickUntil(Base + "MainMenus/btnOrder", "OrderListView");
+				g.ClickUntil(Frame + "btnHome", "HomeView");
+			}
+		}
+	}
+}
