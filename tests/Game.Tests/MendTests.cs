@@ -21,6 +21,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATouchDuringThePvpPointCountKeepsTheSound()
+		{
+			using (TestGame g = Home())
+			{
+				g.ClickUntil(Base + "MainMenus/btnPvP", "lblClassName \"ブロンズ\"");
+				g.Click("PVPView/Canvas/PVPMainRoot(Clone)/btnBattle");
+				g.WaitFor("BattleResultView", 180f);
+				// Touches while the points count up cut their sound short.
+				g.ClickUntil("BattleResultView", "lblMenu \"帰還\"");
+				g.Frames(2);
+				Assert.Contains("GlobalBox/SoundManager", g.Screen);
+				g.ClickUntil(g.PathOf("lblMenu \"帰還\"").Replace("/lblMenu", ""), "lblClassName \"ブロンズ\"");
+				g.ClickUntil(Frame + "btnRaid", "RaidView");
+				Assert.DoesNotContain(Engine.Errors, e => e.Contains("SoundManager"));
+			}
+		}
+
+		[Fact]
 		public void TheFrameLeavesPvpForRaidAndAnEmptySceneForHome()
 		{
 			using (TestGame g = Home())

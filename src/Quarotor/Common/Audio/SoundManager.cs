@@ -6,8 +6,8 @@ namespace Quarotor.Common.Audio
 {
 	/// <summary>
 	/// サウンド管理.
-	/// One source each for BGM, voice and jingle, and a few for sound effects used in turn. The
-	/// GenAudioRes clips are loaded from Sounds/BGM/, Sounds/SE/ and Sounds/JINGLE/ by name.
+	/// One source each for BGM, voice and jingle; each sound effect plays on a source of its own
+	/// child object, destroyed when it ends (a caller may destroy it sooner). The GenAudioRes clips are loaded from Sounds/BGM/, Sounds/SE/ and Sounds/JINGLE/ by name.
 	/// </summary>
 	public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	{
@@ -15,7 +15,6 @@ namespace Quarotor.Common.Audio
 		private const string BGMPath = "Sounds/BGM/";
 		private const string SEPath = "Sounds/SE/";
 		private const string JinglePath = "Sounds/JINGLE/";
-		private const int SESourceCount = 4;
 		#endregion // Definition
 
 		#region Member
@@ -28,8 +27,6 @@ namespace Quarotor.Common.Audio
 		private AudioSource sourceBGM;
 		private AudioSource sourceVoice;
 		private AudioSource sourceJingle;
-		private AudioSource[] sourceSE;
-		private int nextSEIndex;
 
 		private float bgmVolume = 1f;
 		private float seVolume = 1f;
@@ -63,11 +60,6 @@ namespace Quarotor.Common.Audio
 			sourceBGM.loop = true;
 			sourceVoice = gameObject.AddComponent<AudioSource>();
 			sourceJingle = gameObject.AddComponent<AudioSource>();
-			sourceSE = new AudioSource[SESourceCount];
-			for (int i = 0; i < SESourceCount; i++)
-			{
-				sourceSE[i] = gameObject.AddComponent<AudioSource>();
-			}
 		}
 		#endregion // Unity
 
@@ -137,7 +129,7 @@ namespace Quarotor.Common.Audio
 		}
 
 		/// <summary>
-		/// 効果音再生. Returns the source that plays it.
+		/// 効果音再生. Returns the source that plays it, on an object of its own.
 		/// </summary>
 		public AudioSource PlaySE(GenAudioRes.SEClips clip)
 		{
@@ -146,13 +138,26 @@ namespace Quarotor.Common.Audio
 
 		public AudioSource PlaySE(AudioClip clip)
 		{
-			AudioSource source = sourceSE[nextSEIndex];
-			nextSEIndex = (nextSEIndex + 1) % SESourceCount;
-			source.Stop();
+			GameObject seObject = new GameObject("SE");
+			seObject.transform.SetParent(transform, false);
+			AudioSource source = seObject.AddComponent<AudioSource>();
 			source.clip = clip;
 			source.volume = seVolume;
 			source.Play();
+			StartCoroutine(DestroyOnEnd(source));
 			return source;
+		}
+
+		private IEnumerator DestroyOnEnd(AudioSource source)
+		{
+			do
+			{
+				yield return null;
+			} while (source != null && source.isPlaying);
+			if (source != null)
+			{
+				Destroy(source.gameObject);
+			}
 		}
 
 		/// <summary>
@@ -201,10 +206,6 @@ namespace Quarotor.Common.Audio
 		public void SetSeVolume(float volume)
 		{
 			seVolume = volume;
-			for (int i = 0; i < SESourceCount; i++)
-			{
-				sourceSE[i].volume = volume;
-			}
 		}
 
 		public void SetVoiceVolume(float volume)
