@@ -91,8 +91,6 @@ public class DischargeResourceManager : MonoBehaviour
 
 	public bool IsPreloadFinished()
 	{
-		// Every banner asked for is held already: nothing was loaded, so the preload is done.
-		if (bundlePathList.Count == 0) return true;
 		ABDef.LoadState s = bundleManager.UpdateLoadState();
 		if (s == ABDef.LoadState.Success)
 		{

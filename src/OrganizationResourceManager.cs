@@ -163,8 +163,6 @@ public class OrganizationResourceManager : MonoBehaviour
 	/// </summary>
 	public bool IsPreloadFinished()
 	{
-		// Every banner asked for is held already: nothing was loaded, so the preload is done.
-		if (bundlePathList.Count == 0) return true;
 		// Returns false both while loading and when loading fails, so callers cannot tell the two
 		// apart.
 		ABDef.LoadState	result = bundleManager.UpdateLoadState();

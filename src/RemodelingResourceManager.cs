@@ -125,8 +125,6 @@ public class RemodelingResourceManager : CustomBehaviour
     /// </summary>
     public bool IsPreloadFinished()
     {
-        // Every banner asked for is held already: nothing was loaded, so the preload is done.
-        if (bundlePathList.Count == 0) return true;
         // Must be polled every frame until it returns true; any result other than Success,
         // including failure, returns false and keeps waiting.
         ABDef.LoadState checkState = bundleManager.UpdateLoadState();

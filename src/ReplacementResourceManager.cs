@@ -114,8 +114,6 @@ public class ReplacementResourceManager :  CustomBehaviour
 	
 	public bool IsPreloadFinished()
 	{
-		// Every banner asked for is held already: nothing was loaded, so the preload is done.
-		if (bundlePathList.Count == 0) return true;
 		var state = bundleManager.UpdateLoadState();
 		if (state == ABDef.LoadState.Success) 
 		{

@@ -88,8 +88,6 @@ public class UnitListResourceManager : MonoBehaviour {
 	/// and it fills the sprites at that point.
 	/// </summary>
 	public bool IsPreloadFinished() {
-		// Every banner asked for is held already: nothing was loaded, so the preload is done.
-		if (bundlePathList.Count == 0) return true;
 		// バンドルのロード状態の確認・継続
 		ABDef.LoadState state = bundleManager.UpdateLoadState();
 

@@ -39,6 +39,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePreviousRankingWhoseImagesAreHeldShows()
+		{
+			using (TestGame g = Home())
+			{
+				const string Modal = "PVPView/Canvas_Popup/PVPRankingModal(Clone)/";
+				g.ClickUntil(Base + "MainMenus/btnPvP", "lblClassName \"ブロンズ\"");
+				g.ClickUntil("PVPView/Canvas/PVPMainRoot(Clone)/btnRanking", "lblPlayerName \"ランカーB\"");
+				int asked = g.Server.Received.Count(r => r.Api == "PVPRanking");
+				g.Click(Modal + "btnRankingPrev");
+				Assert.True(g.FramesUntil(() => g.Server.Received.Count(r => r.Api == "PVPRanking") > asked));
+				g.Frames(60);
+				Assert.Contains("lblPlayerName \"ランカーB\"", g.Screen);
+			}
+		}
+
+		[Fact]
 		public void TheFrameLeavesPvpForRaidAndAnEmptySceneForHome()
 		{
 			using (TestGame g = Home())
