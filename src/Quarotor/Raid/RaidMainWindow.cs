@@ -9,7 +9,7 @@ namespace Quarotor.Raid
 {
 	/// <summary>
 	/// レイドのメイン画面（RaidView が生成する）。
-	/// 出現中のボスを HP ゲージ付きで並べ、戦績・出撃・救援要請・報酬受取・ルール・部隊修理を受け持つ
+	/// 出現中のボスを HP ゲージ付きで並べ、戦績・出撃・救援要請・報酬受取・ルール・部隊修理・遠征応援 (FriendView へ) を受け持つ
 	/// </summary>
 	public class RaidMainWindow : BaseView
 	{
@@ -30,6 +30,8 @@ namespace Quarotor.Raid
 		private UGUIMenuButton btnRule;
 		[SerializeField]
 		private UGUIMenuButton btnRepair;
+		[SerializeField]
+		private UGUIMenuButton btnFriend;
 		#endregion
 
 		#region 内部クラス
@@ -241,6 +243,7 @@ namespace Quarotor.Raid
 			pnlBossBase.gameObject.SetActive( false );
 			btnRule.onClick = OnClickRule;
 			btnRepair.onClick = OnClickRepair;
+			btnFriend.onClick = OnClickFriend;
 			StartCoroutine( WaitForRequest( WWWDef.APIType.RaidHome, (object)null, SetHome ) );
 		}
 		#endregion
@@ -410,6 +413,13 @@ namespace Quarotor.Raid
 			popup.SetTransform( raidView.TransPopupCanvas );
 			popup.Show( ( act ) => { DeletePopup(); } );
 			popup.ShowPopup();
+		}
+		#endregion
+
+		#region 遠征応援
+		private void OnClickFriend( ClickableObj sender )
+		{
+			raidView.LoadFriendView();
 		}
 		#endregion
 
