@@ -99,6 +99,12 @@ public class FurnitureResourceManager : MonoBehaviour
             bundleManager = Quarotor.Foundation.SingletonMonoBehaviour<AssetBundlesManager>.Instance;
         }
 
+		// A new player's room, before any HomeInfo (after the opening), keeps the default names.
+		if (home == null)
+		{
+			bundleManager.LoadAssetBundles(BundleNames, true);
+			return;
+		}
 		// Overwrites the default names, so the arrays always hold the last requested set; asset
 		// name and bundle name share an index.
 		AssetNames[0] = home.wall_img;

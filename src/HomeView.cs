@@ -329,14 +329,7 @@ public class HomeView : BaseView
 
 		viewAnimator				= GetComponent<Animator>();
 
-		// The room (its six furniture sprites) is an object of the scene: made here when the scene has none.
-		if (FindObjectOfType<HomeFurnituresSetting>() == null) {
-			GameObject room = Instantiate(Resources.Load<GameObject>("Prefabs/HomeView/furnitureSetting"));
-			room.name = "furnitureSetting";
-			foreach (string part in new string[] { "wall", "floor", "desk", "window", "deco", "chest" }) { room.transform.FindChild(part); }
-			room.AddComponent<HomeFurnituresSetting>();
-		}
-		furnituresSetting			= SingletonMonoBehaviour<HomeFurnituresSetting>.Instance;
+		furnituresSetting			= Room();
 
 		infoPanelOrder				= uiRoot.FindChild("TimeInfoPanel/OrderInfoPanel/timeInfoPanel").GetComponent<TimeInfomationPanel>();
 		infoPanelOrder.CallBack		= new TimeInfomationPanel.PanelActCallBack(ActFromInfoPanel);
@@ -1463,6 +1456,20 @@ public class HomeView : BaseView
 	/// mainFunction must go back to the global canvas before the scene changes, because this view's
 	/// UI root is destroyed with the scene.
 	/// </summary>
+	/// <summary>
+	/// The room (its six furniture sprites), an object of the scene: made when the scene has none.
+	/// </summary>
+	public static HomeFurnituresSetting Room()
+	{
+		if (FindObjectOfType<HomeFurnituresSetting>() == null) {
+			GameObject room = Instantiate(Resources.Load<GameObject>("Prefabs/HomeView/furnitureSetting"));
+			room.name = "furnitureSetting";
+			foreach (string part in new string[] { "wall", "floor", "desk", "window", "deco", "chest" }) { room.transform.FindChild(part); }
+			room.AddComponent<HomeFurnituresSetting>();
+		}
+		return SingletonMonoBehaviour<HomeFurnituresSetting>.Instance;
+	}
+
 	private void LoadSceneEvent(string nextSceneName)
 	{
 		soundManager.StopVoice();

@@ -1,12 +1,23 @@
+using System.Collections;
+
 /// <summary>
-/// オープニング画面. Nothing of it is held here but its name: it goes straight on to home,
-/// under the cover it was switched in with.
+/// オープニング画面. Nothing of it is held here but its name and the room of the first home: it
+/// loads the room (HomeView skips that after the opening) and goes on to home, under the cover it
+/// was switched in with.
 /// </summary>
 public class OpeningView : BaseView
 {
 	#region Unity
-	private void Start()
+	private IEnumerator Start()
 	{
+		HomeFurnituresSetting room = HomeView.Room();
+		// The room takes its sprite renderers in its Start.
+		yield return null;
+		room.StartPreload(appData.playerPersonalData.furnitures);
+		while (!room.IsAutoSetOnPreloadFinished())
+		{
+			yield return null;
+		}
 		sceneLoader.LoadNextScene(CommonDef.SceneNameHomeView, SceneLoader.SwitchType.ALPHA_FADE_OUT);
 	}
 	#endregion // Unity

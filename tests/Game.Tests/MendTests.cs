@@ -72,6 +72,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFirstHomeAfterTheOpeningShowsTheRoom()
+		{
+			using (TestGame g = Home())
+			{
+				Assert.Equal("OpeningView", SingletonMonoBehaviour<SceneLoader>.Instance.PrevSceneName);
+				foreach (string part in new[] { "wall", "floor", "desk", "window", "deco", "chest" })
+				{
+					Assert.NotNull(Engine.Find("furnitureSetting/" + part).GetComponent<SpriteRenderer>().sprite);
+				}
+				Assert.Equal("f_101", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
+			}
+		}
+
+		[Fact]
 		public void TheFrameLeavesPvpForRaidAndAnEmptySceneForHome()
 		{
 			using (TestGame g = Home())
