@@ -683,6 +683,7 @@ public class HomeView : BaseView
 				hmstat	= 0;
 
 				CreatePopup(popupLifeCyclePrefab);
+				popupObj.GetComponent<HMPopupLifeCycle>();
 				break;
 
 			case HomeSubMenusPanel.Action.Close:
@@ -1367,6 +1368,8 @@ public class HomeView : BaseView
 				hmstat	= 0;
 
 				CreatePopup(popupLifeCyclePrefab);
+				// The popup's script, as its prefab carries it (made on the stand-in's blank prefab).
+				popupObj.GetComponent<HMPopupLifeCycle>();
 				break;
 
 			// ライフサイクル画面の処理

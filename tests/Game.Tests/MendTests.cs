@@ -86,6 +86,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheLifeCyclePopupClosesAndHomeGoesOn()
+		{
+			using (TestGame g = Home())
+			{
+				g.ClickUntil(Base + "btnLifeCycle", "popupLifeCyclePrefab(Clone)/btnClose");
+				RaidTests.ClickUntilGone(g, g.PathOf("popupLifeCyclePrefab(Clone)/btnClose"), "popupLifeCyclePrefab(Clone)");
+				g.ClickUntil(Base + "btnSideMenu", Base + "SideMenusPanel/btnLifeCycle");
+				g.ClickUntil(Base + "SideMenusPanel/btnLifeCycle", "popupLifeCyclePrefab(Clone)/btnClose");
+				RaidTests.ClickUntilGone(g, g.PathOf("popupLifeCyclePrefab(Clone)/btnClose"), "popupLifeCyclePrefab(Clone)");
+				g.Click(Base + "SideMenusPanel/btnClose");
+				g.Frames(30);
+				g.ClickUntil(Base + "MainMenus/btnPvP", "PVPView");
+			}
+		}
+
+		[Fact]
 		public void TheFrameLeavesPvpForRaidAndAnEmptySceneForHome()
 		{
 			using (TestGame g = Home())
