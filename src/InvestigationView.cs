@@ -123,9 +123,10 @@ public class InvestigationView : BaseView
 
 	private void Update()
 	{
-		// シーンのボタンはプレハブで自身がイベントを処理する設定: 押下時処理のないボタンも有効にする
+		// シーンのボタン (UGUIMenuButton の派生) はプレハブで自身がイベントを処理する設定: 押下時処理のないものも有効にする.
+		// 素の UGUIMenuButton は持ち主が ClickAction で見る (GeneralInfoPopup の OK など).
 		foreach (UGUIMenuButton btn in GetComponentsInChildren<UGUIMenuButton>()) {
-			if (btn.onClick == null) {
+			if (btn.onClick == null && btn.GetType() != typeof(UGUIMenuButton)) {
 				btn.onClick = NoAction;
 			}
 		}
@@ -171,6 +172,8 @@ public class InvestigationView : BaseView
 	/// </summary>
 	public void DoBackViewEff()
 	{
+		// 戻るボタンは何度でも使う
+		backBtn.Prepare();
 		if (isBusy) {
 			return;
 		}
@@ -180,8 +183,6 @@ public class InvestigationView : BaseView
 		}
 		if (func != Func.Portal && isStartFromPortal) {
 			OpenFunction(Func.Portal, 0);
-			// 戻るボタンはポータルでもう一度使う
-			backBtn.Prepare();
 			return;
 		}
 		CloseFunction();
@@ -330,12 +331,12 @@ public class InvestigationView : BaseView
 			int buy = buyItemId;
 			ClosePopup();
 			if (buy > 0) {
-				// 製造材の購入確認 (ストアでの購入はここでは行わない: はい・いいえとも閉じる)
+				// 製造材の購入確認: はいで陸貨で買う、いいえで閉じる
 				WGMakeConfirmPopup confirm = CreatePopup<WGMakeConfirmPopup>(PopupPrefabPath + "WeaponGirlMakeDisp/PopupWGMakeConfirm", "PopupWGMakeConfirm");
 				_ivstep = IV_STEP_BUY_CONFIRM;
 				buyItemId = buy;
 				confirm.Show(a => ClosePopup());
-				SetButton(confirm.transform, "btnOK", s => ClosePopup());
+				SetButton(confirm.transform, "btnOK", s => StartCoroutine(BuyMaterial(buy)));
 				SetButton(confirm.transform, "btnCancel", s => ClosePopup());
 			} else if (wgMake != null && wgMake.Selected10Shot != null) {
 				// 10連製造の確認で「はい」
@@ -355,6 +356,40 @@ public class InvestigationView : BaseView
 			ClosePopup();
 			OpenFunction(Func.WeaponGirlMake, wgMake == null ? IVResDefine.WG_MAKE_MODE_SPECIAL_SEL2 : wgMake.wgMakeMode);
 			break;
+		}
+	}
+
+	/// <summary>
+	/// 製造材 (buy 1: purchase_make, 2～: purchase_makesp) を陸貨で買う、ショップの購入と同じ要求で.
+	/// 買えたら所持数を読み直して表示する.
+	/// </summary>
+	private IEnumerator BuyMaterial(int buy)
+	{
+		WGAddMakeSPItem goods = buy == 1 ? wgMakeLineInfoData.purchase_make[0] : wgMakeLineInfoData.purchase_makesp[buy - 2];
+		ClosePopup();
+		Quarotor.Common.Purchase.StoreItem payItem = new Quarotor.Common.Purchase.StoreItem();
+		payItem.sku = goods.sku;
+		payItem.type = Quarotor.Common.Purchase.StoreProductType.Consumable;
+		payItem.gno = goods.gno;
+		payItem.num = 1;
+		payItem.price = goods.price;
+		payItem.name = goods.name;
+		Quarotor.Common.Purchase.ResultPayment result = null;
+		isBusy = true;
+		ShowLoadCircle();
+		Quarotor.Foundation.SingletonMonoBehaviour<Purchase>.Instance.RequestVMtoItemPayment(payItem, r => result = r);
+		while (result == null) {
+			yield return null;
+		}
+		HideLoadCircle();
+		isBusy = false;
+		if (result.status != Quarotor.Common.Purchase.ResultPayment.Status.Success) {
+			ShowMessage(IVResDefine.IV_SCENE_NAME_WG_MAKE, "購入できませんでした");
+			yield break;
+		}
+		yield return StartCoroutine(RequestBaseInfo());
+		if (WGMake != null) {
+			WGMake.RefreshLines();
 		}
 	}
 

@@ -4,6 +4,7 @@
 public class WGAddMakeSPItem
 {
 	public int gno { get; set; }				// ショップ商品番号
+	public string sku { get; set; }				// 購入の商品ID (ショップの商品と同じく)
 	public string name { get; set; }
 	public string info { get; set; }
 	public int price { get; set; }

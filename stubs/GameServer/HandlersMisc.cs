@@ -313,6 +313,14 @@ namespace GameServer
 					return PurchaseRes(PurchaseOK, tkn);
 				}
 			}
+			// 製造画面の製造材
+			JsonObject material = InvMaterialGoods(sku);
+			if (material != null)
+			{
+				string tkn = "VM" + (vmTokens.Count + 1);
+				vmTokens[tkn] = material;
+				return PurchaseRes(PurchaseOK, tkn);
+			}
 			// 修理ラインの追加
 			repair ??= LoadData("RepairInfo");
 			JsonObject line = repair["purchase"] as JsonObject;
@@ -348,6 +356,10 @@ namespace GameServer
 				return PurchaseRes(PurchaseShort, null);
 			}
 			vmTokens.Remove(tkn);
+			if (InvMaterialBought(goods))
+			{
+				return PurchaseRes(PurchaseOK, null);
+			}
 			if (goods == repair?["purchase"])
 			{
 				foreach (JsonObject line in RepairLines())

@@ -1,6 +1,7 @@
 // Stand-in for the game server's investigation scripts (rte_research_*, rte_weapongirl_*, rte_arms_*,
 // rte_wgm_point_exchange_*): the values a request sets that the client reads back, kept per server
-// instance. A make's answer is the next entry of its data file's "answers" list, in order (no odds).
+// instance. A make's answer is the next entry of its data file's "answers" list, in order (no odds). Materials
+// bought with coins (VMPurchase*, by the sku of InvWeaponGirlLineInfo's purchase lists) add to InvResearchBaseInfo's items.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -15,11 +16,13 @@ namespace GameServer
 		private readonly HashSet<int> invUnlocked = new HashSet<int>();
 		private readonly HashSet<int> invDiscarded = new HashSet<int>();
 		private int invTechLv;
+		/// <summary>Item count (makeitem, makesp) → materials bought with coins.</summary>
+		private readonly Dictionary<string, int> invBought = new Dictionary<string, int>();
 		private int invPtSpent;
 
 		private Dictionary<string, System.Func<JsonObject, JsonObject, JsonObject>> AddInvestigationHandlers(Dictionary<string, System.Func<JsonObject, JsonObject, JsonObject>> map)
 		{
-			map["InvResearchBaseInfo"] = (env, data) => { if (data != null && invTechLv > 0) data["lv"] = invTechLv; return data; };
+			map["InvResearchBaseInfo"] = InvBaseInfo;
 			map["InvResearchTechLevelUpdate"] = (env, data) => { if (data != null) invTechLv = (int)data["lv"]; return data; };
 			map["InvWeaponGirlLineInfo"] = InvLineInfo;
 			map["InvWeaponGirlMake"] = InvMake;
@@ -36,6 +39,60 @@ namespace GameServer
 			map["InvExchangeItem"] = (env, data) => { if (data != null) data["pt"] = (int)data["pt"] - invPtSpent; return data; };
 			map["InvExchangeDo"] = InvExchangeDo;
 			return map;
+		}
+
+		/// <summary>The tech level set and the materials bought with coins.</summary>
+		private JsonObject InvBaseInfo(JsonObject env, JsonObject data)
+		{
+			if (data != null && invTechLv > 0)
+			{
+				data["lv"] = invTechLv;
+			}
+			if (data != null && data["item"] is JsonObject item)
+			{
+				foreach (KeyValuePair<string, int> bought in invBought)
+				{
+					item[bought.Key] = Int(item, bought.Key) + bought.Value;
+				}
+			}
+			return data;
+		}
+
+		/// <summary>The make screen's material goods (InvWeaponGirlLineInfo's purchase_make, purchase_makesp) whose
+		/// sku is sku, marked with the item count it adds to (makeitem, makesp); null when none.</summary>
+		private JsonObject InvMaterialGoods(string sku)
+		{
+			JsonObject info = LoadData("InvWeaponGirlLineInfo");
+			foreach (string list in new[] { "purchase_make", "purchase_makesp" })
+			{
+				foreach (JsonNode n in info?[list] as JsonArray ?? new JsonArray())
+				{
+					if (Str((JsonObject)n, "sku") == sku)
+					{
+						n["item"] = list == "purchase_make" ? "makeitem" : "makesp";
+						return (JsonObject)n;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Gives a bought material goods (its details' counts) to the item count it is marked with.</summary>
+		private bool InvMaterialBought(JsonObject goods)
+		{
+			string key = Str(goods, "item");
+			if (key == null)
+			{
+				return false;
+			}
+			int n;
+			invBought.TryGetValue(key, out n);
+			foreach (JsonNode d in goods["dtl"] as JsonArray ?? new JsonArray())
+			{
+				n += System.Math.Max(1, Int((JsonObject)d, "num"));
+			}
+			invBought[key] = n;
+			return true;
 		}
 
 		/// <summary>The data file's lines with the states that requests have set.</summary>

@@ -209,6 +209,38 @@ namespace Game.Tests
 			Assert.Contains("\"num\":2", Sent(g, "InvExchangeDo"));
 		}
 
+		/// <summary>Issue 22, item 8 (from the scene: the title's CRC list lacks the make screen's bundles).</summary>
+		[Fact]
+		public void MessageClosesAMaterialIsBoughtAndBackGoesTwice()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, d + "item/makesp \"20\"");
+			// nothing put in: the message, closed by its OK
+			SetSlider(g, d + "material/fuel", 0);
+			Tap(g, d + "line1/btnStart");
+			See(g, "資材が足りません");
+			RaidTests.ClickUntilGone(g, Popup + "GeneralInfoPopup/imgPanelBack/btnDecide", "資材が足りません");
+
+			// a material for coins: the shop's requests, then the owned count shows it; Cancel only closes
+			Tap(g, d + "btnAddMaterial");
+			Tap(g, Popup + "PopupWGAddMaterial/popupPanel/btnBuy2");
+			See(g, "SP製造材 1個");
+			Tap(g, Popup + "PopupWGMakeConfirm/btnOK");
+			See(g, d + "item/makesp \"21\"");
+			Assert.Contains("iv_makesp_502", Sent(g, "VMPurchaseStart"));
+			Sent(g, "VMPurchaseFinish");
+			Tap(g, d + "btnAddMaterial");
+			Tap(g, Popup + "PopupWGAddMaterial/popupPanel/btnBuy2");
+			RaidTests.ClickUntilGone(g, Popup + "PopupWGMakeConfirm/btnCancel", "PopupWGMakeConfirm");
+			Assert.Equal(1, g.Server.Received.Count(r => r.Api == "VMPurchaseStart"));
+
+			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
+			See(g, Portal + "btnWeaponGirlMake");
+			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
+			See(g, "HomeView");
+		}
+
 		[Fact]
 		public void BackButtonsReturnToThePortalThenHome()
 		{
