@@ -1,0 +1,117 @@
+using System.Linq;
+using Quarotor.Foundation;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 22: faults a user meets from the title in the classes written here, each reached as a user does.</summary>
+	public class MendTests
+	{
+		const string Base = "HomeView/Canvas/basePanel/";
+		const string Frame = "GlobalBox/mainFunctionCanvas/MainFunction/MenuList/";
+
+		/// <summary>A player past the tutorial at level 10 (PVP open), at home from the title.</summary>
+		static TestGame Home()
+		{
+			TestGame g = new TestGame();
+			g.Server.SetHome("lv", 10);
+			HomeTests.ToHome(g, true);
+			return g;
+		}
+
+		[Fact]
+		public void ATouchDuringThePvpPointCountKeepsTheSound()
+		{
+			using (TestGame g = Home())
+			{
+				g.ClickUntil(Base + "MainMenus/btnPvP", "lblClassName \"ブロンズ\"");
+				g.Click("PVPView/Canvas/PVPMainRoot(Clone)/btnBattle");
+				g.WaitFor("BattleResultView", 180f);
+				// Touches while the points count up cut their sound short.
+				g.ClickUntil("BattleResultView", "lblMenu \"帰還\"");
+				g.Frames(2);
+				Assert.Contains("GlobalBox/SoundManager", g.Screen);
+				g.ClickUntil(g.PathOf("lblMenu \"帰還\"").Replace("/lblMenu", ""), "lblClassName \"ブロンズ\"");
+				g.ClickUntil(Frame + "btnRaid", "RaidView");
+				Assert.DoesNotContain(Engine.Errors, e => e.Contains("SoundManager"));
+			}
+		}
+
+		[Fact]
+		public void ThePreviousRankingWhoseImagesAreHeldShows()
+		{
+			using (TestGame g = Home())
+			{
+				const string Modal = "PVPView/Canvas_Popup/PVPRankingModal(Clone)/";
+				g.ClickUntil(Base + "MainMenus/btnPvP", "lblClassName \"ブロンズ\"");
+				g.ClickUntil("PVPView/Canvas/PVPMainRoot(Clone)/btnRanking", "lblPlayerName \"ランカーB\"");
+				int asked = g.Server.Received.Count(r => r.Api == "PVPRanking");
+				g.Click(Modal + "btnRankingPrev");
+				Assert.True(g.FramesUntil(() => g.Server.Received.Count(r => r.Api == "PVPRanking") > asked));
+				g.Frames(60);
+				Assert.Contains("lblPlayerName \"ランカーB\"", g.Screen);
+			}
+		}
+
+		[Fact]
+		public void TheRaidWindowLeadsToFriendsAndTheFrameHome()
+		{
+			using (TestGame g = Home())
+			{
+				const string Window = "FriendView/transCanvas/FriendWindow(Clone)/";
+				g.ClickUntil(Base + "MainMenus/btnRaid", "マグマ軍遊撃要塞");
+				g.ClickUntil("RaidView/transCanvas/RaidMainWindow(Clone)/btnFriend", "ハルカ");
+				Assert.Contains("戦友数：1/20人", g.Screen);
+				g.ClickUntil(g.PathOf("ハルカ").Replace("lblPlayerName", "btnLeft"), "総合戦力:9800");
+				RaidTests.ClickUntilGone(g, g.PathOf("UnitCheckPopup(Clone)/btnClose"), "UnitCheckPopup");
+				g.ClickUntil(Window + "btnHelp", "戦友申請は「検索」画面");
+				RaidTests.ClickUntilGone(g, g.PathOf("FriendHelpPopup(Clone)/btnClose"), "FriendHelpPopup");
+				g.ClickUntil(Frame + "btnHome", "HomeView");
+			}
+		}
+
+		[Fact]
+		public void TheFirstHomeAfterTheOpeningShowsTheRoom()
+		{
+			using (TestGame g = Home())
+			{
+				Assert.Equal("OpeningView", SingletonMonoBehaviour<SceneLoader>.Instance.PrevSceneName);
+				foreach (string part in new[] { "wall", "floor", "desk", "window", "deco", "chest" })
+				{
+					Assert.NotNull(Engine.Find("furnitureSetting/" + part).GetComponent<SpriteRenderer>().sprite);
+				}
+				Assert.Equal("f_101", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
+			}
+		}
+
+		[Fact]
+		public void TheLifeCyclePopupClosesAndHomeGoesOn()
+		{
+			using (TestGame g = Home())
+			{
+				g.ClickUntil(Base + "btnLifeCycle", "popupLifeCyclePrefab(Clone)/btnClose");
+				RaidTests.ClickUntilGone(g, g.PathOf("popupLifeCyclePrefab(Clone)/btnClose"), "popupLifeCyclePrefab(Clone)");
+				g.ClickUntil(Base + "btnSideMenu", Base + "SideMenusPanel/btnLifeCycle");
+				g.ClickUntil(Base + "SideMenusPanel/btnLifeCycle", "popupLifeCyclePrefab(Clone)/btnClose");
+				RaidTests.ClickUntilGone(g, g.PathOf("popupLifeCyclePrefab(Clone)/btnClose"), "popupLifeCyclePrefab(Clone)");
+				g.Click(Base + "SideMenusPanel/btnClose");
+				g.Frames(30);
+				g.ClickUntil(Base + "MainMenus/btnPvP", "PVPView");
+			}
+		}
+
+		[Fact]
+		public void TheFrameLeavesPvpForRaidAndAnEmptySceneForHome()
+		{
+			using (TestGame g = Home())
+			{
+				g.ClickUntil(Base + "MainMenus/btnPvP", "lblClassName \"ブロンズ\"");
+				g.ClickUntil(Frame + "btnRaid", "RaidView");
+				g.ClickUntil(Frame + "btnHome", "HomeView");
+				g.ClickUntil(Base + "MainMenus/btnOrder", "OrderListView");
+				g.ClickUntil(Frame + "btnHome", "HomeView");
+			}
+		}
+	}
+}
