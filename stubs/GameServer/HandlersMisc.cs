@@ -83,7 +83,7 @@ namespace GameServer
 			return res;
 		}
 
-		/// <summary>Puts each unit of param.uids on a free line; with param.fast it is repaired at once for one item.</summary>
+		/// <summary>Puts each unit of param.uids on a free line for its need_fel/need_amn/need_stl; with param.fast it is repaired at once for one item.</summary>
 		private JsonObject RepairDo(JsonObject env, JsonObject data)
 		{
 			repair ??= LoadData("RepairInfo");
@@ -95,9 +95,9 @@ namespace GameServer
 			foreach (JsonNode uidNode in param["uids"] as JsonArray ?? new JsonArray())
 			{
 				JsonObject unit = TakeUnit((JsonArray)info[listName], (int)uidNode);
-				if (unit == null)
+				if (unit == null || !Spend(Int(unit, "need_fel"), Int(unit, "need_amn"), Int(unit, "need_stl")))
 				{
-					return Error(InvalidParameters, "no such unit");
+					return Error(InvalidParameters, "no such unit or not enough materials");
 				}
 				if (fast)
 				{
@@ -345,7 +345,7 @@ namespace GameServer
 			return PurchaseRes(PurchaseOK, null);
 		}
 
-		/// <summary>Gives the goods of the token: each detail's count is added to the owned goods (a repair line opens the next line).</summary>
+		/// <summary>Gives the goods of the token: each detail's count is added to the owned goods, or to the materials (a repair line opens the next line).</summary>
 		private JsonObject VMPurchaseFinish(JsonObject env, JsonObject data)
 		{
 			JsonObject goods;
@@ -370,6 +370,13 @@ namespace GameServer
 			JsonArray owned = (JsonArray)shop["pl_goods"];
 			foreach (JsonNode d in goods["detail"] as JsonArray ?? new JsonArray())
 			{
+				int kind = Int((JsonObject)d, "kind"), num = Math.Max(1, Int((JsonObject)d, "num"));
+				if (kind >= 1 && kind <= 3)
+				{
+					// SHPUtil.DetailKindFuel, DetailKindSteel, DetailKindAmmunition
+					Spend(kind == 1 ? -num : 0, kind == 3 ? -num : 0, kind == 2 ? -num : 0);
+					continue;
+				}
 				JsonObject own = null;
 				foreach (JsonNode o in owned)
 				{

@@ -1,7 +1,9 @@
 // Stand-in for the game server's investigation scripts (rte_research_*, rte_weapongirl_*, rte_arms_*,
 // rte_wgm_point_exchange_*): the values a request sets that the client reads back, kept per server
 // instance. A make's answer is the next entry of its data file's "answers" list, in order (no odds).
+// A make spends the materials it puts in, a tree unlock its node's (Materials.cs).
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -22,15 +24,15 @@ namespace GameServer
 			map["InvResearchBaseInfo"] = (env, data) => { if (data != null && invTechLv > 0) data["lv"] = invTechLv; return data; };
 			map["InvResearchTechLevelUpdate"] = (env, data) => { if (data != null) invTechLv = (int)data["lv"]; return data; };
 			map["InvWeaponGirlLineInfo"] = InvLineInfo;
-			map["InvWeaponGirlMake"] = InvMake;
-			map["InvWeaponGirlMakeLimited"] = InvMake;
+			map["InvWeaponGirlMake"] = (env, data) => SpendParam(env) ? InvMake(env, data) : Error(InvalidParameters, "not enough materials");
+			map["InvWeaponGirlMakeLimited"] = (env, data) => SpendParam(env) ? InvMake(env, data) : Error(InvalidParameters, "not enough materials");
 			map["InvWeaponGirlRapidMake"] = (env, data) => SetLine(env, data, 3, 0);
 			map["InvWeaponGirlGet"] = (env, data) => InOrder("InvWeaponGirlGet", SetLine(env, data, 1, 0));
 			map["InvWeaponGirlMake10Limited"] = (env, data) => InOrder("InvWeaponGirlMake10Limited", data);
-			map["InvArmsMake"] = (env, data) => InOrder("InvArmsMake", data);
-			map["InvArmsMakeLimited"] = (env, data) => InOrder("InvArmsMakeLimited", data);
+			map["InvArmsMake"] = (env, data) => SpendParam(env) ? InOrder("InvArmsMake", data) : Error(InvalidParameters, "not enough materials");
+			map["InvArmsMakeLimited"] = (env, data) => SpendParam(env) ? InOrder("InvArmsMakeLimited", data) : Error(InvalidParameters, "not enough materials");
 			map["InvArmsDevTree"] = InvDevTree;
-			map["InvArmsTreeUnlock"] = (env, data) => { invUnlocked.Add(Int(Param(env), "id")); return data; };
+			map["InvArmsTreeUnlock"] = InvTreeUnlock;
 			map["InvArmsOwnList"] = InvOwnList;
 			map["InvArmsDestroy"] = InvDestroy;
 			map["InvExchangeItem"] = (env, data) => { if (data != null) data["pt"] = (int)data["pt"] - invPtSpent; return data; };
@@ -104,6 +106,25 @@ namespace GameServer
 					node["state"] = 1;
 				}
 			}
+			return data;
+		}
+
+		/// <summary>Spends the materials a make puts in (param.fuel, amm, steel).</summary>
+		private bool SpendParam(JsonObject env)
+		{
+			return Spend(Int(Param(env), "fuel"), Int(Param(env), "amm"), Int(Param(env), "steel"));
+		}
+
+		/// <summary>Unlocks node param.id for its fuel, amm and steel in InvArmsDevTree's data.</summary>
+		private JsonObject InvTreeUnlock(JsonObject env, JsonObject data)
+		{
+			int id = Int(Param(env), "id");
+			JsonObject node = (LoadData("InvArmsDevTree")?["lists"] as JsonArray)?.OfType<JsonObject>().FirstOrDefault(n => Int(n, "id") == id);
+			if (!invUnlocked.Contains(id) && node != null && !Spend(Int(node, "fuel"), Int(node, "amm"), Int(node, "steel")))
+			{
+				return Error(InvalidParameters, "cannot unlock");
+			}
+			invUnlocked.Add(id);
 			return data;
 		}
 

@@ -3,8 +3,8 @@
 // by eq_uid in slot idx), the PvP battalion's name and the fixed answers (rank-up costs, purgation
 // needs, remodel caps, a unit's total power). Each request reads or changes that one copy: a member
 // placed (unit_no/mem_no, PvP: selected), a character discharged or used as material, an item worn,
-// a rank raised, an item used. Materials a request spends come off "mat". No game rules live here:
-// no stat is computed.
+// a rank raised, an item used. Materials a request spends or adds change the player's (Materials.cs).
+// No game rules live here: no stat is computed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -296,18 +296,15 @@ namespace GameServer
 		/// what they wore; their add_fel/add_amn/add_stl go to the materials.</summary>
 		private JsonObject OrgDischargeDo(JsonObject env, JsonObject data)
 		{
-			JsonObject mat = Mat();
 			foreach (int uid in Uids(Param(env), "cids"))
 			{
 				JsonObject c = Char(uid);
 				if (c == null || OrgInt(c, "prt") != 0) continue;
 				JsonObject m = Member(c, 0);
-				mat["fuel"] = OrgInt(mat, "fuel") + OrgInt(m, "add_fel");
-				mat["amm"] = OrgInt(mat, "amm") + OrgInt(m, "add_amn");
-				mat["steel"] = OrgInt(mat, "steel") + OrgInt(m, "add_stl");
+				Spend(-OrgInt(m, "add_fel"), -OrgInt(m, "add_amn"), -OrgInt(m, "add_stl"));
 				Remove(c);
 			}
-			return new JsonObject { ["mat"] = mat.DeepClone(), ["unit_ptl"] = UnitPtl(1), ["sl_unit_ptl"] = UnitPtl(1) };
+			return new JsonObject { ["mat"] = Mat().DeepClone(), ["unit_ptl"] = UnitPtl(1), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 
 		private void Remove(JsonObject c)
@@ -318,11 +315,6 @@ namespace GameServer
 				a["idx"] = 0;
 			}
 			Chars.Remove(c);
-		}
-
-		private JsonObject Mat()
-		{
-			return Org["mat"] as JsonObject ?? (JsonObject)(Org["mat"] = new JsonObject { ["amm"] = 0, ["fuel"] = 0, ["steel"] = 0 });
 		}
 
 		private static IEnumerable<int> Uids(JsonObject p, string key)
@@ -377,19 +369,6 @@ namespace GameServer
 			}
 			c["rank"] = OrgInt(c, "rank") + 1;
 			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, OrgInt(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
-		}
-
-		private bool Spend(int fuel, int amm, int steel)
-		{
-			JsonObject mat = Mat();
-			if (OrgInt(mat, "fuel") < fuel || OrgInt(mat, "amm") < amm || OrgInt(mat, "steel") < steel)
-			{
-				return false;
-			}
-			mat["fuel"] = OrgInt(mat, "fuel") - fuel;
-			mat["amm"] = OrgInt(mat, "amm") - amm;
-			mat["steel"] = OrgInt(mat, "steel") - steel;
-			return true;
 		}
 
 		private JsonObject OrgPurgation(JsonObject env, JsonObject data)

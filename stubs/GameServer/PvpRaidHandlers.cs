@@ -95,13 +95,15 @@ namespace GameServer
 			return data;
 		}
 
-		/// <summary>The reward of boss param.rbid; it is taken once.</summary>
+		/// <summary>The reward of boss param.rbid; it is taken once, its mg_mat going to the materials.</summary>
 		private JsonObject RaidGetReward(JsonObject env, JsonObject data)
 		{
 			if (!raidRewardTaken.Add(Num(Param(env), "rbid")))
 			{
 				return Error(InvalidParameters, "GameServer stand-in: reward already taken");
 			}
+			JsonObject got = data?["mg_mat"] as JsonObject;
+			Spend(-Int(got, "fuel"), -Int(got, "amm"), -Int(got, "steel"));
 			return data;
 		}
 

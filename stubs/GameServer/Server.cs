@@ -1,7 +1,7 @@
 // Stand-in for the game server: an HTTP server on 127.0.0.1 that the client reaches through
 // GAME_SERVER_URL. "/api/<script>" answers the API that WWWDef names for <script> with the JSON in
 // data/<ApiName>.json (an APIType member name; api_res {code 1, success} is added unless the file has its own),
-// passed through a state handler when Handlers.cs has one for the API. An API with neither a data file
+// passed through a state handler when Handlers.cs has one for the API, with the player's materials (Materials.cs). An API with neither a data file
 // nor a handler answers an error and is logged. "/assetbundles/<path>" answers a bundle: the file
 // under data/bundles/ whose path ends the request path, the CRC list ("crc_list"), or an empty one.
 // "/images/<name>" answers the file data/images/<name> (BundleLoadView's intro image list and its blank images).
@@ -213,6 +213,7 @@ namespace GameServer
 				Log("no data file data/" + api + ".json");
 				return Error(NoData, "GameServer stand-in: no data for " + api);
 			}
+			ShowMat(answer);
 			if (!answer.ContainsKey("api_res"))
 			{
 				answer["api_res"] = new JsonObject { ["code"] = Success, ["msg"] = string.Empty };

@@ -56,6 +56,16 @@ namespace Game.Tests
 			g.Frames(30);
 		}
 
+		/// <summary>From battalion 1 to ミナ's promotion popup, showing the server's costs.</summary>
+		static void ToPromotion(TestGame g)
+		{
+			ToUnitList(g);
+			ToDetail(g, 8, "ミナ");
+			g.Click(Detail + "btnPromotion");
+			g.WaitFor("needFuelStr \"200\"");
+			g.Frames(10);
+		}
+
 		/// <summary>The nth of same-named siblings, as the screen names it (the first plain, then #2, #3...).</summary>
 		static string Nth(string name, int n) { return n > 1 ? name + "#" + n : name; }
 
@@ -214,13 +224,9 @@ namespace Game.Tests
 			using (var g = Open())
 			{
 				// promotion of ミナ: the costs from the server, then the next rank's card
-				ToUnitList(g);
-				ToDetail(g, 8, "ミナ");
-				g.Click(Detail + "btnPromotion");
+				ToPromotion(g);
 				const string p = Popups + "PromotionPopup(Clone)/";
-				g.WaitFor("needFuelStr \"200\"");
 				Assert.Contains(p + "cardImageAfter [image: c_101_card_03]", g.Screen);
-				g.Frames(10);
 				g.Click(p + "btnPopupYes");
 				Assert.Contains("\"ucid\":1001", Sent(g, "OrganizationCharaRankupDo"));
 				g.WaitFor("PromotionResultPopup(Clone)/cardImage [image: c_101_card_03]");
@@ -239,6 +245,21 @@ namespace Game.Tests
 			}
 		}
 	
+		[Fact]
+		public void PromotionSpendsTheMaterialsHomeShows()
+		{
+			using var g = Open();
+			// promoting ミナ spends the rank_prm costs (fuel 200, ammo 200, steel 100) of the 500 each
+			ToPromotion(g);
+			g.Click(Popups + "PromotionPopup(Clone)/btnPopupYes");
+			g.WaitFor("PromotionResultPopup(Clone)/cardImage");
+			g.ClickUntil("GlobalBox/mainFunctionCanvas/MainFunction/MenuList/btnHome", "HomeView/Canvas/basePanel/MainMenus/btnRepair", 90f);
+			g.WaitFor("PlayerInfoPanel/lblName \"テスト提督\"");
+			g.Frames(30);
+			Assert.Contains("MaterialInfoPanel/lblFuel \"300\"", g.Screen);
+			Assert.Contains("MaterialInfoPanel/lblSteel \"400\"", g.Screen);
+		}
+
 		[Fact]
 		public void BattalionTabsCanBeChosenAgain()
 		{
