@@ -206,7 +206,7 @@ namespace Game.Tests
 			Assert.Contains("\"num\":2", Sent(g, "InvExchangeDo"));
 		}
 
-		/// <summary>Issue 22, item 8 (from the scene: the title's CRC list lacks the make screen's bundles).</summary>
+		/// <summary>Issue 22, item 8: the message closes, a material is bought with coins, back goes twice.</summary>
 		[Fact]
 		public void MessageClosesAMaterialIsBoughtAndBackGoesTwice()
 		{
