@@ -131,21 +131,6 @@ public class DebugFunctionView : BaseView
     protected override void Awake()
     {
         base.Awake();
-        // The scene's frame and function rows, made under the scene root when the scene has none.
-        if (GameObject.Find("CommonUI") == null)
-        {
-            transform.FindChild("CommonUI/statusBarTop/sceneName").gameObject.AddComponent<TextMesh>();
-            foreach (DebugId id in System.Enum.GetValues(typeof(DebugId)))
-            {
-                if (id == DebugId.DebugFunc_NONE) continue;
-                DebugContentBase row = Instantiate(Resources.Load<DebugContentBase>(DebugContentBasePrefub));
-                row.transform.SetParent(transform.FindChild("Canvas/Functions"), false);
-                row.name = id.ToString();
-                row.debugFunctionId = (int)id;
-                row.TitleStr = id.ToString();
-                row.DoBtn.name = doBtnName;
-            }
-        }
     }
 
     void Start()

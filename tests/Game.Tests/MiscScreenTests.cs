@@ -116,6 +116,19 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Issue 24: DebugFunctionView, loaded after home, shows the player's level in its level row.</summary>
+		[Fact]
+		public void DebugFunctionViewShowsThePlayersLevel()
+		{
+			TestGame g = new TestGame();
+			g.Server.SetHome("lv", 12);
+			using (HomeTests.Open(g, "ShopView", "MainMenus/btnShop"))
+			{
+				Engine.LoadScene("DebugFunctionView");
+				g.WaitFor("DebugFunc_ChangePlayerLv/ValueStr \"12\"");
+			}
+		}
+
 		/// <summary>Issue 17: BundleLoadView downloads, reports it and returns home; its image address is the server stand-in.</summary>
 		[Fact]
 		public void BundleLoadDownloadsAndReturnsHome()
