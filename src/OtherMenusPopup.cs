@@ -81,14 +81,6 @@ public class OtherMenusPopup : BasePopup
 
 		// Inactive children are included so that buttons hidden by SetMenusActiveState still keep
 		// their list index. The list order is the hierarchy order under menusRoot.
-		// One button per action from Info on, made under menusRoot when the (stand-in's blank) prefab has none.
-		if (this.menusRoot.childCount == 0)
-		{
-			for (Actions a = Actions.Info; a <= Actions.PaymentServicesAct; a++)
-			{
-				this.menusRoot.FindChild("btn" + a).GetComponent<UGUIMenuButton>();
-			}
-		}
 		menus = new List<UGUIMenuButton>(this.menusRoot.GetComponentsInChildren<UGUIMenuButton>(true));
 
 		// Every button shares one handler. OnClickMenu tells them apart by their position in this
@@ -155,7 +147,7 @@ public class OtherMenusPopup : BasePopup
 	/// <param name="sender">The sender.</param>
 	void OnClickClose(ClickableObj sender)
 	{
-		var closeBt = sender as UGUIMenuButton;
+		var closeBt = sender as UGUIMenuAddIconButton;
 		closeBt.Prepare();
 
 		this.selectedAction = Actions.Close;

@@ -146,6 +146,13 @@ namespace UnityEngine
 			Transform t = Placeholder.MakePath(root, f.value);
 			t.gameObject.placeholder = true;
 			if (fieldType == typeof(GameObject)) return t.gameObject;
+			// the object's own class where the facts give one of the field's type (a subclass)
+			string key = Key(t.gameObject);
+			foreach (Fact g in All)
+			{
+				Type type = g.path == key && g.field == null && g.component != null ? TypeNamed(g.component) : null;
+				if (type != null && fieldType.IsAssignableFrom(type)) return t.gameObject.GetComponent(type);
+			}
 			return t.gameObject.GetComponent(fieldType);
 		}
 
