@@ -219,8 +219,6 @@ public class FriendSearchModal : BaseModal
     /// </summary>
     private void InitBtns()
     {
-        // タブ (RadioButtonObj) はモーダルのラジオコントローラーで切り替わる
-        if (GetComponent<RadioButtonConrtoller>() == null) gameObject.AddComponent<RadioButtonConrtoller>();
         //Event登録
         if (btnNameSearch != null)
         {

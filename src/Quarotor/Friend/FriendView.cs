@@ -61,16 +61,6 @@ namespace Quarotor.Friend
 
 
         /// <summary>
-        /// シーンではこのオブジェクトがメインカメラ (FriendWindow は Camera.main から探す)
-        /// </summary>
-        protected override void Awake()
-        {
-            base.Awake();
-            gameObject.tag = "MainCamera";
-            gameObject.AddComponent<Camera>();
-        }
-
-        /// <summary>
         /// 初期化
         /// </summary>
         private void Start()

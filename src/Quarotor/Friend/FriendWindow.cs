@@ -349,8 +349,6 @@ namespace Quarotor.Friend
         /// </summary>
         private void InitBtns()
         {
-            // タブ (RadioButtonObj) はウィンドウのラジオコントローラーで切り替わる
-            if (GetComponent<RadioButtonConrtoller>() == null) gameObject.AddComponent<RadioButtonConrtoller>();
             //戦友ユーザー検索ボタン
             if (btnUserSearch != null)
             {
