@@ -62,12 +62,8 @@ public class CharaDictionaryView : BaseView
 	protected override void Awake()
 	{
 		base.Awake();
-		// シーン上ではカメラに付いている
-		gameObject.name = "MainCamera";
 		cdBaseManager.gameObject.SetActive(false);
 		charaDictionaryDisp.Close();
-		// 戻るボタンは自身でクリックを処理する
-		backBtn.onClick = delegate { };
 	}
 
 	void Start()

@@ -47,13 +47,8 @@ public class RearrangeRoomView : BaseView
 	protected override void Awake()
 	{
 		base.Awake();
-		// シーン上ではカメラに付いている
-		gameObject.name = "MainCamera";
 		// 一覧切り替えボタンが名前で探す
 		listDisp = transform.FindChild("Canvas/FurnitureListDisp").GetComponent<FurnitureListDisp>();
-		// 切り替えボタンは自身でクリックを処理する
-		buyBtn.onClick = delegate { };
-		changeBtn.onClick = delegate { };
 	}
 
 	void Start()

@@ -190,7 +190,7 @@ namespace Game.Tests
 					{ "MainMenus/btnRaid", "RaidView", FrameHome },
 					{ Frame + "btnRaid", "RaidView", FrameHome },
 					{ "MainMenus/btnManeuvers", "ManeuverView", "ManeuverView/CommonUI/backBtn" },
-					{ "SideMenusPanel/MenusRoot/btnDictionary", "CharaDictionaryView", "MainCamera/backBtn" },
+					{ "SideMenusPanel/MenusRoot/btnDictionary", "CharaDictionaryView", "CharaDictionaryView/backBtn" },
 				};
 				for (int i = 0; i < trips.GetLength(0); i++)
 				{

@@ -27,17 +27,17 @@ namespace Game.Tests
 			{
 				g.WaitFor("夕凪 サキ");
 				Assert.Contains("？？？", g.Screen);
-				g.Click("MainCamera/cdBaseManager/cardBtnList[0]");
+				g.Click("CharaDictionaryView/cdBaseManager/cardBtnList[0]");
 				g.WaitFor("朝の見回りを欠かさない隊員。");
 				Assert.Contains(g.Server.Received, r => r.Api == "CharaDictionaryDetail" && r.Body.Contains("\"chid\":1001"));
 				g.WaitFor("imgSD [image: ch_1001_sd]");
-				g.Click("MainCamera/popupDictCharaInfoPrefab(Clone)/standBtn");
+				g.Click("CharaDictionaryView/popupDictCharaInfoPrefab(Clone)/standBtn");
 				g.WaitFor("popupDictCharaStandPrefab(Clone)/StandUnit");
-				RaidTests.ClickUntilGone(g, "MainCamera/popupDictCharaStandPrefab(Clone)/CloseBtn", "popupDictCharaStandPrefab");
-				RaidTests.ClickUntilGone(g, "MainCamera/popupDictCharaInfoPrefab(Clone)/closeBtn", "popupDictChara");
-				g.Click("MainCamera/cdBaseManager/cdTabBtn[2]");
+				RaidTests.ClickUntilGone(g, "CharaDictionaryView/popupDictCharaStandPrefab(Clone)/CloseBtn", "popupDictCharaStandPrefab");
+				RaidTests.ClickUntilGone(g, "CharaDictionaryView/popupDictCharaInfoPrefab(Clone)/closeBtn", "popupDictChara");
+				g.Click("CharaDictionaryView/cdBaseManager/cdTabBtn[2]");
 				g.WaitFor("守備隊 第一班");
-				g.Click("MainCamera/backBtn");
+				g.Click("CharaDictionaryView/backBtn");
 				g.WaitFor("HomeView");
 			}
 		}
@@ -72,19 +72,19 @@ namespace Game.Tests
 			using (TestGame g = HomeTests.Open("絨毯の床 500", "btnSideMenu", "SideMenusPanel/MenusRoot/btnRearrangeRoom"))
 			{
 				string home = "HomeView/Canvas/basePanel/";
-				g.Click("MainCamera/Canvas/FurnitureListDisp/List/Row1");
+				g.Click("RearrangeRoomView/Canvas/FurnitureListDisp/List/Row1");
 				g.WaitFor("コインが足りません");
 				Assert.DoesNotContain(g.Server.Received, r => r.Api == "RearrangeBuying");
-				g.Click("MainCamera/Canvas/FurnitureListDisp/List/Row0");
+				g.Click("RearrangeRoomView/Canvas/FurnitureListDisp/List/Row0");
 				g.WaitFor("lblCoin \"100\"");
-				g.Click("MainCamera/changeBtn");
+				g.Click("RearrangeRoomView/changeBtn");
 				g.WaitFor("家具変更");
 				string row = g.PathOf("\"木目の壁\"");
 				g.Click(row.Substring(0, row.LastIndexOf('/')));
 				g.WaitFor("木目の壁 (配置中)");
 				Assert.Contains(g.Server.Received, r => r.Api == "RearrangeExecute" && r.Body.Contains("\"fid\":102"));
 				// Back home the room shows it, and HomeInfo carries it on the next visit.
-				g.ClickUntil("MainCamera/backBtn", home + "MainMenus/btnRepair");
+				g.ClickUntil("RearrangeRoomView/backBtn", home + "MainMenus/btnRepair");
 				Assert.Equal("f_102", Engine.Find("furnitureSetting/wall").GetComponent<SpriteRenderer>().sprite.name);
 				g.ClickUntil(home + "MainMenus/btnSally", "AreaSelectView");
 				g.ClickUntil("AreaSelectView/CommonUI/backBtn", home + "MainMenus/btnRepair");
