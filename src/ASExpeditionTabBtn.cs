@@ -6,12 +6,6 @@ using Quarotor.Common.GUI;
 /// </summary>
 public class ASExpeditionTabBtn : UGUIMenuButton
 {
-	protected override void Awake()
-	{
-		base.Awake();
-		processingEventSelf = true;
-	}
-
 	/// <summary>
 	/// タブ切り替え
 	/// </summary>

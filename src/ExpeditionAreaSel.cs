@@ -42,7 +42,7 @@ public class ExpeditionAreaSel : ASBaseView
 	public void CreateScrollView()
 	{
 		btnExpeditionBase.gameObject.SetActive(false);
-		foreach (List_Dispatch dispatch in FindObjectOfType<AreaSelectView>().dispatchData.list_dispatch) {
+		foreach (List_Dispatch dispatch in GameObject.Find("MainCamera").GetComponent<AreaSelectView>().dispatchData.list_dispatch) {
 			UGUIMenuButton btn = Instantiate(btnExpeditionBase);
 			btn.transform.SetParent(btnExpeditionBase.transform.parent);
 			btn.transform.localScale = Vector3.one;
@@ -76,7 +76,7 @@ public class ExpeditionAreaSel : ASBaseView
 		expeditionInfoObj = Instantiate(expeditionInfoPrefab);
 		expeditionInfoObj.name = "expeditionInfo";
 		expeditionInfoObj.transform.SetParent(transform);
-		foreach (Jurisdiction.Area area in FindObjectOfType<AreaSelectView>().jrsData.area) {
+		foreach (Jurisdiction.Area area in GameObject.Find("MainCamera").GetComponent<AreaSelectView>().jrsData.area) {
 			if (area.id == jrsAreaID) SetInfoText(area.name);
 		}
 	}
@@ -87,7 +87,7 @@ public class ExpeditionAreaSel : ASBaseView
 	public void SelectExpeditionNode(int did)
 	{
 		selectedExpeditionID = did;
-		foreach (List_Dispatch dispatch in FindObjectOfType<AreaSelectView>().dispatchData.list_dispatch) {
+		foreach (List_Dispatch dispatch in GameObject.Find("MainCamera").GetComponent<AreaSelectView>().dispatchData.list_dispatch) {
 			if (dispatch.did == did) SetInfoText(dispatch.name);
 		}
 	}
@@ -108,7 +108,7 @@ public class ExpeditionAreaSel : ASBaseView
 	private void OnClickExpedition(int did)
 	{
 		SelectExpeditionNode(did);
-		FindObjectOfType<AreaSelectView>().asstat = 1;
+		GameObject.Find("MainCamera").GetComponent<AreaSelectView>().asstat = 1;
 	}
 
 	private void SetInfoText(string str)

@@ -55,7 +55,7 @@ public class HexAreaSel : ASBaseView
 		listChipBtns.Clear();
 		btnChipBase.gameObject.SetActive(false);
 
-		foreach (Grid grid in FindObjectOfType<AreaSelectView>().hexData.grid) {
+		foreach (Grid grid in GameObject.Find("MainCamera").GetComponent<AreaSelectView>().hexData.grid) {
 			UGUIMenuButton btn = Instantiate(btnChipBase);
 			btn.transform.SetParent(btnChipBase.transform.parent);
 			btn.transform.localScale = Vector3.one;
@@ -75,7 +75,7 @@ public class HexAreaSel : ASBaseView
 	public bool CheckDispBossGauge(bool isSelected)
 	{
 		if (!isSelected) return false;
-		foreach (Grid grid in FindObjectOfType<AreaSelectView>().hexData.grid) {
+		foreach (Grid grid in GameObject.Find("MainCamera").GetComponent<AreaSelectView>().hexData.grid) {
 			if (grid.id == selectedMapChipID) return grid.boss == 1;
 		}
 		return false;
@@ -88,6 +88,6 @@ public class HexAreaSel : ASBaseView
 	{
 		selectedMapChipID = chip.id;
 		selectedMapChipType = chip.type;
-		FindObjectOfType<AreaSelectView>().asstat = 1;
+		GameObject.Find("MainCamera").GetComponent<AreaSelectView>().asstat = 1;
 	}
 }

@@ -24,12 +24,6 @@ public class JurisdictionAreaBtn : UGUIMenuButton
 	}
 	#endregion
 
-	protected override void Awake()
-	{
-		base.Awake();
-		processingEventSelf = true;
-	}
-
 	/// <summary>
 	/// 管轄地域IDを設定する
 	/// </summary>
@@ -57,7 +51,7 @@ public class JurisdictionAreaBtn : UGUIMenuButton
 	/// </summary>
 	protected override void ActionDone()
 	{
-		AreaSelectView view = FindObjectOfType<AreaSelectView>();
+		AreaSelectView view = GameObject.Find("MainCamera").GetComponent<AreaSelectView>();
 		if (view != null) {
 			view.selJrsAreaID = areaID;
 			view.asstat = 1;

@@ -55,7 +55,7 @@ public class JurisdictionAreaSel : ASBaseView
 	/// </summary>
 	public void CreateMapOverall()
 	{
-		Jurisdiction data = FindObjectOfType<AreaSelectView>().jrsData;
+		Jurisdiction data = GameObject.Find("MainCamera").GetComponent<AreaSelectView>().jrsData;
 		japanMapCtrl.AllInactiveAnimPlay();
 		foreach (Jurisdiction.Area area in data.area) {
 			japanMapCtrl.ChangeEnableArea(area.idx, area.id);
@@ -76,7 +76,7 @@ public class JurisdictionAreaSel : ASBaseView
 		listAreaBtns.Clear();
 		btnAreaBase.gameObject.SetActive(false);
 
-		Jurisdiction data = FindObjectOfType<AreaSelectView>().jrsData;
+		Jurisdiction data = GameObject.Find("MainCamera").GetComponent<AreaSelectView>().jrsData;
 		foreach (Jurisdiction.Area area in data.area) {
 			JurisdictionAreaBtn btn = Instantiate(btnAreaBase);
 			btn.transform.SetParent(btnAreaBase.transform.parent);

@@ -76,14 +76,14 @@ public class PrefecturesAreaSel : ASBaseView
 	/// </summary>
 	private void OnClickPref(int prefID)
 	{
-		AreaSelectView view = FindObjectOfType<AreaSelectView>();
+		AreaSelectView view = GameObject.Find("MainCamera").GetComponent<AreaSelectView>();
 		view.selPrefectureID = prefID;
 		view.asstat = 1;
 	}
 
 	private Jurisdiction.Area FindArea(int jrsAreaID)
 	{
-		foreach (Jurisdiction.Area area in FindObjectOfType<AreaSelectView>().jrsData.area) {
+		foreach (Jurisdiction.Area area in GameObject.Find("MainCamera").GetComponent<AreaSelectView>().jrsData.area) {
 			if (area.id == jrsAreaID) return area;
 		}
 		return null;

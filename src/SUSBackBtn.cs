@@ -6,12 +6,6 @@ using Quarotor.Common.GUI;
 /// </summary>
 public class SUSBackBtn : SpriteMenuButton
 {
-	protected override void Awake()
-	{
-		base.Awake();
-		processingEventSelf = true;
-	}
-
 	/// <summary>
 	/// ボタンを離したとき（オーバーライド）
 	/// </summary>
@@ -29,7 +23,7 @@ public class SUSBackBtn : SpriteMenuButton
 	/// </summary>
 	protected override void ActionDone()
 	{
-		SallyUnitSelectView view = FindObjectOfType<SallyUnitSelectView>();
+		SallyUnitSelectView view = GameObject.Find("MainCamera").GetComponent<SallyUnitSelectView>();
 		if (view != null) {
 			view.DoBackView();
 		}
