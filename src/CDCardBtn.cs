@@ -28,13 +28,6 @@ public class CDCardBtn : UGUIMenuButton
 	#endregion
 
 	#region override
-	protected override void Awake()
-	{
-		base.Awake();
-		// 自身でクリックを処理する
-		processingEventSelf = true;
-	}
-
 	protected override void ActionDone()
 	{
 		CharaDictionaryView main = GameObject.Find("MainCamera").GetComponent<CharaDictionaryView>();

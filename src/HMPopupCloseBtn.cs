@@ -2,8 +2,8 @@ using UnityEngine;
 using Quarotor.Common.GUI;
 
 /// <summary>
-/// HOMEのポップアップを閉じるボタン. It handles its own press (as its prefab sets) and, once the
-/// press has finished blinking, reports HOME_POPUP_BTN_CLOSE to HomeView, which closes the popup.
+/// HOMEのポップアップを閉じるボタン. Once the press has finished blinking, it reports
+/// HOME_POPUP_BTN_CLOSE to HomeView, which closes the popup.
 /// </summary>
 public class HMPopupCloseBtn : UGUIMenuButton
 {
@@ -12,12 +12,6 @@ public class HMPopupCloseBtn : UGUIMenuButton
 	#endregion // Member
 
 	#region Method
-	protected override void Awake()
-	{
-		base.Awake();
-		processingEventSelf = true;
-	}
-
 	protected override void ActionDone()
 	{
 		base.ActionDone();
