@@ -1,22 +1,18 @@
 using System.Linq;
-using Quarotor.Common.Resource;
-using Quarotor.Foundation;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 14: the friend window (FriendView), from its own scene.</summary>
+	/// <summary>Issue 14: the friend window (FriendView), reached as a user does (issue 22, item 4).</summary>
 	public class FriendTests
 	{
-		/// <summary>The friend scene after the CRC list of the asset bundles is loaded, as the title loads it.</summary>
+		/// <summary>Title → home (a player at level 10) → raid → its 遠征応援 button → the friend scene.</summary>
 		static TestGame Open()
 		{
-			TestGame g = new TestGame("FriendView");
-			g.Frames(2);
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			g.FramesUntil(() => bundles.IsLoadedCRCList);
-			Assert.True(bundles.IsLoadedCRCList);
+			TestGame g = new TestGame();
+			g.Server.SetHome("lv", 10);
+			HomeTests.Open(g, "RaidMainWindow(Clone)/btnFriend", "MainMenus/btnRaid");
+			g.ClickUntil("RaidView/transCanvas/RaidMainWindow(Clone)/btnFriend", "FriendView");
 			return g;
 		}
 
@@ -116,6 +112,7 @@ namespace Game.Tests
 				g.ClickUntil(Window + "btnHelp", "FriendHelpPopup");
 				Assert.Contains("戦友申請は「検索」画面", g.Screen);
 				ClickAway(g, "FriendHelpPopup(Clone)/btnClose", "FriendHelpPopup");
+				g.ClickUntil("GlobalBox/mainFunctionCanvas/MainFunction/MenuList/btnHome", "HomeView");
 			}
 		}
 	}

@@ -55,23 +55,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheRaidWindowLeadsToFriendsAndTheFrameHome()
-		{
-			using (TestGame g = Home())
-			{
-				const string Window = "FriendView/transCanvas/FriendWindow(Clone)/";
-				g.ClickUntil(Base + "MainMenus/btnRaid", "マグマ軍遊撃要塞");
-				g.ClickUntil("RaidView/transCanvas/RaidMainWindow(Clone)/btnFriend", "ハルカ");
-				Assert.Contains("戦友数：1/20人", g.Screen);
-				g.ClickUntil(g.PathOf("ハルカ").Replace("lblPlayerName", "btnLeft"), "総合戦力:9800");
-				RaidTests.ClickUntilGone(g, g.PathOf("UnitCheckPopup(Clone)/btnClose"), "UnitCheckPopup");
-				g.ClickUntil(Window + "btnHelp", "戦友申請は「検索」画面");
-				RaidTests.ClickUntilGone(g, g.PathOf("FriendHelpPopup(Clone)/btnClose"), "FriendHelpPopup");
-				g.ClickUntil(Frame + "btnHome", "HomeView");
-			}
-		}
-
-		[Fact]
 		public void TheFirstHomeAfterTheOpeningShowsTheRoom()
 		{
 			using (TestGame g = Home())
