@@ -94,38 +94,41 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 17: CheckView (started alone) shows the image-check window.</summary>
-		[Fact]
-		public void CheckViewShowsTheImageCheckWindow()
+		/// <summary>Title → home → shop, then scene loaded now, as the editor loads a scene that nothing in src loads (issue 21).</summary>
+		internal static TestGame Load(string scene, TestGame g = null)
 		{
-			using (TestGame g = new TestGame("CheckView"))
+			g = HomeTests.Open(g ?? new TestGame(), "ShopView", "MainMenus/btnShop");
+			Engine.LoadScene(scene);
+			return g;
+		}
+
+		/// <summary>Issues 17 and 21: CheckView, loaded after home, loads a character's images by its id.</summary>
+		[Fact]
+		public void CheckViewLoadsACharactersImages()
+		{
+			using (TestGame g = Load("CheckView"))
 			{
-				g.WaitFor("transCanvas/checkPrefabPath(Clone)/btnLoad");
-				Assert.Contains("checkPrefabPath(Clone)/inputText [input: \"\"]", g.Screen);
+				const string Window = "CheckView/transCanvas/checkPrefabPath(Clone)/";
+				g.WaitFor(Window + "btnLoad");
+				g.Type(Window + "inputText", "c_101");
+				g.Frames(30);
+				g.Click(Window + "btnLoad");
+				g.WaitFor(Window + "imgStand [image: c_101_standl_n]");
+				Assert.Contains(Window + "imgSD [image: c_101_sd]", g.Screen);
+				Assert.DoesNotContain(Engine.Errors, e => e.Contains("KeyNotFound"));
 			}
 		}
 
-		/// <summary>Issue 17: DebugFunctionView (started alone) lists its functions.</summary>
+		/// <summary>Issues 17, 21 and 24: DebugFunctionView, loaded after home, lists its functions with the player's level.</summary>
 		[Fact]
-		public void DebugFunctionViewListsItsFunctions()
-		{
-			using (TestGame g = new TestGame("DebugFunctionView"))
-			{
-				g.WaitFor("DebugFunc_AddMaterial");
-				Assert.Contains("Functions/DebugFunc_AllBattalionUnlock/doBtn", g.Screen);
-			}
-		}
-
-		/// <summary>Issue 24: DebugFunctionView, loaded after home, shows the player's level in its level row.</summary>
-		[Fact]
-		public void DebugFunctionViewShowsThePlayersLevel()
+		public void DebugFunctionViewListsItsFunctionsWithThePlayersLevel()
 		{
 			TestGame g = new TestGame();
 			g.Server.SetHome("lv", 12);
-			using (HomeTests.Open(g, "ShopView", "MainMenus/btnShop"))
+			using (Load("DebugFunctionView", g))
 			{
-				Engine.LoadScene("DebugFunctionView");
 				g.WaitFor("DebugFunc_ChangePlayerLv/ValueStr \"12\"");
+				Assert.Contains("Functions/DebugFunc_AllBattalionUnlock/doBtn", g.Screen);
 			}
 		}
 

@@ -40,13 +40,14 @@ namespace Game.Tests
 		[Fact]
 		public void DebugFunctionSendsNothingAndTheErrorApiShowsTheConnectionError()
 		{
-			using (TestGame g = new TestGame("DebugFunctionView"))
+			using (TestGame g = MiscScreenTests.Load("DebugFunctionView"))
 			{
 				g.WaitFor("DebugFunc_AddMaterial");
 				g.Frames(30);
+				int sent = g.Server.Received.Count;
 				g.Click(g.PathOf("DebugFunc_AddMaterial/doBtn"));
 				g.Frames(60);
-				Assert.Empty(g.Server.Received);
+				Assert.Equal(sent, g.Server.Received.Count);
 				SingletonMonoBehaviour<WWWManager>.Instance.GetRequest(WWWDef.APIType.ErrorApi);
 				g.WaitFor("通信エラー");
 			}
