@@ -12,7 +12,6 @@ using UnityEngine.UI;
 /// Confirmation popup for trading challenge medals for an item; create it only through ShowPopup so
 /// exchangeParam is set before Start reads it.
 /// </summary>
-[RequireComponent(typeof(Animator))]
 public class PVPItemExConfirmPopup : BasePopup
 {
     //------------------------------

@@ -7,7 +7,6 @@ using Quarotor.Common.GUI;
 /// Result popup that plays an item-get effect and only enables closing once that effect has
 /// finished.
 /// </summary>
-[RequireComponent(typeof(Animator))]
 public class PVPItemExDonePopup : BasePopup
 {
     [SerializeField]

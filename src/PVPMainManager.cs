@@ -51,7 +51,7 @@ public class PVPMainManager : BaseView
 	private PVPView pvpView {
 		get {
 			if (refPVPView == null) {
-				refPVPView = FindObjectOfType<PVPView>();
+				refPVPView = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PVPView>();
 			}
 			return refPVPView;
 		}

@@ -169,8 +169,6 @@ public class PVPRankingModal : PVPSlideInModalBase {
 			pnlRankingRowBase.IsVisible = false;
 		}
 		pvpClassInfo = null;
-		// The class arrow's positions (one per class, champion last) are set in the prefab; a blank one has none.
-		if (posClassArrow == null || posClassArrow.Length < 7) { posClassArrow = new Vector3[7]; }
 		listPvpRanking = null;
 		listPvpRankingPrev = null;
 		// 色々ボタンを非表示に

@@ -20,8 +20,7 @@ public class PVPStoryPanel : BaseModal {
 	public PVPView PvPView{
 		get{
 			if(refPvPView == null){
-				// The view on the camera, wherever it is.
-				refPvPView = FindObjectOfType<PVPView>();
+				refPvPView = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<PVPView>();
 			}
 			return refPvPView;
 		}

@@ -80,11 +80,6 @@ public class PVPView : BaseView {
 		pvpmode = 0;
 		pvpstep = 0;
 		pvpstate = 0;
-		// The scene's frame (main and popup canvases), made under the scene root when the scene has none.
-		if(GameObject.Find("Canvas") == null){
-			transform.FindChild("Canvas");
-			transform.FindChild("Canvas_Popup");
-		}
 		soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
 		//メニュー表示
 		mainFunction.DispMenuList();
@@ -246,8 +241,6 @@ public class PVPView : BaseView {
 		switch (pvpstep) {
 		case 30:
 			CreatePopup(Resources.Load<GameObject>("Prefabs/PVPView/PVPRuleRoot"));
-			// The prefab carries its PVPRuleManager; a blank one is given it here.
-			popupObj.GetComponent<PVPRuleManager>();
 			pvpstep = 31;
 			break;
 		case 31:
@@ -353,8 +346,6 @@ public class PVPView : BaseView {
 		switch (pvpstep) {
 		case 70:
 			CreatePopup(Resources.Load<GameObject>("Prefabs/PVPView/PVPStoryRoot"));
-			// The prefab carries its PVPStoryPanel; a blank one is given it here.
-			popupObj.GetComponent<PVPStoryPanel>();
 			pvpstep = 71;
 			break;
 		case 71:

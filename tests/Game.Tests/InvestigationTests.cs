@@ -204,6 +204,9 @@ namespace Game.Tests
 			Tap(g, Popup + "IVExchangeConfPopup(Clone)/btnExchange");
 			See(g, "2個交換しました。");
 			Assert.Contains("\"num\":2", Sent(g, "InvExchangeDo"));
+			// The done popup's close ends the exchange: both popups go.
+			Tap(g, Popup + "IVExchangeConfPopup(Clone)/popupItemExDone/btnClose");
+			Assert.DoesNotContain("IVExchangeConfPopup", g.Screen);
 		}
 
 		[Fact]

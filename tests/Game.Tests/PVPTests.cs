@@ -79,6 +79,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RankingTabAnswersAfterTheClassTab()
+		{
+			using (TestGame g = Start())
+			{
+				const string Modal = Popups + "/PVPRankingModal(Clone)";
+				g.Click(Main + "/btnRanking");
+				g.WaitFor("lblPlayerName \"ランカーB\"");
+				g.Click(Modal + "/btnClassInfo");
+				g.Frames(30);
+				Assert.DoesNotContain("lblPlayerName \"ランカーB\"", g.Screen);
+				g.Click(Modal + "/btnRankingNow");
+				g.WaitFor("lblPlayerName \"ランカーB\"");
+			}
+		}
+
+		[Fact]
 		public void ExchangesAnItemForMedalsAndRefusesADearerOne()
 		{
 			using (TestGame g = Start())

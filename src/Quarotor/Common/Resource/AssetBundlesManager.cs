@@ -204,14 +204,10 @@ namespace Quarotor.Common.Resource
 
 		/// <summary>
 		/// LoaderList全体の状態: Error if one failed, Connecting while one loads, Success when
-		/// all have loaded, Ready when empty.
+		/// all have loaded (also when none was asked for: every bundle was held already).
 		/// </summary>
 		public ABDef.LoadState UpdateLoadState()
 		{
-			if (loaderList.Count == 0)
-			{
-				return ABDef.LoadState.Ready;
-			}
 			ABDef.LoadState result = ABDef.LoadState.Success;
 			foreach (AssetBundleLoader loader in loaderList.Values)
 			{
