@@ -21,20 +21,11 @@ public class MNVBackBtn : Quarotor.Common.GUI.UGUIMenuButton  {
                 if( env != null ) {
                     main = env.GetComponent<ManeuverView>();
                 }
-                // Else the view wherever it is.
-                if (main == null) main = FindObjectOfType<ManeuverView>();
             }
             return (main);
         }
     }
 
-
-    protected override void Awake()
-    {
-        base.Awake();
-        // The button handles its own clicks, as its prefab sets.
-        processingEventSelf = true;
-    }
 
     protected override void Start()
     {

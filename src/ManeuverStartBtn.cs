@@ -25,13 +25,6 @@ public class ManeuverStartBtn : UGUIMenuButton
 	}
 	
 	
-	protected override void Awake()
-	{
-		base.Awake();
-		// The button handles its own clicks, as its prefab sets.
-		processingEventSelf = true;
-	}
-
 	//UGUIMenuButton
 	protected override void Start()
 	{

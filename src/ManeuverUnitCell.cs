@@ -28,13 +28,6 @@ public class ManeuverUnitCell : UGUIMenuButton
 	/// ユニット情報取得するID
 	/// </summary>
 	public int maneuverUnitID;
-
-	protected override void Awake()
-	{
-		base.Awake();
-		// The cell handles its own clicks, as its prefab sets.
-		processingEventSelf = true;
-	}
 	
 	/// <summary>
 	/// 押した時に共通設定処理 + 各ボタンでやりたいアクションの指定

@@ -94,16 +94,6 @@ public class ManeuverView : BaseView
 		mnvmode = 0;
 		mnvstep = 0;
 		mnvstat = 0;
-
-		// The scene's frame (canvases, monitor text, back button, the windows' scene names), made under the scene root when the scene has none.
-		if (GameObject.Find("Canvas") == null) {
-			transform.FindChild("Canvas");
-			transform.FindChild("Canvas_UI");
-			transform.FindChild("Canvas_Monitor/monitor/desc_str").GetComponent<UnityEngine.UI.Text>();
-			transform.FindChild("CommonUI/backBtn").GetComponent<MNVBackBtn>();
-			winOpponentSelect.name = "OpponentSelect";
-			winOpponentUnitDisp.name = "OpponentUnitDisp";
-		}
 	}
 	
 	void Update()

@@ -20,8 +20,6 @@ public class OpponentSelect : MNVBaseView
 				if (env != null) {
 					refManueverView = env.GetComponent<ManeuverView>();
 				}
-				// Else the view wherever it is.
-				if (refManueverView == null) refManueverView = FindObjectOfType<ManeuverView>();
 			}
 			return refManueverView;
 		}

@@ -42,7 +42,7 @@ public class OpponentUnitDisp : MNVBaseView
 
 	#region プロパティ
 	/// <summary>
-	/// The view is looked up on the object named "MainCamera", as OpponentSelect does, else wherever it is.
+	/// The view is looked up on the object named "MainCamera", as OpponentSelect does.
 	/// </summary>
 	private ManeuverView manueverView
 	{
@@ -51,9 +51,6 @@ public class OpponentUnitDisp : MNVBaseView
 				env = GameObject.Find("MainCamera");
 				if (env != null) {
 					refManueverView = env.GetComponent<ManeuverView>();
-				}
-				if (refManueverView == null) {
-					refManueverView = FindObjectOfType<ManeuverView>();
 				}
 			}
 			return refManueverView;

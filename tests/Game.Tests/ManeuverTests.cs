@@ -35,6 +35,10 @@ namespace Game.Tests
 				Assert.Contains(g.Server.Received, r => r.Api == "ManeuverStart" && r.Body.Contains("\"idx\":1") && r.Body.Contains("\"oid\":200001"));
 				g.WaitFor("BattleResultView", 180f);
 				Assert.Contains(g.Server.Received, r => r.Api == "ManeuverResult" && r.Body.Contains("\"opid\":200001"));
+				// 相手戦力 (beside 帰還, a sibling of the same name) shows the opponent's unit.
+				g.WaitFor("Button(Clone)#2/lblMenu \"相手戦力\"", 60f);
+				g.Click("BattleResultView/transCanvas/Button(Clone)#2");
+				g.WaitFor("UnitDispWindow(Clone)/unitRow/lblPlayerName \"演習相手A\"");
 			}
 		}
 

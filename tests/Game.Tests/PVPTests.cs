@@ -65,6 +65,12 @@ namespace Game.Tests
 				g.Click(Main + "/btnRanking");
 				g.WaitFor("lblPlayerName \"ランカーB\"");
 				Assert.Contains(g.Server.Received, r => r.Api == "PVPRanking");
+				// The class tab, then the current-ranking tab again.
+				g.Click(Popups + "/PVPRankingModal(Clone)/btnClassInfo");
+				g.Frames(30);
+				Assert.DoesNotContain("lblPlayerName \"ランカーB\"", g.Screen);
+				g.Click(Popups + "/PVPRankingModal(Clone)/btnRankingNow");
+				g.WaitFor("lblPlayerName \"ランカーB\"");
 				RaidTests.ClickUntilGone(g, Popups + "/PVPRankingModal(Clone)/btnBack", "PVPRankingModal");
 
 				g.Click(Main + "/btnRule");
@@ -75,22 +81,6 @@ namespace Game.Tests
 				g.WaitFor("PVPStoryRoot(Clone)/imgStory");
 				RaidTests.ClickUntilGone(g, Popups + "/PVPStoryRoot(Clone)/btnClose", "PVPStoryRoot");
 				Assert.Equal("PVPView", g.Screen.Split('\n')[0]);
-			}
-		}
-
-		[Fact]
-		public void RankingTabAnswersAfterTheClassTab()
-		{
-			using (TestGame g = Start())
-			{
-				const string Modal = Popups + "/PVPRankingModal(Clone)";
-				g.Click(Main + "/btnRanking");
-				g.WaitFor("lblPlayerName \"ランカーB\"");
-				g.Click(Modal + "/btnClassInfo");
-				g.Frames(30);
-				Assert.DoesNotContain("lblPlayerName \"ランカーB\"", g.Screen);
-				g.Click(Modal + "/btnRankingNow");
-				g.WaitFor("lblPlayerName \"ランカーB\"");
 			}
 		}
 
