@@ -65,6 +65,12 @@ namespace Game.Tests
 				g.Click(Main + "/btnRanking");
 				g.WaitFor("lblPlayerName \"ランカーB\"");
 				Assert.Contains(g.Server.Received, r => r.Api == "PVPRanking");
+				// The class tab, then the current-ranking tab again.
+				g.Click(Popups + "/PVPRankingModal(Clone)/btnClassInfo");
+				g.Frames(30);
+				Assert.DoesNotContain("lblPlayerName \"ランカーB\"", g.Screen);
+				g.Click(Popups + "/PVPRankingModal(Clone)/btnRankingNow");
+				g.WaitFor("lblPlayerName \"ランカーB\"");
 				RaidTests.ClickUntilGone(g, Popups + "/PVPRankingModal(Clone)/btnBack", "PVPRankingModal");
 
 				g.Click(Main + "/btnRule");
