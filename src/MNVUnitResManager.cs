@@ -119,8 +119,7 @@ public class MNVUnitResManager : MonoBehaviour {
         // Success call.
         playerUnitVoiceList = new List<UnitVoiceManager>();
 
-        // Ready: a unit without members asks for no bundles.
-        if (abLoadState == ABDef.LoadState.Success || abLoadState == ABDef.LoadState.Ready)
+        if (abLoadState == ABDef.LoadState.Success)
         {
             int MaxIndex = _ManeuverView.mnvUnitInfoData.unit.member.Count;
             int bNameIndex = 0;
