@@ -255,6 +255,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DetailSwitchesItsTabsAndShowsTheStandThenCloses()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			ToDetail(g, 8, "ミナ");
+			// the power tab and back to the status tab
+			g.Click(Detail + "tabs/btnTabPower");
+			g.WaitFor(Detail + "goPower");
+			Assert.DoesNotContain(Detail + "goStatus", g.Screen);
+			g.Frames(30);
+			g.Click(Detail + "tabs/btnTabStatus");
+			g.WaitFor(Detail + "goStatus");
+			Assert.DoesNotContain(Detail + "goPower", g.Screen);
+
+			// the stand, closed, then the detail closed
+			g.Frames(30);
+			g.Click(Detail + "btnStand");
+			g.WaitFor("StandPopup(Clone)/btnClose");
+			g.Frames(30);
+			HomeTests.ClickUntilGone(g, g.PathOf("StandPopup(Clone)/btnClose"));
+			HomeTests.ClickUntilGone(g, Detail + "btnPopupClose");
+		}
+
+		[Fact]
 		public void PvPBattalionIsRenamedAndChangesItsMembers()
 		{
 			using var g = Open();
