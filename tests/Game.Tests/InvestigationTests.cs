@@ -188,6 +188,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ArmsDiscardTabsListEachKind()
+		{
+			using var g = Open("btnArmsDiscard");
+			string tabs = Root.Replace("root/", "") + "Canvas/armsDiscardListPanelPrefab(Clone)/tabs/";
+			See(g, "小銃09");
+			Tap(g, tabs + "btnVehicle");
+			See(g, "車両02");
+			Assert.DoesNotContain("小銃09", g.Screen);
+			Tap(g, tabs + "btnArmor");
+			See(g, "装甲02");
+			Tap(g, tabs + "btnCarring");
+			See(g, "携行品02");
+			Tap(g, tabs + "btnFirearms");
+			See(g, "小銃09");
+		}
+
+		[Fact]
 		public void ExchangeConfirmsSendsAndShowsTheDonePopup()
 		{
 			using var g = Open("btnWeaponGirlMake");
