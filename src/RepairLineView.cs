@@ -69,8 +69,6 @@ public class RepairLineView : BaseView
 	protected override void Awake()
 	{
 		base.Awake();
-		// シーン上ではカメラに付いている
-		gameObject.name = "MainCamera";
 		checkBox.gameObject.SetActive(false);
 		backHomeBtn.gameObject.SetActive(false);
 	}

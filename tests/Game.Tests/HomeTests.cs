@@ -179,7 +179,7 @@ namespace Game.Tests
 				// home button (under basePanel), the scene it leaves for, that scene's back button
 				string[,] trips = {
 					{ "MainMenus/btnSally", "AreaSelectView", "AreaSelectView/CommonUI/backBtn" },
-					{ "MainMenus/btnRepair", "RepairLineView", "MainCamera/backHomeBtn" },
+					{ "MainMenus/btnRepair", "RepairLineView", "RepairLineView/backHomeBtn" },
 					{ Frame + "btnAreaSelect", "AreaSelectView", "AreaSelectView/CommonUI/backBtn" },
 					{ "MainMenus/btnForm", "UnitOrganizationView", FrameHome },
 					{ "MainMenus/btnInvestigation", "InvestigationView", "MainCamera/Canvas/CommonUI/btnBack" },

@@ -48,16 +48,16 @@ namespace Game.Tests
 			using (TestGame g = HomeTests.Open("朝霧 ミナ HP 40/100", "MainMenus/btnRepair"))
 			{
 				g.WaitFor("朝霧 ミナ HP 40/100");
-				g.Click("MainCamera/Units/Unit0");
+				g.Click("RepairLineView/Units/Unit0");
 				g.Frames(30);
-				g.Click("MainCamera/startBtn");
+				g.Click("RepairLineView/startBtn");
 				g.WaitFor("Line0/lblTime \"00:0");
 				Assert.Contains(g.Server.Received, r => r.Api == "RepairDo" && r.Body.Contains("\"uids\":[11]"));
-				g.Click("MainCamera/Lines/Line0/btnFast");
+				g.Click("RepairLineView/Lines/Line0/btnFast");
 				g.WaitFor("lblItemNum \"0\"");
 				Assert.Contains(g.Server.Received, r => r.Api == "RepairRapid" && r.Body.Contains("\"idx\":1"));
 				// A line dearer than the balance: the buy popup, then the purchase is refused.
-				g.Click("MainCamera/Lines/Line2/btnAddLine");
+				g.Click("RepairLineView/Lines/Line2/btnAddLine");
 				g.WaitFor("修理施設追加");
 				g.Click("GlobalBox/globalBoxCanvas/basePanel/PopupAddLineConf(Clone)/popupBuyBtn");
 				g.WaitFor("購入できませんでした");

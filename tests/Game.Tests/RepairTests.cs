@@ -18,12 +18,12 @@ namespace Game.Tests
 				HomeTests.ToHome(g, true);
 				g.ClickUntil(Base + "MainMenus/btnRepair", "朝霧 ミナ HP 40/100");
 				g.Frames(30);
-				g.Click("MainCamera/Units/Unit0");
+				g.Click("RepairLineView/Units/Unit0");
 				g.Frames(30);
-				g.Click("MainCamera/startBtn");
+				g.Click("RepairLineView/startBtn");
 				g.WaitFor("Line0/lblTime \"00:");
 				Assert.Contains(g.Server.Received, r => r.Api == "RepairDo" && r.Body.Contains("\"uids\":[11]"));
-				g.ClickUntil("MainCamera/backHomeBtn", Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel");
+				g.ClickUntil("RepairLineView/backHomeBtn", Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel");
 				g.ClickUntil(Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel", "timeInfoButton0/lblTime \"00:");
 			}
 		}

@@ -24,12 +24,12 @@ namespace Game.Tests
 				HomeTests.ClickUntilGone(g, "GlobalBox/globalBoxCanvas/basePanel/ResultTutorial(Clone)");
 				g.ClickUntil(Next, "戦闘で傷ついた隊員は修理区画で回復できます。");
 				g.ClickUntil(Base + "HomeTutorialBox(Clone)", "「修理」を押して、隊員を修理しましょう。");
-				g.ClickUntil(Base + "MainMenus/btnRepair", "MainCamera/Units/Unit0");
+				g.ClickUntil(Base + "MainMenus/btnRepair", "RepairLineView/Units/Unit0");
 				Assert.True(UnityEngine.GameObject.Find("MainCamera").GetComponent<RepairLineView>().tutorialFlag);
 				g.Frames(30);
-				g.Click("MainCamera/Units/Unit0");
+				g.Click("RepairLineView/Units/Unit0");
 				g.Frames(30);
-				g.ClickUntil("MainCamera/startBtn", "Line0/lblTime \"00:");
+				g.ClickUntil("RepairLineView/startBtn", "Line0/lblTime \"00:");
 				g.ClickUntil("GlobalBox/mainFunctionCanvas/MainFunction/MenuList/btnHome", "これで基本の説明は終わりです。");
 				HomeTests.ClickUntilGone(g, Base + "HomeTutorialBox(Clone)");
 				Assert.Equal(TutorialDef.HomeStartTutorial.Finish, AppData.Instance.homeTutorialType);
