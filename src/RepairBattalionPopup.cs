@@ -177,8 +177,6 @@ public class RepairBattalionPopup : BasePopup
 			if (raidRoot == null)
 			{
 				var tmpRaidView = Camera.main.GetComponent<RaidView>();
-				// Else the view wherever it is.
-				if (tmpRaidView == null) tmpRaidView = FindObjectOfType<RaidView>();
 				if (tmpRaidView != null)
 				{
 					raidRoot = tmpRaidView.TransCanvas.GetComponentInChildren<RaidMainWindow>();
@@ -196,7 +194,6 @@ public class RepairBattalionPopup : BasePopup
 			if (pvpRoot == null)
 			{
 				pvpRoot = Camera.main.GetComponent<PVPView>();
-				if (pvpRoot == null) pvpRoot = FindObjectOfType<PVPView>();
 			}
 			return pvpRoot;
 		}

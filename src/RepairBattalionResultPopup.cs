@@ -24,8 +24,6 @@ public class RepairBattalionResultPopup : BasePopup
 			if (raidRoot == null)
 			{
 				var tmpRaidView = Camera.main.GetComponent<RaidView>();
-				// Else the view wherever it is.
-				if (tmpRaidView == null) tmpRaidView = FindObjectOfType<RaidView>();
 				if (tmpRaidView != null)
 				{
 					raidRoot = tmpRaidView.TransCanvas.GetComponentInChildren<RaidMainWindow>();
@@ -44,7 +42,6 @@ public class RepairBattalionResultPopup : BasePopup
 			{
 				// Searches the main camera and its children for the view.
 				pvpRoot = Camera.main.GetComponentInChildren<PVPView>();
-				if (pvpRoot == null) pvpRoot = FindObjectOfType<PVPView>();
 			}
 			return pvpRoot;
 		}
