@@ -139,7 +139,6 @@ public class UseItemListModal : BaseModal
 			btn.transform.SetParent(btnItemBase.transform.parent);
 			btn.transform.localScale = Vector3.one;
 			btn.transform.localPosition = btnItemBase.transform.localPosition + new Vector3(0, ItemGapY * i, 0);
-			btn.gameObject.name = "item" + i;
 			btn.Text = listItem[i].name + " x" + listItem[i].num;
 			btn.IsEnable = listItem[i].num > 0;
 			btn.onClick = OnClickItem;

@@ -322,11 +322,11 @@ namespace Game.Tests
 			ToUnitList(g);
 			ToDetail(g, 8, "ミナ");
 			g.Click(Detail + "btnUseItem");
-			g.WaitFor("item0/lblMenu \"補給物資 x3\"");
+			g.WaitFor("btnItemBase(Clone)/lblMenu \"補給物資 x3\"");
 			g.Frames(10);
-			g.Click(Popups + "ItemListModal(Clone)/item0");
+			g.Click(Popups + "ItemListModal(Clone)/btnItemBase(Clone)");
 			Assert.Contains("\"ucid\":1001,\"iid\":1", Sent(g, "OrganizationUseItem"));
-			g.WaitFor("item0/lblMenu \"補給物資 x2\"");
+			g.WaitFor("btnItemBase(Clone)/lblMenu \"補給物資 x2\"");
 			Assert.Equal("5", Text(g, Detail + "lblLove"));
 		}
 	}
