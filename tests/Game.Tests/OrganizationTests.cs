@@ -259,7 +259,7 @@ namespace Game.Tests
 		{
 			using var g = Open();
 			ToUnitList(g);
-			ToDetail(g, 8, "ミナ");
+			ToDetail(g, 1, "ツバサ");
 			// the power tab and back to the status tab
 			g.Click(Detail + "tabs/btnTabPower");
 			g.WaitFor(Detail + "goPower");
@@ -276,6 +276,7 @@ namespace Game.Tests
 			g.Frames(30);
 			HomeTests.ClickUntilGone(g, g.PathOf("StandPopup(Clone)/btnClose"));
 			HomeTests.ClickUntilGone(g, Detail + "btnPopupClose");
+			Assert.Empty(UnityEngine.Engine.Errors);
 		}
 
 		[Fact]
