@@ -276,6 +276,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DetailSwitchesItsTabsAndShowsTheStandThenCloses()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			ToDetail(g, 1, "ツバサ");
+			// the power tab and back to the status tab
+			g.Click(Detail + "tabs/btnTabPower");
+			g.WaitFor(Detail + "goPower");
+			Assert.DoesNotContain(Detail + "goStatus", g.Screen);
+			g.Frames(30);
+			g.Click(Detail + "tabs/btnTabStatus");
+			g.WaitFor(Detail + "goStatus");
+			Assert.DoesNotContain(Detail + "goPower", g.Screen);
+
+			// the stand, closed, then the detail closed
+			g.Frames(30);
+			g.Click(Detail + "btnStand");
+			g.WaitFor("StandPopup(Clone)/btnClose");
+			g.Frames(30);
+			HomeTests.ClickUntilGone(g, g.PathOf("StandPopup(Clone)/btnClose"));
+			HomeTests.ClickUntilGone(g, Detail + "btnPopupClose");
+			Assert.Empty(UnityEngine.Engine.Errors);
+		}
+
+		[Fact]
 		public void PvPBattalionIsRenamedAndChangesItsMembers()
 		{
 			using var g = Open();
@@ -319,11 +344,11 @@ namespace Game.Tests
 			ToUnitList(g);
 			ToDetail(g, 8, "ミナ");
 			g.Click(Detail + "btnUseItem");
-			g.WaitFor("item0/lblMenu \"補給物資 x3\"");
+			g.WaitFor("btnItemBase(Clone)/lblMenu \"補給物資 x3\"");
 			g.Frames(10);
-			g.Click(Popups + "ItemListModal(Clone)/item0");
+			g.Click(Popups + "ItemListModal(Clone)/btnItemBase(Clone)");
 			Assert.Contains("\"ucid\":1001,\"iid\":1", Sent(g, "OrganizationUseItem"));
-			g.WaitFor("item0/lblMenu \"補給物資 x2\"");
+			g.WaitFor("btnItemBase(Clone)/lblMenu \"補給物資 x2\"");
 			Assert.Equal("5", Text(g, Detail + "lblLove"));
 		}
 	}
