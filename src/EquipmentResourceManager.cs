@@ -44,7 +44,6 @@ public class EquipmentResourceManager : MonoBehaviour
 	/// </summary>
 	public bool IsPreloadFinished()
 	{
-		if (bundlePathList.Count == 0) return true;
 		if (bundleManager.UpdateLoadState() != ABDef.LoadState.Success) return false;
 		foreach (string path in bundlePathList) {
 			Sprite[] sprites = bundleManager.LoaderList[path].GetBundleAssets<Sprite>();

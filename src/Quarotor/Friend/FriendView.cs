@@ -37,7 +37,6 @@ namespace Quarotor.Friend
         [SerializeField]
         private Transform transPopupCanvas;
 
-        [System.NonSerialized]
         public FriendWindow friendWindow;
 
         /// <summary>
