@@ -52,10 +52,6 @@ public class NameInputPopup : BasePopup
 		
 		//nameField
 		nameField = actTarget.FindChild("nameField").GetComponent<UnityEngine.UI.InputField>();
-		nameField.onValueChanged.RemoveAllListeners();
-		nameField.onValueChanged.AddListener((string value) => ChangeInputFieldValue());
-		nameField.onEndEdit.RemoveAllListeners();
-		nameField.onEndEdit.AddListener((string value) => OnInputFieldFocusOut());
 		
 		//Yes btn
 		btnYes = actTarget.FindChild("btnYes").GetComponent<UGUIMenuButton>();

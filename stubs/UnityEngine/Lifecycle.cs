@@ -311,7 +311,7 @@ namespace UnityEngine
 				{
 					foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						f.SetValue(copy, Copy(f.GetValue(value), map, depth + 1));
+						if (!f.IsNotSerialized) f.SetValue(copy, Copy(f.GetValue(value), map, depth + 1));
 					}
 				}
 				return copy;

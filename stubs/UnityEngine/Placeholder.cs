@@ -105,13 +105,13 @@ namespace UnityEngine
 			return go.transform;
 		}
 
-		/// <summary>Find on a placeholder: the missing segments of the path are made.</summary>
+		/// <summary>Find on a placeholder: the missing segments of the path are made ("." is the object itself).</summary>
 		internal static Transform MakePath(Transform from, string path)
 		{
 			Transform t = from;
 			foreach (string part in path.Split('/'))
 			{
-				if (part.Length == 0) continue;
+				if (part.Length == 0 || part == ".") continue;
 				t = t.FindExisting(part) ?? MakeChild(t, part);
 			}
 			return t;

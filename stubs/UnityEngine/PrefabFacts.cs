@@ -30,6 +30,7 @@ namespace UnityEngine
 			public bool camera;
 			public bool prefab;
 			public string root;
+			public string calls;
 		}
 
 		static List<Fact> facts;
@@ -66,14 +67,17 @@ namespace UnityEngine
 					int eq = rest.IndexOf('=');
 					string member = (eq < 0 ? rest : rest.Substring(0, eq)).Trim();
 					string[] words = member.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-					if (dot <= 0 || (eq < 0 && (words.Length != 3 || words[1] != "count")))
+					bool calls = eq < 0 && words.Length == 4 && words[1] == "calls";
+					if (dot <= 0 || (eq < 0 && !calls && (words.Length != 3 || words[1] != "count")))
 					{
 						Debug.LogError("PrefabFacts.txt: can't read \"" + line + "\"");
 						continue;
 					}
 					f.component = words[0].Substring(0, words[0].IndexOf('.'));
 					f.field = words[0].Substring(words[0].IndexOf('.') + 1);
-					if (eq < 0) f.count = int.Parse(words[2], CultureInfo.InvariantCulture);
+					if (calls) f.calls = words[2];
+					if (calls) f.value = words[3];
+					else if (eq < 0) f.count = int.Parse(words[2], CultureInfo.InvariantCulture);
 					else f.value = rest.Substring(eq + 1).Trim();
 				}
 				facts.Add(f);
@@ -182,7 +186,8 @@ namespace UnityEngine
 				}
 				Component c = target.GetComponent(type);
 				if (c == null || f.field == null) continue;
-				Set(c, f);
+				if (f.calls != null) Listen(c, f);
+				else Set(c, f);
 			}
 		}
 
@@ -212,6 +217,15 @@ namespace UnityEngine
 			{
 				field.SetValue(c, Convert.ChangeType(f.value, ft, CultureInfo.InvariantCulture));
 			}
+		}
+
+		/// <summary>Adds the fact's persistent listener to the component's event: the method of the component of the class named there at the path f.calls from the root.</summary>
+		static void Listen(Component c, Fact f)
+		{
+			Events.UnityEventBase e = (Events.UnityEventBase)c.GetType().GetProperty(f.field).GetValue(c);
+			int dot = f.value.IndexOf('.');
+			Object target = Reference(c, new Fact { value = f.calls }, TypeNamed(f.value.Substring(0, dot)));
+			e.m_PersistentCalls.Add(new Events.UnityEventBase.PersistentCall { target = target, method = f.value.Substring(dot + 1) });
 		}
 
 		/// <summary>The array or list field with count elements: those it has, then defaults (placeholders for Object types).</summary>

@@ -23,7 +23,7 @@ namespace UnityEngine.UI
 		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
-		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
@@ -46,8 +46,8 @@ namespace UnityEngine.UI
 		public class SubmitEvent : UnityEvent<string> { }
 
 		[SerializeField] string m_Text = "";
-		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		SubmitEvent m_OnEndEdit = new SubmitEvent();
+		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
 		/// <summary>Setting a different text fires onValueChanged with it.</summary>
 		public string text
@@ -74,7 +74,7 @@ namespace UnityEngine.UI
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] float m_Value;
-		SliderEvent m_OnValueChanged = new SliderEvent();
+		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 
