@@ -6,12 +6,10 @@ namespace Game.Tests
 	/// <summary>Issue 14: the friend window (FriendView), reached as a user does (issue 22, item 4).</summary>
 	public class FriendTests
 	{
-		/// <summary>Title → home (a player at level 10) → raid → its 遠征応援 button → the friend scene.</summary>
+		/// <summary>Title → home → raid → its 遠征応援 button → the friend scene.</summary>
 		static TestGame Open()
 		{
-			TestGame g = new TestGame();
-			g.Server.SetHome("lv", 10);
-			HomeTests.Open(g, "RaidMainWindow(Clone)/btnFriend", "MainMenus/btnRaid");
+			TestGame g = HomeTests.Open("RaidMainWindow(Clone)/btnFriend", "MainMenus/btnRaid");
 			g.ClickUntil("RaidView/transCanvas/RaidMainWindow(Clone)/btnFriend", "FriendView");
 			return g;
 		}

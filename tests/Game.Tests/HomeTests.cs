@@ -83,7 +83,7 @@ namespace Game.Tests
 				g.Server.SetHome("make", JsonNode.Parse("[{\"idx\":1,\"remain\":3725,\"fin\":0},{\"idx\":2,\"remain\":0,\"fin\":1}]"));
 				ToHome(g, true);
 				Assert.Contains("PlayerInfoPanel/lblName \"テスト提督\"", g.Screen);
-				Assert.Contains("PlayerInfoPanel/lblLv \"1\"", g.Screen);
+				Assert.Contains("PlayerInfoPanel/lblLv \"10\"", g.Screen);
 				Assert.Contains("MaterialInfoPanel/lblFuel \"500\"", g.Screen);
 				g.ClickUntil(Base + "TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "timeInfoButton1/lblTime \"完了\"");
 				Assert.Contains("timeInfoButton0/lblTime \"01:0", g.Screen);
@@ -172,7 +172,6 @@ namespace Game.Tests
 		{
 			using (TestGame g = new TestGame())
 			{
-				g.Server.SetHome("lv", 10);	// maneuver (5) and PVP (10) are open
 				ToHome(g, true);
 				const string Frame = "MainFunction/MenuList/";
 				const string FrameHome = "GlobalBox/mainFunctionCanvas/MainFunction/MenuList/btnHome";

@@ -11,13 +11,11 @@ namespace Game.Tests
 		const string Node = "ManeuverView/Canvas/maneuverListViewPrefab(Clone)/Content/opponentNodePrefab(Clone)/opponentNodeBody";
 		const string Disp = "ManeuverView/OpponentUnitDisp";
 
-		/// <summary>Title → home of a player at level 5 (maneuvers open there) → the maneuver button; the
+		/// <summary>Title → home (maneuvers open from level 5) → the maneuver button; the
 		/// first opponent chosen, its units and the player's first unit shown.</summary>
 		static TestGame ChooseFirstOpponent()
 		{
-			TestGame g = new TestGame();
-			g.Server.SetHome("lv", 5);
-			HomeTests.Open(g, "lblUserName \"演習相手A\"", "MainMenus/btnManeuvers");
+			TestGame g = HomeTests.Open("lblUserName \"演習相手A\"", "MainMenus/btnManeuvers");
 			Assert.Contains("lblUserName \"演習相手B\"", g.Screen);
 			g.Click(Node + "/btnSelect");
 			g.WaitFor("charaName \"ハルカ\"");

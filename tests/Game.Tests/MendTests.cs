@@ -11,11 +11,10 @@ namespace Game.Tests
 		const string Base = "HomeView/Canvas/basePanel/";
 		const string Frame = "GlobalBox/mainFunctionCanvas/MainFunction/MenuList/";
 
-		/// <summary>A player past the tutorial at level 10 (PVP open), at home from the title.</summary>
+		/// <summary>A player past the tutorial (at level 10: PVP open), at home from the title.</summary>
 		static TestGame Home()
 		{
 			TestGame g = new TestGame();
-			g.Server.SetHome("lv", 10);
 			HomeTests.ToHome(g, true);
 			return g;
 		}

@@ -11,12 +11,10 @@ namespace Game.Tests
 		const string Main = "PVPView/Canvas/PVPMainRoot(Clone)";
 		const string Popups = "PVPView/Canvas_Popup";
 
-		/// <summary>Title → home of a player at level 10 (PVP opens there) → the PVP button.</summary>
+		/// <summary>Title → home (the player is at level 10: PVP opens there) → the PVP button.</summary>
 		static TestGame Start()
 		{
-			TestGame g = new TestGame();
-			g.Server.SetHome("lv", 10);
-			return HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP");
+			return HomeTests.Open("lblClassName \"ブロンズ\"", "MainMenus/btnPvP");
 		}
 
 		[Fact]
