@@ -11,7 +11,6 @@ public class ArmsMake : MonoBehaviour
 {
 	#region const
 	private const int MATERIAL_NUM = 3;						// 燃料・弾薬・鋼材
-	private const int INVEST_VAL_MAX = 999;					// スライダーの上限
 	private const int BTN_MODE_NORMAL = 3;					// ARModeNormalBtn
 	private const int BTN_MODE_SPECIAL = 4;					// ARModeSpecialBtn
 	private static readonly string[] MaterialNames = { "fuel", "ammunition", "steel" };
@@ -34,15 +33,10 @@ public class ArmsMake : MonoBehaviour
 		ivView = view;
 		UAEventSender.SendViewCallEvent(IVResDefine.KPI_IV_AR_MAKE);
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
-			Transform mat = InvestigationView.Child(transform, "material/" + MaterialNames[i]);
-			ARInvestSlider investSlider = InvestigationView.Need<ARInvestSlider>(mat.gameObject);
-			investSlider.type = i;
-			sliders[i] = InvestigationView.Need<Slider>(mat.gameObject);
-			sliders[i].maxValue = INVEST_VAL_MAX;
+			sliders[i] = transform.FindChild("material/" + MaterialNames[i]).GetComponent<Slider>();
+			ARInvestSlider investSlider = sliders[i].GetComponent<ARInvestSlider>();
 			sliders[i].onValueChanged.AddListener(v => investSlider.OnMove());
 		}
-		InvestigationView.Need<ARModeNormalBtn>(InvestigationView.Child(transform, "btnModeNormal").gameObject);
-		InvestigationView.Need<ARModeSpecialBtn>(InvestigationView.Child(transform, "btnModeSpecial").gameObject);
 		InvestigationView.SetButton(transform, "btnStart", OnClickStart);
 		InvestigationView.SetButton(transform, "btnList", OnClickList);
 		ActionModeSelBtn(mode == IVResDefine.AR_MAKE_MODE_SPECIAL ? BTN_MODE_SPECIAL : BTN_MODE_NORMAL);
@@ -56,7 +50,7 @@ public class ArmsMake : MonoBehaviour
 	public void ActionModeSelBtn(int selBtn)
 	{
 		arMakeMode = selBtn == BTN_MODE_SPECIAL ? IVResDefine.AR_MAKE_MODE_SPECIAL : IVResDefine.AR_MAKE_MODE_NORMAL;
-		InvestigationView.Child(transform, "lblMode").GetComponent<Text>().text = arMakeMode == IVResDefine.AR_MAKE_MODE_SPECIAL ? "特殊開発" : IVResDefine.IV_SCENE_NAME_AR_MAKE;
+		transform.FindChild("lblMode").GetComponent<Text>().text = arMakeMode == IVResDefine.AR_MAKE_MODE_SPECIAL ? "特殊開発" : IVResDefine.IV_SCENE_NAME_AR_MAKE;
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
 			sliders[i].value = MinVal;
 			InputInvestVal(i);
@@ -77,7 +71,7 @@ public class ArmsMake : MonoBehaviour
 			sliders[type].value = val;
 		}
 		investVal[type] = val;
-		InvestigationView.Child(sliders[type].transform, "num").GetComponent<Text>().text = val.ToString();
+		sliders[type].transform.FindChild("num").GetComponent<Text>().text = val.ToString();
 	}
 
 	private void OnClickStart(ClickableObj sender)
@@ -109,7 +103,7 @@ public class ArmsMake : MonoBehaviour
 	{
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
 			InputInvestVal(i);
-			InvestigationView.Child(sliders[i].transform, "own").GetComponent<Text>().text = OwnMaterial(i).ToString();
+			sliders[i].transform.FindChild("own").GetComponent<Text>().text = OwnMaterial(i).ToString();
 		}
 	}
 

@@ -97,21 +97,10 @@ public class InvestigationView : BaseView
 	protected override void Awake()
 	{
 		base.Awake();
-		// シーンではこのオブジェクトがメインカメラ (MainCamera)
-		gameObject.name = IVResDefine.MainClassName;
-		gameObject.tag = "MainCamera";
-		Need<Camera>(gameObject);
-		Need<WGMakeListResManager>(gameObject);
-		Need<WGMakeSPCharaResManager>(gameObject);
-		Need<ARMakeListResManager>(gameObject);
-		Need<ARMakeResManager>(gameObject);
-		Need<ARDevResManager>(gameObject);
-
-		transCanvas = Child(transform, "Canvas");
-		transPopupCanvas = Child(transform, "Canvas_Popup");
-		transRoot = Child(transform, "root");
-		commonUI = Child(transCanvas, "CommonUI").gameObject;
-		backBtn = Need<InvestigationBackGUIBtn>(Child(commonUI.transform, "btnBack").gameObject);
+		transCanvas = transform.FindChild("Canvas");
+		transRoot = transform.FindChild("root");
+		commonUI = transCanvas.FindChild("CommonUI").gameObject;
+		backBtn = commonUI.transform.FindChild("btnBack").GetComponent<InvestigationBackGUIBtn>();
 	}
 
 	private void Start()
@@ -123,13 +112,6 @@ public class InvestigationView : BaseView
 
 	private void Update()
 	{
-		// シーンのボタン (UGUIMenuButton の派生) はプレハブで自身がイベントを処理する設定: 押下時処理のないものも有効にする.
-		// 素の UGUIMenuButton は持ち主が ClickAction で見る (GeneralInfoPopup の OK など).
-		foreach (UGUIMenuButton btn in GetComponentsInChildren<UGUIMenuButton>()) {
-			if (btn.onClick == null && btn.GetType() != typeof(UGUIMenuButton)) {
-				btn.onClick = NoAction;
-			}
-		}
 		if (ivstat == 0 || isBusy) {
 			return;
 		}
@@ -232,7 +214,7 @@ public class InvestigationView : BaseView
 	private void OpenPortal()
 	{
 		GameObject portal = CreateDisp(IVResDefine.InvestigationPortalPrefabPath, "InvestigationPortal");
-		Child(portal.transform, "lblLevel").GetComponent<Text>().text = "Lv." + techLevel;
+		portal.transform.FindChild("lblLevel").GetComponent<Text>().text = "Lv." + techLevel;
 		SetButton(portal.transform, "btnWeaponGirlMake", s => OpenFunction(Func.WeaponGirlMake, IVResDefine.WG_MAKE_MODE_NORMAL));
 		SetButton(portal.transform, "btnArmsMake", s => OpenFunction(Func.ArmsMake, IVResDefine.AR_MAKE_MODE_NORMAL));
 		SetButton(portal.transform, "btnArmsDevelop", s => OpenFunction(Func.ArmsDevelop, 0));
@@ -256,7 +238,7 @@ public class InvestigationView : BaseView
 		if (wgMakeLineInfoData == null) {
 			yield break;
 		}
-		WeaponGirlMake wgMake = Need<WeaponGirlMake>(CreateDisp(IVResDefine.WeaponGirlMakeDispPrefabPath, "WeaponGirlMakeDisp"));
+		WeaponGirlMake wgMake = CreateDisp(IVResDefine.WeaponGirlMakeDispPrefabPath, "WeaponGirlMakeDisp").GetComponent<WeaponGirlMake>();
 		WGMakeSPCharaResManager.Instance.StartPreloadAssetBundles();
 		isBusy = true;
 		while (!WGMakeSPCharaResManager.Instance.IsPreloadFinished()) {
@@ -447,18 +429,14 @@ public class InvestigationView : BaseView
 	public void OpenAddMaterialPopup()
 	{
 		buyItemId = 0;
-		GameObject popup = CreatePopup<Transform>(PopupPrefabPath + "WeaponGirlMakeDisp/PopupWGAddMaterial", "PopupWGAddMaterial").gameObject;
-		Need<WGAddMaterialDoneBtn>(Child(popup.transform, "popupPanel/btnClose").gameObject);
-		for (int i = 1; i <= wgMakeLineInfoData.purchase_makesp.Length + 1; ++i) {
-			Need<WGBuyMaterialBtn>(Child(popup.transform, "popupPanel/btnBuy" + i).gameObject).itemNum = i;
-		}
+		CreatePopup<Transform>(PopupPrefabPath + "WeaponGirlMakeDisp/PopupWGAddMaterial", "PopupWGAddMaterial");
 	}
 	#endregion
 
 	#region 装備製造
 	private void OpenArmsMake(int mode)
 	{
-		ArmsMake arMake = Need<ArmsMake>(CreateDisp(IVResDefine.ArmsMakeDispPrefabPath, "ArmsMakeDisp"));
+		ArmsMake arMake = CreateDisp(IVResDefine.ArmsMakeDispPrefabPath, "ArmsMakeDisp").GetComponent<ArmsMake>();
 		arMake.Prepare(this, mode);
 	}
 
@@ -507,8 +485,8 @@ public class InvestigationView : BaseView
 			UAEventSender.SendViewCallEvent(IVResDefine.KPI_IV_POPUP_AR_MAKE_DONE);
 		}
 		Transform done = CreatePopup<Transform>(PopupPrefabPath + "ArmsMakeDisp/PopupARMakeDone", "PopupARMakeDone");
-		Child(done, "popupPanel/image").GetComponent<Image>().sprite = plan;
-		Child(done, "popupPanel/msg").GetComponent<Text>().text = arMakeOutputData.aid > 0 ? arMakeOutputData.name + "を製造しました" : "製造に失敗しました";
+		done.FindChild("popupPanel/image").GetComponent<Image>().sprite = plan;
+		done.FindChild("popupPanel/msg").GetComponent<Text>().text = arMakeOutputData.aid > 0 ? arMakeOutputData.name + "を製造しました" : "製造に失敗しました";
 		SetButton(done, "popupPanel/popupOKBtn", s => ClosePopup());
 		if (dispObj != null && dispObj.GetComponent<ArmsMake>() != null) {
 			dispObj.GetComponent<ArmsMake>().RefreshMaterial();
@@ -523,7 +501,7 @@ public class InvestigationView : BaseView
 		if (arDevTreeData == null) {
 			yield break;
 		}
-		ArmsDevelop arDevelop = Need<ArmsDevelop>(CreateDisp(IVResDefine.ArmsDevelopDispPrefabPath, "ArmsDevelopDisp"));
+		ArmsDevelop arDevelop = CreateDisp(IVResDefine.ArmsDevelopDispPrefabPath, "ArmsDevelopDisp").GetComponent<ArmsDevelop>();
 		arDevelop.Open();
 		arDevelop.PrepareListPanel(true);
 	}
@@ -549,7 +527,6 @@ public class InvestigationView : BaseView
 		switch (stat) {
 		case ArmsDevelop.IV_AR_DEV_BTN_ARMS_SEL:
 			ShowPopup(arDevelop.CreatePopupDevArmsInfo());
-			Need<IVPopupStartBtn>(Child(popupObj.transform, "popupPanel/popupStartBtn").gameObject);
 			SetButton(popupObj.transform, "popupPanel/popupCancelBtn", s => ClosePopup());
 			break;
 		case IV_BTN_POPUP_START:
@@ -588,9 +565,7 @@ public class InvestigationView : BaseView
 		if (arDisOwnListData == null) {
 			yield break;
 		}
-		ArmsDiscard arDiscard = Need<ArmsDiscard>(CreateDisp(IVResDefine.ArmsDiscardDispPrefabPath, "ArmsDiscardDisp"));
-		Need<ARDiscardAllCheckBtn>(Child(dispObj.transform, "btnAllCheck").gameObject);
-		Need<ARDiscardAllNonCheckBtn>(Child(dispObj.transform, "btnAllNonCheck").gameObject);
+		ArmsDiscard arDiscard = CreateDisp(IVResDefine.ArmsDiscardDispPrefabPath, "ArmsDiscardDisp").GetComponent<ArmsDiscard>();
 		arDiscard.Open();
 		arDiscard.CreatePanel();
 		arDiscard.SwitchTab(arDiscard.SelDispTab);
@@ -611,7 +586,6 @@ public class InvestigationView : BaseView
 				break;
 			}
 			ShowPopup(arDiscard.CreatePopupDisArmsConf());
-			Need<IVPopupStartBtn>(Child(popupObj.transform, "popupPanel/popupStartBtn").gameObject);
 			SetButton(popupObj.transform, "popupPanel/popupCancelBtn", s => ClosePopup());
 			break;
 		case IV_BTN_POPUP_START:
@@ -729,10 +703,6 @@ public class InvestigationView : BaseView
 	#endregion
 
 	#region 部品
-	private static void NoAction(ClickableObj sender)
-	{
-	}
-
 	/// <summary>
 	/// 押されたボタンが掛けた全クリック可能オブジェクトのロックを、処理を受け付けたところで外す.
 	/// </summary>
@@ -744,40 +714,11 @@ public class InvestigationView : BaseView
 	}
 
 	/// <summary>
-	/// 子を探し、なければ作る.
-	/// </summary>
-	public static Transform Child(Transform parent, string path)
-	{
-		Transform t = parent.Find(path);
-		if (t == null) {
-			foreach (string name in path.Split('/')) {
-				Transform next = parent.Find(name);
-				if (next == null) {
-					next = new GameObject(name).transform;
-					next.SetParent(parent, false);
-				}
-				parent = next;
-			}
-			t = parent;
-		}
-		return t;
-	}
-
-	/// <summary>
-	/// コンポーネントを取得し、なければ付ける.
-	/// </summary>
-	public static T Need<T>(GameObject go) where T : Component
-	{
-		T c = go.GetComponent<T>();
-		return c != null ? c : go.AddComponent<T>();
-	}
-
-	/// <summary>
 	/// path のボタンに押下時処理を設定する.
 	/// </summary>
 	public static UGUIMenuButton SetButton(Transform parent, string path, UGUIMenuButton.OnClickEvent onClick)
 	{
-		UGUIMenuButton btn = Need<UGUIMenuButton>(Child(parent, path).gameObject);
+		UGUIMenuButton btn = parent.FindChild(path).GetComponent<UGUIMenuButton>();
 		btn.onClick = onClick;
 		return btn;
 	}

@@ -12,7 +12,6 @@ public class WeaponGirlMake : MonoBehaviour
 {
 	#region const
 	private const int MATERIAL_NUM = 3;						// 燃料・弾薬・鋼材
-	private const int INVEST_VAL_MAX = 999;					// スライダーの上限
 	private static readonly string[] MaterialNames = { "fuel", "ammunition", "steel" };
 	private static readonly string[] LineStatStr = { "閉鎖中", "待機中", "製造中", "完成", "製造中", "製造中" };
 	#endregion
@@ -50,39 +49,30 @@ public class WeaponGirlMake : MonoBehaviour
 	{
 		ivView = view;
 		UAEventSender.SendViewCallEvent(IVResDefine.KPI_IV_WG_MAKE);
-		wgMakePanel = InvestigationView.Need<WGmakePanel>(InvestigationView.Child(transform, "wgMakePanel").gameObject);
+		wgMakePanel = transform.FindChild("wgMakePanel").GetComponent<WGmakePanel>();
 		wgMakePanel.IVView = view;
 
 		for (int i = 0; i < IVResDefine.WG_MAKE_LINE_MAX; ++i) {
-			Transform line = InvestigationView.Child(transform, "line" + (i + 1));
-			InvestigationView.Need<WGMakeStartBtn>(InvestigationView.Child(line, "btnStart").gameObject).lineNum = i;
-			InvestigationView.Need<WGMakeFastBtn>(InvestigationView.Child(line, "btnFast").gameObject).lineNum = i;
-			InvestigationView.Need<WGMakeCompBtn>(InvestigationView.Child(line, "btnComp").gameObject).lineNum = i;
-			InvestigationView.Need<WGMakeAddLineBtn>(InvestigationView.Child(line, "btnAdd").gameObject).lineNum = i;
+			Transform line = transform.FindChild("line" + (i + 1));
+			line.FindChild("btnStart").GetComponent<WGMakeStartBtn>().lineNum = i;
+			line.FindChild("btnFast").GetComponent<WGMakeFastBtn>().lineNum = i;
+			line.FindChild("btnComp").GetComponent<WGMakeCompBtn>().lineNum = i;
+			line.FindChild("btnAdd").GetComponent<WGMakeAddLineBtn>().lineNum = i;
 		}
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
-			Transform mat = InvestigationView.Child(transform, "material/" + MaterialNames[i]);
-			WGInvestSlider investSlider = InvestigationView.Need<WGInvestSlider>(mat.gameObject);
-			investSlider.type = i;
-			sliders[i] = InvestigationView.Need<Slider>(mat.gameObject);
-			sliders[i].maxValue = INVEST_VAL_MAX;
+			sliders[i] = transform.FindChild("material/" + MaterialNames[i]).GetComponent<Slider>();
+			WGInvestSlider investSlider = sliders[i].GetComponent<WGInvestSlider>();
 			sliders[i].onValueChanged.AddListener(v => investSlider.OnMove());
 			sliders[i].value = IVResDefine.WG_INVEST_VAL_MIN;
 			InputInvestVal(i);
 		}
-		InvestigationView.Need<WGModeNormalBtn>(InvestigationView.Child(transform, "btnModeNormal").gameObject);
 		Limited limited = ivView.wgMakeLineInfoData.limited;
 		int tabNum = limited == null || limited.gacha == null ? 0 : limited.gacha.Length;
 		for (int i = 0; i < 3; ++i) {
-			GameObject tab = InvestigationView.Child(transform, "btnModeSpecial" + i).gameObject;
-			InvestigationView.Need<WGModeSpecialBtn>(tab).SetTabIndex(i);
+			GameObject tab = transform.FindChild("btnModeSpecial" + i).gameObject;
+			tab.GetComponent<WGModeSpecialBtn>().SetTabIndex(i);
 			tab.SetActive(i < tabNum && limited.flg == IVResDefine.WG_MAKE_LIMITED_OPEN);
 		}
-		InvestigationView.Need<WGMakeListBtn>(InvestigationView.Child(transform, "btnList").gameObject);
-		InvestigationView.Need<WGAddMaterialBtn>(InvestigationView.Child(transform, "btnAddMaterial").gameObject);
-		InvestigationView.Need<WGCharaDetailBtn>(InvestigationView.Child(transform, "spChara/btnDetail").gameObject);
-		InvestigationView.Need<WGSPCharaChangeBtn>(InvestigationView.Child(transform, "spChara/btnPrev").gameObject).isPrev = true;
-		InvestigationView.Need<WGSPCharaChangeBtn>(InvestigationView.Child(transform, "spChara/btnNext").gameObject).isPrev = false;
 
 		ActionModeSelBtn(IVResDefine.IsWgMakeModeLimited(mode) && mode - IVResDefine.WG_MAKE_MODE_SPECIAL_SEL1 < tabNum ? mode : IVResDefine.WG_MAKE_MODE_NORMAL);
 	}
@@ -103,8 +93,8 @@ public class WeaponGirlMake : MonoBehaviour
 		}
 		wgMakePanel.SetData(ivView.wgMakeLineInfoData);
 		wgMakePanel.ChangeDisp(isLimited);
-		InvestigationView.Child(transform, "lblMode").GetComponent<Text>().text = isLimited ? SelectedGacha.name : IVResDefine.IV_SCENE_NAME_WG_MAKE;
-		InvestigationView.Child(transform, "spChara").gameObject.SetActive(isLimited);
+		transform.FindChild("lblMode").GetComponent<Text>().text = isLimited ? SelectedGacha.name : IVResDefine.IV_SCENE_NAME_WG_MAKE;
+		transform.FindChild("spChara").gameObject.SetActive(isLimited);
 		// 10連製造パネル (10連以外ならラインを表示してCheckLineAnimationが呼ばれる)
 		wgMakePanel.Set10ShotPanel(isLimited ? (IVResDefine.GachaType)SelectedGacha.type : IVResDefine.GachaType.Normal,
 			isLimited ? mode - IVResDefine.WG_MAKE_MODE_SPECIAL_SEL1 : 0);
@@ -180,7 +170,7 @@ public class WeaponGirlMake : MonoBehaviour
 			sliders[type].value = val;
 		}
 		investVal[type] = val;
-		InvestigationView.Child(sliders[type].transform, "num").GetComponent<Text>().text = val.ToString();
+		sliders[type].transform.FindChild("num").GetComponent<Text>().text = val.ToString();
 	}
 
 	/// <summary>
@@ -217,23 +207,23 @@ public class WeaponGirlMake : MonoBehaviour
 			WGMakeLineInfo.Line data = info.line != null && i < info.line.Length ? info.line[i] : null;
 			int stat = data == null ? IVResDefine.WG_MAKE_STAT_CLOSED : data.stat;
 			bool isRunning = stat == IVResDefine.WG_MAKE_STAT_RUNNING || stat == IVResDefine.WG_MAKE_STAT_RUNNING_FAST || stat == IVResDefine.WG_MAKE_STAT_RUNNING_LIMITED;
-			Transform line = InvestigationView.Child(transform, "line" + (i + 1));
+			Transform line = transform.FindChild("line" + (i + 1));
 			string state = LineStatStr[stat];
 			if (isRunning) {
 				state += " 残り" + System.TimeSpan.FromSeconds(data.remain).ToString();
 			}
-			InvestigationView.Child(line, "lblState").GetComponent<Text>().text = state;
-			InvestigationView.Child(line, "btnStart").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_STANDBY);
-			InvestigationView.Child(line, "btnFast").gameObject.SetActive(isRunning);
-			InvestigationView.Child(line, "btnComp").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_COMPLETE);
-			InvestigationView.Child(line, "btnAdd").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_CLOSED);
+			line.FindChild("lblState").GetComponent<Text>().text = state;
+			line.FindChild("btnStart").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_STANDBY);
+			line.FindChild("btnFast").gameObject.SetActive(isRunning);
+			line.FindChild("btnComp").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_COMPLETE);
+			line.FindChild("btnAdd").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_CLOSED);
 		}
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
 			InputInvestVal(i);
-			InvestigationView.Child(sliders[i].transform, "own").GetComponent<Text>().text = OwnMaterial(i).ToString();
+			sliders[i].transform.FindChild("own").GetComponent<Text>().text = OwnMaterial(i).ToString();
 		}
-		InvestigationView.Child(transform, "item/makesp").GetComponent<Text>().text = ivView.investBaseInfoData.item.makesp.ToString();
-		InvestigationView.Child(transform, "item/rapidmake").GetComponent<Text>().text = ivView.investBaseInfoData.item.rapidmake.ToString();
+		transform.FindChild("item/makesp").GetComponent<Text>().text = ivView.investBaseInfoData.item.makesp.ToString();
+		transform.FindChild("item/rapidmake").GetComponent<Text>().text = ivView.investBaseInfoData.item.rapidmake.ToString();
 		if (wgMakePanel != null) {
 			wgMakePanel.PointUp(info.pt - wgMakePanel.PointNum, info.pt);
 		}
@@ -257,8 +247,8 @@ public class WeaponGirlMake : MonoBehaviour
 			}
 			flatIdx += gacha.recommend.Length;
 		}
-		InvestigationView.Child(transform, "spChara/name").GetComponent<Text>().text = chara.name;
-		InvestigationView.Child(transform, "spChara/SDimg").GetComponent<Image>().sprite = WGMakeSPCharaResManager.Instance.GetCharaSDSprite(flatIdx);
+		transform.FindChild("spChara/name").GetComponent<Text>().text = chara.name;
+		transform.FindChild("spChara/SDimg").GetComponent<Image>().sprite = WGMakeSPCharaResManager.Instance.GetCharaSDSprite(flatIdx);
 	}
 	#endregion
 

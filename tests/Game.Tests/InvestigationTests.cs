@@ -9,9 +9,9 @@ namespace Game.Tests
 	/// <summary>Issue 9: the investigation scene (InvestigationView) and its four functions.</summary>
 	public class InvestigationTests
 	{
-		const string Root = "MainCamera/root/";
+		const string Root = "InvestigationView/root/";
 		const string Portal = Root + "InvestigationPortal/";
-		const string Popup = "MainCamera/Canvas_Popup/";
+		const string Popup = "InvestigationView/Canvas_Popup/";
 
 		static TestGame Open(string function)
 		{
@@ -144,7 +144,7 @@ namespace Game.Tests
 			using var g = Open("btnArmsDevelop");
 			string screen = See(g, "heiki_hohei_buki_2");
 			Assert.Equal(1, Count(screen, "heiki_hohei_buki_2"));
-			Tap(g, "MainCamera/Canvas/arDevelopListPanelPrefab(Clone)/armsDevSelBtnPrefab(Clone)");
+			Tap(g, "InvestigationView/Canvas/arDevelopListPanelPrefab(Clone)/armsDevSelBtnPrefab(Clone)");
 			See(g, "popupStartBtn");
 			Tap(g, g.PathOf("popupStartBtn"));
 			See(g, "popupOKBtn");
@@ -235,9 +235,9 @@ namespace Game.Tests
 			RaidTests.ClickUntilGone(g, Popup + "PopupWGMakeConfirm/btnCancel", "PopupWGMakeConfirm");
 			Assert.Equal(1, g.Server.Received.Count(r => r.Api == "VMPurchaseStart"));
 
-			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
 			See(g, Portal + "btnWeaponGirlMake");
-			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
 			See(g, "HomeView");
 		}
 
@@ -246,9 +246,9 @@ namespace Game.Tests
 		{
 			using var g = Open("btnArmsMake");
 			See(g, "装備製造");
-			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
 			See(g, "InvestigationPortal");
-			Tap(g, "MainCamera/Canvas/CommonUI/btnBack");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
 			See(g, "HomeView");
 		}
 	}
