@@ -46,7 +46,6 @@ public class ExpeditionAreaSel : ASBaseView
 			UGUIMenuButton btn = Instantiate(btnExpeditionBase);
 			btn.transform.SetParent(btnExpeditionBase.transform.parent);
 			btn.transform.localScale = Vector3.one;
-			btn.name = "expedition" + dispatch.did;
 			btn.gameObject.SetActive(true);
 			btn.Text = dispatch.name;
 			int did = dispatch.did;

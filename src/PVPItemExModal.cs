@@ -125,7 +125,6 @@ public class PVPItemExModal : PVPSlideInModalBase {
 		foreach (PVPExchangeItem item in items) {
 			PVPItemExButton btn = Instantiate<PVPItemExButton>(btnItemBase);
 			btn.transform.SetParent(transItems, false);
-			btn.name = "item" + item.exid;
 			btn.IsVisible = true;
 			Sprite icon;
 			dictIcons.TryGetValue(CommonRes.GetItemIconsBundlePath(item.type, item.id), out icon);

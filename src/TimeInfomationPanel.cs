@@ -127,7 +127,6 @@ public class TimeInfomationPanel : UGUIMenuButton
 		for (int i = 0; i < childInfos.Count; i++)
 		{
 			TimeInfomationButton button = Instantiate(Resources.Load<TimeInfomationButton>(InfoButtonPrefabPath));
-			button.name = "timeInfoButton" + i;
 			button.transform.SetParent(ChildRoot);
 			button.transform.localScale = Vector3.one;
 			button.transform.localPosition = new Vector3(0f, -ChildGapY * i, 0f);

@@ -85,8 +85,8 @@ namespace Game.Tests
 				Assert.Contains("PlayerInfoPanel/lblName \"テスト提督\"", g.Screen);
 				Assert.Contains("PlayerInfoPanel/lblLv \"1\"", g.Screen);
 				Assert.Contains("MaterialInfoPanel/lblFuel \"500\"", g.Screen);
-				g.ClickUntil(Base + "TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "timeInfoButton1/lblTime \"完了\"");
-				Assert.Contains("timeInfoButton0/lblTime \"01:0", g.Screen);
+				g.ClickUntil(Base + "TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)#2/lblTime \"完了\"");
+				Assert.Contains("TimeInfoButton(Clone)/lblTime \"01:0", g.Screen);
 			}
 		}
 
@@ -182,8 +182,8 @@ namespace Game.Tests
 					{ "MainMenus/btnRepair", "RepairLineView", "MainCamera/backHomeBtn" },
 					{ Frame + "btnAreaSelect", "AreaSelectView", "AreaSelectView/CommonUI/backBtn" },
 					{ "MainMenus/btnForm", "UnitOrganizationView", FrameHome },
-					{ "MainMenus/btnInvestigation", "InvestigationView", "MainCamera/Canvas/CommonUI/btnBack" },
-					{ Frame + "btnInvestigation", "InvestigationView", "MainCamera/Canvas/CommonUI/btnBack" },
+					{ "MainMenus/btnInvestigation", "InvestigationView", "InvestigationView/Canvas/CommonUI/btnBack" },
+					{ Frame + "btnInvestigation", "InvestigationView", "InvestigationView/Canvas/CommonUI/btnBack" },
 					{ "MainMenus/btnShop", "ShopView", "ShopView/btnBack" },
 					{ "MainMenus/btnPvP", "PVPView", "PVPView/Canvas/PVPMainRoot(Clone)/btnBack" },
 					{ Frame + "btnPVP", "PVPView", "PVPView/Canvas/PVPMainRoot(Clone)/btnBack" },

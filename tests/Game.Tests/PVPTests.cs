@@ -95,14 +95,14 @@ namespace Game.Tests
 				g.WaitFor("lblName \"特別勲章\"");
 
 				// 500 medals against 100 held: the exchange button stays off.
-				g.Click(Modal + "/transItems/item3");
+				g.Click(Modal + "/transItems/btnItemBase(Clone)#3");
 				g.WaitFor("lblNeedCoins \"500\"");
 				g.Click(Confirm + "/btnExchange");
 				g.Frames(30);
 				Assert.DoesNotContain(g.Server.Received, r => r.Api == "PVPItemExchangeDo");
 				RaidTests.ClickUntilGone(g, Confirm + "/btnCancel", "PVPItemExConfirmPopup");
 
-				g.Click(Modal + "/transItems/item1");
+				g.Click(Modal + "/transItems/btnItemBase(Clone)");
 				g.WaitFor("lblNeedCoins \"30\"");
 				g.Click(Confirm + "/btnExchange");
 				g.WaitFor("popupItemExDone/pnlItem/lblName \"高速修理材\"");

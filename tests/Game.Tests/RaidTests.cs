@@ -35,7 +35,7 @@ namespace Game.Tests
 			{
 				Assert.Contains("6,000/10,000", g.Screen);
 				Assert.Contains("マグマ軍重装甲艦", g.Screen);
-				g.Click(Window + "/transBossList/boss301/btnRecord");
+				g.Click(Window + "/transBossList/pnlBossBase(Clone)/btnRecord");
 				g.WaitFor("RaidRecordModal(Clone)/lblUserJoin \"9回\"");
 				Assert.Contains("lblBossName \"マグマ軍遊撃要塞\"", g.Screen);
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidRecord" && r.Body.Contains("\"rbid\":301"));
@@ -47,7 +47,7 @@ namespace Game.Tests
 		{
 			using (TestGame g = Start())
 			{
-				g.Click(Window + "/transBossList/boss301/btnAttack");
+				g.Click(Window + "/transBossList/pnlBossBase(Clone)/btnAttack");
 				g.WaitFor("CombatView");
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidBattleStart" && r.Body.Contains("\"rbid\":301"));
 				g.WaitFor("BattleResultView", 180f);
@@ -75,7 +75,7 @@ namespace Game.Tests
 		{
 			using (TestGame g = Start())
 			{
-				g.Click(Window + "/transBossList/boss301/btnRelief");
+				g.Click(Window + "/transBossList/pnlBossBase(Clone)/btnRelief");
 				g.WaitFor("RaidReliefPopup(Clone)/btnAllRelief");
 				g.Click(Popups + "/RaidReliefPopup(Clone)/btnAllRelief");
 				g.Frames(30);
@@ -83,13 +83,13 @@ namespace Game.Tests
 				Assert.DoesNotContain("RaidReliefPopup", g.Screen);
 
 				// The beaten boss's reward: the popup, then the boss leaves the list.
-				g.Click(Window + "/transBossList/boss302/btnReward");
+				g.Click(Window + "/transBossList/pnlBossBase(Clone)#2/btnReward");
 				g.WaitFor("司令官の貢献度：25%");
 				Assert.Contains("高速修理材", g.Screen);
 				Assert.Contains(g.Server.Received, r => r.Api == "RaidGetReward" && r.Body.Contains("\"rbid\":302"));
 				g.Click(Popups + "/RaidRewardPopup(Clone)/btnClose");
 				g.Frames(60);
-				Assert.DoesNotContain("boss302", g.Screen);
+				Assert.DoesNotContain("pnlBossBase(Clone)#2", g.Screen);
 
 				g.Click(Window + "/btnRule");
 				g.WaitFor("RaidRulePopup(Clone)/imgRule");

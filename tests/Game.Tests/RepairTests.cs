@@ -24,7 +24,7 @@ namespace Game.Tests
 				g.WaitFor("Line0/lblTime \"00:");
 				Assert.Contains(g.Server.Received, r => r.Api == "RepairDo" && r.Body.Contains("\"uids\":[11]"));
 				g.ClickUntil("MainCamera/backHomeBtn", Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel");
-				g.ClickUntil(Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel", "timeInfoButton0/lblTime \"00:");
+				g.ClickUntil(Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:");
 			}
 		}
 	}

@@ -127,7 +127,7 @@ namespace Game.Tests
 				g.Click(Path(g, "CommonUI/backBtn"));
 				WaitScene(g, "HomeView");
 				// Home's dispatch timer shows the dispatch running (HomeInfo "dispatch": 1800 s).
-				g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/DispachInfoPanel/timeInfoPanel", "timeInfoButton0/lblTime \"00:29:");
+				g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/DispachInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:29:");
 			}
 		}
 

@@ -224,7 +224,7 @@ namespace Quarotor.Raid
 			{
 				if( refRaidView == null )
 				{
-					refRaidView = FindObjectOfType<RaidView>();
+					refRaidView = Camera.main.GetComponent<RaidView>();
 				}
 				return refRaidView;
 			}
@@ -279,7 +279,6 @@ namespace Quarotor.Raid
 			{
 				RaidBossPnl pnl = Instantiate<RaidBossPnl>( pnlBossBase );
 				pnl.transform.SetParent( transBossList, false );
-				pnl.name = "boss" + boss.id;
 				pnl.gameObject.SetActive( true );
 				pnl.SetInfo( boss, this );
 				listBossPnl.Add( pnl );
