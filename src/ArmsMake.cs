@@ -34,8 +34,6 @@ public class ArmsMake : MonoBehaviour
 		UAEventSender.SendViewCallEvent(IVResDefine.KPI_IV_AR_MAKE);
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
 			sliders[i] = transform.FindChild("material/" + MaterialNames[i]).GetComponent<Slider>();
-			ARInvestSlider investSlider = sliders[i].GetComponent<ARInvestSlider>();
-			sliders[i].onValueChanged.AddListener(v => investSlider.OnMove());
 		}
 		InvestigationView.SetButton(transform, "btnStart", OnClickStart);
 		InvestigationView.SetButton(transform, "btnList", OnClickList);

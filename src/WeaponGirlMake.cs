@@ -61,8 +61,6 @@ public class WeaponGirlMake : MonoBehaviour
 		}
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
 			sliders[i] = transform.FindChild("material/" + MaterialNames[i]).GetComponent<Slider>();
-			WGInvestSlider investSlider = sliders[i].GetComponent<WGInvestSlider>();
-			sliders[i].onValueChanged.AddListener(v => investSlider.OnMove());
 			sliders[i].value = IVResDefine.WG_INVEST_VAL_MIN;
 			InputInvestVal(i);
 		}
