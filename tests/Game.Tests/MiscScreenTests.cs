@@ -1,25 +1,15 @@
 using System.Linq;
-using Quarotor.Common.Resource;
-using Quarotor.Foundation;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// Issues 15, 16 and 18: the character dictionary, the repair line and the room rearranging, each
-	/// started at its scene with the bundles' CRC list loaded as the title loads it (the rearranging from home).
+	/// Issues 15, 16, 17 and 18: the character dictionary, the repair line, the room rearranging, the
+	/// download and the scenes nothing in src loads, each reached from the title as a user does.
 	/// </summary>
 	public class MiscScreenTests
 	{
-		static TestGame Start(string scene)
-		{
-			TestGame g = new TestGame(scene);
-			AssetBundlesManager bundles = SingletonMonoBehaviour<AssetBundlesManager>.Instance;
-			bundles.StartCoroutine(bundles.LoadCRCList(false));
-			return g;
-		}
-
 		[Fact]
 		public void DictionaryListsCardsShowsDetailAndStandAndSwitchesTabs()
 		{
@@ -132,11 +122,11 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 17: BundleLoadView downloads, reports it and returns home; its image address is the server stand-in.</summary>
+		/// <summary>Issues 17 and 23: BundleLoadView, from home's side menu, downloads, reports it and returns home; its images come from the server stand-in.</summary>
 		[Fact]
 		public void BundleLoadDownloadsAndReturnsHome()
 		{
-			using (TestGame g = Start("BundleLoadView"))
+			using (TestGame g = HomeTests.Open("BundleLoadView", "btnSideMenu", "SideMenusPanel/MenusRoot/btnOther", "OtherMenusPopup(Clone)/menusRoot/btnBundleLoad", "ConfirmDownloadBundlePopup(Clone)/imgPanelBack/btnYes"))
 			{
 				g.WaitFor("ダウンロード完了");
 				Assert.Contains(g.Server.Received, r => r.Script.Contains("images/"));
