@@ -73,6 +73,10 @@ namespace Game.Tests
 
 				g.Click(Main + "/btnRule");
 				g.WaitFor("PVPRuleRoot(Clone)/imgRule");
+				for (int page = 2; page <= 4; page++)
+				{
+					g.ClickUntil(g.PathOf("PVPRuleRoot(Clone)/btnNext"), "imgRule [image: pvptutorial_0" + page + "]");
+				}
 				RaidTests.ClickUntilGone(g, Main + "/btnBack", "PVPRuleRoot");
 
 				g.Click(Main + "/btnStory");

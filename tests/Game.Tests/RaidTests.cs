@@ -93,6 +93,11 @@ namespace Game.Tests
 
 				g.Click(Window + "/btnRule");
 				g.WaitFor("RaidRulePopup(Clone)/imgRule");
+				// the rule's four pages, one by one
+				for (int page = 2; page <= 4; page++)
+				{
+					g.ClickUntil(Popups + "/RaidRulePopup(Clone)/btnNext", "imgRule [image: raidtutorial_0" + page + "]");
+				}
 				ClickUntilGone(g, Popups + "/RaidRulePopup(Clone)/btnClose", "RaidRulePopup");
 			}
 		}
