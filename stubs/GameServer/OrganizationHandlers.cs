@@ -35,11 +35,11 @@ namespace GameServer
 		{
 			return new Dictionary<string, Func<JsonObject, JsonObject, JsonObject>>
 			{
-				{ "OrganizationUnitInfo", (e, d) => UnitAnswer(OrgInt(Param(e), "idx")) },
+				{ "OrganizationUnitInfo", (e, d) => UnitAnswer(Int(Param(e), "idx")) },
 				{ "OrganizationUnitMemberChangeList", (e, d) => OwnList() },
 				{ "OrganizationCharaList", (e, d) => OwnList() },
 				{ "PvPOrganizationUnitMemberChangeList", (e, d) => OwnList() },
-				{ "OrganizationUnitMemberDo", (e, d) => { Place(Param(e), false); return new JsonObject { ["unit_ptl"] = UnitPtl(OrgInt(Param(e), "uidx")) }; } },
+				{ "OrganizationUnitMemberDo", (e, d) => { Place(Param(e), false); return new JsonObject { ["unit_ptl"] = UnitPtl(Int(Param(e), "uidx")) }; } },
 				{ "PvPOrganizationUnitMemberDo", (e, d) => { Place(Param(e), true); return new JsonObject { ["check"] = Check(), ["sl_unit_ptl"] = UnitPtl(1) }; } },
 				{ "OrganizationUnitDisband", OrgDisband },
 				{ "PvPOrganizationUnitDisband", (e, d) => { foreach (JsonObject c in Chars) c["selected"] = 0; return new JsonObject { ["sl_unit_ptl"] = UnitPtl(1) }; } },
@@ -47,7 +47,7 @@ namespace GameServer
 				{ "PvPChangeBattalionName", PvPChangeName },
 				{ "OrganizationCharaEquipList", OrgEquipList },
 				{ "OrganizationCharaEquipDo", OrgEquipDo },
-				{ "OrganizationCharaDischargeList", (e, d) => new JsonObject { ["have_max"] = OrgInt(Org, "have_max"), ["dis_list"] = Members(Chars.OfType<JsonObject>().Where(c => OrgInt(c, "prt") == 0)) } },
+				{ "OrganizationCharaDischargeList", (e, d) => new JsonObject { ["have_max"] = Int(Org, "have_max"), ["dis_list"] = Members(Chars.OfType<JsonObject>().Where(c => Int(c, "prt") == 0)) } },
 				{ "OrganizationCharaDischargeOne", OrgDischargeOne },
 				{ "OrganizationCharaDischargeDo", OrgDischargeDo },
 				{ "OrganizationCharaCustomList", OrgCustomList },
@@ -81,7 +81,7 @@ namespace GameServer
 
 		private JsonObject Char(int uid)
 		{
-			return Chars.OfType<JsonObject>().FirstOrDefault(c => OrgInt(c, "uid") == uid);
+			return Chars.OfType<JsonObject>().FirstOrDefault(c => Int(c, "uid") == uid);
 		}
 
 		/// <summary>The character as the client reads it (BattalionMember): the template, its own
@@ -96,7 +96,7 @@ namespace GameServer
 			if (Str(m, "name") == null) m["name"] = Str(c, "nickname");
 			m["idx"] = idx;
 			JsonArray worn = new JsonArray();
-			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => OrgInt(a, "eq_uid") == OrgInt(c, "uid")))
+			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => Int(a, "eq_uid") == Int(c, "uid")))
 			{
 				worn.Add(Arm(a));
 			}
@@ -112,10 +112,10 @@ namespace GameServer
 		private JsonObject Arm(JsonObject a)
 		{
 			JsonObject r = (JsonObject)a.DeepClone();
-			r["eq_flg"] = OrgInt(a, "eq_uid") != 0 ? 1 : 0;
-			JsonObject owner = Char(OrgInt(a, "eq_uid"));
+			r["eq_flg"] = Int(a, "eq_uid") != 0 ? 1 : 0;
+			JsonObject owner = Char(Int(a, "eq_uid"));
 			r["eq_chr_img"] = owner != null ? Str(owner, "img") : string.Empty;
-			r["eq_chr_unit"] = owner != null ? OrgInt(owner, "unit_no") : 0;
+			r["eq_chr_unit"] = owner != null ? Int(owner, "unit_no") : 0;
 			return r;
 		}
 
@@ -131,7 +131,7 @@ namespace GameServer
 
 		private JsonObject OwnList()
 		{
-			return new JsonObject { ["ownlist_chara"] = new JsonObject { ["have_max"] = OrgInt(Org, "have_max"), ["member"] = Members(Chars) } };
+			return new JsonObject { ["ownlist_chara"] = new JsonObject { ["have_max"] = Int(Org, "have_max"), ["member"] = Members(Chars) } };
 		}
 
 		/// <summary>Battalion idx (1-4): the characters with unit_no idx, each at its mem_no.</summary>
@@ -139,16 +139,16 @@ namespace GameServer
 		{
 			if (idx < 1) idx = 1;
 			JsonArray member = new JsonArray();
-			foreach (JsonObject c in Chars.OfType<JsonObject>().Where(c => OrgInt(c, "unit_no") == idx))
+			foreach (JsonObject c in Chars.OfType<JsonObject>().Where(c => Int(c, "unit_no") == idx))
 			{
-				member.Add(Member(c, OrgInt(c, "mem_no")));
+				member.Add(Member(c, Int(c, "mem_no")));
 			}
 			return new JsonObject
 			{
 				["unit"] = new JsonObject
 				{
-					["act_num"] = OrgInt(Org, "act_num"), ["idx"] = idx, ["name"] = "第" + idx + "部隊", ["state"] = 1,
-					["have_max"] = OrgInt(Org, "have_max"), ["member"] = member, ["ptl"] = Org["ptl"]?.DeepClone(),
+					["act_num"] = Int(Org, "act_num"), ["idx"] = idx, ["name"] = "第" + idx + "部隊", ["state"] = 1,
+					["have_max"] = Int(Org, "have_max"), ["member"] = member, ["ptl"] = Org["ptl"]?.DeepClone(),
 				},
 				["tuto"] = 0,
 			};
@@ -157,9 +157,9 @@ namespace GameServer
 		private JsonObject PvPUnitAnswer()
 		{
 			JsonArray member = new JsonArray();
-			foreach (JsonObject c in Chars.OfType<JsonObject>().Where(c => OrgInt(c, "selected") > 0))
+			foreach (JsonObject c in Chars.OfType<JsonObject>().Where(c => Int(c, "selected") > 0))
 			{
-				member.Add(Member(c, OrgInt(c, "selected")));
+				member.Add(Member(c, Int(c, "selected")));
 			}
 			JsonObject res = UnitAnswer(1);
 			JsonObject unit = (JsonObject)res["unit"];
@@ -177,11 +177,11 @@ namespace GameServer
 		/// takes that slot when both were in the same battalion.</summary>
 		private void Place(JsonObject p, bool pvp)
 		{
-			int uidx = OrgInt(p, "uidx"), midx = OrgInt(p, "midx");
-			JsonObject before = Char(OrgInt(p, "bcid"));
-			JsonObject after = Char(OrgInt(p, "ecid"));
-			int oldUnit = after == null ? 0 : pvp ? (OrgInt(after, "selected") > 0 ? 1 : 0) : OrgInt(after, "unit_no");
-			int oldSlot = after == null ? 0 : pvp ? OrgInt(after, "selected") : OrgInt(after, "mem_no");
+			int uidx = Int(p, "uidx"), midx = Int(p, "midx");
+			JsonObject before = Char(Int(p, "bcid"));
+			JsonObject after = Char(Int(p, "ecid"));
+			int oldUnit = after == null ? 0 : pvp ? (Int(after, "selected") > 0 ? 1 : 0) : Int(after, "unit_no");
+			int oldSlot = after == null ? 0 : pvp ? Int(after, "selected") : Int(after, "mem_no");
 			if (before != null)
 			{
 				bool swap = after != null && oldUnit == (pvp ? 1 : uidx) && oldSlot > 0;
@@ -207,10 +207,10 @@ namespace GameServer
 		/// <summary>Empties battalion uidx; the first battalion keeps its first member.</summary>
 		private JsonObject OrgDisband(JsonObject env, JsonObject data)
 		{
-			int uidx = OrgInt(Param(env), "uidx");
-			foreach (JsonObject c in Chars.OfType<JsonObject>().Where(c => OrgInt(c, "unit_no") == uidx))
+			int uidx = Int(Param(env), "uidx");
+			foreach (JsonObject c in Chars.OfType<JsonObject>().Where(c => Int(c, "unit_no") == uidx))
 			{
-				if (uidx != 1 || OrgInt(c, "mem_no") != 1) SetSlot(c, false, 0, 0);
+				if (uidx != 1 || Int(c, "mem_no") != 1) SetSlot(c, false, 0, 0);
 			}
 			return new JsonObject { ["unit_ptl"] = UnitPtl(uidx) };
 		}
@@ -233,9 +233,9 @@ namespace GameServer
 		/// <summary>The arms of slot type param.slot, answered in a BattalionMember's arms_list.</summary>
 		private JsonObject OrgEquipList(JsonObject env, JsonObject data)
 		{
-			int slot = OrgInt(Param(env), "slot");
+			int slot = Int(Param(env), "slot");
 			JsonArray list = new JsonArray();
-			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => OrgInt(a, "type") == slot))
+			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => Int(a, "type") == slot))
 			{
 				list.Add(Arm(a));
 			}
@@ -247,23 +247,23 @@ namespace GameServer
 		private JsonObject OrgEquipDo(JsonObject env, JsonObject data)
 		{
 			JsonObject p = Param(env);
-			int ucid = OrgInt(p, "ucid"), idx = OrgInt(p, "idx"), eaid = OrgInt(p, "eaid");
+			int ucid = Int(p, "ucid"), idx = Int(p, "idx"), eaid = Int(p, "eaid");
 			JsonObject c = Char(ucid);
 			if (c == null)
 			{
 				return Error(InvalidParameters, "no such character");
 			}
-			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => OrgInt(a, "eq_uid") == ucid && OrgInt(a, "idx") == idx))
+			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => Int(a, "eq_uid") == ucid && Int(a, "idx") == idx))
 			{
 				a["eq_uid"] = 0;
 				a["idx"] = 0;
 			}
 			JsonArray mem = new JsonArray();
-			JsonObject arm = Arms.OfType<JsonObject>().FirstOrDefault(a => OrgInt(a, "uid") == eaid);
+			JsonObject arm = Arms.OfType<JsonObject>().FirstOrDefault(a => Int(a, "uid") == eaid);
 			JsonObject robbed = null;
 			if (arm != null)
 			{
-				robbed = Char(OrgInt(arm, "eq_uid"));
+				robbed = Char(Int(arm, "eq_uid"));
 				arm["eq_uid"] = ucid;
 				arm["idx"] = idx;
 			}
@@ -272,21 +272,21 @@ namespace GameServer
 			return new JsonObject
 			{
 				["mem"] = mem,
-				["unit_ptl"] = new JsonArray(UnitPtl(Math.Max(1, OrgInt(c, "unit_no")))),
+				["unit_ptl"] = new JsonArray(UnitPtl(Math.Max(1, Int(c, "unit_no")))),
 				["sl_unit_ptl"] = new JsonArray(UnitPtl(1)),
 			};
 		}
 
 		private JsonObject OrgDischargeOne(JsonObject env, JsonObject data)
 		{
-			int cid = OrgInt(Param(env), "cid");
-			JsonObject c = Chars.OfType<JsonObject>().FirstOrDefault(x => OrgInt(x, "cid") == cid);
+			int cid = Int(Param(env), "cid");
+			JsonObject c = Chars.OfType<JsonObject>().FirstOrDefault(x => Int(x, "cid") == cid);
 			JsonObject m = c != null ? Member(c, 0) : new JsonObject();
 			JsonObject dis = new JsonObject
 			{
-				["add_fel"] = OrgInt(m, "add_fel"),
-				["add_amn"] = OrgInt(m, "add_amn"),
-				["add_stl"] = OrgInt(m, "add_stl"),
+				["add_fel"] = Int(m, "add_fel"),
+				["add_amn"] = Int(m, "add_amn"),
+				["add_stl"] = Int(m, "add_stl"),
 				["add_arms"] = new JsonArray(),
 			};
 			return new JsonObject { ["dis_param"] = dis };
@@ -299,9 +299,9 @@ namespace GameServer
 			foreach (int uid in Uids(Param(env), "cids"))
 			{
 				JsonObject c = Char(uid);
-				if (c == null || OrgInt(c, "prt") != 0) continue;
+				if (c == null || Int(c, "prt") != 0) continue;
 				JsonObject m = Member(c, 0);
-				Spend(-OrgInt(m, "add_fel"), -OrgInt(m, "add_amn"), -OrgInt(m, "add_stl"));
+				Spend(-Int(m, "add_fel"), -Int(m, "add_amn"), -Int(m, "add_stl"));
 				Remove(c);
 			}
 			return new JsonObject { ["mat"] = Mat().DeepClone(), ["unit_ptl"] = UnitPtl(1), ["sl_unit_ptl"] = UnitPtl(1) };
@@ -309,7 +309,7 @@ namespace GameServer
 
 		private void Remove(JsonObject c)
 		{
-			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => OrgInt(a, "eq_uid") == OrgInt(c, "uid")))
+			foreach (JsonObject a in Arms.OfType<JsonObject>().Where(a => Int(a, "eq_uid") == Int(c, "uid")))
 			{
 				a["eq_uid"] = 0;
 				a["idx"] = 0;
@@ -322,7 +322,7 @@ namespace GameServer
 			string s = Str(p, key);
 			if (s == null)
 			{
-				return new[] { OrgInt(p, key) };
+				return new[] { Int(p, key) };
 			}
 			return s.Split(',').Select(x => { int i; return int.TryParse(x.Trim(), out i) ? i : 0; });
 		}
@@ -331,9 +331,9 @@ namespace GameServer
 		/// (param.cid holds its uid) and the battalions' members.</summary>
 		private JsonObject OrgCustomList(JsonObject env, JsonObject data)
 		{
-			int uid = OrgInt(Param(env), "cid");
+			int uid = Int(Param(env), "cid");
 			JsonObject res = Org["custom"] is JsonObject cu ? (JsonObject)cu.DeepClone() : new JsonObject();
-			res["mat_list"] = Members(Chars.OfType<JsonObject>().Where(c => OrgInt(c, "uid") != uid && OrgInt(c, "unit_no") == 0 && OrgInt(c, "selected") == 0 && OrgInt(c, "prt") == 0));
+			res["mat_list"] = Members(Chars.OfType<JsonObject>().Where(c => Int(c, "uid") != uid && Int(c, "unit_no") == 0 && Int(c, "selected") == 0 && Int(c, "prt") == 0));
 			return res;
 		}
 
@@ -342,7 +342,7 @@ namespace GameServer
 		private JsonObject OrgCustomDo(JsonObject env, JsonObject data)
 		{
 			JsonObject p = Param(env);
-			JsonObject c = Char(OrgInt(p, "ucid"));
+			JsonObject c = Char(Int(p, "ucid"));
 			if (c == null)
 			{
 				return Error(InvalidParameters, "no such character");
@@ -361,14 +361,14 @@ namespace GameServer
 		/// <summary>Raises the rank by one and spends the rank_prm costs.</summary>
 		private JsonObject OrgRankupDo(JsonObject env, JsonObject data)
 		{
-			JsonObject c = Char(OrgInt(Param(env), "ucid"));
+			JsonObject c = Char(Int(Param(env), "ucid"));
 			JsonObject prm = Org["rank_prm"] as JsonObject ?? new JsonObject();
-			if (c == null || !Spend(OrgInt(prm, "ful"), OrgInt(prm, "amm"), OrgInt(prm, "stl")))
+			if (c == null || !Spend(Int(prm, "ful"), Int(prm, "amm"), Int(prm, "stl")))
 			{
 				return Error(InvalidParameters, "cannot rank up");
 			}
-			c["rank"] = OrgInt(c, "rank") + 1;
-			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, OrgInt(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
+			c["rank"] = Int(c, "rank") + 1;
+			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, Int(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 
 		private JsonObject OrgPurgation(JsonObject env, JsonObject data)
@@ -381,10 +381,10 @@ namespace GameServer
 		/// <summary>Spends need_mat and gives the character the purgation image and voice.</summary>
 		private JsonObject OrgPurgationDo(JsonObject env, JsonObject data)
 		{
-			JsonObject c = Char(OrgInt(Param(env), "ucid"));
+			JsonObject c = Char(Int(Param(env), "ucid"));
 			JsonObject pu = Org["purgation"] as JsonObject ?? new JsonObject();
 			JsonObject need = pu["need_mat"] as JsonObject ?? new JsonObject();
-			if (c == null || !Spend(OrgInt(need, "fuel"), OrgInt(need, "amm"), OrgInt(need, "steel")))
+			if (c == null || !Spend(Int(need, "fuel"), Int(need, "amm"), Int(need, "steel")))
 			{
 				return Error(InvalidParameters, "cannot purgate");
 			}
@@ -393,18 +393,18 @@ namespace GameServer
 				c["img"] = Str(img, "img");
 				c["voice"] = Str(img, "voice");
 			}
-			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, OrgInt(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
+			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, Int(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 
 		private JsonObject OrgProtect(JsonObject env, JsonObject data)
 		{
-			JsonObject c = Char(OrgInt(Param(env), "uid"));
+			JsonObject c = Char(Int(Param(env), "uid"));
 			if (c == null)
 			{
 				return Error(InvalidParameters, "no such character");
 			}
-			c["prt"] = OrgInt(c, "prt") != 0 ? 0 : 1;
-			return new JsonObject { ["prt"] = OrgInt(c, "prt") };
+			c["prt"] = Int(c, "prt") != 0 ? 0 : 1;
+			return new JsonObject { ["prt"] = Int(c, "prt") };
 		}
 
 		/// <summary>The items, kept from the first OrganizationIetmList data file read.</summary>
@@ -422,44 +422,31 @@ namespace GameServer
 		private JsonObject OrgUseItem(JsonObject env, JsonObject data)
 		{
 			JsonObject p = Param(env);
-			JsonObject c = Char(OrgInt(p, "ucid"));
-			JsonObject item = Items(null).OfType<JsonObject>().FirstOrDefault(i => OrgInt(i, "iid") == OrgInt(p, "iid") && OrgInt(i, "num") > 0);
+			JsonObject c = Char(Int(p, "ucid"));
+			JsonObject item = Items(null).OfType<JsonObject>().FirstOrDefault(i => Int(i, "iid") == Int(p, "iid") && Int(i, "num") > 0);
 			if (c == null || item == null)
 			{
 				return Error(InvalidParameters, "no such item");
 			}
-			item["num"] = OrgInt(item, "num") - 1;
+			item["num"] = Int(item, "num") - 1;
 			JsonObject afct = c["afct"] as JsonObject ?? (Org["template"]?["afct"]?.DeepClone() as JsonObject) ?? new JsonObject();
-			afct["now"] = OrgInt(afct, "now") + OrgInt(item, "val");
+			afct["now"] = Int(afct, "now") + Int(item, "val");
 			c["afct"] = afct;
-			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, OrgInt(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
+			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, Int(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 
 		private JsonObject OrgCharacterInfo(JsonObject env, JsonObject data)
 		{
-			int cid = OrgInt(Param(env), "cid");
-			JsonObject c = Chars.OfType<JsonObject>().FirstOrDefault(x => OrgInt(x, "cid") == cid);
+			int cid = Int(Param(env), "cid");
+			JsonObject c = Chars.OfType<JsonObject>().FirstOrDefault(x => Int(x, "cid") == cid);
 			return c == null ? Error(InvalidParameters, "no such character") : new JsonObject { ["info"] = Member(c, 0) };
-		}
-
-		/// <summary>An int field, also when sent as a string; 0 when absent.</summary>
-		private static int OrgInt(JsonObject o, string key)
-		{
-			int i;
-			string s;
-			if (o != null && o[key] is JsonValue v)
-			{
-				if (v.TryGetValue(out i)) return i;
-				if (v.TryGetValue(out s) && int.TryParse(s, out i)) return i;
-			}
-			return 0;
 		}
 
 		private JsonObject OrgEquipmentInfo(JsonObject env, JsonObject data)
 		{
 			JsonObject p = Param(env);
-			JsonObject a = Arms.OfType<JsonObject>().FirstOrDefault(x => OrgInt(x, "wid") == OrgInt(p, "eid") || OrgInt(x, "uid") == OrgInt(p, "eid"));
-			return a == null ? Error(InvalidParameters, "no such equipment") : new JsonObject { ["info"] = Arm(a), ["type"] = OrgInt(a, "type") };
+			JsonObject a = Arms.OfType<JsonObject>().FirstOrDefault(x => Int(x, "wid") == Int(p, "eid") || Int(x, "uid") == Int(p, "eid"));
+			return a == null ? Error(InvalidParameters, "no such equipment") : new JsonObject { ["info"] = Arm(a), ["type"] = Int(a, "type") };
 		}
 	}
 }

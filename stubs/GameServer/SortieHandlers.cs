@@ -79,6 +79,7 @@ namespace GameServer
 			home["dispatch"] = array;
 		}
 
+		/// <summary>An int field, also when sent as a string; 0 when absent.</summary>
 		private static int Int(JsonObject o, string key)
 		{
 			int i;
