@@ -27,13 +27,13 @@ namespace GameServer
 			map["InvResearchBaseInfo"] = InvBaseInfo;
 			map["InvResearchTechLevelUpdate"] = (env, data) => { if (data != null) invTechLv = (int)data["lv"]; return data; };
 			map["InvWeaponGirlLineInfo"] = InvLineInfo;
-			map["InvWeaponGirlMake"] = (env, data) => SpendParam(env) ? InvMake(env, data) : Error(InvalidParameters, "not enough materials");
-			map["InvWeaponGirlMakeLimited"] = (env, data) => SpendParam(env) ? InvMake(env, data) : Error(InvalidParameters, "not enough materials");
+			map["InvWeaponGirlMake"] = Spending(InvMake);
+			map["InvWeaponGirlMakeLimited"] = Spending(InvMake);
 			map["InvWeaponGirlRapidMake"] = (env, data) => SetLine(env, data, 3, 0);
 			map["InvWeaponGirlGet"] = (env, data) => InOrder("InvWeaponGirlGet", SetLine(env, data, 1, 0));
 			map["InvWeaponGirlMake10Limited"] = (env, data) => InOrder("InvWeaponGirlMake10Limited", data);
-			map["InvArmsMake"] = (env, data) => SpendParam(env) ? InOrder("InvArmsMake", data) : Error(InvalidParameters, "not enough materials");
-			map["InvArmsMakeLimited"] = (env, data) => SpendParam(env) ? InOrder("InvArmsMakeLimited", data) : Error(InvalidParameters, "not enough materials");
+			map["InvArmsMake"] = Spending((env, data) => InOrder("InvArmsMake", data));
+			map["InvArmsMakeLimited"] = Spending((env, data) => InOrder("InvArmsMakeLimited", data));
 			map["InvArmsDevTree"] = InvDevTree;
 			map["InvArmsTreeUnlock"] = InvTreeUnlock;
 			map["InvArmsOwnList"] = InvOwnList;
@@ -166,10 +166,11 @@ namespace GameServer
 			return data;
 		}
 
-		/// <summary>Spends the materials a make puts in (param.fuel, amm, steel).</summary>
-		private bool SpendParam(JsonObject env)
+		/// <summary>A make that first spends the materials it puts in (param.fuel, amm, steel); refused when short.</summary>
+		private System.Func<JsonObject, JsonObject, JsonObject> Spending(System.Func<JsonObject, JsonObject, JsonObject> make)
 		{
-			return Spend(Int(Param(env), "fuel"), Int(Param(env), "amm"), Int(Param(env), "steel"));
+			return (env, data) => Spend(Int(Param(env), "fuel"), Int(Param(env), "amm"), Int(Param(env), "steel"))
+				? make(env, data) : Error(InvalidParameters, "not enough materials");
 		}
 
 		/// <summary>Unlocks node param.id for its fuel, amm and steel in InvArmsDevTree's data.</summary>
