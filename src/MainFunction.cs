@@ -165,6 +165,7 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 		{
 			button.Prepare();
 		}
+		btnHome.Prepare();
 		LockMenuBtn(false);
 		btnHome.IsOn = (sceneName == CommonDef.SceneNameHomeView);
 		BtnChange((MenuId)Array.IndexOf(MenuSceneNames, sceneName));

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 22: faults a user meets from the title in the classes written here, each reached as a user does.</summary>
+	/// <summary>Issues 22 and 27: faults a user meets from the title in the classes written here, each reached as a user does.</summary>
 	public class MendTests
 	{
 		const string Base = "HomeView/Canvas/basePanel/";
@@ -93,6 +93,19 @@ namespace Game.Tests
 				g.ClickUntil(Frame + "btnHome", "HomeView");
 				g.ClickUntil(Base + "MainMenus/btnOrder", "OrderListView");
 				g.ClickUntil(Frame + "btnHome", "HomeView");
+			}
+		}
+
+		/// <summary>Issue 27 item 1: the frame's home button pressed at home (where it does nothing) leads home from organization.</summary>
+		[Fact]
+		public void TheFrameHomePressedAtHomeStillLeadsHomeFromOrganization()
+		{
+			using (TestGame g = Home())
+			{
+				g.Click(Base + "MainFunction/MenuList/btnHome");
+				g.Frames(30);
+				g.ClickUntil(Base + "MainMenus/btnForm", "UnitOrganizationView");
+				g.ClickUntil(Frame + "btnHome", Base + "MainMenus/btnRepair", 90f);
 			}
 		}
 	}
