@@ -125,10 +125,11 @@ public class MainFunction : SingletonMonoBehaviour<MainFunction>
 
 	private void Update()
 	{
-		// A scene without a view (OrderListView) prepares nothing: the home button leads home from it.
+		// A scene without a view (OrderListView) prepares nothing: the home button leads home from it, and home prepares again.
 		if (btnHome.IsOn && SceneManager.GetActiveScene().name != CommonDef.SceneNameHomeView)
 		{
 			btnHome.IsOn = false;
+			preparedScene = null;
 		}
 		if (!IsDispSideMenu || IsButtonLockInAnimation)
 		{

@@ -93,6 +93,11 @@ namespace Game.Tests
 				g.ClickUntil(Frame + "btnHome", "HomeView");
 				g.ClickUntil(Base + "MainMenus/btnOrder", "OrderListView");
 				g.ClickUntil(Frame + "btnHome", "HomeView");
+				// Issue 27 item 2: home after the empty scene keeps the frame when its home button is pressed there.
+				g.WaitFor(Base + "MainFunction/MenuList/btnHome");
+				g.Click(Base + "MainFunction/MenuList/btnHome");
+				g.Frames(60);
+				Assert.Contains(Base + "MainFunction/PlayerInfoPanel/lblName \"テスト提督\"", g.Screen);
 			}
 		}
 
