@@ -56,7 +56,7 @@ public class BattleResultDef
 		PointClassUpWait,
 		PointClassUpEnd,
 		PointWinMVP,
-		PVPEnmDispStart,
+		PVPEnmDispStart = EnemyDispStart,	// 相手戦力: OnClickDispEnemy sets EnemyDispStart in every mode.
 		// 鹵獲.
 		Sproils,
 		SpoilsChertEffWait,

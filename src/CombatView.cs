@@ -445,6 +445,7 @@ public class CombatView : BaseView
 			mem.state = u.Data.state;
 			mem.kind = (UnitDef.UnitKind)(u.Data.girlType - 1);
 			mem.imgID = (src != null) ? src.img : string.Empty;
+			mem.skill = u.Data.skill;
 			return mem;
 		}).ToList();
 

@@ -49,6 +49,10 @@ namespace Game.Tests
 				g.WaitFor("lblLeader \"ハルカ\"");
 				g.WaitFor("TotalPoint \"1,260\"");
 				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");
+				// 相手戦力 (issue 27 item 3) opens the rival's unit, then 帰還 goes on.
+				g.Click(g.PathOf("lblMenu \"相手戦力\"").Replace("/lblMenu", ""));
+				g.WaitFor("UnitDispWindow(Clone)/unitRow/lblPlayerName \"対戦相手C\"");
+				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");
 				g.Click(g.PathOf("lblMenu \"帰還\"").Replace("/lblMenu", ""));
 				g.WaitFor("PVPView", 5f);
 				g.WaitFor("lblClassName \"ブロンズ\"");
