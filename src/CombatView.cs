@@ -445,6 +445,7 @@ public class CombatView : BaseView
 			mem.state = u.Data.state;
 			mem.kind = (UnitDef.UnitKind)(u.Data.girlType - 1);
 			mem.imgID = (src != null) ? src.img : string.Empty;
+			mem.start_lv = (src != null) ? src.lv : 0;
 			mem.skill = u.Data.skill;
 			return mem;
 		}).ToList();

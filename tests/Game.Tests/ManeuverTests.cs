@@ -37,6 +37,8 @@ namespace Game.Tests
 				g.WaitFor("Button(Clone)#2/lblMenu \"相手戦力\"", 60f);
 				g.Click("BattleResultView/transCanvas/Button(Clone)#2");
 				g.WaitFor("UnitDispWindow(Clone)/unitRow/lblPlayerName \"演習相手A\"");
+				// Its member at the level the battle data gives (issue 27 item 4).
+				Assert.Contains("UnitDispWindow(Clone)/baseBannerPnl(Clone)/lblCharaLv \"Lv.10\"", g.Screen);
 			}
 		}
 
