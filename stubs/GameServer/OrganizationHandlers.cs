@@ -3,7 +3,8 @@
 // by eq_uid in slot idx), the PvP battalion's name and the fixed answers (rank-up costs, purgation
 // needs, remodel caps, a unit's total power). Each request reads or changes that one copy: a member
 // placed (unit_no/mem_no, PvP: selected), a character discharged or used as material, an item worn,
-// a rank raised, an item used. Materials a request spends or adds change the player's (Materials.cs).
+// a rank raised, an item used, a character awakened (its own image and voice + "e", the item spent).
+// Materials a request spends or adds change the player's (Materials.cs).
 // No game rules live here: no stat is computed.
 using System;
 using System.Collections.Generic;
@@ -371,28 +372,38 @@ namespace GameServer
 			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, Int(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 
+		/// <summary>The purgation needs, the player's materials and the awakened image and voice of
+		/// the character param.ucid.</summary>
 		private JsonObject OrgPurgation(JsonObject env, JsonObject data)
 		{
 			JsonObject res = Org["purgation"] is JsonObject pu ? (JsonObject)pu.DeepClone() : new JsonObject();
 			res["mat"] = Mat().DeepClone();
+			res["purgation"] = Awakened(Char(Int(Param(env), "ucid")));
 			return res;
 		}
 
-		/// <summary>Spends need_mat and gives the character the purgation image and voice.</summary>
+		/// <summary>The character's awakened image and voice: its own with "e" added.</summary>
+		private static JsonObject Awakened(JsonObject c)
+		{
+			return c == null ? null : new JsonObject { ["img"] = Str(c, "img") + "e", ["voice"] = Str(c, "voice") + "e" };
+		}
+
+		/// <summary>Spends need_mat and the item (itm.need of itm.have) and gives the character its
+		/// awakened image and voice.</summary>
 		private JsonObject OrgPurgationDo(JsonObject env, JsonObject data)
 		{
 			JsonObject c = Char(Int(Param(env), "ucid"));
 			JsonObject pu = Org["purgation"] as JsonObject ?? new JsonObject();
 			JsonObject need = pu["need_mat"] as JsonObject ?? new JsonObject();
-			if (c == null || !Spend(Int(need, "fuel"), Int(need, "amm"), Int(need, "steel")))
+			JsonObject itm = pu["itm"] as JsonObject ?? new JsonObject();
+			if (c == null || Int(itm, "have") < Int(itm, "need") || !Spend(Int(need, "fuel"), Int(need, "amm"), Int(need, "steel")))
 			{
 				return Error(InvalidParameters, "cannot purgate");
 			}
-			if (pu["purgation"] is JsonObject img)
-			{
-				c["img"] = Str(img, "img");
-				c["voice"] = Str(img, "voice");
-			}
+			itm["have"] = Int(itm, "have") - Int(itm, "need");
+			JsonObject img = Awakened(c);
+			c["img"] = Str(img, "img");
+			c["voice"] = Str(img, "voice");
 			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, Int(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 

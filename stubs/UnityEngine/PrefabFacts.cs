@@ -4,9 +4,9 @@
 // key it was made for (a scene's name, a Resources path, an asset's name); an object under it is
 // keyed by that key and its path below the root. When the stand-in makes a placeholder, the facts
 // of its key and of the keys below it are applied (children made, components added, serialized
-// values set, the scene's main camera marked), before the object awakes; when it fills an empty
-// serialized field, a field the facts leave empty stays empty and a field the facts point to an
-// object gets that object. Instantiate copies what the facts made.
+// values set, objects made inactive, the scene's main camera marked), before the object awakes;
+// when it fills an empty serialized field, a field the facts leave empty stays empty and a field
+// the facts point to an object gets that object. Instantiate copies what the facts made.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +29,7 @@ namespace UnityEngine
 			public int count = -1;
 			public bool camera;
 			public bool prefab;
+			public bool inactive;
 			public string root;
 			public string calls;
 		}
@@ -59,6 +60,7 @@ namespace UnityEngine
 				string rest = cut < 0 ? "" : line.Substring(cut + 1).Trim();
 				if (rest == "camera") f.camera = true;
 				else if (rest == "prefab") f.prefab = true;
+				else if (rest == "inactive") f.inactive = true;
 				else if (rest.StartsWith("root ")) f.root = rest.Substring(5).Trim();
 				else if (rest.StartsWith("+")) f.component = rest.Substring(1).Trim();
 				else if (rest.Length > 0)
@@ -177,6 +179,7 @@ namespace UnityEngine
 					target.GetComponent(typeof(Camera));
 					continue;
 				}
+				if (f.inactive) target.SetActive(false);
 				if (f.component == null || f.prefab) continue;
 				Type type = TypeNamed(f.component);
 				if (type == null)

@@ -207,6 +207,7 @@ namespace Game.Tests
 				// remodeling ミナ with リン as material: the check popup lists her, then the result
 				ToUnitList(g);
 				ToDetail(g, 8, "ミナ");
+				Assert.DoesNotContain(Detail + "btnPurgation", g.Screen);	// she does not awaken (mg_f 0)
 				g.Click(Detail + "btnRemodeling");
 				const string r = Popups + "RemodelingPopup(Clone)/";
 				g.WaitFor("listArea/UnitInfomationMaterial(Clone)#3/charaNameVal \"リン\"");
@@ -233,7 +234,7 @@ namespace Game.Tests
 			}
 			using (var g = Open())
 			{
-				// purgation (awakening) of ユイ: the needs, then the awakened card
+				// purgation (awakening) of ユイ: the needs, then her own awakened card
 				ToUnitList(g);
 				ToDetail(g, 7, "ユイ");
 				g.Click(Detail + "btnPurgation");
