@@ -92,7 +92,7 @@ namespace Game.Tests
 			return g;
 		}
 
-		/// <summary>Issues 17 and 21: CheckView, loaded after home, loads a character's images by its id.</summary>
+		/// <summary>Issues 17, 21 and 28: CheckView, loaded after home, loads the images of characters by their id.</summary>
 		[Fact]
 		public void CheckViewLoadsACharactersImages()
 		{
@@ -105,6 +105,13 @@ namespace Game.Tests
 				g.Click(Window + "btnLoad");
 				g.WaitFor(Window + "imgStand [image: c_101_standl_n]");
 				Assert.Contains(Window + "imgSD [image: c_101_sd]", g.Screen);
+				// another character the data holds; the window's template is no second window
+				g.Frames(30);
+				g.Type(Window + "inputText", "c_102");
+				g.Frames(30);
+				g.Click(Window + "btnLoad");
+				g.WaitFor(Window + "imgStand [image: c_102_standl_n]");
+				Assert.DoesNotContain("CheckView/checkPrefabPath", g.Screen);
 				Assert.DoesNotContain(Engine.Errors, e => e.Contains("KeyNotFound"));
 			}
 		}
