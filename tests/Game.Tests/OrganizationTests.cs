@@ -305,6 +305,9 @@ namespace Game.Tests
 		public void PvPBattalionIsRenamedAndChangesItsMembers()
 		{
 			using var g = Open();
+			// battalion 1's tab holds no PvP buttons (they are under the PvP tab's name edit group)
+			Assert.DoesNotContain("btnPvPNameEdit", g.Screen);
+			Assert.DoesNotContain("btnPvPSkillTree", g.Screen);
 			g.Click(Win + "listBtnTabUnit[4]");
 			g.WaitFor("txtPvPBattalionName \"対人戦陣\"");
 			g.Frames(30);
@@ -312,7 +315,7 @@ namespace Game.Tests
 			Assert.Equal("Lv.8", Text(g, pvp + "2/lblCharaLevel"));
 
 			// an empty name is refused without a request; a name is sent and shown
-			g.Click(Win + "btnPvPNameEdit");
+			g.Click(Win + "goSelectedUnitNameEdit/btnPvPNameEdit");
 			const string n = Modal + "PvPNameInputPopup/";
 			g.WaitFor("nameField [input: \"対人戦陣\"]");
 			g.Type(n + "nameField", "");
