@@ -77,6 +77,11 @@ namespace Game.Tests
 				{
 					g.ClickUntil(g.PathOf("PVPRuleRoot(Clone)/btnNext"), "imgRule [image: pvptutorial_0" + page + "]");
 				}
+				// and back by the page buttons, each showing its own page
+				for (int page = 3; page >= 1; page--)
+				{
+					g.ClickUntil(Popups + "/PVPRuleRoot(Clone)/btnList[" + (page - 1) + "]", "imgRule [image: pvptutorial_0" + page + "]");
+				}
 				RaidTests.ClickUntilGone(g, Main + "/btnBack", "PVPRuleRoot");
 
 				g.Click(Main + "/btnStory");

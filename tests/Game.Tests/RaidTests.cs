@@ -98,6 +98,11 @@ namespace Game.Tests
 				{
 					g.ClickUntil(Popups + "/RaidRulePopup(Clone)/btnNext", "imgRule [image: raidtutorial_0" + page + "]");
 				}
+				// and back by the page buttons, each showing its own page
+				for (int page = 3; page >= 1; page--)
+				{
+					g.ClickUntil(Popups + "/RaidRulePopup(Clone)/btnList[" + (page - 1) + "]", "imgRule [image: raidtutorial_0" + page + "]");
+				}
 				ClickUntilGone(g, Popups + "/RaidRulePopup(Clone)/btnClose", "RaidRulePopup");
 			}
 		}
