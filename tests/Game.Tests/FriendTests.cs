@@ -71,6 +71,9 @@ namespace Game.Tests
 				Assert.DoesNotContain(Modal + "scrUsers/Content/pnlFriendRow", g.Screen);
 				Assert.Contains(Modal + "lblCaution \"\"", g.Screen);
 
+				// the field cuts a longer id to 12 characters
+				g.Type(Modal + "fieldName", "1234567890123");
+				Assert.Contains(Modal + "fieldName [input: \"123456789012\"]", g.Screen);
 				g.Type(Modal + "fieldName", "200004");
 				g.ClickUntil(Modal + "btnSearch", "ソウマ");
 				Assert.DoesNotContain("ミナト", g.Screen);
