@@ -6,6 +6,7 @@
 // under data/bundles/ whose path ends the request path, the CRC list ("crc_list"), or an empty one.
 // "/images/<name>" answers the file data/images/<name> (BundleLoadView's intro image list and its blank images).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -29,6 +30,9 @@ namespace GameServer
 
 		/// <summary>Off (null) by default; a test sets the maintenance window ({"start", "end"}) and every API then answers it with code Maintenance.</summary>
 		public volatile JsonObject MaintenanceWindow;
+
+		/// <summary>Empty by default; a test sets an API's data here in place of its data file (a PVP result with a class up).</summary>
+		public readonly ConcurrentDictionary<string, JsonObject> Answers = new ConcurrentDictionary<string, JsonObject>();
 
 
 		private readonly HttpListener listener;
@@ -205,7 +209,7 @@ namespace GameServer
 				return Error(InvalidParameters, "request body is not a JSON object");
 			}
 
-			JsonObject data = LoadData(api);
+			JsonObject data = Answers.TryGetValue(api, out JsonObject set) ? (JsonObject)set.DeepClone() : LoadData(api);
 			Func<JsonObject, JsonObject, JsonObject> handler;
 			JsonObject answer = Handlers.TryGetValue(api, out handler) ? handler(env, data) : data;
 			if (answer == null)

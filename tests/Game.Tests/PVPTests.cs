@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using Quarotor.Common.Resource;
 using Quarotor.Foundation;
 using Xunit;
@@ -88,6 +89,22 @@ namespace Game.Tests
 				g.WaitFor("PVPStoryRoot(Clone)/imgStory");
 				RaidTests.ClickUntilGone(g, Popups + "/PVPStoryRoot(Clone)/btnClose", "PVPStoryRoot");
 				Assert.Equal("PVPView", g.Screen.Split('\n')[0]);
+			}
+		}
+
+		[Fact]
+		public void AClassUpResultShowsTheNewClassAndTheReward()
+		{
+			TestGame g = new TestGame();
+			g.Server.Answers["PVPResult"] = JsonNode.Parse("{\"isWin\":true,\"member\":[{\"idx\":1,\"hp_p\":70,\"mvp\":1,\"skill\":[],\"nickName\":\"ハルカ\",\"imgID\":\"wg_10001\",\"voiceID\":\"wg_10001\"}],"
+				+ "\"enemyMember\":[],\"leader\":1,\"result\":{\"cls_now\":2,\"cls_next\":3,\"is_up\":1},\"point\":{\"win\":20,\"bonus\":0,\"entry\":10,\"dtl\":[],\"total\":1280},"
+				+ "\"rwd\":[{\"type\":4,\"id\":0,\"name\":\"特別勲章\",\"num\":1}]}").AsObject();
+			using (HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP"))
+			{
+				g.Click(Main + "/btnBattle");
+				g.WaitFor("BattleResultView", 180f);
+				g.WaitFor("クラスアップ報酬:\\n『特別勲章』が報酬に送られました。", 60f);
+				Assert.Contains("Class/ClassImg [image: Images/BattleResult/PointGet/class_3]", g.Screen);
 			}
 		}
 
