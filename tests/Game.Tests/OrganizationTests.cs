@@ -207,6 +207,7 @@ namespace Game.Tests
 				// remodeling ミナ with リン as material: the check popup lists her, then the result
 				ToUnitList(g);
 				ToDetail(g, 8, "ミナ");
+				Assert.DoesNotContain(Detail + "btnPurgation", g.Screen);	// she does not awaken (mg_f 0)
 				g.Click(Detail + "btnRemodeling");
 				const string r = Popups + "RemodelingPopup(Clone)/";
 				g.WaitFor("listArea/UnitInfomationMaterial(Clone)#3/charaNameVal \"リン\"");
@@ -233,7 +234,7 @@ namespace Game.Tests
 			}
 			using (var g = Open())
 			{
-				// purgation (awakening) of ユイ: the needs, then the awakened card
+				// purgation (awakening) of ユイ: the needs, then her own awakened card
 				ToUnitList(g);
 				ToDetail(g, 7, "ユイ");
 				g.Click(Detail + "btnPurgation");
@@ -304,6 +305,9 @@ namespace Game.Tests
 		public void PvPBattalionIsRenamedAndChangesItsMembers()
 		{
 			using var g = Open();
+			// battalion 1's tab holds no PvP buttons (they are under the PvP tab's name edit group)
+			Assert.DoesNotContain("btnPvPNameEdit", g.Screen);
+			Assert.DoesNotContain("btnPvPSkillTree", g.Screen);
 			g.Click(Win + "listBtnTabUnit[4]");
 			g.WaitFor("txtPvPBattalionName \"対人戦陣\"");
 			g.Frames(30);
@@ -311,7 +315,7 @@ namespace Game.Tests
 			Assert.Equal("Lv.8", Text(g, pvp + "2/lblCharaLevel"));
 
 			// an empty name is refused without a request; a name is sent and shown
-			g.Click(Win + "btnPvPNameEdit");
+			g.Click(Win + "goSelectedUnitNameEdit/btnPvPNameEdit");
 			const string n = Modal + "PvPNameInputPopup/";
 			g.WaitFor("nameField [input: \"対人戦陣\"]");
 			g.Type(n + "nameField", "");
