@@ -56,7 +56,6 @@ public class BattleResultDef
 		PointClassUpWait,
 		PointClassUpEnd,
 		PointWinMVP,
-		PVPEnmDispStart = EnemyDispStart,	// 相手戦力: OnClickDispEnemy sets EnemyDispStart in every mode.
 		// 鹵獲.
 		Sproils,
 		SpoilsChertEffWait,
@@ -90,6 +89,8 @@ public class BattleResultDef
 		RaidBossClick,
 		RaidReward,
 		RaidRewardClick,
+		// 相手戦力 (PvP): OnClickDispEnemy sets EnemyDispStart in every mode.
+		PVPEnmDispStart = EnemyDispStart,
 	}
 	#endregion
 }
