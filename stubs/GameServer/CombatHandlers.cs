@@ -1,10 +1,13 @@
 // Stand-in for the game server: what it keeps of a battle. CombatStart opens the battle of its data
-// file's token, which HomeInfo then reports (tkn) so that the client can offer to resume it; a
+// file's token, which HomeInfo then reports (tkn) so that the client can offer to resume it, and keeps
+// the members of the battalion that sorties (param.idx of the unit list the client was given); a
 // result closes it. The tutorial battle's result moves the player's tutorial to Repair and, won, hands
 // over the first captured unit (drop_*), which the result's tutorial text tells of. The result
 // answers the data file as the posted battle came out: on a loss (res other than 1) nothing is won,
-// and the members are those posted, in their posted state.
+// and the members are those posted, in their posted state, named as the sortied battalion's members
+// of the same place (name, images, level, marriage).
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -13,6 +16,8 @@ namespace GameServer
 	{
 		/// <summary>Token of the battle started and not yet ended; 0 when none.</summary>
 		private int openToken;
+		/// <summary>Members of the battalion that sortied in the open battle, as the unit list answered them.</summary>
+		private JsonArray openMembers;
 
 		private JsonObject CombatStart(JsonObject env, JsonObject data)
 		{
@@ -20,6 +25,8 @@ namespace GameServer
 			{
 				openToken = token;
 			}
+			string list = TutorialStage(Str(env, "pid")) == TutorialCombat ? "TutorialCombatPlayerUnitList" : "CombatPlayerUnitList";
+			openMembers = SortieUnitList(env, LoadData(list))?["unit"]?["member"] as JsonArray;
 			return data;
 		}
 
@@ -70,6 +77,15 @@ namespace GameServer
 					{
 						JsonNode copy = m.DeepClone();
 						copy["state"] = states[idx];
+						JsonNode own = openMembers?.FirstOrDefault(o => (int)o["idx"] == idx);
+						if (own != null)
+						{
+							copy["nickName"] = own["nickname"].DeepClone();
+							copy["imgID"] = own["img"].DeepClone();
+							copy["voiceID"] = own["voice"].DeepClone();
+							copy["start_lv"] = own["lv"].DeepClone();
+							copy["mrg"] = own["mrg"].DeepClone();
+						}
 						members.Add(copy);
 					}
 				}

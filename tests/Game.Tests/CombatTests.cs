@@ -95,13 +95,18 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// As a player does: title, home, area select, the first sortie point, unit select's start;
-		/// then the combat scene loads.
+		/// As a player does: title, home, area select, the first sortie point, unit select (its battalion
+		/// tab, if given), start; then the combat scene loads.
 		/// </summary>
-		static TestGame Sortie()
+		static TestGame Sortie(string tab = null)
 		{
 			TestGame g = SortieTests.AreaSelect();
 			SortieTests.ToUnitSelect(g);
+			if (tab != null)
+			{
+				g.Click(SortieTests.Path(g, tab));
+				g.Frames(60);
+			}
 			g.ClickUntil(g.PathOf("battleStartBtn"), "CombatView");
 			return g;
 		}
@@ -130,6 +135,17 @@ namespace Game.Tests
 				g.ClickUntil(Next, "lblPossessionPoint \"150\"");
 				g.ClickUntil(Next, "HomeView");
 				Assert.False(AppData.Instance.savedata.isCombatSuspendFlag);
+			}
+		}
+
+		[Fact]
+		public void TheResultNamesTheSortiedBattalionsMembers()
+		{
+			using (TestGame g = Sortie("/unitTab2"))
+			{
+				string screen = g.WaitFor("MVP サキ", 300f);
+				Assert.Contains("サキ Lv.5 EXP+60", screen);
+				Assert.DoesNotContain("ミナ", screen);
 			}
 		}
 
