@@ -1,9 +1,13 @@
 // Stand-in for the game server: the sortie and dispatch state (issue 6). The unit list answers the
-// unit the request names (param.idx, counted from 1) out of the data file's "units"; a dispatch
-// (param.idx, param.did) is kept per player with its end time and shown in HomeInfo's "dispatch".
+// unit the request names (param.idx, counted from 1) out of the data file's "units", dispatched
+// (state 2) while it is away; a dispatch (param.idx, param.did) is kept per player with its end time
+// (the remain of the did's row of DispatchList.json) and shown in HomeInfo's "dispatch"; once its time
+// is up, HomeInfo answers its result once in "dispatch_res" (the row's name, res and gain, the
+// battalion's members and leader) and the battalion is free again.
 // The area list answers tuto 1 during the combat tutorial (the area select's tutorial).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -15,6 +19,8 @@ namespace GameServer
 			public int Uno;
 			public int Did;
 			public DateTime End;
+			/// <summary>What HomeInfo answers in dispatch_res once the time is up.</summary>
+			public JsonObject Result;
 		}
 
 		private readonly Dictionary<string, List<Dispatching>> dispatches = new Dictionary<string, List<Dispatching>>();
@@ -42,15 +48,32 @@ namespace GameServer
 			if (units != null && idx >= 1 && idx <= units.Count)
 			{
 				data["unit"] = units[idx - 1].DeepClone();
+				if (Away(Str(env, "pid"), idx))
+				{
+					data["unit"]["state"] = 2;
+				}
 			}
 			return data;
 		}
 
-		/// <summary>Keeps the dispatch of unit param.idx to param.did for data's "remain" seconds.</summary>
+		/// <summary>True while unit idx of the player is away on a dispatch.</summary>
+		private bool Away(string pid, int idx)
+		{
+			List<Dispatching> list;
+			return dispatches.TryGetValue(pid ?? string.Empty, out list) && list.Exists(d => d.Uno == idx && d.End > DateTime.UtcNow);
+		}
+
+		/// <summary>Keeps the dispatch of unit param.idx to param.did for the did's row's "remain" seconds (else data's), with its result.</summary>
 		private JsonObject DispatchDo(JsonObject env, JsonObject data)
 		{
 			JsonObject res = data ?? new JsonObject();
 			string pid = Str(env, "pid") ?? string.Empty;
+			JsonObject row = LoadData("DispatchList")?["list_dispatch"]?.AsArray().FirstOrDefault(r => Int((JsonObject)r, "did") == Int(Param(env), "did")) as JsonObject;
+			JsonArray members = SortieUnitList(env, LoadData("CombatPlayerUnitList"))?["unit"]?["member"] as JsonArray ?? new JsonArray();
+			if (row != null && row.ContainsKey("remain"))
+			{
+				res["remain"] = Int(row, "remain");
+			}
 			int remain = Int(res, "remain");
 			List<Dispatching> list;
 			if (!dispatches.TryGetValue(pid, out list))
@@ -58,11 +81,23 @@ namespace GameServer
 				dispatches[pid] = list = new List<Dispatching>();
 			}
 			list.RemoveAll(d => d.Uno == Int(Param(env), "idx"));
-			list.Add(new Dispatching { Uno = Int(Param(env), "idx"), Did = Int(Param(env), "did"), End = DateTime.UtcNow.AddSeconds(remain) });
+			JsonObject result = new JsonObject
+			{
+				["member"] = new JsonArray(members.Select(m => m["uid"].DeepClone()).ToArray()),
+				["res"] = row?["res"]?.DeepClone(),
+				["uno"] = Int(Param(env), "idx"),
+				["remain"] = 0,
+				["did"] = Int(Param(env), "did"),
+				["gain"] = row?["gain"]?.DeepClone(),
+				["name"] = row?["name"]?.DeepClone(),
+				["leader"] = members.Count > 0 ? members[0]["voice"].DeepClone() : null,
+				["mrg"] = members.Count > 0 ? members[0]["mrg"].DeepClone() : null,
+			};
+			list.Add(new Dispatching { Uno = Int(Param(env), "idx"), Did = Int(Param(env), "did"), End = DateTime.UtcNow.AddSeconds(remain), Result = result });
 			return res;
 		}
 
-		/// <summary>The player's dispatches as HomeInfo's "dispatch" ({uno, res, remain}).</summary>
+		/// <summary>The player's dispatches as HomeInfo's "dispatch" ({uno, res, remain}); those whose time is up, once, as "dispatch_res".</summary>
 		private void AddDispatches(string pid, JsonObject home)
 		{
 			List<Dispatching> list;
@@ -71,12 +106,24 @@ namespace GameServer
 				return;
 			}
 			JsonArray array = new JsonArray();
+			JsonArray results = new JsonArray();
+			DateTime now = DateTime.UtcNow;
 			foreach (Dispatching d in list)
 			{
-				int remain = Math.Max(0, (int)(d.End - DateTime.UtcNow).TotalSeconds);
+				if (d.End <= now)
+				{
+					results.Add(d.Result.DeepClone());
+					continue;
+				}
+				int remain = Math.Max(0, (int)(d.End - now).TotalSeconds);
 				array.Add(new JsonObject { ["uno"] = d.Uno, ["res"] = 0, ["remain"] = remain });
 			}
+			list.RemoveAll(d => d.End <= now);
 			home["dispatch"] = array;
+			if (results.Count > 0)
+			{
+				home["dispatch_res"] = results;
+			}
 		}
 
 		/// <summary>An int field, also when sent as a string; 0 when absent.</summary>

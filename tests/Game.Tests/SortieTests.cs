@@ -1,4 +1,7 @@
+using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using Quarotor.Foundation;
 using UnityEngine;
 using Xunit;
@@ -50,10 +53,16 @@ namespace Game.Tests
 		{
 			Settle(g, "北海道管区");
 			g.Click(Button(g, "北海道管区"));
-			Settle(g, "第1作戦区域");
-			g.Click(Button(g, "第1作戦区域"));
+			Choose(g, "第1作戦区域", "ミナ");
+		}
+
+		/// <summary>The sortie point or dispatch named point → its unit select, once member shows.</summary>
+		static void Choose(TestGame g, string point, string member)
+		{
+			Settle(g, point);
+			g.Click(Button(g, point));
 			WaitScene(g, "SallyUnitSelectView");
-			Settle(g, "ミナ");
+			Settle(g, member);
 		}
 
 		[Fact]
@@ -102,19 +111,22 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Area select → expedition tab → the dispatch named name → its unit select (battalion 2, サキ).</summary>
+		static void ToDispatch(TestGame g, string name)
+		{
+			Settle(g, "北海道管区");
+			g.Click(Path(g, "expeditionTabBtn"));
+			Settle(g, "出撃");
+			g.Click(Button(g, "東北管区"));
+			Choose(g, name, "サキ");
+		}
+
 		[Fact]
 		public void DispatchSendsTheUnitAndHomeTimesIt()
 		{
 			using (TestGame g = AreaSelect())
 			{
-				Settle(g, "北海道管区");
-				g.Click(Path(g, "expeditionTabBtn"));
-				Settle(g, "出撃");
-				g.Click(Button(g, "東北管区"));
-				Settle(g, "物資輸送");
-				g.Click(Button(g, "物資輸送"));
-				WaitScene(g, "SallyUnitSelectView");
-				Settle(g, "サキ");
+				ToDispatch(g, "物資輸送");
 				g.Click(Path(g, "battleStartBtn"));
 				WaitScene(g, "AreaSelectView");
 				Assert.Contains(g.Server.Received, r => r.Api == "DispatchDo" && r.Body.Contains("\"idx\":2") && r.Body.Contains("\"did\":11"));
@@ -128,6 +140,37 @@ namespace Game.Tests
 				WaitScene(g, "HomeView");
 				// Home's dispatch timer shows the dispatch running (HomeInfo "dispatch": 1800 s).
 				g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/DispachInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:29:");
+			}
+		}
+
+		[Fact]
+		public void ADispatchedBattalionIsRefusedUntilItComesBackWithItsResult()
+		{
+			using (TestGame g = AreaSelect())
+			{
+				ToDispatch(g, "沿岸警備");
+				g.Click(Path(g, "battleStartBtn"));
+				Stopwatch away = Stopwatch.StartNew();
+				WaitScene(g, "AreaSelectView");
+				g.Click(Path(g, "/ASPopupOKBtn"));
+				Choose(g, "沿岸警備", "サキ");
+				g.Click(Path(g, "battleStartBtn"));
+				g.WaitFor("既に派遣中のため\\n派遣できません");
+
+				// 沿岸警備 takes 20 s (DispatchList.json): home after that shows its result once, and the battalion goes again.
+				g.ClickUntil(Path(g, "CommonUI/backBtn"), "AreaSelectView");
+				Settle(g, "沿岸警備");
+				g.Click(Path(g, "CommonUI/backBtn"));
+				Settle(g, "北海道管区");
+				Thread.Sleep(Math.Max(0, 21000 - (int)away.ElapsedMilliseconds));
+				g.ClickUntil("AreaSelectView/CommonUI/backBtn", "DispatchResultPopup(Clone)/imgPanelBack/lblName \"沿岸警備\"");
+				Assert.Contains("lblResult \"成功\"", g.Screen);
+				HomeTests.ClickUntilGone(g, "HomeView/Canvas/basePanel/DispatchResultPopup(Clone)/imgPanelBack/btnClose");
+				g.ClickUntil("HomeView/Canvas/basePanel/MainMenus/btnSally", "北海道管区");
+				ToDispatch(g, "沿岸警備");
+				g.Click(Path(g, "battleStartBtn"));
+				WaitScene(g, "AreaSelectView");
+				Assert.Equal(2, g.Server.Received.Count(r => r.Api == "DispatchDo"));
 			}
 		}
 
