@@ -186,14 +186,14 @@ namespace GameServer
 			line["repair_mem"] = null;
 		}
 
-		private static int Remain(JsonObject line)
+		private int Remain(JsonObject line)
 		{
 			DateTime start;
 			if (!DateTime.TryParse(Str(line, "start"), out start))
 			{
 				return 0;
 			}
-			return Math.Max(0, Int(line, "time") - (int)(DateTime.Now - start).TotalSeconds);
+			return Math.Max(0, Int(line, "time") - (int)(Clock() - start).TotalSeconds);
 		}
 
 		private static JsonObject TakeUnit(JsonArray list, int uid)
@@ -221,9 +221,9 @@ namespace GameServer
 			return true;
 		}
 
-		private static string Now()
+		private string Now()
 		{
-			return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			return Clock().ToString("yyyy-MM-dd HH:mm:ss");
 		}
 		#endregion
 

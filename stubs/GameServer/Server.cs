@@ -34,6 +34,10 @@ namespace GameServer
 		/// <summary>Empty by default; a test sets an API's data here in place of its data file (a PVP result with a class up).</summary>
 		public readonly ConcurrentDictionary<string, JsonObject> Answers = new ConcurrentDictionary<string, JsonObject>();
 
+		/// <summary>The server's clock for repairs, makes and dispatches: the machine's by default; the Player and the
+		/// tests set it to run with the engine's simulated time, so a run's wait passes on the server too.</summary>
+		public volatile Func<DateTime> Clock = () => DateTime.Now;
+
 
 		private readonly HttpListener listener;
 		private readonly Thread thread;

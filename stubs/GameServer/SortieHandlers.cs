@@ -60,7 +60,7 @@ namespace GameServer
 		private bool Away(string pid, int idx)
 		{
 			List<Dispatching> list;
-			return dispatches.TryGetValue(pid ?? string.Empty, out list) && list.Exists(d => d.Uno == idx && d.End > DateTime.UtcNow);
+			return dispatches.TryGetValue(pid ?? string.Empty, out list) && list.Exists(d => d.Uno == idx && d.End > Clock());
 		}
 
 		/// <summary>Keeps the dispatch of unit param.idx to param.did for the did's row's "remain" seconds (else data's), with its result.</summary>
@@ -93,7 +93,7 @@ namespace GameServer
 				["leader"] = members.Count > 0 ? members[0]["voice"].DeepClone() : null,
 				["mrg"] = members.Count > 0 ? members[0]["mrg"].DeepClone() : null,
 			};
-			list.Add(new Dispatching { Uno = Int(Param(env), "idx"), Did = Int(Param(env), "did"), End = DateTime.UtcNow.AddSeconds(remain), Result = result });
+			list.Add(new Dispatching { Uno = Int(Param(env), "idx"), Did = Int(Param(env), "did"), End = Clock().AddSeconds(remain), Result = result });
 			return res;
 		}
 
@@ -107,7 +107,7 @@ namespace GameServer
 			}
 			JsonArray array = new JsonArray();
 			JsonArray results = new JsonArray();
-			DateTime now = DateTime.UtcNow;
+			DateTime now = Clock();
 			foreach (Dispatching d in list)
 			{
 				if (d.End <= now)

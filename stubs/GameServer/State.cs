@@ -14,7 +14,7 @@ namespace GameServer
 	public sealed partial class Server
 	{
 		/// <summary>Fields that are the server's machinery or a test's settings, not what requests set.</summary>
-		private static readonly string[] NotKept = { "listener", "thread", "dataDir", "scripts", "received", "handlers", "homeSet", "MaintenanceWindow", "Answers", "statePath" };
+		private static readonly string[] NotKept = { "listener", "thread", "dataDir", "scripts", "received", "handlers", "homeSet", "MaintenanceWindow", "Answers", "Clock", "statePath" };
 
 		private static readonly JsonSerializerOptions StateOptions = new JsonSerializerOptions { IncludeFields = true };
 

@@ -36,6 +36,9 @@ public static class Program
 		Engine.Boot(data);
 		GameServer.Server server = GameServer.Server.Start(Application.persistentDataPath);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+		// The server's clock runs with the engine's simulated time from now on, so a wait passes there too.
+		DateTime booted = DateTime.Now;
+		server.Clock = () => booted.AddSeconds(Time.realtimeSinceStartup);
 		try
 		{
 			Engine.LoadScene(scene);

@@ -1,7 +1,4 @@
-using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Quarotor.Foundation;
 using UnityEngine;
 using Xunit;
@@ -150,7 +147,6 @@ namespace Game.Tests
 			{
 				ToDispatch(g, "沿岸警備");
 				g.Click(Path(g, "battleStartBtn"));
-				Stopwatch away = Stopwatch.StartNew();
 				WaitScene(g, "AreaSelectView");
 				g.Click(Path(g, "/ASPopupOKBtn"));
 				Choose(g, "沿岸警備", "サキ");
@@ -162,7 +158,7 @@ namespace Game.Tests
 				Settle(g, "沿岸警備");
 				g.Click(Path(g, "CommonUI/backBtn"));
 				Settle(g, "北海道管区");
-				Thread.Sleep(Math.Max(0, 21000 - (int)away.ElapsedMilliseconds));
+				Engine.Wait(20f);
 				g.ClickUntil("AreaSelectView/CommonUI/backBtn", "DispatchResultPopup(Clone)/imgPanelBack/lblName \"沿岸警備\"");
 				Assert.Contains("lblResult \"成功\"", g.Screen);
 				HomeTests.ClickUntilGone(g, "HomeView/Canvas/basePanel/DispatchResultPopup(Clone)/imgPanelBack/btnClose");

@@ -15,6 +15,8 @@ namespace Game.Tests
 	{
 		public readonly GameServer.Server Server;
 		public readonly string DataDir;
+		/// <summary>When the engine was booted: the server's clock runs on from it with the engine's simulated time, as the Player's does.</summary>
+		private DateTime booted = DateTime.Now;
 
 		public TestGame(string scene = "TitleView", string dataDir = null, bool serverUp = true)
 		{
@@ -23,6 +25,7 @@ namespace Game.Tests
 			if (serverUp)
 			{
 				Server = GameServer.Server.Start(DataDir);
+				Server.Clock = () => booted.AddSeconds(Time.realtimeSinceStartup);
 				Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
 			}
 			else
@@ -39,6 +42,7 @@ namespace Game.Tests
 		public void Restart()
 		{
 			Engine.Boot(DataDir);
+			booted = DateTime.Now;
 			Engine.LoadScene("TitleView");
 		}
 
