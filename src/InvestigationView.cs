@@ -163,6 +163,10 @@ public class InvestigationView : BaseView
 			ClosePopup();
 			return;
 		}
+		if (IsOtherWindowConnect) {
+			transPopupCanvas.GetComponentInChildren<PointCardWindow>().Hide();
+			return;
+		}
 		if (func != Func.Portal && isStartFromPortal) {
 			OpenFunction(Func.Portal, 0);
 			return;

@@ -258,6 +258,23 @@ namespace Game.Tests
 			See(g, "HomeView");
 		}
 
+		/// <summary>Issue 27, item 5: back with the exchange list open closes the list; the make screen stays and opens it again.</summary>
+		[Fact]
+		public void BackClosesTheOpenExchangeList()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, "完成");
+			Tap(g, d + "btnModeSpecial0");
+			Tap(g, d + "wgMakePanel/btnPoint");
+			See(g, "高速製造材");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
+			Assert.DoesNotContain("IVItemExModal", g.Screen);
+			Assert.DoesNotContain("InvestigationPortal", g.Screen);
+			Tap(g, d + "wgMakePanel/btnPoint");
+			See(g, "高速製造材");
+		}
+
 		[Fact]
 		public void BackButtonsReturnToThePortalThenHome()
 		{
