@@ -75,8 +75,8 @@ public class RLCheckBoxBtn : MonoBehaviour
 		}
 	#endregion
 
-		// Use this for initialization
-		void Start ()
+		// Use this for initialization; RepairLineView runs it again when the item count changes.
+		public void Start ()
 		{
 				// The button stays disabled unless enough rapid-repair items are held: at least
 				// one for repair, at least rev.need for revival (holding 2 with need 3 locks it).
@@ -102,6 +102,13 @@ public class RLCheckBoxBtn : MonoBehaviour
 										CheckBtn.IsEnable = false;
 								}
 								break;
+				}
+				// A box that can no longer be used is unticked, as on a fresh visit.
+				if (CheckBtn.IsUsed && isCheck)
+				{
+						isCheck = false;
+						CheckImage.enabled = false;
+						PanelImage.enabled = false;
 				}
 	
 				// The button's own image is kept fully transparent here and every frame, so only

@@ -399,8 +399,7 @@ public class RepairLineView : BaseView
 		else if (connectingApi != WWWDef.APIType.RepairInfo)
 		{
 			// 使用した高速修理材を反映する
-			checkBox.gameObject.SetActive(false);
-			checkBox.gameObject.SetActive(true);
+			checkBox.Start();
 		}
 		rlstep = RLDefine.RLGS_CHARA_DISP;
 		Refresh();

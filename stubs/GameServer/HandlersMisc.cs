@@ -83,7 +83,8 @@ namespace GameServer
 			return res;
 		}
 
-		/// <summary>Puts each unit of param.uids on a free line for its need_fel/need_amn/need_stl; with param.fast it is repaired at once for one item.</summary>
+		/// <summary>Puts each unit of param.uids on a free line for its need_fel/need_amn/need_stl; with param.fast it is repaired at once for one item
+		/// (refused, changing nothing, when there are fewer items than units).</summary>
 		private JsonObject RepairDo(JsonObject env, JsonObject data)
 		{
 			repair ??= LoadData("RepairInfo");
@@ -92,7 +93,12 @@ namespace GameServer
 			JsonObject param = Param(env);
 			string listName = Int(param, "revive") == 1 ? "lost" : "injured";
 			bool fast = Int(param, "fast") == 1;
-			foreach (JsonNode uidNode in param["uids"] as JsonArray ?? new JsonArray())
+			JsonArray uids = param["uids"] as JsonArray ?? new JsonArray();
+			if (fast && Int((JsonObject)info["items"], "rapidrepair") < uids.Count)
+			{
+				return Error(InvalidParameters, "no rapid repair item");
+			}
+			foreach (JsonNode uidNode in uids)
 			{
 				JsonObject unit = TakeUnit((JsonArray)info[listName], (int)uidNode);
 				if (unit == null || !Spend(Int(unit, "need_fel"), Int(unit, "need_amn"), Int(unit, "need_stl")))
@@ -101,10 +107,7 @@ namespace GameServer
 				}
 				if (fast)
 				{
-					if (!UseRapidItem(info))
-					{
-						return Error(InvalidParameters, "no rapid repair item");
-					}
+					UseRapidItem(info);
 					continue;
 				}
 				JsonObject line = FreeLine();

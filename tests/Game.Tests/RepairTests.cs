@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -10,6 +11,15 @@ namespace Game.Tests
 	{
 		const string Base = "HomeView/Canvas/basePanel/";
 
+		/// <summary>Picks the first listed unit and starts its repair on line 0.</summary>
+		static void RepairFirstUnit(TestGame g)
+		{
+			g.Frames(30);
+			g.Click("RepairLineView/Units/Unit0");
+			g.Frames(30);
+			g.ClickUntil("RepairLineView/startBtn", "Line0/lblTime \"00:");
+		}
+
 		[Fact]
 		public void HomesTimerShowsARunningRepair()
 		{
@@ -17,14 +27,26 @@ namespace Game.Tests
 			{
 				HomeTests.ToHome(g, true);
 				g.ClickUntil(Base + "MainMenus/btnRepair", "朝霧 ミナ HP 40/100");
-				g.Frames(30);
-				g.Click("RepairLineView/Units/Unit0");
-				g.Frames(30);
-				g.Click("RepairLineView/startBtn");
-				g.WaitFor("Line0/lblTime \"00:");
+				RepairFirstUnit(g);
 				Assert.Contains(g.Server.Received, r => r.Api == "RepairDo" && r.Body.Contains("\"uids\":[11]"));
 				g.ClickUntil("RepairLineView/backHomeBtn", Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel");
 				g.ClickUntil(Base + "TimeInfoPanel/RepairLineInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:");
+			}
+		}
+
+		/// <summary>Issue 27, item 6: after the last rapid repair item the check box is off, and the next repair is a plain one.</summary>
+		[Fact]
+		public void TheCheckBoxIsOffAfterTheLastRapidRepairItem()
+		{
+			using (TestGame g = new TestGame())
+			{
+				HomeTests.ToHome(g, true);
+				g.ClickUntil(Base + "MainMenus/btnRepair", "朝霧 ミナ HP 40/100");
+				RepairFirstUnit(g);
+				g.ClickUntil("RepairLineView/Lines/Line0/btnFast", "lblItemNum \"0\"");
+				g.Click("RepairLineView/checkBox");
+				RepairFirstUnit(g);
+				Assert.Contains("\"fast\":0", g.Server.Received.Last(r => r.Api == "RepairDo").Body);
 			}
 		}
 	}
