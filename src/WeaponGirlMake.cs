@@ -22,6 +22,8 @@ public class WeaponGirlMake : MonoBehaviour
 	private Slider[] sliders = new Slider[MATERIAL_NUM];
 	private int[] investVal = new int[MATERIAL_NUM];
 	private int spCharaIdx;						// 限定製造のおすすめ武器娘 (表示中)
+	private WGMakeLineInfo shownInfo;			// 表示中の製造ライン情報
+	private float responseTime;					// その表示時刻 (残り時間はここからの経過で減らす)
 
 	/// <summary>
 	/// 製造モード (IVResDefine.WG_MAKE_MODE_*).
@@ -195,27 +197,22 @@ public class WeaponGirlMake : MonoBehaviour
 	#endregion
 
 	#region 表示
+	private void Update()
+	{
+		if (shownInfo != null) {
+			UpdateLines();
+		}
+	}
+
 	/// <summary>
 	/// ライン・資材・ポイントの表示を更新する.
 	/// </summary>
 	public void RefreshLines()
 	{
 		WGMakeLineInfo info = ivView.wgMakeLineInfoData;
-		for (int i = 0; i < IVResDefine.WG_MAKE_LINE_MAX; ++i) {
-			WGMakeLineInfo.Line data = info.line != null && i < info.line.Length ? info.line[i] : null;
-			int stat = data == null ? IVResDefine.WG_MAKE_STAT_CLOSED : data.stat;
-			bool isRunning = stat == IVResDefine.WG_MAKE_STAT_RUNNING || stat == IVResDefine.WG_MAKE_STAT_RUNNING_FAST || stat == IVResDefine.WG_MAKE_STAT_RUNNING_LIMITED;
-			Transform line = transform.FindChild("line" + (i + 1));
-			string state = LineStatStr[stat];
-			if (isRunning) {
-				state += " 残り" + System.TimeSpan.FromSeconds(data.remain).ToString();
-			}
-			line.FindChild("lblState").GetComponent<Text>().text = state;
-			line.FindChild("btnStart").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_STANDBY);
-			line.FindChild("btnFast").gameObject.SetActive(isRunning);
-			line.FindChild("btnComp").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_COMPLETE);
-			line.FindChild("btnAdd").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_CLOSED);
-		}
+		shownInfo = info;
+		responseTime = Time.time;
+		UpdateLines();
 		for (int i = 0; i < MATERIAL_NUM; ++i) {
 			InputInvestVal(i);
 			sliders[i].transform.FindChild("own").GetComponent<Text>().text = OwnMaterial(i).ToString();
@@ -224,6 +221,34 @@ public class WeaponGirlMake : MonoBehaviour
 		transform.FindChild("item/rapidmake").GetComponent<Text>().text = ivView.investBaseInfoData.item.rapidmake.ToString();
 		if (wgMakePanel != null) {
 			wgMakePanel.PointUp(info.pt - wgMakePanel.PointNum, info.pt);
+		}
+	}
+
+	/// <summary>
+	/// 製造ラインの表示. 残り時間は表示時からの経過で減らし、0 になったラインは完成にする.
+	/// </summary>
+	private void UpdateLines()
+	{
+		WGMakeLineInfo info = shownInfo;
+		for (int i = 0; i < IVResDefine.WG_MAKE_LINE_MAX; ++i) {
+			WGMakeLineInfo.Line data = info.line != null && i < info.line.Length ? info.line[i] : null;
+			int stat = data == null ? IVResDefine.WG_MAKE_STAT_CLOSED : data.stat;
+			bool isRunning = stat == IVResDefine.WG_MAKE_STAT_RUNNING || stat == IVResDefine.WG_MAKE_STAT_RUNNING_FAST || stat == IVResDefine.WG_MAKE_STAT_RUNNING_LIMITED;
+			int remain = isRunning ? data.remain - (int)(Time.time - responseTime) : 0;
+			if (isRunning && remain <= 0) {
+				stat = IVResDefine.WG_MAKE_STAT_COMPLETE;
+				isRunning = false;
+			}
+			Transform line = transform.FindChild("line" + (i + 1));
+			string state = LineStatStr[stat];
+			if (isRunning) {
+				state += " 残り" + System.TimeSpan.FromSeconds(remain).ToString();
+			}
+			line.FindChild("lblState").GetComponent<Text>().text = state;
+			line.FindChild("btnStart").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_STANDBY);
+			line.FindChild("btnFast").gameObject.SetActive(isRunning);
+			line.FindChild("btnComp").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_COMPLETE);
+			line.FindChild("btnAdd").gameObject.SetActive(stat == IVResDefine.WG_MAKE_STAT_CLOSED);
 		}
 	}
 

@@ -22,13 +22,14 @@ namespace GameServer
 		private int vmNow = -1;
 		private readonly Dictionary<string, JsonObject> vmTokens = new Dictionary<string, JsonObject>();
 
-		/// <summary>HomeInfo's running repairs and room set, as the repair and rearrange handlers keep them.</summary>
+		/// <summary>HomeInfo's running repairs, makes and room set, as the repair, make and rearrange handlers keep them.</summary>
 		private void AddHomeMisc(JsonObject home)
 		{
 			if (home == null)
 			{
 				return;
 			}
+			AddInvMakes(home);
 			if (repair != null)
 			{
 				UpdateRepairs();

@@ -2,7 +2,8 @@
 // rte_wgm_point_exchange_*): the values a request sets that the client reads back, kept per server
 // instance. A make's answer is the next entry of its data file's "answers" list, in order (no odds). Materials
 // bought with coins (VMPurchase*, by the sku of InvWeaponGirlLineInfo's purchase lists) add to InvResearchBaseInfo's items.
-// A make spends the materials it puts in, a tree unlock its node's (Materials.cs).
+// A make spends the materials it puts in, a tree unlock its node's (Materials.cs). A make runs its line until
+// an end time kept per line: InvWeaponGirlLineInfo and HomeInfo's "make" answer the time left from it, the line done once it is past.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -11,8 +12,8 @@ namespace GameServer
 {
 	public sealed partial class Server
 	{
-		/// <summary>Line idx → [stat, remain] set by a make, a rapid make or a receive.</summary>
-		private readonly Dictionary<int, int[]> invLines = new Dictionary<int, int[]>();
+		/// <summary>Line idx → [stat, end time in Unix seconds] set by a make, a rapid make or a receive.</summary>
+		private readonly Dictionary<int, long[]> invLines = new Dictionary<int, long[]>();
 		/// <summary>Calls answered so far per API with an "answers" list.</summary>
 		private readonly Dictionary<string, int> invAnswered = new Dictionary<string, int>();
 		private readonly HashSet<int> invUnlocked = new HashSet<int>();
@@ -104,11 +105,11 @@ namespace GameServer
 			{
 				foreach (JsonNode line in lines)
 				{
-					int[] set;
+					long[] set;
 					if (invLines.TryGetValue((int)line["idx"], out set))
 					{
-						line["stat"] = set[0];
-						line["remain"] = set[1];
+						line["stat"] = set[0] == 2 && InvRemain(set) == 0 ? 3 : set[0];
+						line["remain"] = InvRemain(set);
 					}
 				}
 			}
@@ -123,8 +124,25 @@ namespace GameServer
 
 		private JsonObject SetLine(JsonObject env, JsonObject data, int stat, int remain)
 		{
-			invLines[Int(Param(env), "idx")] = new[] { stat, remain };
+			invLines[Int(Param(env), "idx")] = new[] { stat, System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + remain };
 			return data;
+		}
+
+		/// <summary>Seconds until the line's end time, 0 once it is past.</summary>
+		private static int InvRemain(long[] set)
+		{
+			return (int)System.Math.Max(0, set[1] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		}
+
+		/// <summary>The lines a make runs or has done as HomeInfo's "make" ({idx, remain, fin}).</summary>
+		private void AddInvMakes(JsonObject home)
+		{
+			var list = new JsonArray();
+			foreach (KeyValuePair<int, long[]> line in invLines.Where(l => l.Value[0] >= 2))
+			{
+				list.Add(new JsonObject { ["idx"] = line.Key, ["remain"] = InvRemain(line.Value), ["fin"] = InvRemain(line.Value) == 0 ? 1 : 0 });
+			}
+			home["make"] = list;
 		}
 
 		/// <summary>The next entry of data.answers (from the first again after the last).</summary>

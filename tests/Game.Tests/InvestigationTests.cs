@@ -275,6 +275,27 @@ namespace Game.Tests
 			See(g, "高速製造材");
 		}
 
+		/// <summary>Issue 27, item 7: a make shows on home's time panel, counts down to 完成 and is received.</summary>
+		[Fact]
+		public void AMakeCountsDownToDoneAndIsReceived()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, "完成");
+			Tap(g, d + "line1/btnStart");
+			See(g, "製造中 残り00:59:5");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
+			g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:59:");
+			g.ClickUntil("HomeView/Canvas/basePanel/MainMenus/btnInvestigation", Portal + "btnWeaponGirlMake");
+			Tap(g, Portal + "btnWeaponGirlMake");
+			See(g, "製造中 残り00:5");
+			Engine.Wait(3600);
+			See(g, d + "line1/lblState \"完成\"");
+			Tap(g, d + "line1/btnComp");
+			See(g, "を獲得しました！");
+		}
+
 		[Fact]
 		public void BackButtonsReturnToThePortalThenHome()
 		{
