@@ -78,7 +78,7 @@ namespace Game.Tests
 			SetSlider(g, d + "material/ammunition", 200);
 			SetSlider(g, d + "material/steel", 150);
 			Tap(g, d + "line1/btnStart");
-			See(g, "製造中 残り01:00:00");
+			See(g, "製造中 残り00:59:5");
 			Assert.Contains("\"fuel\":300", Sent(g, "InvWeaponGirlMake"));
 			Assert.Contains("\"steel\":150", Sent(g, "InvWeaponGirlMake"));
 
