@@ -78,7 +78,7 @@ namespace Game.Tests
 			SetSlider(g, d + "material/ammunition", 200);
 			SetSlider(g, d + "material/steel", 150);
 			Tap(g, d + "line1/btnStart");
-			See(g, "製造中 残り01:00:00");
+			See(g, "製造中 残り00:59:5");
 			Assert.Contains("\"fuel\":300", Sent(g, "InvWeaponGirlMake"));
 			Assert.Contains("\"steel\":150", Sent(g, "InvWeaponGirlMake"));
 
@@ -256,6 +256,44 @@ namespace Game.Tests
 			See(g, Portal + "btnWeaponGirlMake");
 			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
 			See(g, "HomeView");
+		}
+
+		/// <summary>Issue 27, item 5: back with the exchange list open closes the list; the make screen stays and opens it again.</summary>
+		[Fact]
+		public void BackClosesTheOpenExchangeList()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, "完成");
+			Tap(g, d + "btnModeSpecial0");
+			Tap(g, d + "wgMakePanel/btnPoint");
+			See(g, "高速製造材");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
+			Assert.DoesNotContain("IVItemExModal", g.Screen);
+			Assert.DoesNotContain("InvestigationPortal", g.Screen);
+			Tap(g, d + "wgMakePanel/btnPoint");
+			See(g, "高速製造材");
+		}
+
+		/// <summary>Issue 27, item 7: a make shows on home's time panel, counts down to 完成 and is received.</summary>
+		[Fact]
+		public void AMakeCountsDownToDoneAndIsReceived()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, "完成");
+			Tap(g, d + "line1/btnStart");
+			See(g, "製造中 残り00:59:5");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
+			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
+			g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:59:");
+			g.ClickUntil("HomeView/Canvas/basePanel/MainMenus/btnInvestigation", Portal + "btnWeaponGirlMake");
+			Tap(g, Portal + "btnWeaponGirlMake");
+			See(g, "製造中 残り00:5");
+			Engine.Wait(3600);
+			See(g, d + "line1/lblState \"完成\"");
+			Tap(g, d + "line1/btnComp");
+			See(g, "を獲得しました！");
 		}
 
 		[Fact]
