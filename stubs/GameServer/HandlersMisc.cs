@@ -84,37 +84,42 @@ namespace GameServer
 			return res;
 		}
 
-		/// <summary>Puts each unit of param.uids on a free line for its need_fel/need_amn/need_stl; with param.fast it is repaired at once for one item
-		/// (refused, changing nothing, when there are fewer items than units).</summary>
+		/// <summary>Puts each unit of param.uids on a free line for its need_fel/need_amn/need_stl; with param.fast it is repaired at once for one item.
+		/// A refused request changes nothing.</summary>
 		private JsonObject RepairDo(JsonObject env, JsonObject data)
 		{
 			repair ??= LoadData("RepairInfo");
 			UpdateRepairs();
+			JsonObject keptRepair = (JsonObject)repair.DeepClone(), keptMat = (JsonObject)Mat().DeepClone();
+			JsonObject Refuse(string why)
+			{
+				repair = keptRepair;
+				mat = keptMat;
+				return Error(InvalidParameters, why);
+			}
 			JsonObject info = (JsonObject)repair["repair_info"];
 			JsonObject param = Param(env);
 			string listName = Int(param, "revive") == 1 ? "lost" : "injured";
 			bool fast = Int(param, "fast") == 1;
-			JsonArray uids = param["uids"] as JsonArray ?? new JsonArray();
-			if (fast && Int((JsonObject)info["items"], "rapidrepair") < uids.Count)
-			{
-				return Error(InvalidParameters, "no rapid repair item");
-			}
-			foreach (JsonNode uidNode in uids)
+			foreach (JsonNode uidNode in param["uids"] as JsonArray ?? new JsonArray())
 			{
 				JsonObject unit = TakeUnit((JsonArray)info[listName], (int)uidNode);
 				if (unit == null || !Spend(Int(unit, "need_fel"), Int(unit, "need_amn"), Int(unit, "need_stl")))
 				{
-					return Error(InvalidParameters, "no such unit or not enough materials");
+					return Refuse("no such unit or not enough materials");
 				}
 				if (fast)
 				{
-					UseRapidItem(info);
+					if (!UseRapidItem(info))
+					{
+						return Refuse("no rapid repair item");
+					}
 					continue;
 				}
 				JsonObject line = FreeLine();
 				if (line == null)
 				{
-					return Error(InvalidParameters, "no free line");
+					return Refuse("no free line");
 				}
 				line["state"] = listName == "lost" ? 3 : 2;
 				line["start"] = Now();

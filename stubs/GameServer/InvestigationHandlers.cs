@@ -124,14 +124,14 @@ namespace GameServer
 
 		private JsonObject SetLine(JsonObject env, JsonObject data, int stat, int remain)
 		{
-			invLines[Int(Param(env), "idx")] = new[] { stat, System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + remain };
+			invLines[Int(Param(env), "idx")] = new[] { stat, new System.DateTimeOffset(Clock()).ToUnixTimeSeconds() + remain };
 			return data;
 		}
 
 		/// <summary>Seconds until the line's end time, 0 once it is past.</summary>
-		private static int InvRemain(long[] set)
+		private int InvRemain(long[] set)
 		{
-			return (int)System.Math.Max(0, set[1] - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			return (int)System.Math.Max(0, set[1] - new System.DateTimeOffset(Clock()).ToUnixTimeSeconds());
 		}
 
 		/// <summary>The lines a make runs or has done as HomeInfo's "make" ({idx, remain, fin}).</summary>
