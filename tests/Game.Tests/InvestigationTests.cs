@@ -78,7 +78,7 @@ namespace Game.Tests
 			SetSlider(g, d + "material/ammunition", 200);
 			SetSlider(g, d + "material/steel", 150);
 			Tap(g, d + "line1/btnStart");
-			See(g, "製造中 残り00:59:5");
+			See(g, "製造中 残り00:09:5");
 			Assert.Contains("\"fuel\":300", Sent(g, "InvWeaponGirlMake"));
 			Assert.Contains("\"steel\":150", Sent(g, "InvWeaponGirlMake"));
 
@@ -283,14 +283,14 @@ namespace Game.Tests
 			const string d = Root + "WeaponGirlMakeDisp/";
 			See(g, "完成");
 			Tap(g, d + "line1/btnStart");
-			See(g, "製造中 残り00:59:5");
+			See(g, "製造中 残り00:09:5");
 			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
 			Tap(g, "InvestigationView/Canvas/CommonUI/btnBack");
-			g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:59:");
+			g.ClickUntil("HomeView/Canvas/basePanel/TimeInfoPanel/InvestigationInfoPanel/timeInfoPanel", "TimeInfoButton(Clone)/lblTime \"00:09:");
 			g.ClickUntil("HomeView/Canvas/basePanel/MainMenus/btnInvestigation", Portal + "btnWeaponGirlMake");
 			Tap(g, Portal + "btnWeaponGirlMake");
-			See(g, "製造中 残り00:5");
-			Engine.Wait(3600);
+			See(g, "製造中 残り00:0");
+			Engine.Wait(600);
 			See(g, d + "line1/lblState \"完成\"");
 			Tap(g, d + "line1/btnComp");
 			See(g, "を獲得しました！");
