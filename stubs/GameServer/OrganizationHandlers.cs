@@ -3,7 +3,7 @@
 // by eq_uid in slot idx), the PvP battalion's name and the fixed answers (rank-up costs, purgation
 // needs, remodel caps, a unit's total power). Each request reads or changes that one copy: a member
 // placed (unit_no/mem_no, PvP: selected), a character discharged or used as material, an item worn,
-// a rank raised, an item used, a character awakened (its own image and voice + "e", the item spent).
+// a rank raised, an item used, a character awakened once (its own image and voice + "e", the item spent, mg_f no longer 2).
 // Materials a request spends or adds change the player's (Materials.cs).
 // No game rules live here: no stat is computed.
 using System;
@@ -389,7 +389,7 @@ namespace GameServer
 		}
 
 		/// <summary>Spends need_mat and the item (itm.need of itm.have) and gives the character its
-		/// awakened image and voice.</summary>
+		/// awakened image and voice; awakened, it can't be awakened again (mg_f 1).</summary>
 		private JsonObject OrgPurgationDo(JsonObject env, JsonObject data)
 		{
 			JsonObject c = Char(Int(Param(env), "ucid"));
@@ -404,6 +404,7 @@ namespace GameServer
 			JsonObject img = Awakened(c);
 			c["img"] = Str(img, "img");
 			c["voice"] = Str(img, "voice");
+			c["mg_f"] = 1;
 			return new JsonObject { ["mem"] = Member(c, 0), ["unit_ptl"] = UnitPtl(Math.Max(1, Int(c, "unit_no"))), ["sl_unit_ptl"] = UnitPtl(1) };
 		}
 

@@ -243,6 +243,12 @@ namespace Game.Tests
 				g.Click(Popups + "PurgationPopup(Clone)/btnPopupYes");
 				Assert.Contains("\"ucid\":1002", Sent(g, "OrganizationCharaPurgationDo"));
 				g.WaitFor("PurgationDonePopup(Clone)/cardImageAfter [image: c_102e_card_02]");
+				// awakened once: her detail opened again has no purgation button
+				RaidTests.ClickUntilGone(g, g.PathOf("PurgationDonePopup(Clone)/btnPopupNo"), "PurgationDonePopup(Clone)");
+				g.WaitFor(Detail + "imgChara [image: c_102e_card_02]");
+				RaidTests.ClickUntilGone(g, Detail + "btnPopupClose", "UnitDetailPopup(Clone)");
+				ToDetail(g, 7, "ユイ");
+				Assert.DoesNotContain(Detail + "btnPurgation", g.Screen);
 			}
 		}
 	
