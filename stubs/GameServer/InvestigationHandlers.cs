@@ -108,8 +108,9 @@ namespace GameServer
 					long[] set;
 					if (invLines.TryGetValue((int)line["idx"], out set))
 					{
-						line["stat"] = set[0] == 2 && InvRemain(set) == 0 ? 3 : set[0];
-						line["remain"] = InvRemain(set);
+						int remain = InvRemain(set);
+						line["stat"] = set[0] == 2 && remain == 0 ? 3 : set[0];
+						line["remain"] = remain;
 					}
 				}
 			}
@@ -140,7 +141,8 @@ namespace GameServer
 			var list = new JsonArray();
 			foreach (KeyValuePair<int, long[]> line in invLines.Where(l => l.Value[0] >= 2))
 			{
-				list.Add(new JsonObject { ["idx"] = line.Key, ["remain"] = InvRemain(line.Value), ["fin"] = InvRemain(line.Value) == 0 ? 1 : 0 });
+				int remain = InvRemain(line.Value);
+				list.Add(new JsonObject { ["idx"] = line.Key, ["remain"] = remain, ["fin"] = remain == 0 ? 1 : 0 });
 			}
 			home["make"] = list;
 		}

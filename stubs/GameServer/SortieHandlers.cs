@@ -115,8 +115,7 @@ namespace GameServer
 					results.Add(d.Result.DeepClone());
 					continue;
 				}
-				int remain = Math.Max(0, (int)(d.End - now).TotalSeconds);
-				array.Add(new JsonObject { ["uno"] = d.Uno, ["res"] = 0, ["remain"] = remain });
+				array.Add(new JsonObject { ["uno"] = d.Uno, ["res"] = 0, ["remain"] = (int)(d.End - now).TotalSeconds });
 			}
 			list.RemoveAll(d => d.End <= now);
 			home["dispatch"] = array;
