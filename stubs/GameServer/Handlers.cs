@@ -89,6 +89,7 @@ namespace GameServer
 					{ "RewardGet", RewardGet },
 					{ "RewardGetAll", RewardGetAll },
 					{ "HiddenNews", HiddenNews },
+					{ "EventAdvWatched", EventAdvWatched },
 					{ "PFTutorialFinish", PFTutorialFinish },
 					{ "RecordListInfo", RecordListInfo },
 					{ "EventPointExchangeList", EventPointExchangeList },

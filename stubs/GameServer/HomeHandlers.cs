@@ -8,8 +8,9 @@
 // 4 (Finish) once a repair is started (RepairDo), answered once, then 0; Mission (2) is skipped, its
 // screen (OrderListView) has no code. PFTutorialFinish ends the tutorial (tuto 0). Event points start
 // at EventPointExchangeList.json's "pt" and an exchange (EventPoineExchangeDo, param.exid and num)
-// spends pt × num (refused when short). Values a test sets with SetHome replace the data file's in
-// HomeInfo (a set tuto is every player's stage). No game rules.
+// spends pt × num (refused when short). An event's story reported watched (EventAdvWatched, param.eid)
+// is answered in HomeInfo's evnt with adv 0 from then on. Values a test sets with SetHome replace the
+// data file's in HomeInfo (a set tuto is every player's stage). No game rules.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
@@ -24,6 +25,7 @@ namespace GameServer
 
 		private readonly Dictionary<string, JsonArray> rewardBoxes = new Dictionary<string, JsonArray>();
 		private readonly HashSet<string> newsRead = new HashSet<string>();
+		private readonly HashSet<string> eventAdvWatched = new HashSet<string>();
 		private readonly Dictionary<string, int> tutorialStage = new Dictionary<string, int>();
 		private readonly HashSet<string> bonusGiven = new HashSet<string>();
 		private readonly Dictionary<string, JsonNode> homeSet = new Dictionary<string, JsonNode>();
@@ -81,16 +83,8 @@ namespace GameServer
 					home[set.Key] = set.Value == null ? null : set.Value.DeepClone();
 				}
 			}
-			if (home["news"] is JsonArray news)
-			{
-				foreach (JsonNode item in news)
-				{
-					if (item is JsonObject row && newsRead.Contains((pid ?? string.Empty) + "/" + Num(row, "nid")))
-					{
-						row["nflg"] = 0;
-					}
-				}
-			}
+			MarkRows(home["news"], "nid", newsRead, pid, "nflg");
+			MarkRows(home["evnt"], "eid", eventAdvWatched, pid, "adv");
 			bool given = !bonusGiven.Add(pid ?? string.Empty);
 			foreach (string bonus in new string[] { "lgin", "cml", "cml_extra", "cml_rk", "stamp" })
 			{
@@ -100,6 +94,21 @@ namespace GameServer
 				}
 			}
 			home["rct"] = RewardBox(pid).Count;
+		}
+
+		/// <summary>Sets key to 0 in each row of list whose "pid/ID" (ID its idKey) is in done: read news, watched stories.</summary>
+		private static void MarkRows(JsonNode list, string idKey, HashSet<string> done, string pid, string key)
+		{
+			if (list is JsonArray rows)
+			{
+				foreach (JsonNode item in rows)
+				{
+					if (item is JsonObject row && done.Contains((pid ?? string.Empty) + "/" + Num(row, idKey)))
+					{
+						row[key] = 0;
+					}
+				}
+			}
 		}
 
 		/// <summary>The player's reward box, filled from RewardList.json on first use.</summary>
@@ -156,6 +165,13 @@ namespace GameServer
 		private JsonObject HiddenNews(JsonObject env, JsonObject data)
 		{
 			newsRead.Add((Str(env, "pid") ?? string.Empty) + "/" + Num(Param(env), "nid"));
+			return data ?? new JsonObject();
+		}
+
+		/// <summary>Marks the story of event param.eid watched for the player.</summary>
+		private JsonObject EventAdvWatched(JsonObject env, JsonObject data)
+		{
+			eventAdvWatched.Add((Str(env, "pid") ?? string.Empty) + "/" + Num(Param(env), "eid"));
 			return data ?? new JsonObject();
 		}
 

@@ -204,6 +204,30 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Issue 32: the event banner's arrow, the story before the event popup, the popup's report.</summary>
+		[Fact]
+		public void TheEventBannerPlaysItsStoryThenOpensThePopup()
+		{
+			using (TestGame g = new TestGame())
+			{
+				ToHome(g, true);
+				string banner = Base + "pnlEventBanner/";
+				string popup = Base + "popupEventMainPrefab(Clone)/";
+				// The banners switch every five seconds: just after a switch the arrows and the banner are pressed in time.
+				g.WaitFor("btnBanner/lblMenu \"夏の演習週間\"");
+				g.WaitFor("btnBanner/lblMenu \"梅雨の特別作戦\"");
+				g.Click(banner + "btnNext");
+				g.WaitFor("btnBanner/lblMenu \"夏の演習週間\"");
+				g.Click(banner + "btnPrev");
+				g.WaitFor("btnBanner/lblMenu \"梅雨の特別作戦\"");
+				g.Click(banner + "btnBanner");
+				g.WaitFor("lblMessage \"提督、梅雨の特別作戦が始まりました。\"");
+				g.ClickUntil("GlobalBox/globalBoxCanvas/EventADVBase(Clone)/MessageBox", popup + "popup/txtCaption \"梅雨の特別作戦\"");
+				Assert.Contains(g.Server.Received, r => r.Api == "EventAdvWatched" && r.Body.Contains("\"eid\":1"));
+				g.ClickUntil(popup + "btnMenues[10]", "txtScroll \"\\n各エリアのユニオンポイントの集計はイベント終了後に発表されます。\"");
+			}
+		}
+
 		[Fact]
 		public void AppEndPopupFreezesHomeUntilNo()
 		{
