@@ -247,6 +247,8 @@ namespace Game.Tests
 				RaidTests.ClickUntilGone(g, g.PathOf("PurgationDonePopup(Clone)/btnPopupNo"), "PurgationDonePopup(Clone)");
 				g.WaitFor(Detail + "imgChara [image: c_102e_card_02]");
 				RaidTests.ClickUntilGone(g, Detail + "btnPopupClose", "UnitDetailPopup(Clone)");
+				// the detail asked for a reload: her row is refilled with her awakened banner before it is clicked
+				g.WaitFor(List + Nth("UnitInfomationSmall(Clone)", 7) + "/charaBanner [image: c_102e_banner188x142_n]");
 				ToDetail(g, 7, "ユイ");
 				Assert.DoesNotContain(Detail + "btnPurgation", g.Screen);
 			}
