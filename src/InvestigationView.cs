@@ -250,6 +250,8 @@ public class InvestigationView : BaseView
 		}
 		isBusy = false;
 		wgMake.Prepare(this, mode);
+		// 10連モードで開いたとき (製造後の再表示) もラインの状態とボタンを表示する
+		wgMake.RefreshLines();
 	}
 
 	private WeaponGirlMake WGMake {

@@ -296,6 +296,29 @@ namespace Game.Tests
 			See(g, "を獲得しました！");
 		}
 
+		/// <summary>Issue 31, item 2: after a 10-shot make the lines show their states and their buttons work.</summary>
+		[Fact]
+		public void AfterATenShotMakeTheLinesSpeedUpAndReceive()
+		{
+			using var g = Open("btnWeaponGirlMake");
+			const string d = Root + "WeaponGirlMakeDisp/";
+			See(g, "完成");
+			Tap(g, d + "btnModeSpecial1");
+			Tap(g, d + "wgMakePanel/wg10ShotManifacturePanel/btnStart");
+			Tap(g, Popup + "PopupWGConfirm10Shot/btnYes");
+			g.ClickUntil("obtain10ShotEffectBase(Clone)/btnNext", "PopupWG10ShotResult");
+			RaidTests.ClickUntilGone(g, Popup + "PopupWG10ShotResult/btnClose", "PopupWG10ShotResult");
+			See(g, "SP製造材×10");
+			Assert.Contains(d + "line1/lblState \"待機中\"", g.Screen);
+			Tap(g, d + "btnModeNormal");
+			Tap(g, d + "line1/btnStart");
+			See(g, "製造中 残り");
+			Tap(g, d + "line1/btnFast");
+			See(g, d + "line1/lblState \"完成\"");
+			Tap(g, d + "line1/btnComp");
+			See(g, "を獲得しました！");
+		}
+
 		[Fact]
 		public void BackButtonsReturnToThePortalThenHome()
 		{
