@@ -164,7 +164,13 @@ public class InvestigationView : BaseView
 			return;
 		}
 		if (IsOtherWindowConnect) {
-			transPopupCanvas.GetComponentInChildren<PointCardWindow>().Hide();
+			// 交換の確認が開いていればそれを先に閉じる
+			IVExchangeConfPopup confirm = FindObjectOfType<IVExchangeConfPopup>();
+			if (confirm != null) {
+				confirm.Hide();
+			} else {
+				transPopupCanvas.GetComponentInChildren<PointCardWindow>().Hide();
+			}
 			return;
 		}
 		if (func != Func.Portal && isStartFromPortal) {
