@@ -164,7 +164,13 @@ public class InvestigationView : BaseView
 			return;
 		}
 		if (IsOtherWindowConnect) {
-			transPopupCanvas.GetComponentInChildren<PointCardWindow>().Hide();
+			// 交換の確認が開いていればそれを先に閉じる
+			IVExchangeConfPopup confirm = FindObjectOfType<IVExchangeConfPopup>();
+			if (confirm != null) {
+				confirm.Hide();
+			} else {
+				transPopupCanvas.GetComponentInChildren<PointCardWindow>().Hide();
+			}
 			return;
 		}
 		if (func != Func.Portal && isStartFromPortal) {
@@ -250,6 +256,8 @@ public class InvestigationView : BaseView
 		}
 		isBusy = false;
 		wgMake.Prepare(this, mode);
+		// 10連モードで開いたとき (製造後の再表示) もラインの状態とボタンを表示する
+		wgMake.RefreshLines();
 	}
 
 	private WeaponGirlMake WGMake {
