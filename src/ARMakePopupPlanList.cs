@@ -84,8 +84,8 @@ public class ARMakePopupPlanList : MonoBehaviour {
 					
 				} else {
 
-					// The detail button is not reset here, so a failure slot keeps whatever active
-					// state the slot had from an earlier page.
+					// A failure slot never shows the detail button.
+					transform.FindChild("popupPanel/listDispArea/plan" + num.ToString() + "/ButtonDetail").gameObject.SetActive(false);
 					transform.FindChild ("popupPanel/listDispArea/plan" + num.ToString ()).GetComponent<Image> ().sprite = Resources.Load<Sprite> ("Images/InvestigationView/ArmsMake/arms_template_failed_png");
 					transform.FindChild("popupPanel/listDispArea/plan" + num.ToString() + "/probabilityNum").GetComponent<Text>().text = "失敗確率：" + armList.arms[tmp].rate.ToString() + "％";
 				}
