@@ -43,8 +43,8 @@ public class ARMakeResManager : MonoBehaviour {
 		string assetName = string.Empty;
 		
 		
-		// An aid of zero or less queues no bundle, and IsPreloadFinished then indexes
-		// bundlePathList[0] on an empty list.
+		// An aid of zero or less queues no bundle, and IsPreloadFinished then loads
+		// no sprite.
 		if (_InvestigationView.arMakeOutputData.aid > 0) {
 			bundleName = "/Images/WeaponPlan/" + _InvestigationView.arMakeOutputData.img;
 			assetName = bundleName;
@@ -66,7 +66,9 @@ public class ARMakeResManager : MonoBehaviour {
 		if (state == ABDef.LoadState.Success) {
 			
 			//アセットを取得 N:ここからロードしたアセットを取得
-			armsSprite = bundleManager.LoaderList [bundlePathList [0]].GetBundleAssets<Sprite> () [0];
+			if (bundlePathList.Count > 0) {
+				armsSprite = bundleManager.LoaderList [bundlePathList [0]].GetBundleAssets<Sprite> () [0];
+			}
 			
 			// BundleLoader の破棄
 			bundleManager.ReleaseLoaderList ();
