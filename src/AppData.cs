@@ -165,7 +165,9 @@ public class AppData : SingletonMonoBehaviour<AppData> {
         }
 
         savedata = JsonUtil.Deserialize<SaveData>(json);
-        UpdateSavedata();
+        if (savedata != null) {
+            UpdateSavedata();
+        }
         DebugEx.Log(GetType().Name + ":Loaded Gamedata.");
     }
 
