@@ -34,6 +34,10 @@ public class AttentionText : MonoBehaviour
 	{
 		stateChangedDelegate = _delegate;
 		gameObject.SetActive(true);
+		if(currentRoutine != null)
+		{
+			StopCoroutine(currentRoutine);
+		}
 		fadeCount = 0;
 		// The LabelMessage getter also loads the notice text on first use.
 		LabelMessage.SetAlpha(0);
@@ -91,8 +95,8 @@ public class AttentionText : MonoBehaviour
 				fadeCount -= Time.deltaTime;
 			}
 
-			// Ends only once the count goes below zero, so the last frame is drawn at alpha 0.
-			if(fadeCount < 0)
+			// Ends once the count reaches zero, so the last frame is drawn at alpha 0.
+			if(fadeCount <= 0)
 			{
 				isFadeFinish = true;
 				fadeCount = 0;
