@@ -94,7 +94,7 @@ public class BattleItemListModal : BaseModal
 	{
 		if (btnitemBase != null)
 		{
-			listItemBtns = new List<UseItemButton>();
+			if (listItemBtns == null) listItemBtns = new List<UseItemButton>();
 			// The template stays hidden and only clones are shown.
 			btnitemBase.IsVisible = false;
 			Vector3 offPos = new Vector3(0,-15,0);
@@ -102,7 +102,7 @@ public class BattleItemListModal : BaseModal
 			var cellWidth = 270f;
 			var cellHeight = -190f;
 			
-			for(int i =0;i < listItem.Count;i++)
+			for(int i = listItemBtns.Count;i < listItem.Count;i++)
 			{
 				UseItemButton btnItem = Instantiate(btnitemBase);
 				btnItem.transform.SetParent(btnitemBase.transform.parent);
@@ -122,12 +122,18 @@ public class BattleItemListModal : BaseModal
 
 	private void UpdateItems()
 	{
-		// Assumes listItemBtns has at least listItem.Count entries; a reload only updates the
-		// buttons and creates none.
-		for(int i=0; i<listItem.Count; i++)
+		// Assumes listItemBtns has at least listItem.Count entries; buttons beyond the list are hidden.
+		for(int i=0; i<listItemBtns.Count; i++)
 		{
-			listItemBtns[i].SetUseItem(listItem[i],GetItemIcon(listItem[i]));
-			listItemBtns[i].IsVisible = true;
+			if (i < listItem.Count)
+			{
+				listItemBtns[i].SetUseItem(listItem[i],GetItemIcon(listItem[i]));
+				listItemBtns[i].IsVisible = true;
+			}
+			else
+			{
+				listItemBtns[i].IsVisible = false;
+			}
 		}
 
 	}
@@ -256,7 +262,7 @@ public class BattleItemListModal : BaseModal
 	}
 
 	/// <summary>
-	/// Only the first load fetches icons and creates buttons; a reload reuses the cached icons.
+	/// A reload fetches only icons not yet cached and creates only the buttons still missing.
 	/// </summary>
 	private IEnumerator SuccessProcess(ItemReqCategory category)
 	{
@@ -273,6 +279,8 @@ public class BattleItemListModal : BaseModal
 			break;
 		case ItemReqCategory.ReloadList:
 			ReadResponse(netManager.GetReponsJSON());
+			yield return WaitForLoadItem();
+			CreateItemBtns();
 			//アイテムボタンの更新
 			UpdateItems();
 			break;
