@@ -2011,14 +2011,22 @@ public class BattleResultView : BaseView
 			bundles.Add(assetName);
 		}
 
-		// This wait loop ends only on Success, so a load that never reaches Success keeps the
-		// coroutine, and with it the PvP flow, waiting at PointGet.
+		// This wait loop ends once the load leaves Connecting; a failed load skips the assets
+		// so the PvP flow can move on from PointGet.
 		bundleManager.LoadAssetBundles(bundles.ToArray(), true);
+		ABDef.LoadState loadState = ABDef.LoadState.Connecting;
 		do
 		{
 			yield return null;
+			loadState = bundleManager.UpdateLoadState();
 		}
-		while (bundleManager.UpdateLoadState() != ABDef.LoadState.Success);
+		while (loadState == ABDef.LoadState.Connecting);
+
+		if (loadState != ABDef.LoadState.Success)
+		{
+			bundleManager.ReleaseLoaderList();
+			yield break;
+		}
 
 		int index = 0;
 
@@ -2042,7 +2050,10 @@ public class BattleResultView : BaseView
 
 		if (pvpResultData.result.is_up == 1)
 		{
-			spriteClassUpItem = bundleManager.LoaderList[bundles[index]].GetBundleAssets<Sprite>()[0];
+			if (index < bundles.Count)
+			{
+				spriteClassUpItem = bundleManager.LoaderList[bundles[index]].GetBundleAssets<Sprite>()[0];
+			}
 			bundleManager.ReleaseLoaderList();
 		}
 	}

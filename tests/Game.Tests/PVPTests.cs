@@ -113,6 +113,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AClassUpWithoutARewardShowsTheNewClassAndGoesOn()
+		{
+			TestGame g = new TestGame();
+			g.Server.Answers["PVPResult"] = JsonNode.Parse("{\"isWin\":true,\"member\":[{\"idx\":1,\"hp_p\":70,\"mvp\":1,\"skill\":[],\"nickName\":\"ハルカ\",\"imgID\":\"wg_10001\",\"voiceID\":\"wg_10001\"}],"
+				+ "\"enemyMember\":[],\"leader\":1,\"result\":{\"cls_now\":2,\"cls_next\":3,\"is_up\":1},\"point\":{\"win\":20,\"bonus\":0,\"entry\":10,\"dtl\":[],\"total\":1280},"
+				+ "\"rwd\":[]}").AsObject();
+			using (HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP"))
+			{
+				g.Click(Main + "/btnBattle");
+				g.WaitFor("BattleResultView", 180f);
+				g.WaitFor("Class/ClassImg [image: Images/BattleResult/PointGet/class_3]", 60f);
+				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");
+				// No class-up item icon was queued, so none is read from the loaded bundles.
+				Assert.DoesNotContain(UnityEngine.Engine.Errors, e => e.Contains("WaitForLoadItemAndLeader"));
+			}
+		}
+
+		[Fact]
 		public void ExchangesAnItemForMedalsAndRefusesADearerOne()
 		{
 			using (TestGame g = Start())
