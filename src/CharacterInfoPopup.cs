@@ -392,11 +392,16 @@ public class CharacterInfoPopup : BaseView
             //---TimeOut
             case WWWDef.Result.TimeOut:
                 yield return ErrorResponse();
-                break;
-            //---SurverError
+                loadPanel.Hide(0f);
+                currentViewPhase = ViewPhase.Finish;
+                yield break;
+            //---SurverError (and an HTTP error or maintenance)
             case WWWDef.Result.SurverError:
+            default:
                 yield return ErrorResponse();
-                break;
+                loadPanel.Hide(0f);
+                currentViewPhase = ViewPhase.Finish;
+                yield break;
         }
         loadPanel.Hide(0f);
 
