@@ -224,8 +224,7 @@ public class CheckResLoad : BaseWindow
 	/// </summary>
 	private void UpdateShowRes()
 	{
-		// Throws if the load failed, because the lists stay empty while isLoad is still set to
-		// true.
+		// Expects the lists to be filled; only reached after a load that produced sprites.
 		imgStand.sprite = listStandSprite[stateCount];
 		imgStandLibraly.sprite = listStandLibrarySprite[stateCount];
 		imgBanner158.sprite = listBanner158Sprite[stateCount];
@@ -251,7 +250,9 @@ public class CheckResLoad : BaseWindow
 		loadPanel.Hide(0.0f);
 
 		// ロード完了
-		isLoad = true;
+		isLoad = listStandSprite.Count > 0;
+		if (!isLoad)
+			yield break;
 
 		// Counters reset so each new unit opens at state 0 and rank 0.
 		cardGradeCount = 0;
