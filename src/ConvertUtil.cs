@@ -54,7 +54,7 @@ public static class ConvertUtil
 	
 	public static List<int> CsvToListInt(string csv)
 	{
-		string [] strs = csv.Split(','); 
+		string [] strs = csv.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries); 
 		if (strs == null || strs.Length <= 0)
 			return null; 
 		
