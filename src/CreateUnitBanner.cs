@@ -25,7 +25,12 @@ public class CreateUnitBanner : MonoBehaviour {
     public void CreateUnit(List<UnitMember> memList, List<Sprite> spriteFaceList, int leaderIdx = 1) {
         ReleaseList();
 
-        faceList = spriteFaceList;
+        faceList = new List<Sprite>(spriteFaceList);
+
+        foreach (UnitBannerInfo oldBanner in transform.GetComponentsInChildren<UnitBannerInfo>(true)) {
+            oldBanner.transform.SetParent(null);
+            Destroy(oldBanner.gameObject);
+        }
 
         List<UnitBannerInfo> unitBanners = CreateUnitBase();
         SetUnit(memList, unitBanners, leaderIdx);
@@ -37,7 +42,7 @@ public class CreateUnitBanner : MonoBehaviour {
         // chosen by idx - 1.
         UnitBannerInfo[] createBanners = transform.GetComponentsInChildren<UnitBannerInfo>();
 
-        faceList = spriteFaceList;
+        faceList = new List<Sprite>(spriteFaceList);
 
         List<UnitBannerInfo> unitBanners = new List<UnitBannerInfo>(createBanners);
         SetUnit(memList, unitBanners, leaderIdx);
