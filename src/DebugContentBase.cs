@@ -197,10 +197,9 @@ public class DebugContentBase : MonoBehaviour {
             }
             return modeStr;
         }
-        // The setter writes through the cached field, so the getter must have run first or the
-        // Text is still null.
+        // The setter copies the assigned Text's content into the label found by the getter.
         set {
-            this.modeStr.text = value.ToString();
+            this.ModeStr.text = value.text;
         }
     }
     Text modeStr = null;
@@ -216,9 +215,9 @@ public class DebugContentBase : MonoBehaviour {
             }
             return valueStr;
         }
-        // Same as ModeStr: reading ValueStr once before assigning fills the cache.
+        // Same as ModeStr: the setter copies the assigned Text's content into the label.
         set {
-            this.valueStr.text = value.ToString();
+            this.ValueStr.text = value.text;
         }
     }
 
@@ -231,7 +230,7 @@ public class DebugContentBase : MonoBehaviour {
             return isRelease;
         }
         set {
-            isRelease = false;
+            isRelease = value;
         }
     }
 
