@@ -424,8 +424,8 @@ public class DischargePopup : BaseView {
         }
         for (int i = 0; i < maxNo; i++) {
             // The second argument is the unit's index in the whole sorted list, not its panel
-            // slot. SelectedUnit and DischargeUnit depend on this to find the unit in
-            // unitDataList.
+            // slot. SelectedUnit depends on this to find the unit in unitDataList; DischargeUnit
+            // finds it by uid, because a sort can move it after it was selected.
             Units[i].SetUnitData(unitDataList[start + i],start + i);
             Units[i].MakePanel(0, DischargeResourceManager.Instance.GetBannerSprite(Units[i].Data));
             Units[i].OpenInfo();
@@ -669,7 +669,7 @@ public class DischargePopup : BaseView {
         ReloadResultArea();
 
         // 解体したユニットの情報をリストから削除
-        unitDataList.RemoveAt(selectedUnitIndex);
+        unitDataList.RemoveAt(unitDataList.FindIndex(u => u.uid == selectedUnitUid));
         unitDataListCount = unitDataList.Count;
         selectedUnitIndex = selectedUnitIndexNone;
         ReloadSourceArea(selectedUnitIndex);

@@ -164,6 +164,16 @@ namespace Game.Tests
 			Assert.Equal("RPG-7", Text(g, Detail + "equipList[1]/nameVal"));
 		}
 	
+		/// <summary>The discharge popup's yes, then the check popup's yes: the chosen character is sent.</summary>
+		static void Discharge(TestGame g, string popup, int cid)
+		{
+			g.Click(popup + "btnPopupYes");
+			g.WaitFor("DischargeCheckPopup(Clone)/btnPopupYes");
+			g.Frames(10);
+			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
+			Assert.Contains("\"cids\":" + cid, Sent(g, "OrganizationCharaDischargeDo"));
+		}
+
 		[Fact]
 		public void DischargeSendsTheChosenCharacterAndLeavesOutTheProtectedOne()
 		{
@@ -181,11 +191,7 @@ namespace Game.Tests
 			g.Click(d + "listArea/unitInformationLong(Clone)/btnListSelect");
 			g.Frames(30);
 			Assert.Equal("カエデ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
-			g.Click(d + "btnPopupYes");
-			g.WaitFor("DischargeCheckPopup(Clone)/btnPopupYes");
-			g.Frames(10);
-			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
-			Assert.Contains("\"cids\":1007", Sent(g, "OrganizationCharaDischargeDo"));
+			Discharge(g, d, 1007);
 			g.WaitFor("DischargeResultPopup(Clone)/fuelVal \"10\"");
 
 			// back on the unit list, カエデ is gone from it
@@ -199,6 +205,42 @@ namespace Game.Tests
 			Assert.Equal(new[] { "ツバサ", "ハナ", "リン", "アオイ", "サキ", "ユイ", "ミナ", "" }, names);
 		}
 	
+		[Fact]
+		public void DischargeAfterASortTakesTheChosenCharacterOffTheList()
+		{
+			using var g = Open();
+			ToUnitList(g);
+			g.Click(List + "btnDischarge");
+			const string d = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
+			g.WaitFor("listArea/unitInformationLong(Clone)#5/charaNameVal");
+			g.Frames(30);
+			// サキ, the fifth, is chosen; the sort by Lv. (ascending) then moves her to the third place
+			Assert.Equal("サキ", Text(g, d + "listArea/unitInformationLong(Clone)#5/charaNameVal"));
+			g.Click(d + "listArea/unitInformationLong(Clone)#5/btnListSelect");
+			g.Frames(30);
+			Assert.Equal("サキ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
+			g.Click(d + "btnSort");
+			g.WaitFor("baseSortBtn(Clone)#3/lblMenu");
+			g.Frames(10);
+			g.Click(Popups + "UnitSortPopup(Clone)/baseSortBtn(Clone)#3");
+			g.Frames(30);
+			g.Click(Popups + "UnitSortPopup(Clone)/btnAscend");
+			g.Frames(30);
+			g.Click(Popups + "UnitSortPopup(Clone)/btnYes");
+			g.WaitFor("sortStr \"Lv.\"");
+			g.WaitFor("listArea/unitInformationLong(Clone)#3/charaNameVal \"サキ\"");
+
+			Discharge(g, d, 1003);
+			g.WaitFor("DischargeResultPopup(Clone)/fuelVal");
+			g.Frames(30);
+			g.Click(Popups + "DischargeResultPopup(Clone)/btnPopupYes");
+			g.WaitFor("listArea/unitInformationLong(Clone)#5/charaNameVal \"ハナ\"");
+
+			// サキ is gone from the list; リン, fifth after the sort, is still there
+			string[] names = Enumerable.Range(1, 5).Select(i => Text(g, d + "listArea/" + Nth("unitInformationLong(Clone)", i) + "/charaNameVal")).ToArray();
+			Assert.Equal(new[] { "ミナ", "ユイ", "アオイ", "リン", "ハナ" }, names);
+		}
+
 		[Fact]
 		public void RemodelingPromotionAndPurgationConfirmSendAndShowTheirResult()
 		{
