@@ -401,19 +401,19 @@ public static string GetEquipmentBasePanel(int type){
 
 	private void ResetPanelInfo()
 	{
-		// These paths start at EquipBase, while InitResultArea looks them up under
+		// These paths match the ones InitResultArea looks up under
 		// popup/EquipBase.
-		base.transform.Find("EquipBase/paramBaseWeapon").gameObject.SetActive(false);
-		base.transform.Find("EquipBase/paramWeapon").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramBaseWeapon").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramWeapon").gameObject.SetActive(false);
 		
-		base.transform.Find("EquipBase/paramBaseVehicle").gameObject.SetActive(false);
-		base.transform.Find("EquipBase/paramVehicle").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramBaseVehicle").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramVehicle").gameObject.SetActive(false);
 		
-		base.transform.Find("EquipBase/paramBaseArmor").gameObject.SetActive(false);
-		base.transform.Find("EquipBase/paramArmor").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramBaseArmor").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramArmor").gameObject.SetActive(false);
 		
-		base.transform.Find("EquipBase/paramBaseAmulet").gameObject.SetActive(false);
-		base.transform.Find("EquipBase/paramAmulet").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramBaseAmulet").gameObject.SetActive(false);
+		base.transform.Find("popup/EquipBase/paramAmulet").gameObject.SetActive(false);
 
 		commonParamStr1.text = string.Empty;	
 		commonParamStr2.text = string.Empty;	
