@@ -1130,6 +1130,10 @@ public class EventBase : MonoBehaviour
         case Command.HideWithoutE:
             HideWithout(CharaPos.Other3);
             break;
+        case Command.SwitchA: HideShowActor(CharaPos.Left); break;
+        case Command.SwitchB: HideShowActor(CharaPos.Right); break;
+        case Command.SwitchShowA: SwitchAndShowActor(CharaPos.Left, spritePool[poolIndex]); break;
+        case Command.SwitchShowB: SwitchAndShowActor(CharaPos.Right, spritePool[poolIndex]); break;
         case Command.Swap:
             CharaPos swapPos = CharaPos.Left;
             // An unknown letter is logged and falls back to the left slot instead of stopping.
