@@ -249,9 +249,9 @@ public class HMEventPointExPopup : BasePopup
         btnMinus.IsEnable = CanExchange(exchangeItemNum - 1);
         btnPlus.IsEnable = CanExchange(exchangeItemNum + 1);
 
-        // Plus turns off once the next count would reach max; for example, with max 3 and count 2,
-        // plus is disabled. The remaining amount (max - now) is not checked here.
-        if ((exchangeParam.item.max != 0) && (exchangeParam.item.max <= (exchangeItemNum + 1)))
+        // Plus turns off once the next count would exceed the remaining amount (max - now); for
+        // example, with max 3, now 0 and count 3, plus is disabled.
+        if ((exchangeParam.item.max != 0) && ((exchangeParam.item.max - exchangeParam.item.now) < (exchangeItemNum + 1)))
         {
             btnPlus.IsEnable = false;
         }
