@@ -155,6 +155,7 @@ public class HMPopupRewardDone : MonoBehaviour
 
 		// The close button is shown only after a success or error response has been handled.
 		btnClose.gameObject.SetActive(true);
+		isLockScreen = false;
 	}
 
 	//報酬受取通信成功 取得報酬１個
@@ -182,7 +183,7 @@ public class HMPopupRewardDone : MonoBehaviour
 		// beyond the row count are not shown.
 		foreach (var row in rowList)
 		{
-			if (i < data.rewards.Length)
+			if (data.rewards != null && i < data.rewards.Length)
 			{
 				row.SetValue(data.rewards[i]);
 			}
