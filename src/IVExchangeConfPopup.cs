@@ -176,10 +176,9 @@ public class IVExchangeConfPopup : BasePopup
         btnMinus.IsEnable = CanExchange(exchangeItemNum - 1);
         btnPlus.IsEnable = CanExchange(exchangeItemNum + 1);
 
-        // Plus is disabled when the next step would reach max; this uses the total max, not max
-        // minus now.
+        // Plus is disabled when the next step would exceed max minus now.
         if (exchangeParam.item.max != 0
-            && exchangeParam.item.max <= exchangeItemNum + 1)
+            && exchangeParam.item.max - exchangeParam.item.now < exchangeItemNum + 1)
         {
             btnPlus.IsEnable = false;
         }
@@ -341,10 +340,19 @@ public class IVExchangeConfPopup : BasePopup
         bundles.Add(assetName);
         bundleManager.LoadAssetBundles(bundles.ToArray(), true);
 
-        // Waits at least one frame; a load Error never equals Success, so it keeps looping.
+        // Waits at least one frame; it stops looping on Success or on a load Error.
+        ABDef.LoadState loadState;
         do
+        {
             yield return null;
-        while (bundleManager.UpdateLoadState() != ABDef.LoadState.Success);
+            loadState = bundleManager.UpdateLoadState();
+        }
+        while (loadState != ABDef.LoadState.Success && loadState != ABDef.LoadState.Error);
+        if (loadState != ABDef.LoadState.Success)
+        {
+            bundleManager.ReleaseLoaderList();
+            yield break;
+        }
 
         spriteJoinChara = bundleManager.LoaderList[bundles[0]].GetBundleAssets<Sprite>()[0];
         // Takes the fourth clip of the voice bundle; this depends on the clip order inside the
