@@ -45,7 +45,7 @@ public class MNVResManager : MonoBehaviour {
     /// <summary>
     /// Unloads banner textures from this manager's list.
     /// </summary>
-    void OnDestryo()
+    void OnDestroy()
     {
         //画像除去
         if(unitBanner != null && unitBanner.Count > 0)
