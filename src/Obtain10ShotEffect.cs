@@ -37,6 +37,7 @@ public class Obtain10ShotEffect : MonoBehaviour
 	private UnitVoiceManager voiceSet = new UnitVoiceManager();
 
 	private int loadIndex;
+	private bool loadFailed;
 
 	private const float JingleStartTime = 1.4f;
 	private const float JingleWaitSliceTime = 4.7f;
@@ -158,13 +159,17 @@ public class Obtain10ShotEffect : MonoBehaviour
 		bundleManager.LoadAssetBundles(bundlePathList.ToArray(), true);
 
 		var loadState = ABDef.LoadState.Connecting;
-		// On Error the routine ends without clearing resourceLoadRoutine, so WaitAllowOpen keeps
-		// waiting and the sequence never opens.
+		// On Error the routine marks the load as failed and clears resourceLoadRoutine, so
+		// WaitAllowOpen ends the sequence.
 		while (loadState != ABDef.LoadState.Success)
 		{
 			loadState = bundleManager.UpdateLoadState();
 			if (loadState == ABDef.LoadState.Error)
+			{
+				loadFailed = true;
+				resourceLoadRoutine = null;
 				yield break;
+			}
 
 			yield return null;
 		}
@@ -176,6 +181,12 @@ public class Obtain10ShotEffect : MonoBehaviour
 	{
 		while (resourceLoadRoutine != null)
 			yield return null;
+
+		if (loadFailed)
+		{
+			FinishEffect();
+			yield break;
+		}
 
 		// Index 0 is the stand image and index 1 the voice bundle, matching the order
 		// BundleLoadRoutine added them.
