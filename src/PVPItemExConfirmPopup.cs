@@ -297,7 +297,7 @@ public class PVPItemExConfirmPopup : BasePopup
         shpItem.detail = new SHPItemDetail[1];
         SHPItemDetail detail = new SHPItemDetail();
         detail.cid = exchangeParam.item.id;
-        detail.img_cid = "wg_" + exchangeParam.item.id;
+        detail.img_cid = ConvNoToCharaID(exchangeParam.item.id);
         detail.kind = 5;
         shpItem.detail[0] = detail;
         shpItem.detail[0] = detail;
