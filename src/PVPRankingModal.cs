@@ -516,6 +516,10 @@ public class PVPRankingModal : PVPSlideInModalBase {
 			);
 		// リクエスト失敗
 		if(isSuccess == false) {
+			// ボタン操作のロックを解除
+			LockDispBtns(false);
+			// 操作可能にする
+			UnlockClick();
 			yield break;
 		}
 
