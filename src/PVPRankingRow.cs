@@ -60,17 +60,19 @@ public class PVPRankingRow : UGUIPanel {
         // The animator only runs on the player's own row.
         animator.enabled = isPlayer;
 
-        // A rank of zero or less leaves the rank image and label as they were. Each branch only
-        // hides the other control, so a reused row keeps whatever was hidden before.
+        // A rank of zero or less leaves the rank image and label as they were. Each branch shows
+        // its own control and hides the other.
         if (ranking.rank > 0) {
             if (ranking.rank <= 3) {
                 lblRank.gameObject.SetActive(false);
+                imgRank.gameObject.SetActive(true);
 
                 // Ranks 1 to 3 use spriteRank[0] to [2], so the array needs at least three
                 // sprites.
                 imgRank.sprite = spriteRank[ranking.rank - 1];
             } else {
                 imgRank.gameObject.SetActive(false);
+                lblRank.gameObject.SetActive(true);
 
                 lblRank.text = ranking.rank.ToString();
             }
