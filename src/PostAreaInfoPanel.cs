@@ -100,11 +100,11 @@ public class PostAreaInfoPanel : BasePopup
 			}
 			break;
 		case ViewStep.InterLudeNameToSpeek:
-			// The speech starts only once the timer goes below zero. A zero interlude value leaves
-			// the popup stuck in this step.
-			if(waitTimeCount > 0.0f) {
+			// The speech starts once the timer reaches zero. A zero interlude value starts it
+			// on the first frame of this step.
+			if(waitTimeCount >= 0.0f) {
 				waitTimeCount -= Time.deltaTime;
-				if(waitTimeCount < 0.0f) {
+				if(waitTimeCount <= 0.0f) {
 					waitTimeCount = 0.0f;
 					descPanel.ShowMessage(areaInfo.characterSpeak);
 					viewStep = ViewStep.ShowSpeek;
