@@ -45,6 +45,9 @@ public class PurgationResourceManager : MonoBehaviour
 		// reads indexes 0, 1 and 2 in that order.
 		string bundlePath = string.Empty;
 		string assetBaseName = string.Empty;
+		bundlePathList.Clear();
+		assetNamesList.Clear();
+		playerUnitVoiceList.Clear();
 		
 		// 退化前
 		int useRank = mem.rank;
