@@ -97,6 +97,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheShownPagesButtonStaysSelectedWhenClicked()
+		{
+			using (TestGame g = Start())
+			{
+				const string Rule = Popups + "/PVPRuleRoot(Clone)";
+				g.Click(Main + "/btnRule");
+				g.WaitFor("PVPRuleRoot(Clone)/imgRule [image: pvptutorial_01]");
+				g.Click(Rule + "/btnNext");
+				g.WaitFor("imgRule [image: pvptutorial_02]");
+				Assert.Contains(Rule + "/btnList[1]/buttonSprite [image: onSprite]", g.Screen);
+				// The button of the page on show, clicked again, keeps its selection.
+				g.Click(Rule + "/btnList[1]");
+				g.Frames(30);
+				Assert.Contains(Rule + "/btnList[1]/buttonSprite [image: onSprite]", g.Screen);
+				Assert.Contains("imgRule [image: pvptutorial_02]", g.Screen);
+			}
+		}
+
+		[Fact]
 		public void AClassUpResultShowsTheNewClassAndTheReward()
 		{
 			TestGame g = new TestGame();

@@ -51,10 +51,10 @@ namespace Quarotor.Common.GUI {
 
         /// <summary>
         /// The previous selection is turned off and made clickable again before the new one is
-        /// stored; selecting the same button again turns it off.
+        /// stored; selecting the same button again leaves it on.
         /// </summary>
         private void OnActionMenuList(RadioButtonObj selectMenu) {
-            if(currentSelectMenu != null) {
+            if(currentSelectMenu != null && currentSelectMenu != selectMenu) {
                 currentSelectMenu.IsOn = false;
                 currentSelectMenu.IsUsed = false;
             }
