@@ -284,6 +284,10 @@ public class UGUIMenuButton : ClickableObj {
 	protected override void Awake() {
 		base.Awake ();
 		isUseUGUI = true;
+		if (overlaySp != null) {
+			overlayColor = overlaySp.color;
+			overlayAlpha = overlayColor.a;
+		}
 	}
 	/// <summary>
 	/// Start this instance.
