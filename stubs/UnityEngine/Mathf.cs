@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 
+		public static int Min(int a, int b) { return a < b ? a : b; }
+
 		public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }

@@ -184,7 +184,7 @@ namespace Quarotor.Common.GUI
 			}
 
 			// Relabels the fresh buttons around the current page.
-			SetButtonPages(currentPage);
+			SetButtonPages(Mathf.Min(currentPage, maxPage));
 		}
 
 		// ページ数セット（0は無効）
@@ -245,6 +245,12 @@ namespace Quarotor.Common.GUI
 				// Selecting at or past the second-to-last button starts the window at the old
 				// second button's number.
 				pageHeadTemp = Mathf.Clamp(pageHead, 1, pageIndex);
+			}
+
+			// 現在ページが表示範囲の内側から外れる場合は、現在ページを中央に寄せる
+			if (currentPage < pageHeadTemp + 1 || currentPage > pageHeadTemp + listPageButtons.Count - 2)
+			{
+				pageHeadTemp = Mathf.Clamp(currentPage - (listPageButtons.Count - 1) / 2, 1, pageIndex);
 			}
 
 			// さらに最小ページ番号以下、最大ページ番号に戻ることがあり得るので、歯止めをかける
