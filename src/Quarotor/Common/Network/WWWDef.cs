@@ -1259,7 +1259,7 @@ namespace Quarotor.Common.Network
 			"rte_sortie_map_data.php",
 			"rte_player_event_adv_watched.php",
 			"rte_revive_confirm.php",
-			"rte_revive_do.php ",
+			"rte_revive_do.php",
 			"rte_event_exchange_list.php",
 			"rte_event_exchange_do.php",
 			"rte_player_serial_list.php",
