@@ -125,8 +125,10 @@ public class AssetBundleLoader : MonoBehaviour
             if ( !manager.CRCDict.ContainsKey(crcKey) ) {
                 DebugEx.Log(AnyExtensions.Color("AssetBundleLoader.LoadCacheOrDownload: BundleName =" + bundleName + ". CRCKey Not Found.CRC Key = " + crcKey, Color.yellow));
             }
-            // The missing-key check only logs; this indexer still throws when the key is absent.
-            crc = manager.CRCDict[crcKey];
+            // The missing-key check only logs; crc then stays 0.
+            else {
+                crc = manager.CRCDict[crcKey];
+            }
         }
 
         // BundleVersion takes priority over crc when deciding whether the cached copy is reused.
@@ -182,7 +184,9 @@ public class AssetBundleLoader : MonoBehaviour
             if ( !manager.CRCDict.ContainsKey(crcKey) ) {
                 DebugEx.Log(AnyExtensions.Color("AssetBundleLoader.LoadCacheOrDownload: BundleName =" + bundleName + ". CRCKey Not Found.CRC Key = " + crcKey, Color.yellow));
             }
-            crc = manager.CRCDict[crcKey];
+            else {
+                crc = manager.CRCDict[crcKey];
+            }
         }
 
         // sandbox用にmobile query文作る
