@@ -130,32 +130,46 @@ namespace Quarotor.Common.Resource
                 /// <returns>読み込んだデータ、なければnull</returns>
                 public byte[] Load(string path)
                 {
-                    if (refSaveCache.ContainsKey(path))
+                    lock (syncObj)
                     {
-                        // 保存待ちのキャッシュ
-                        return refSaveCache[path].saveBuff;
+                        CacheRecord pending;
+                        if (refSaveCache.TryGetValue(path, out pending))
+                        {
+                            // 保存待ちのキャッシュ
+                            return pending.saveBuff;
+                        }
                     }
 
                     byte[] retBytes = null;
                     if (File.Exists(path))
                     {
-                        using (FileStream fs = new FileStream(path, FileMode.Open))
+                        try
                         {
-                            int fileSize = (int)(fs.Length);
-                            if (fileSize > 0)
+                            // Read-only, and sharing only reads: a file the writer thread has open
+                            // throws here instead of being read half written.
+                            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
                             {
-                                retBytes = new byte[fileSize];
-
-                                int readSize = 0;
-                                // Read may return fewer bytes than asked, so the loop continues
-                                // until the whole length is in the buffer.
-                                while (fileSize > 0)
+                                int fileSize = (int)(fs.Length);
+                                if (fileSize > 0)
                                 {
-                                    int read = fs.Read(retBytes, readSize, fileSize);
-                                    readSize += read;
-                                    fileSize -= read;
+                                    retBytes = new byte[fileSize];
+
+                                    int readSize = 0;
+                                    // Read may return fewer bytes than asked, so the loop continues
+                                    // until the whole length is in the buffer.
+                                    while (fileSize > 0)
+                                    {
+                                        int read = fs.Read(retBytes, readSize, fileSize);
+                                        readSize += read;
+                                        fileSize -= read;
+                                    }
                                 }
                             }
+                        }
+                        catch (IOException)
+                        {
+                            // 書き込み中のキャッシュは無いものとして扱う（再ダウンロード）
+                            retBytes = null;
                         }
                     }
                     return retBytes;
@@ -166,21 +180,20 @@ namespace Quarotor.Common.Resource
                 /// </summary>
                 public void SaveAsync(string path, byte[] buff)
                 {
-                    if (refSaveCache.ContainsKey(path))
-                    {
-                        // 保存待ちのキャッシュ --> 更新
-                        queueTotalSize -= refSaveCache[path].saveBuff.Length;
-                        refSaveCache[path].saveBuff = buff;
-                        queueTotalSize += buff.Length;
-                        return;
-                    }
-
                     CacheRecord record = null;
-                    record = new CacheRecord(path, buff);
-                    queueTotalSize += buff.Length;
-
                     lock (syncObj)
                     {
+                        if (refSaveCache.TryGetValue(path, out record))
+                        {
+                            // 保存待ちのキャッシュ --> 更新
+                            Interlocked.Add(ref queueTotalSize, -record.saveBuff.Length);
+                            record.saveBuff = buff;
+                            Interlocked.Add(ref queueTotalSize, buff.Length);
+                            return;
+                        }
+
+                        record = new CacheRecord(path, buff);
+                        Interlocked.Add(ref queueTotalSize, buff.Length);
                         refSaveCache.Add(path, record);
                         saveQueue.Enqueue(record);
                     }
@@ -249,7 +262,7 @@ namespace Quarotor.Common.Resource
                                 }
                                 // The byte total drops only after a successful write. A failed
                                 // record stays counted while it waits again.
-                                queueTotalSize -= record.saveBuff.Length;
+                                Interlocked.Add(ref queueTotalSize, -record.saveBuff.Length);
                             }
                             catch
                             {
@@ -473,11 +486,11 @@ namespace Quarotor.Common.Resource
             {
                 get
                 {
-                    // Reports done whenever the shared save queue is over its limit, even if this
-                    // download has not finished.
-                    if (this.cacheManager.isSaveLimit == true)
+                    // While the shared save queue is over its limit, an instance without its bytes
+                    // reports not done and waits for the queue to drain.
+                    if (this.cacheManager.isSaveLimit == true && this.binaly == null)
                     {
-                        return true;
+                        return false;
                     }
 
                     if (this.binaly != null)
