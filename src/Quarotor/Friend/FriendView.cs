@@ -149,9 +149,14 @@ namespace Quarotor.Friend
 
             isSuccess = RequestConnect(reqCategory);
 
-            // An unknown category makes RequestConnect return false and the coroutine exits with
-            // the load circle still shown and the menu still locked.
-            if (!isSuccess) { yield break; }
+            // An unknown category makes RequestConnect return false and the coroutine hides the
+            // load circle and unlocks the menu before exiting.
+            if (!isSuccess)
+            {
+                HideLoadCircle();
+                mainFunction.LockMenuBtn(false);
+                yield break;
+            }
 
             //リクエスト中はここで待つ
             while (netManager.WWWState != WWWDef.WWWState.Finish) { yield return null; }
@@ -306,10 +311,9 @@ namespace Quarotor.Friend
                     //成功なら結果を反映
                     foreach (var bundle in dictBundles.Values)
                     {
-                        // Only entries still missing a sprite are filled, which also picks up
-                        // entries left over from an earlier failed load if their path is in
-                        // LoaderList.
-                        if (bundle.sprite == null)
+                        // Only entries still missing a sprite and requested in this load are
+                        // filled; entries left over from an earlier failed load are skipped.
+                        if (bundle.sprite == null && bundles.Contains(bundle.assetPath))
                         {
                             // Takes the first Sprite in the bundle; a bundle with no sprite would
                             // throw here.
@@ -369,7 +373,7 @@ namespace Quarotor.Friend
                     //成功なら結果を反映
                     foreach (var bundle in dictBundles.Values)
                     {
-                        if (bundle.sprite == null)
+                        if (bundle.sprite == null && bundles.Contains(bundle.assetPath))
                         {
                             bundle.sprite = bundleManager.LoaderList[bundle.assetPath].GetBundleAssets<Sprite>()[0];
                         }
