@@ -178,12 +178,11 @@ public class RaderChart : CustomBehaviour {
                 float rad = (90 - 360f / verticsCount * (i - 1)) * Mathf.Deg2Rad;
                 float xPos = normalizedTime * (Mathf.Cos(rad) * 0.5f * GetVolume(statusValues[i]));
                 float yPos = normalizedTime * (Mathf.Sin(rad) * 0.5f * GetVolume(statusValues[i]));
-                // Indices here run from 0, unlike SetParams where the centre is 0 and stats start
-                // at 1, so during the animation the stored vertices are shifted by one slot.
-                verticsArray[i] = new Vector2(xPos, yPos);
+                // As in SetParams, the centre is 0 and stats start at 1.
+                verticsArray[i + 1] = new Vector2(xPos, yPos);
             }
-            // Copies slot 0 into the last slot, overwriting that vertex each frame.
-            verticsArray[verticsCount] = verticsArray[0];
+            // Keeps the centre vertex at the origin each frame.
+            verticsArray[0] = Vector3.zero;
 
 			mesh.vertices = verticsArray;
             meshFilter.mesh = mesh;
