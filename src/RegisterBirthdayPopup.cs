@@ -335,9 +335,12 @@ public class RegisterBirthdayPopup : BasePopup
                 SwitchToInputStep();
                 break;
 
-            // On timeout clicks remain locked here.
+            // On timeout the verify step stays and its buttons accept another press.
             case WWWDef.Result.TimeOut:
             default:
+                UnlockClick();
+                btnYes.Prepare();
+                btnNo.Prepare();
                 break;
         }
         
