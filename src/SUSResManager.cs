@@ -223,7 +223,9 @@ public class SUSResManager : MonoBehaviour
 				}
 			}
 		} else {
-			return playerUnitVoiceList [0].GetVoiceClip (VoiceDef.VoiceType._dispatch);
+			if (playerUnitVoiceList.Count > 0) {
+				return playerUnitVoiceList [0].GetVoiceClip (VoiceDef.VoiceType._dispatch);
+			}
 		}
 
 		return tmpClip;
