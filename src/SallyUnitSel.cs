@@ -241,6 +241,7 @@ public class SallyUnitSel : SUSBaseView {
 		// 未選択ユニットだった場合は出撃も派遣も不可
 		if ((!isSally) && susView.selUnitID == 0) {
 			isExistMember = false;
+			isSlieEnable = false;
 			
 			GameObject canvasobj=GameObject.Find("Canvas");
 			if(canvasobj!=null){
