@@ -1211,10 +1211,9 @@ public class ShopView : BaseView {
 			needNotice |= isNotice;
 		}
 
-		// If no result needs a notice, this returns without calling OnFinishRetryPaymentPhase. The
-		// buttons then stay locked from ShowRetryPaymentInfoPopup until something else unlocks
-		// them.
+		// If no result needs a notice, the retry phase finishes here without showing a popup.
 		if (!needNotice) {
+			this.OnFinishRetryPaymentPhase();
 			return;
 		}
 
