@@ -412,12 +412,12 @@ public class TitleView : BaseView
 			{
 				// The list is one resource ID per line. Release happens right after the read, so
 				// LoaderList only holds the bundles loaded in the next step.
-				string[] resIdList = bundleManager.LoaderList["/Other/unitresidlist"].GetBundleAssets<TextAsset>()[0].text.Split('\n');
+				string[] resIdList = bundleManager.LoaderList["/Other/unitresidlist"].GetBundleAssets<TextAsset>()[0].text.Split(new char[]{ '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 				bundleManager.ReleaseLoaderList();
 
 
 				// Random.Range(int, int) excludes the upper bound, so with 5 lines the index is
-				// 0..4. A trailing newline leaves an empty last entry that can still be picked.
+				// 0..4. Empty entries, such as one after a trailing newline, are dropped by the split.
 				int pickIndex = Random.Range(0, resIdList.Length);
 				// Removing "\r" handles CRLF files. Trim then strips stray spaces before the ID is
 				// used to build the clip name and bundle path.
@@ -448,6 +448,8 @@ public class TitleView : BaseView
 			else if(loadState == ABDef.LoadState.Error)
 			{
 				DebugEx.Log("ResourceLoad Error");
+				this.bundleManager.ReleaseLoaderList();
+				this.viewStep = ViewStep.WaitCRCList;
 			}
 			break;
 
@@ -484,6 +486,8 @@ public class TitleView : BaseView
 			else if(loadState == ABDef.LoadState.Error)
 			{
 				DebugEx.Log("ResourceLoad Error");
+				this.bundleManager.ReleaseLoaderList();
+				this.viewStep = ViewStep.WaitCRCList;
 			}
 			break;
 
@@ -725,11 +729,15 @@ public class TitleView : BaseView
 				if(this.netManager.Result == WWWDef.Result.Success)
 				{
 					// The session ID is stored before StartStepDecision is called again, so the
-					// next decision moves past the session branch. A failed request leaves the
-					// step waiting with no retry.
+					// next decision moves past the session branch. A failed request is sent
+					// again through StartStepDecision.
 					SessionRes sessionRes = JsonUtil.Deserialize<SessionRes>(this.netManager.GetReponsJSON());
 					this.appData.SessionID = sessionRes.gsid;
 
+					StartStepDecision();
+				}
+				else
+				{
 					StartStepDecision();
 				}
 			}

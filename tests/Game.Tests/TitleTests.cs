@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -82,6 +83,20 @@ namespace Game.Tests
 				game.Click(game.PathOf("btnClose"));
 				game.Frames(30);
 				Assert.DoesNotContain("TakeoverPopup", game.Screen);
+			}
+		}
+
+		[Fact]
+		public void AFailedSessionStartIsSentAgainAfterItsErrorPopup()
+		{
+			using (TestGame game = new TestGame())
+			{
+				FirstStart(game);
+				game.Restart();
+				game.Server.Answers["SessionStart"] = JsonNode.Parse("{\"api_res\":{\"code\":91,\"msg\":\"session refused\"}}").AsObject();
+				game.ClickUntil(Start, "session refused");
+				game.Server.Answers.TryRemove("SessionStart", out _);
+				game.ClickUntil(game.PathOf("btnDecide"), "HomeView");
 			}
 		}
 
