@@ -19,6 +19,7 @@ public class UnitBanner : MonoBehaviour
 	[SerializeField]private float shakeMaxAngle = 10.0f;
 
 	[Space (10)][SerializeField]private CustomImage imgEquipSlot;
+	private List<CustomImage> equipSlotObjs = new List<CustomImage>();
 
 	[SerializeField]private Vector2 gapPos = Vector2.zero;
 
@@ -183,9 +184,7 @@ public class UnitBanner : MonoBehaviour
 		this.linkUnit = unit;
 
 		// リーダー限定ユニットならflagをon
-		if(this.linkUnit.LeaderFlag) {
-			this.ImageLeaderStar.enabled = true;
-		}
+		this.ImageLeaderStar.enabled = this.linkUnit.LeaderFlag;
 
 		// ステータス変化
 		SetStateChange (unit.Data.state);
@@ -284,9 +283,17 @@ public class UnitBanner : MonoBehaviour
 	private void CreateSlot(List<EquipSlot> listSlot){
 		// Each slot copy starts at the template's position and steps right by gapPos.x; the
 		// template itself is hidden afterwards.
+		for(int i = 0; i < equipSlotObjs.Count; i++){
+			if(equipSlotObjs[i] != null){
+				Destroy(equipSlotObjs[i].CashGameObject);
+			}
+		}
+		equipSlotObjs.Clear();
 		Vector3 pos = imgEquipSlot.CashTransform.localPosition;
 		for(int i = 0; i < listSlot.Count; i++){
 			CustomImage obj = Instantiate(imgEquipSlot) as CustomImage;
+			obj.CashGameObject.SetActive(true);
+			equipSlotObjs.Add(obj);
 			obj.SetTransform(imgEquipSlot.CashTransform.parent);			
 			obj.SetImage(Resources.Load<Sprite>(WeaponDef.GetEquipIconPath(listSlot[i].kind, listSlot[i].type)));
 			obj.CashTransform.localPosition = pos;
