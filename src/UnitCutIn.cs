@@ -276,8 +276,8 @@ public class UnitCutIn : MonoBehaviour {
 		// アニメーションが終わる前にシーンを進めないようにする
 		isFinishAnimation = false;
 
-		// CounterSkillNameCutIn, CounterSkillUpEffect and CounterSkillDownEffect have no case, so
-		// no coroutine starts and the animator stays disabled for them.
+		// CounterSkillNameCutIn, CounterSkillUpEffect and CounterSkillDownEffect share the setup of
+		// their non-counter counterparts.
 		switch(cutInType) {
 		case CutInType.Attack:
 		case CutInType.CounterAttack:
@@ -293,13 +293,16 @@ public class UnitCutIn : MonoBehaviour {
 			break;
 		
 		case CutInType.SkillNameCutIn: 	// 必殺スキルで、スキル名表示のタイプ
+		case CutInType.CounterSkillNameCutIn:
 			StartUpTypeSpSkill(unit);
 			break;
 
 		case CutInType.SkillUpEffect:
+		case CutInType.CounterSkillUpEffect:
 			StartUpTypeSkillUpEffect(unit);
 			break;
 		case CutInType.SkillDownEffect:
+		case CutInType.CounterSkillDownEffect:
 			StartUpTypeSkillDownEffect(unit);
 			break;
 
@@ -308,7 +311,7 @@ public class UnitCutIn : MonoBehaviour {
 			break;
 		}
 
-		// Runs for every type, including ones the switch skips.
+		// Runs for every type.
 		LoadDamageSmoke(unit.GetCurrentUnitState());
 	}
 
