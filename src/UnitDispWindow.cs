@@ -34,10 +34,16 @@ public class UnitDispWindow : BaseWindow {
 
     protected List<UnitBannerPanel> listBannerPnl = new List<UnitBannerPanel>();
 
+    private bool parentShifted = false;
+
     protected virtual void CreateBanner()
     {
-        // Only the list is cleared: banners from an earlier call stay in the scene, so each
-        // SetData adds six more.
+        // Banners from an earlier call are destroyed before the list is cleared, so each
+        // SetData leaves only six.
+        for (int i = 0; i < listBannerPnl.Count; i++)
+        {
+            Destroy(listBannerPnl[i].CashGameObject);
+        }
         listBannerPnl.Clear();
 
         int unit_id = 1;
@@ -72,10 +78,14 @@ public class UnitDispWindow : BaseWindow {
 
         Transform cashParents = baseBannerPnl.CashTransform.parent;
         Vector3 pos = cashParents.localPosition;
-        // The parent moves up 40 every time this is called, so calling it again keeps shifting the
-        // grid.
-        pos.y = pos.y + 40;
-        cashParents.localPosition = pos;
+        // The parent moves up 40 only on the first call, so calling it again keeps the grid in
+        // place.
+        if (!parentShifted)
+        {
+            pos.y = pos.y + 40;
+            cashParents.localPosition = pos;
+            parentShifted = true;
+        }
 
         for (int i = 0; i < listBannerPnl.Count; i++)
         {
