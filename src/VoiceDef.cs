@@ -425,9 +425,8 @@ public static class VoiceDef
             resID = "mg_mrg_attack";
             break;
             case VoiceType._capture:
-            // This case has no "mrg" infix, so the margin set reuses the normal major-damage clip
-            // here.
-            resID = "mg_major_damage";
+            // As in the normal set, capture plays the major-damage clip of this set.
+            resID = "mg_mrg_major_damage";
             break;
             case VoiceType._combat_start:
             resID = "mg_mrg_combat_start";
