@@ -59,10 +59,13 @@ public class WG10ShotResultPopup : MonoBehaviour
 		while (loadState != ABDef.LoadState.Success)
 		{
 			loadState	= bundleManager.UpdateLoadState();
-			// On a load error the coroutine stops with the load circle still shown and close still
-			// disabled.
+			// On a load error the loaders are released, the load circle is hidden and close is
+			// enabled before the coroutine stops.
 			if (loadState == ABDef.LoadState.Error)
 			{
+				bundleManager.ReleaseLoaderList ();
+				btnClose.IsEnable = true;
+				parentView.HideLoadCircle();
 				yield break;
 			}
 			yield return null;
