@@ -171,23 +171,33 @@ namespace Quarotor.Common.Resource
                     byte[] retBytes = null;
                     if (File.Exists(path))
                     {
-                        using (FileStream fs = new FileStream(path, FileMode.Open))
+                        try
                         {
-                            int fileSize = (int)(fs.Length);
-                            if (fileSize > 0)
+                            // Read-only, and sharing only reads: a file SaveCache has open on the
+                            // download thread throws here instead of being read half written.
+                            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
                             {
-                                retBytes = new byte[fileSize];
-
-                                int readSize = 0;
-                                // Read may return fewer bytes than asked, so the loop continues
-                                // until the buffer is full.
-                                while (fileSize > 0)
+                                int fileSize = (int)(fs.Length);
+                                if (fileSize > 0)
                                 {
-                                    int read = fs.Read(retBytes, readSize, fileSize);
-                                    readSize += read;
-                                    fileSize -= read;
+                                    retBytes = new byte[fileSize];
+
+                                    int readSize = 0;
+                                    // Read may return fewer bytes than asked, so the loop continues
+                                    // until the buffer is full.
+                                    while (fileSize > 0)
+                                    {
+                                        int read = fs.Read(retBytes, readSize, fileSize);
+                                        readSize += read;
+                                        fileSize -= read;
+                                    }
                                 }
                             }
+                        }
+                        catch (IOException)
+                        {
+                            // 書き込み中のキャッシュは無いものとして扱う（再ダウンロード）
+                            retBytes = null;
                         }
                     }
                     return retBytes;
