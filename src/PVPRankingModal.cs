@@ -372,10 +372,10 @@ public class PVPRankingModal : PVPSlideInModalBase {
 		// ダウンロード完了
 		if (state == ABDef.LoadState.Success)
 		{
-			// Only entries still without a sprite were in this load, so earlier sprites are left
-			// untouched.
+			// Only entries of this load still without a sprite are filled, so earlier sprites and
+			// entries left from an earlier failed load are left untouched.
 			foreach(var bundle in dictBundles.Values) {
-				if(bundle.sprite == null) {
+				if(bundle.sprite == null && bundles.Contains(bundle.assetPath)) {
 					bundle.sprite = bundleManager.LoaderList[bundle.assetPath].GetBundleAssets<Sprite>()[0];
 				}
 			}
