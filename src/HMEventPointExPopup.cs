@@ -481,11 +481,18 @@ public class HMEventPointExPopup : BasePopup
         bundles.Add(assetName);
 
         bundleManager.LoadAssetBundles(bundles.ToArray(), true);
-        // Waits only for Success, so a failed load keeps this loop running.
+        // Waits for Success or a load Error; on an Error the effect shows without the art and voice.
+        ABDef.LoadState loadState;
         do
         {
             yield return null;
-        } while (bundleManager.UpdateLoadState() != ABDef.LoadState.Success);
+            loadState = bundleManager.UpdateLoadState();
+        } while (loadState != ABDef.LoadState.Success && loadState != ABDef.LoadState.Error);
+        if (loadState != ABDef.LoadState.Success)
+        {
+            bundleManager.ReleaseLoaderList();
+            yield break;
+        }
 
         // Index 0 is the stand image and index 1 is the voice, in the order they were added to
         // bundles. The voice is the clip at index 3 in its bundle.
