@@ -40,7 +40,7 @@ public class MNVUnitResManager : MonoBehaviour {
         Instance = this;
     }
 
-    void OnDestryo()
+    void OnDestroy()
     {
         //画像除去
         if (unitBanner != null && unitBanner.Count > 0)
