@@ -77,7 +77,8 @@ public class NewSHPDataRow : MonoBehaviour
             x.gameObject.SetActive(false);
         }
 
-        foreach (int flg in tags)
+        // An empty icons CSV gives no list: the row shows no tags.
+        foreach (int flg in tags ?? new List<int>())
         {
             //0より大きい(=有効な)タグを空いている枠に表示する
             if (flg > 0 && imgTags.Length > disicon_index)
