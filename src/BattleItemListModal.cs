@@ -336,7 +336,7 @@ public class BattleItemListModal : BaseModal
 			// Only entries still lacking a sprite are filled from the newly loaded bundles.
 			foreach (var bundle in dictItemIcons.Values)
 			{
-				if (bundle.sprite == null)
+				if (bundle.sprite == null && bundles.Contains(bundle.assetPath))
 				{
 					bundle.sprite = bundleManager.LoaderList[bundle.assetPath].GetBundleAssets<Sprite>()[0];
 				}
