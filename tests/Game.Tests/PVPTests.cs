@@ -115,17 +115,24 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void AClassUpResultShowsTheNewClassAndTheReward()
+		/// <summary>Title → PVP → battle, whose result is a class-up to class 3 with these rewards (JSON array).</summary>
+		static TestGame ClassUpBattle(string rewards)
 		{
 			TestGame g = new TestGame();
 			g.Server.Answers["PVPResult"] = JsonNode.Parse("{\"isWin\":true,\"member\":[{\"idx\":1,\"hp_p\":70,\"mvp\":1,\"skill\":[],\"nickName\":\"ハルカ\",\"imgID\":\"wg_10001\",\"voiceID\":\"wg_10001\"}],"
 				+ "\"enemyMember\":[],\"leader\":1,\"result\":{\"cls_now\":2,\"cls_next\":3,\"is_up\":1},\"point\":{\"win\":20,\"bonus\":0,\"entry\":10,\"dtl\":[],\"total\":1280},"
-				+ "\"rwd\":[{\"type\":4,\"id\":0,\"name\":\"特別勲章\",\"num\":1}]}").AsObject();
-			using (HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP"))
+				+ "\"rwd\":" + rewards + "}").AsObject();
+			HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP");
+			g.Click(Main + "/btnBattle");
+			g.WaitFor("BattleResultView", 180f);
+			return g;
+		}
+
+		[Fact]
+		public void AClassUpResultShowsTheNewClassAndTheReward()
+		{
+			using (TestGame g = ClassUpBattle("[{\"type\":4,\"id\":0,\"name\":\"特別勲章\",\"num\":1}]"))
 			{
-				g.Click(Main + "/btnBattle");
-				g.WaitFor("BattleResultView", 180f);
 				g.WaitFor("クラスアップ報酬:\\n『特別勲章』が報酬に送られました。", 60f);
 				Assert.Contains("Class/ClassImg [image: Images/BattleResult/PointGet/class_3]", g.Screen);
 			}
@@ -134,14 +141,8 @@ namespace Game.Tests
 		[Fact]
 		public void AClassUpWithoutARewardShowsTheNewClassAndGoesOn()
 		{
-			TestGame g = new TestGame();
-			g.Server.Answers["PVPResult"] = JsonNode.Parse("{\"isWin\":true,\"member\":[{\"idx\":1,\"hp_p\":70,\"mvp\":1,\"skill\":[],\"nickName\":\"ハルカ\",\"imgID\":\"wg_10001\",\"voiceID\":\"wg_10001\"}],"
-				+ "\"enemyMember\":[],\"leader\":1,\"result\":{\"cls_now\":2,\"cls_next\":3,\"is_up\":1},\"point\":{\"win\":20,\"bonus\":0,\"entry\":10,\"dtl\":[],\"total\":1280},"
-				+ "\"rwd\":[]}").AsObject();
-			using (HomeTests.Open(g, "lblClassName \"ブロンズ\"", "MainMenus/btnPvP"))
+			using (TestGame g = ClassUpBattle("[]"))
 			{
-				g.Click(Main + "/btnBattle");
-				g.WaitFor("BattleResultView", 180f);
 				g.WaitFor("Class/ClassImg [image: Images/BattleResult/PointGet/class_3]", 60f);
 				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");
 				// No class-up item icon was queued, so none is read from the loaded bundles.
