@@ -1,4 +1,4 @@
-// Stand-in for the game server: the friend lists (issue 14). data/FriendList.json holds the other
+// Stand-in for the game server: the friend lists. data/FriendList.json holds the other
 // players ("users", each as the client's FriendView.UserInfo) and the start of the relations: "friends",
 // "unapproved" (requests to the player) and "applying" (the player's requests), as lists of pid. The
 // server keeps one copy of them: FriendList answers the users of a list (param.mode 0 friends,

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the values the home screen's requests set and read back (issue 5).
+// Stand-in for the game server: the values the home screen's requests set and read back.
 // The reward box starts, per player, with RewardList.json's "rewards": RewardGet (param.present_id)
 // hands one over and RewardGetAll all of them, and HomeInfo's "rct" counts what is left. A news item
 // reported read (HiddenNews, param.nid) shows as read (nflg 0) in HomeInfo, the login bonuses of

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the unit organization state (issue 8). data/OrganizationState.json
+// Stand-in for the game server: the unit organization state. data/OrganizationState.json
 // holds the start: the characters ("chars", each drawn over "template"), the equipment ("arms", worn
 // by eq_uid in slot idx), the PvP battalion's name and the fixed answers (rank-up costs, purgation
 // needs, remodel caps, a unit's total power). Each request reads or changes that one copy: a member

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the sortie and dispatch state (issue 6). The unit list answers the
+// Stand-in for the game server: the sortie and dispatch state. The unit list answers the
 // unit the request names (param.idx, counted from 1) out of the data file's "units", dispatched
 // (state 2) while it is away; a dispatch (param.idx, param.did) is kept per player with its end time
 // (the remain of the did's row of DispatchList.json) and shown in HomeInfo's "dispatch"; once its time

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 7: the combat scene's rules (CombatSkillDef, DamageParamData) and its jobs.</summary>
+	/// <summary>The combat scene's rules (CombatSkillDef, DamageParamData) and its jobs.</summary>
 	public class CombatTests
 	{
 		static CombatUnitObj Unit(int lv, int maxHp, CombatSkillDef.Kind kind = CombatSkillDef.Kind.None, int val1 = 0, int val2 = 0, int val3 = 0)

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 14: the friend window (FriendView), reached as a user does (issue 22, item 4).</summary>
+	/// <summary>The friend window (FriendView), reached as a user does.</summary>
 	public class FriendTests
 	{
 		/// <summary>Title → home → raid → its 遠征応援 button → the friend scene.</summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 5: the home scene and its popups, reached from the title as a new player.</summary>
+	/// <summary>The home scene and its popups, reached from the title as a new player.</summary>
 	public class HomeTests
 	{
 		const string Base = "HomeView/Canvas/basePanel/";
@@ -204,7 +204,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 32: the event banner's arrow, the story before the event popup, the popup's report.</summary>
+		/// <summary>The event banner's arrow, the story before the event popup, the popup's report.</summary>
 		[Fact]
 		public void TheEventBannerPlaysItsStoryThenOpensThePopup()
 		{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 9: the investigation scene (InvestigationView) and its four functions.</summary>
+	/// <summary>The investigation scene (InvestigationView) and its four functions.</summary>
 	public class InvestigationTests
 	{
 		const string Root = "InvestigationView/root/";
@@ -226,7 +226,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("IVExchangeConfPopup", g.Screen);
 		}
 
-		/// <summary>Issue 22, item 8: the message closes, a material is bought with coins, back goes twice.</summary>
+		/// <summary>The message closes, a material is bought with coins, back goes twice.</summary>
 		[Fact]
 		public void MessageClosesAMaterialIsBoughtAndBackGoesTwice()
 		{
@@ -258,7 +258,7 @@ namespace Game.Tests
 			See(g, "HomeView");
 		}
 
-		/// <summary>Issue 27, item 5: back with the exchange list open closes the list; the make screen stays and opens it again.</summary>
+		/// <summary>Back with the exchange list open closes the list; the make screen stays and opens it again.</summary>
 		[Fact]
 		public void BackClosesTheOpenExchangeList()
 		{
@@ -275,7 +275,7 @@ namespace Game.Tests
 			See(g, "高速製造材");
 		}
 
-		/// <summary>Issue 27, item 7: a make shows on home's time panel, counts down to 完成 and is received.</summary>
+		/// <summary>A make shows on home's time panel, counts down to 完成 and is received.</summary>
 		[Fact]
 		public void AMakeCountsDownToDoneAndIsReceived()
 		{
@@ -296,7 +296,7 @@ namespace Game.Tests
 			See(g, "を獲得しました！");
 		}
 
-		/// <summary>Issue 31, item 2: after a 10-shot make the lines show their states and their buttons work.</summary>
+		/// <summary>After a 10-shot make the lines show their states and their buttons work.</summary>
 		[Fact]
 		public void AfterATenShotMakeTheLinesSpeedUpAndReceive()
 		{

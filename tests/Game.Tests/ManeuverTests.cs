@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 11: the maneuver (ManeuverView), from the maneuver scene.</summary>
+	/// <summary>The maneuver (ManeuverView), from the maneuver scene.</summary>
 	public class ManeuverTests
 	{
 		const string Node = "ManeuverView/Canvas/maneuverListViewPrefab(Clone)/Content/opponentNodePrefab(Clone)/opponentNodeBody";
@@ -37,7 +37,7 @@ namespace Game.Tests
 				g.WaitFor("Button(Clone)#2/lblMenu \"相手戦力\"", 60f);
 				g.Click("BattleResultView/transCanvas/Button(Clone)#2");
 				g.WaitFor("UnitDispWindow(Clone)/unitRow/lblPlayerName \"演習相手A\"");
-				// Its member at the level the battle data gives (issue 27 item 4).
+				// Its member at the level the battle data gives.
 				Assert.Contains("UnitDispWindow(Clone)/baseBannerPnl(Clone)/lblCharaLv \"Lv.10\"", g.Screen);
 			}
 		}

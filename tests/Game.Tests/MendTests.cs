@@ -93,7 +93,7 @@ namespace Game.Tests
 				g.ClickUntil(Frame + "btnHome", "HomeView");
 				g.ClickUntil(Base + "MainMenus/btnOrder", "OrderListView");
 				g.ClickUntil(Frame + "btnHome", "HomeView");
-				// Issue 27 item 2: home after the empty scene keeps the frame when its home button is pressed there.
+				// Home after the empty scene keeps the frame when its home button is pressed there.
 				g.WaitFor(Base + "MainFunction/MenuList/btnHome");
 				g.Click(Base + "MainFunction/MenuList/btnHome");
 				g.Frames(60);
@@ -101,7 +101,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 27 item 1: the frame's home button pressed at home (where it does nothing) leads home from organization.</summary>
+		/// <summary>The frame's home button pressed at home (where it does nothing) leads home from organization.</summary>
 		[Fact]
 		public void TheFrameHomePressedAtHomeStillLeadsHomeFromOrganization()
 		{

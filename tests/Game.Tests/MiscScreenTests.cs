@@ -84,7 +84,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Title → home → shop, then scene loaded now, as the editor loads a scene that nothing in src loads (issue 21).</summary>
+		/// <summary>Title → home → shop, then scene loaded now, as the editor loads a scene that nothing in src loads.</summary>
 		internal static TestGame Load(string scene, TestGame g = null)
 		{
 			g = HomeTests.Open(g ?? new TestGame(), "ShopView", "MainMenus/btnShop");

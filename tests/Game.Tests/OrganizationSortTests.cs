@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 8: the unit list's sort rules (SortUtil and UODef.SortUnitData).</summary>
+	/// <summary>The unit list's sort rules (SortUtil and UODef.SortUnitData).</summary>
 	public class OrganizationSortTests
 	{
 		static BattalionMember M(int uid, int cid, int lv, int kind)

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Issue 8: unit organization (UnitOrganizationView) and its popups. The characters are those of
+	/// Unit organization (UnitOrganizationView) and its popups. The characters are those of
 	/// the server's data/OrganizationState.json: battalion 1 holds ミナ (Lv.5), ユイ (Lv.8), サキ (Lv.11).
 	/// </summary>
 	public class OrganizationTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 17: maintenance, the loading screen between unit select and combat, and the debug functions.</summary>
+	/// <summary>Maintenance, the loading screen between unit select and combat, and the debug functions.</summary>
 	public class OtherScenesTests
 	{
 		/// <summary>A maintenance answer takes the title to MaintenanceView, which shows the server's window.</summary>

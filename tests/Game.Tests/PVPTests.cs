@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 12: PVP (PVPView), from the PVP scene.</summary>
+	/// <summary>PVP (PVPView), from the PVP scene.</summary>
 	public class PVPTests
 	{
 		const string Main = "PVPView/Canvas/PVPMainRoot(Clone)";
@@ -50,7 +50,7 @@ namespace Game.Tests
 				g.WaitFor("lblLeader \"ハルカ\"");
 				g.WaitFor("TotalPoint \"1,260\"");
 				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");
-				// 相手戦力 (issue 27 item 3) opens the rival's unit, then 帰還 goes on.
+				// 相手戦力 opens the rival's unit, then 帰還 goes on.
 				g.Click(g.PathOf("lblMenu \"相手戦力\"").Replace("/lblMenu", ""));
 				g.WaitFor("UnitDispWindow(Clone)/unitRow/lblPlayerName \"対戦相手C\"");
 				g.WaitFor("Button(Clone)/lblMenu \"帰還\"");

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 13: the raid window (RaidView), from the raid scene.</summary>
+	/// <summary>The raid window (RaidView), from the raid scene.</summary>
 	public class RaidTests
 	{
 		const string Window = "RaidView/transCanvas/RaidMainWindow(Clone)";

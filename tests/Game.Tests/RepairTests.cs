@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Issue 16: the repair line reached from home. (Its battalion repair popups are tested from PVP and
+	/// The repair line reached from home. (Its battalion repair popups are tested from PVP and
 	/// raid: PVPTests.RepairsTheBattalionThroughTheRepairPopups, RaidTests.RepairsTheUnitThroughTheRepairPopups.)
 	/// </summary>
 	public class RepairTests
@@ -34,7 +34,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 27, item 6: after the last rapid repair item the check box is off, and the next repair is a plain one.</summary>
+		/// <summary>After the last rapid repair item the check box is off, and the next repair is a plain one.</summary>
 		[Fact]
 		public void TheCheckBoxIsOffAfterTheLastRapidRepairItem()
 		{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The rule the save job rests on (issue 4): AppData saves and loads its data through the save file's encryption.</summary>
+	/// <summary>The rule the save job rests on: AppData saves and loads its data through the save file's encryption.</summary>
 	public class SaveDataTests
 	{
 		[Fact]

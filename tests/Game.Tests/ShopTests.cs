@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 10: the shop, from home.</summary>
+	/// <summary>The shop, from home.</summary>
 	public class ShopTests
 	{
 		const string Panel = "ShopView/Canvas/ShopViewPanel";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 6: area select and unit select, the sortie and dispatch path, from the area select scene.</summary>
+	/// <summary>Area select and unit select, the sortie and dispatch path, from the area select scene.</summary>
 	public class SortieTests
 	{
 		/// <summary>The button whose label line holds text (the label's parent).</summary>

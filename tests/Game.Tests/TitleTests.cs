@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The start (issue 3): the title scene, run from the program's start.</summary>
+	/// <summary>The start: the title scene, run from the program's start.</summary>
 	public class TitleTests
 	{
 		const string Start = "TitleView/mainCanvas/basePanel/btnGameStart";

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 21: a new player's tutorial to its end, and the server knowing the player on the next run.</summary>
+	/// <summary>A new player's tutorial to its end, and the server knowing the player on the next run.</summary>
 	public class TutorialTests
 	{
 		const string Base = "HomeView/Canvas/basePanel/";
