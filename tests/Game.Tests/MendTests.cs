@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issues 22 and 27: faults a user meets from the title in the classes written here, each reached as a user does.</summary>
+	/// <summary>Faults a user meets from the title in the classes written here, each reached as a user does.</summary>
 	public class MendTests
 	{
 		const string Base = "HomeView/Canvas/basePanel/";
