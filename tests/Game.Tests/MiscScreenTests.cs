@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Issues 15, 16, 17 and 18: the character dictionary, the repair line, the room rearranging, the
+	/// The character dictionary, the repair line, the room rearranging, the
 	/// download and the scenes nothing in src loads, each reached from the title as a user does.
 	/// </summary>
 	public class MiscScreenTests
@@ -92,7 +92,7 @@ namespace Game.Tests
 			return g;
 		}
 
-		/// <summary>Issues 17, 21 and 28: CheckView, loaded after home, loads the images of characters by their id.</summary>
+		/// <summary>CheckView, loaded after home, loads the images of characters by their id.</summary>
 		[Fact]
 		public void CheckViewLoadsACharactersImages()
 		{
@@ -116,7 +116,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issues 17, 21 and 24: DebugFunctionView, loaded after home, lists its functions with the player's level.</summary>
+		/// <summary>DebugFunctionView, loaded after home, lists its functions with the player's level.</summary>
 		[Fact]
 		public void DebugFunctionViewListsItsFunctionsWithThePlayersLevel()
 		{
@@ -129,7 +129,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issues 17 and 23: BundleLoadView, from home's side menu, downloads, reports it and returns home; its images come from the server stand-in.</summary>
+		/// <summary>BundleLoadView, from home's side menu, downloads, reports it and returns home; its images come from the server stand-in.</summary>
 		[Fact]
 		public void BundleLoadDownloadsAndReturnsHome()
 		{
