@@ -362,7 +362,7 @@ public class HomeView : BaseView
 		// The screen stays locked until preparation finishes and no startup popup is open.
 		isLockScreen = true;
 
-		hmmode = 0;
+		hmmode = HMDefine.HMGM_INIT;
 		hmstep = 0;
 		hmstat = 0;
 
@@ -569,40 +569,40 @@ public class HomeView : BaseView
 		}
 
 		// この段階で hmmode = 0(初期化) の場合は、hmmode = 1(Main画面) へ
-		if (hmmode == 0) {
+		if (hmmode == HMDefine.HMGM_INIT) {
 			// The first frame after preparation enters the main screen at step 10.
-			hmmode	= 1;
+			hmmode	= HMDefine.HMGM_MAIN;
 			hmstep	= HOME_POPUP_BTN_EVENT_AREASELECT;
 			hmstat	= 0;
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 2) {
+		if (hmmode == HMDefine.HMGM_REWARD) {
 			DoHomePopupReward();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 4) {
+		if (hmmode == HMDefine.HMGM_MISSIONBINGO) {
 			DoHomePopupMissionBingo();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 3) {
+		if (hmmode == HMDefine.HMGM_SUBMENU) {
 			DoHomePopupSubmenu();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 7) {
+		if (hmmode == HMDefine.HMGM_EVENT_MAIN) {
 			DoHomePopupEventMain();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 8) {
+		if (hmmode == HMDefine.HMGM_LIFECYCLE) {
 			DoHomePopupLifeCycle();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 9) {
+		if (hmmode == HMDefine.HMGM_NEWSLIST) {
 			DoHomePopupNewsList();
 		}
 
@@ -613,13 +613,13 @@ public class HomeView : BaseView
 		}
 
 		// 遠征情報リロード
-		if (hmmode == 4) {
+		if (hmmode == HMDefine.DispatchResVoiceReloadPhase) {
 			UpdateDispatchReload();
 			return;
 		}
 
 		// 入渠情報リロード
-		if (hmmode == 5) {
+		if (hmmode == HMDefine.LeaderResReloadPhase) {
 			UpdateRepairReload();
 			return;
 		}
@@ -631,7 +631,7 @@ public class HomeView : BaseView
 		// --------------------
 		// メイン画面表示中
 		// --------------------
-		if (hmmode == 1) {
+		if (hmmode == HMDefine.HMGM_MAIN) {
 			DoHomeMainDisp();
 			return;
 		}
@@ -676,7 +676,7 @@ public class HomeView : BaseView
 				break;
 
 			case HomeSubMenusPanel.Action.LifeCycle:
-				hmmode	= 3;
+				hmmode	= HMDefine.HMGM_SUBMENU;
 				hmstep	= 37;
 				hmstat	= 0;
 
@@ -858,7 +858,7 @@ public class HomeView : BaseView
 			}
 
 			if (blinkBtn == btnReward) {
-				hmmode	= 2;
+				hmmode	= HMDefine.HMGM_REWARD;
 				hmstep	= 20;
 			}
 
@@ -895,7 +895,7 @@ public class HomeView : BaseView
 					eventPanel.Init(EventBase.Action.PushBannerEvent, eventInfoList[pnlEventBanner.selectedBanner].url);
 				}
 				else {		// ノーマル表示
-					hmmode	= 7;
+					hmmode	= HMDefine.HMGM_EVENT_MAIN;
 					hmstep	= 70;
 				}
 			}
@@ -905,7 +905,7 @@ public class HomeView : BaseView
 				soundManager.StopVoice();
 
 				if (tutorialFlag == false && appData.playerPersonalData.lv <= 15) {
-					hmmode = 8;
+					hmmode = HMDefine.HMGM_LIFECYCLE;
 					hmstep = 80;
 				}
 			}
@@ -915,7 +915,7 @@ public class HomeView : BaseView
 				soundManager.StopVoice();
 
 				if (tutorialFlag == false) {
-					hmmode = 9;
+					hmmode = HMDefine.HMGM_NEWSLIST;
 					hmstep = 90;
 				}
 			}
@@ -961,7 +961,7 @@ public class HomeView : BaseView
 			}
 
 			if (btnMissionBingo != null && blinkBtn == btnMissionBingo) {
-				hmmode	= 4;
+				hmmode	= HMDefine.HMGM_MISSIONBINGO;
 				hmstep	= 41;
 			}
 
@@ -1024,7 +1024,7 @@ public class HomeView : BaseView
 
 					// リスト単体画面を閉じる
 					case 6:
-						hmmode	= 1;
+						hmmode	= HMDefine.HMGM_MAIN;
 						hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
 						hmstat	= 0;
 						isLockScreen = false;
@@ -1091,7 +1091,7 @@ public class HomeView : BaseView
 						}
 					}
 
-					hmmode	= 1;
+					hmmode	= HMDefine.HMGM_MAIN;
 					hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
 					hmstat	= 0;
 					isLockScreen = false;
@@ -1124,7 +1124,7 @@ public class HomeView : BaseView
 					// メインメニューへ
 					case 6:
 						DeletePopup();
-						hmmode	= 1;
+						hmmode	= HMDefine.HMGM_MAIN;
 						hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
 						hmstat	= 0;
 						isLockScreen = false;
@@ -1135,7 +1135,7 @@ public class HomeView : BaseView
 				if (hmstat == 6) {
 					popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
-					hmmode	= 1;
+					hmmode	= HMDefine.HMGM_MAIN;
 					hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
 					hmstat	= 0;
 					isLockScreen = true;
@@ -1343,7 +1343,7 @@ public class HomeView : BaseView
 			// メインメニューへ
 			case 75:
 				DeletePopup();
-				hmmode	= 1;
+				hmmode	= HMDefine.HMGM_MAIN;
 				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
 				hmstat	= 0;
 				isLockScreen = false;
@@ -1376,7 +1376,7 @@ public class HomeView : BaseView
 			case 82:
 				popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
-				hmmode	= 1;
+				hmmode	= HMDefine.HMGM_MAIN;
 				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
 				hmstat	= 0;
 				isLockScreen = false;
@@ -1403,7 +1403,7 @@ public class HomeView : BaseView
 
 			// メインメニューへ
 			case 92:
-				hmmode		= 1;
+				hmmode		= HMDefine.HMGM_MAIN;
 				hmstep		= HOME_POPUP_BTN_EVENT_ORDERLIST;
 				hmstat		= 0;
 				isLockScreen = false;
@@ -2326,7 +2326,7 @@ public class HomeView : BaseView
 		// On platform codes 4 and 7 the step is held at 40, which has no case, until the
 		// PFTutorialFinish request completes. The request's result is not checked before going on.
 		if (isTutorialEnd) {
-			hmmode = 4;
+			hmmode = HMDefine.HMGM_MISSIONBINGO;
 
 			// ソーシャルゲーム用のチュートリアルFinは通さない
 			if (Quarotor.Common.Network.WWWDef.GetPlatformCode() == 4 || Quarotor.Common.Network.WWWDef.GetPlatformCode() == 7) {
@@ -2543,7 +2543,7 @@ public class HomeView : BaseView
 		dispatchResPopup = null;
 
 		if (dispatchResultList.Count > 0) {
-			hmmode = 4;
+			hmmode = HMDefine.DispatchResVoiceReloadPhase;
 			dispatchReloadStep = HMDefine.DisPatchReloadStep.Start;
 			loadPanel.ShowUp(0f);
 			return;
@@ -2840,7 +2840,7 @@ public class HomeView : BaseView
 				break;
 
 			case EventBase.Action.PushBannerEvent:
-				hmmode	= 7;
+				hmmode	= HMDefine.HMGM_EVENT_MAIN;
 				hmstep	= 70;
 				break;
 
@@ -2944,11 +2944,11 @@ public class HomeView : BaseView
 		// 修復関連
 		foreach(RepairLineTimer repaieLineTask in repairInfoList) {
 			if (repaieLineTask.UpdateTimer()) {
-				// A finished repair of the current leader switches to mode 5 to reload the
+				// A finished repair of the current leader switches hmmode to reload the
 				// leader's image and voice. The early return skips the investigation checks for
 				// this frame.
 				if (appData.playerPersonalData.leader != null && repaieLineTask.UniqueID == appData.playerPersonalData.leader.uid) {
-					hmmode = 5;
+					hmmode = HMDefine.LeaderResReloadPhase;
 					repairReloadStep = HMDefine.RepairReloadStep.Start;
 					return;
 				}
@@ -3007,7 +3007,7 @@ public class HomeView : BaseView
 				break;
 
 			case HMDefine.DisPatchReloadStep.Finish:
-				hmmode = 1;
+				hmmode = HMDefine.HMGM_MAIN;
 				loadPanel.Hide(0f);
 
 				ShowDispatchResultPopup();
@@ -3061,7 +3061,7 @@ public class HomeView : BaseView
 				break;
 
 			case HMDefine.RepairReloadStep.Finish:
-				hmmode = 1;
+				hmmode = HMDefine.HMGM_MAIN;
 				loadPanel.Hide(0f);
 			
 				soundManager.PlayVoice(repairedLeaderVoice);
@@ -3467,7 +3467,7 @@ public class HomeView : BaseView
 
 	public void MoveToRewardState()
 	{
-		hmmode	= 2;
+		hmmode	= HMDefine.HMGM_REWARD;
 		hmstep	= 20;
 		viewAnimator.SetBool(AnimatorParamNameSideMenuOut, true);
 	}
