@@ -363,7 +363,7 @@ public class HomeView : BaseView
 		isLockScreen = true;
 
 		hmmode = HMDefine.HMGM_INIT;
-		hmstep = 0;
+		hmstep = HMDefine.HMGS_INIT;
 		hmstat = 0;
 
 		isPrepared = false;
@@ -677,7 +677,7 @@ public class HomeView : BaseView
 
 			case HomeSubMenusPanel.Action.LifeCycle:
 				hmmode	= HMDefine.HMGM_SUBMENU;
-				hmstep	= 37;
+				hmstep	= HMDefine.HMGS_SUBMENU_LIFECYCLE;
 				hmstat	= 0;
 
 				CreatePopup(popupLifeCyclePrefab);
@@ -708,13 +708,13 @@ public class HomeView : BaseView
 
 		switch (hmstep) {
 			// メイン画面を開始
-			case 10:
+			case HMDefine.HMGS_MAIN_INIT:
 				hmstep = HOME_POPUP_BTN_EVENT_ORDERLIST;
 				hmstat = 0;
 				break;
 
 			// メイン画面で操作待ち状態
-			case 11:
+			case HMDefine.HMGS_MAIN_DISP:
 				if (characterImage.sprite == null) {
 					break;
 				}
@@ -775,7 +775,7 @@ public class HomeView : BaseView
 				break;
 
 			// UI表示切替アニメーションの完了待ち
-			case 13:
+			case HMDefine.HMGS_MAIN_WAIT:
 				bool waitAllUIAnim = isFinishedPlayerInfoPanelAnim;
 				waitAllUIAnim &= isFinishedMaterialPanelAnim;
 				waitAllUIAnim &= isFinishedAllUIAnim;
@@ -787,7 +787,7 @@ public class HomeView : BaseView
 				break;
 
 			// 立ち絵タッチの動作
-			case 12:
+			case HMDefine.HMGS_MAIN_HIDE:
 				if (charaTouchArea.ActionClickUp()) {
 					charaBounder.StartBound();
 					soundManager.PlayVoice(voiceTouch);
@@ -859,7 +859,7 @@ public class HomeView : BaseView
 
 			if (blinkBtn == btnReward) {
 				hmmode	= HMDefine.HMGM_REWARD;
-				hmstep	= 20;
+				hmstep	= HMDefine.HMGS_REWARD_INIT;
 			}
 
 			if (blinkBtn == btnPvP) {
@@ -896,7 +896,7 @@ public class HomeView : BaseView
 				}
 				else {		// ノーマル表示
 					hmmode	= HMDefine.HMGM_EVENT_MAIN;
-					hmstep	= 70;
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
 				}
 			}
 
@@ -906,7 +906,7 @@ public class HomeView : BaseView
 
 				if (tutorialFlag == false && appData.playerPersonalData.lv <= 15) {
 					hmmode = HMDefine.HMGM_LIFECYCLE;
-					hmstep = 80;
+					hmstep = HMDefine.HMGS_LIFECYCLE_INIT;
 				}
 			}
 
@@ -916,7 +916,7 @@ public class HomeView : BaseView
 
 				if (tutorialFlag == false) {
 					hmmode = HMDefine.HMGM_NEWSLIST;
-					hmstep = 90;
+					hmstep = HMDefine.HMGS_NEWSLIST_INIT;
 				}
 			}
 
@@ -962,7 +962,7 @@ public class HomeView : BaseView
 
 			if (btnMissionBingo != null && blinkBtn == btnMissionBingo) {
 				hmmode	= HMDefine.HMGM_MISSIONBINGO;
-				hmstep	= 41;
+				hmstep	= HMDefine.HMGS_MISSiONBINGO_INIT;
 			}
 
 			// Every handled press locks the screen. The target screen or animation callback must
@@ -977,15 +977,15 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// 報酬リストを開始
-			case 20:
-				hmstep	= 21;
+			case HMDefine.HMGS_REWARD_INIT:
+				hmstep	= HMDefine.HMGS_REWARD_LIST_DISP;
 				hmstat	= 0;
 
 				CreatePopup(popupRewardListPrefab);
 				break;
 
 			// 報酬リスト系の処理（報酬単体 or 全報酬受け取り）
-			case 21:
+			case HMDefine.HMGS_REWARD_LIST_DISP:
 				switch (hmstat) {
 					// 報酬単体受け取り
 					case 1:
@@ -996,7 +996,7 @@ public class HomeView : BaseView
 
 						DeletePopup();
 
-						hmstep	= 22;
+						hmstep	= HMDefine.HMGS_REWARD_CONF;
 						hmstat	= 0;
 
 						CreatePopup(popupRewardConfPrefab);
@@ -1012,7 +1012,7 @@ public class HomeView : BaseView
 
 						DeletePopup();
 
-						hmstep	= 22;
+						hmstep	= HMDefine.HMGS_REWARD_CONF;
 						hmstat	= 0;
 
 						CreatePopup(popupRewardConfPrefab);
@@ -1033,11 +1033,11 @@ public class HomeView : BaseView
 				break;
 
 			// 報酬確認画面
-			case 22:
+			case HMDefine.HMGS_REWARD_CONF:
 				if (hmstat == 6) {
 					DeletePopup();
 
-					hmstep	= 21;
+					hmstep	= HMDefine.HMGS_REWARD_LIST_DISP;
 					hmstat	= 0;
 
 					CreatePopup(popupRewardListPrefab);
@@ -1050,8 +1050,8 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// ミッションビンゴ開始
-			case 41:
-				hmstep	= 42;
+			case HMDefine.HMGS_MISSiONBINGO_INIT:
+				hmstep	= HMDefine.HMGS_MISSIONBINGO_DISP;
 				hmstat	= 0;
 
 				soundManager.StopVoice();
@@ -1073,7 +1073,7 @@ public class HomeView : BaseView
 				break;
 
 			// ビンゴ画面を閉じる
-			case 42:
+			case HMDefine.HMGS_MISSIONBINGO_DISP:
 				if (hmstat == 6) {
 					DeletePopup();
 
@@ -1103,11 +1103,11 @@ public class HomeView : BaseView
 	private void DoHomePopupSubmenu()
 	{
 		switch (hmstep) {
-			case 30:
-				hmstep		= 31;
+			case HMDefine.HMGS_SUBMENU_INIT:
+				hmstep		= HMDefine.HMGS_SUBMENU_DISP;
 				hmstat		= 0;
 				break;
-			case 31:
+			case HMDefine.HMGS_SUBMENU_DISP:
 				switch (hmstat) {
 					// キャラ図鑑へ
 					case 4:
@@ -1131,7 +1131,7 @@ public class HomeView : BaseView
 						break;
 				}
 				break;
-			case 37:
+			case HMDefine.HMGS_SUBMENU_LIFECYCLE:
 				if (hmstat == 6) {
 					popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
@@ -1206,10 +1206,10 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// イベントのメイン開始
-			case 70:
+			case HMDefine.HMGS_EVENT_INIT:
 				soundManager.StopVoice();
 				soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
-				hmstep	= 71;
+				hmstep	= HMDefine.HMGS_EVENT_DISP;
 				hmstat	= 0;
 
 				CreatePopup(popupEventMainPrefab);
@@ -1223,12 +1223,12 @@ public class HomeView : BaseView
 				break;
 
 			// イベントのメイン系処理
-			case 71:
+			case HMDefine.HMGS_EVENT_DISP:
 				switch (hmstat) {
 					case 9:
 						DeletePopup();
 
-						hmstep	= 72;
+						hmstep	= HMDefine.HMGS_EVENT_DETAIL_DISP;
 						hmstat	= 0;
 
 						CreatePopup(popupEventDetailPrefab);
@@ -1251,7 +1251,7 @@ public class HomeView : BaseView
 					case 12:
 						DeletePopup();
 
-						hmstep = 73;
+						hmstep = HMDefine.HMGS_EVENT_CHARA_RECOVER_CONF;
 						hmstat = 0;
 
 						soundManager.StopVoice();
@@ -1261,7 +1261,7 @@ public class HomeView : BaseView
 
 					case 14:
 						DeletePopup();
-						hmstep = 76;
+						hmstep = HMDefine.HMGS_EVENT_SERIALCODE_LIST;
 						hmstat = 0;
 
 						CreatePopup(popupEventSerialCodeListPrefab);
@@ -1296,7 +1296,7 @@ public class HomeView : BaseView
 
 					// メインメニューへ
 					case 6:
-						hmstep = 75;
+						hmstep = HMDefine.HMGS_EVENT_CLOSE;
 						hmstat = 0;
 
 						soundManager.StopVoice();
@@ -1308,40 +1308,40 @@ public class HomeView : BaseView
 				break;
 
 			// イベントボタン詳細へ
-			case 72:
+			case HMDefine.HMGS_EVENT_DETAIL_DISP:
 				if (hmstat == 6) {
-					hmstep	= 70;
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
 					hmstat	= 0;
 				}
 				break;
 
 			// キャラ回復ポップ
-			case 73:
+			case HMDefine.HMGS_EVENT_CHARA_RECOVER_CONF:
 				if (hmstat == HOME_POPUP_BTN_EVENT_CHARA_RECOVER_DO) {
 					DeletePopup();
 
-					hmstep = 74;
+					hmstep = HMDefine.HMGS_EVENT_CHARA_RECOVER_DONE;
 					hmstat = 0;
 
 					CreatePopup(popupEventCharaRecoverDonePrefab);
 				}
 
 				if (hmstat == 6) {
-					hmstep	= 70;
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
 					hmstat	= 0;
 				}
 				break;
 
 			// キャラ回復完了ポップ
-			case 74:
+			case HMDefine.HMGS_EVENT_CHARA_RECOVER_DONE:
 				if (hmstat == 6) {
-					hmstep	= 70;
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
 					hmstat	= 0;
 				}
 				break;
 
 			// メインメニューへ
-			case 75:
+			case HMDefine.HMGS_EVENT_CLOSE:
 				DeletePopup();
 				hmmode	= HMDefine.HMGM_MAIN;
 				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
@@ -1356,24 +1356,24 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// ライフサイクル
-			case 80:
+			case HMDefine.HMGS_LIFECYCLE_INIT:
 				DeletePopup();
-				hmstep	= 81;
+				hmstep	= HMDefine.HMGS_LIFECYCLE_DISP;
 				hmstat	= 0;
 
 				CreatePopup(popupLifeCyclePrefab);
 				break;
 
 			// ライフサイクル画面の処理
-			case 81:
+			case HMDefine.HMGS_LIFECYCLE_DISP:
 				if (hmstat == 6) {
-					hmstep = 82;
+					hmstep = HMDefine.HMGS_LIFECYCLE_CLOSE;
 					hmstat = 0;
 				}
 				break;
 
 			// メインメニューへ
-			case 82:
+			case HMDefine.HMGS_LIFECYCLE_CLOSE:
 				popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
 				hmmode	= HMDefine.HMGM_MAIN;
@@ -1389,20 +1389,20 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// 新着リポート
-			case 90:
+			case HMDefine.HMGS_NEWSLIST_INIT:
 				DeletePopup();
-				hmstep	= 91;
+				hmstep	= HMDefine.HMGS_NEWSLIST_DISP;
 				hmstat	= 0;
 
 				ShowNewsPopup(true);
 				break;
 
 			// おしらせ表示中
-			case 91:
+			case HMDefine.HMGS_NEWSLIST_DISP:
 				break;
 
 			// メインメニューへ
-			case 92:
+			case HMDefine.HMGS_NEWSLIST_CLOSE:
 				hmmode		= HMDefine.HMGM_MAIN;
 				hmstep		= HOME_POPUP_BTN_EVENT_ORDERLIST;
 				hmstat		= 0;
@@ -2322,20 +2322,20 @@ public class HomeView : BaseView
 
 		soundManager.PlayVoice(voiceHomeComing);
 
-		// Right after the finish tutorial, the bingo popup is opened through mode 4 and step 41.
-		// On platform codes 4 and 7 the step is held at 40, which has no case, until the
-		// PFTutorialFinish request completes. The request's result is not checked before going on.
+		// Right after the finish tutorial, the bingo popup is opened. On platform codes 4 and 7
+		// the step is held at one that has no case until the PFTutorialFinish request completes.
+		// The request's result is not checked before going on.
 		if (isTutorialEnd) {
 			hmmode = HMDefine.HMGM_MISSIONBINGO;
 
 			// ソーシャルゲーム用のチュートリアルFinは通さない
 			if (Quarotor.Common.Network.WWWDef.GetPlatformCode() == 4 || Quarotor.Common.Network.WWWDef.GetPlatformCode() == 7) {
-				hmstep = 40;
+				hmstep = HMDefine.HMGS_MISSIONBINGO_PF_TUTOFIN;
 				isLockScreen = true;
 				StartCoroutine(WaitForPFTutorialFinish());
 			}
 			else {
-				hmstep = 41;
+				hmstep = HMDefine.HMGS_MISSiONBINGO_INIT;
 				uiRoot.FindChild("OrderInfo/TopMessageWindow/Messages").GetComponent<MoveText>().StartMove();
 			}
 		}
@@ -2351,7 +2351,7 @@ public class HomeView : BaseView
 		}
 
 		isLockScreen	= false;
-		hmstep			= 41;
+		hmstep			= HMDefine.HMGS_MISSiONBINGO_INIT;
 		uiRoot.FindChild("OrderInfo/TopMessageWindow/Messages").GetComponent<MoveText>().StartMove();
 	}
 
@@ -2691,7 +2691,7 @@ public class HomeView : BaseView
 		newsPopup = null;
 
 		isLockScreen = false;
-		hmstep = 92;
+		hmstep = HMDefine.HMGS_NEWSLIST_CLOSE;
 	}
 
 	// 出撃可否のエラーチェック
@@ -2841,7 +2841,7 @@ public class HomeView : BaseView
 
 			case EventBase.Action.PushBannerEvent:
 				hmmode	= HMDefine.HMGM_EVENT_MAIN;
-				hmstep	= 70;
+				hmstep	= HMDefine.HMGS_EVENT_INIT;
 				break;
 
 			case EventBase.Action.HomePlayEvent:
@@ -3468,7 +3468,7 @@ public class HomeView : BaseView
 	public void MoveToRewardState()
 	{
 		hmmode	= HMDefine.HMGM_REWARD;
-		hmstep	= 20;
+		hmstep	= HMDefine.HMGS_REWARD_INIT;
 		viewAnimator.SetBool(AnimatorParamNameSideMenuOut, true);
 	}
 	#endregion
