@@ -51,10 +51,6 @@ public class HomeView : BaseView
 	public const int HOME_POPUP_BTN_NOTICE				= 8;
 	public const int HOME_POPUP_BTN_MISSION				= 17;
 	public const int HOME_POPUP_BTN_EVENT_DETAIL		= 9;
-	/// <summary>
-	/// 10 to 13 are also used as hmstep values of the main screen: 10 start, 11 idle, 12 character
-	/// touch, 13 waiting for the UI animation. Changing them changes the main screen flow.
-	/// </summary>
 	public const int HOME_POPUP_BTN_EVENT_AREASELECT	= 10;
 	public const int HOME_POPUP_BTN_EVENT_ORDERLIST		= 11;
 	public const int HOME_POPUP_BTN_EVENT_CHARA_RECOVER		= 12;
@@ -570,9 +566,9 @@ public class HomeView : BaseView
 
 		// この段階で hmmode = 0(初期化) の場合は、hmmode = 1(Main画面) へ
 		if (hmmode == HMDefine.HMGM_INIT) {
-			// The first frame after preparation enters the main screen at step 10.
+			// The first frame after preparation enters the main screen.
 			hmmode	= HMDefine.HMGM_MAIN;
-			hmstep	= HOME_POPUP_BTN_EVENT_AREASELECT;
+			hmstep	= HMDefine.HMGS_MAIN_INIT;
 			hmstat	= 0;
 		}
 
@@ -709,7 +705,7 @@ public class HomeView : BaseView
 		switch (hmstep) {
 			// メイン画面を開始
 			case HMDefine.HMGS_MAIN_INIT:
-				hmstep = HOME_POPUP_BTN_EVENT_ORDERLIST;
+				hmstep = HMDefine.HMGS_MAIN_DISP;
 				hmstat = 0;
 				break;
 
@@ -769,7 +765,7 @@ public class HomeView : BaseView
 
 				if (!tutorialFlag && mainFunction.PlayerInfoPanel.ClickAction()) {
 					soundManager.PlaySE(GenAudioRes.SEClips.DecideNormal);
-					hmstep	= HOME_POPUP_BTN_EVENT_CHARA_RECOVER_DO;
+					hmstep	= HMDefine.HMGS_MAIN_WAIT;
 					StartUIShowHideAnimation(true);
 				}
 				break;
@@ -782,7 +778,7 @@ public class HomeView : BaseView
 
 				if (waitAllUIAnim) {
 					// もし最初の非表示アニメの場合だけ移行チェック有り
-					hmstep = (isHideAnim == true) ? HOME_POPUP_BTN_EVENT_CHARA_RECOVER : HOME_POPUP_BTN_EVENT_ORDERLIST;
+					hmstep = (isHideAnim == true) ? HMDefine.HMGS_MAIN_HIDE : HMDefine.HMGS_MAIN_DISP;
 				}
 				break;
 
@@ -793,7 +789,7 @@ public class HomeView : BaseView
 					soundManager.PlayVoice(voiceTouch);
 				}
 				else if (inputManager.GetSingleTouchUp()) {
-					hmstep	= HOME_POPUP_BTN_EVENT_CHARA_RECOVER_DO;
+					hmstep	= HMDefine.HMGS_MAIN_WAIT;
 					StartUIShowHideAnimation(false);
 				}
 				break;
@@ -1025,7 +1021,7 @@ public class HomeView : BaseView
 					// リスト単体画面を閉じる
 					case 6:
 						hmmode	= HMDefine.HMGM_MAIN;
-						hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
+						hmstep	= HMDefine.HMGS_MAIN_DISP;
 						hmstat	= 0;
 						isLockScreen = false;
 						break;
@@ -1092,7 +1088,7 @@ public class HomeView : BaseView
 					}
 
 					hmmode	= HMDefine.HMGM_MAIN;
-					hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
+					hmstep	= HMDefine.HMGS_MAIN_DISP;
 					hmstat	= 0;
 					isLockScreen = false;
 				}
@@ -1125,7 +1121,7 @@ public class HomeView : BaseView
 					case 6:
 						DeletePopup();
 						hmmode	= HMDefine.HMGM_MAIN;
-						hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
+						hmstep	= HMDefine.HMGS_MAIN_DISP;
 						hmstat	= 0;
 						isLockScreen = false;
 						break;
@@ -1136,7 +1132,7 @@ public class HomeView : BaseView
 					popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
 					hmmode	= HMDefine.HMGM_MAIN;
-					hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
+					hmstep	= HMDefine.HMGS_MAIN_DISP;
 					hmstat	= 0;
 					isLockScreen = true;
 					subMenusPopup.IsLockScreen = false;
@@ -1344,7 +1340,7 @@ public class HomeView : BaseView
 			case HMDefine.HMGS_EVENT_CLOSE:
 				DeletePopup();
 				hmmode	= HMDefine.HMGM_MAIN;
-				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
+				hmstep	= HMDefine.HMGS_MAIN_DISP;
 				hmstat	= 0;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
@@ -1377,7 +1373,7 @@ public class HomeView : BaseView
 				popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
 				hmmode	= HMDefine.HMGM_MAIN;
-				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
+				hmstep	= HMDefine.HMGS_MAIN_DISP;
 				hmstat	= 0;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
@@ -1404,7 +1400,7 @@ public class HomeView : BaseView
 			// メインメニューへ
 			case HMDefine.HMGS_NEWSLIST_CLOSE:
 				hmmode		= HMDefine.HMGM_MAIN;
-				hmstep		= HOME_POPUP_BTN_EVENT_ORDERLIST;
+				hmstep		= HMDefine.HMGS_MAIN_DISP;
 				hmstat		= 0;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
