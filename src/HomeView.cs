@@ -422,9 +422,8 @@ public class HomeView : BaseView
 			if (appData.homeTutorialType == TutorialDef.HomeStartTutorial.Finish) {
 				if (homeTutorial.UpdateMessage()) {
 					if (homeTutorial.ClickAction()) {
-						// Here TextIndex is compared with the value 10. The tutorial ends when the
-						// finish text reaches index 10.
-						if (homeTutorial.TextIndex != HOME_POPUP_BTN_EVENT_AREASELECT) {
+						// The tutorial ends when TextIndex reaches the finish text's page count.
+						if (homeTutorial.TextIndex != HMDefine.TutorialFinishTextPageNum) {
 							homeTutorial.ShowNext();
 							homeTutorial.DecodeCommand();
 						}
