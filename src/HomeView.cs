@@ -36,8 +36,8 @@ public class HomeView : BaseView
 	public const int HOME_POPUP_BTN_NONE				= 0;
 
 	/// <summary>
-	/// These numbers are also the values that popups write into hmstat. For example, 6 closes in
-	/// every popup handler here.
+	/// These numbers are also the values that popups write into hmstat. For example,
+	/// HOME_POPUP_BTN_CLOSE closes in every popup handler here.
 	/// </summary>
 	public const int HOME_POPUP_BTN_GET_REWARD			= 1;
 
@@ -360,7 +360,7 @@ public class HomeView : BaseView
 
 		hmmode = HMDefine.HMGM_INIT;
 		hmstep = HMDefine.HMGS_INIT;
-		hmstat = 0;
+		hmstat = HOME_VIEW_STAT_NONE;
 
 		isPrepared = false;
 		soliloquyCount = 0f;
@@ -568,7 +568,7 @@ public class HomeView : BaseView
 			// The first frame after preparation enters the main screen.
 			hmmode	= HMDefine.HMGM_MAIN;
 			hmstep	= HMDefine.HMGS_MAIN_INIT;
-			hmstat	= 0;
+			hmstat	= HOME_VIEW_STAT_NONE;
 		}
 
 		// ------------------------------------------------------
@@ -673,7 +673,7 @@ public class HomeView : BaseView
 			case HomeSubMenusPanel.Action.LifeCycle:
 				hmmode	= HMDefine.HMGM_SUBMENU;
 				hmstep	= HMDefine.HMGS_SUBMENU_LIFECYCLE;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupLifeCyclePrefab);
 				break;
@@ -705,7 +705,7 @@ public class HomeView : BaseView
 			// メイン画面を開始
 			case HMDefine.HMGS_MAIN_INIT:
 				hmstep = HMDefine.HMGS_MAIN_DISP;
-				hmstat = 0;
+				hmstat = HOME_VIEW_STAT_NONE;
 				break;
 
 			// メイン画面で操作待ち状態
@@ -974,7 +974,7 @@ public class HomeView : BaseView
 			// 報酬リストを開始
 			case HMDefine.HMGS_REWARD_INIT:
 				hmstep	= HMDefine.HMGS_REWARD_LIST_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupRewardListPrefab);
 				break;
@@ -983,7 +983,7 @@ public class HomeView : BaseView
 			case HMDefine.HMGS_REWARD_LIST_DISP:
 				switch (hmstat) {
 					// 報酬単体受け取り
-					case 1:
+					case HOME_POPUP_BTN_GET_REWARD:
 						// The selected reward and the count are read before DeletePopup destroys
 						// the list popup.
 						selRewardData = popupObj.GetComponent<HMPopupReward>().GetSelectedData;
@@ -992,7 +992,7 @@ public class HomeView : BaseView
 						DeletePopup();
 
 						hmstep	= HMDefine.HMGS_REWARD_CONF;
-						hmstat	= 0;
+						hmstat	= HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupRewardConfPrefab);
 
@@ -1002,13 +1002,13 @@ public class HomeView : BaseView
 						break;
 
 					// 全報酬受け取り
-					case 2:
+					case HOME_POPUP_BTN_GET_ALLREWARDS:
 						int rewardCnt2 = popupObj.GetComponent<HMPopupReward>().GetRewardsCount();
 
 						DeletePopup();
 
 						hmstep	= HMDefine.HMGS_REWARD_CONF;
-						hmstat	= 0;
+						hmstat	= HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupRewardConfPrefab);
 
@@ -1018,10 +1018,10 @@ public class HomeView : BaseView
 						break;
 
 					// リスト単体画面を閉じる
-					case 6:
+					case HOME_POPUP_BTN_CLOSE:
 						hmmode	= HMDefine.HMGM_MAIN;
 						hmstep	= HMDefine.HMGS_MAIN_DISP;
-						hmstat	= 0;
+						hmstat	= HOME_VIEW_STAT_NONE;
 						isLockScreen = false;
 						break;
 				}
@@ -1029,11 +1029,11 @@ public class HomeView : BaseView
 
 			// 報酬確認画面
 			case HMDefine.HMGS_REWARD_CONF:
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					DeletePopup();
 
 					hmstep	= HMDefine.HMGS_REWARD_LIST_DISP;
-					hmstat	= 0;
+					hmstat	= HOME_VIEW_STAT_NONE;
 
 					CreatePopup(popupRewardListPrefab);
 				}
@@ -1047,7 +1047,7 @@ public class HomeView : BaseView
 			// ミッションビンゴ開始
 			case HMDefine.HMGS_MISSiONBINGO_INIT:
 				hmstep	= HMDefine.HMGS_MISSIONBINGO_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				soundManager.StopVoice();
 
@@ -1069,7 +1069,7 @@ public class HomeView : BaseView
 
 			// ビンゴ画面を閉じる
 			case HMDefine.HMGS_MISSIONBINGO_DISP:
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					DeletePopup();
 
 					// isNextBingo is set from outside this class. When it is false the bingo
@@ -1088,7 +1088,7 @@ public class HomeView : BaseView
 
 					hmmode	= HMDefine.HMGM_MAIN;
 					hmstep	= HMDefine.HMGS_MAIN_DISP;
-					hmstat	= 0;
+					hmstat	= HOME_VIEW_STAT_NONE;
 					isLockScreen = false;
 				}
 				break;
@@ -1100,39 +1100,39 @@ public class HomeView : BaseView
 		switch (hmstep) {
 			case HMDefine.HMGS_SUBMENU_INIT:
 				hmstep		= HMDefine.HMGS_SUBMENU_DISP;
-				hmstat		= 0;
+				hmstat		= HOME_VIEW_STAT_NONE;
 				break;
 			case HMDefine.HMGS_SUBMENU_DISP:
 				switch (hmstat) {
 					// キャラ図鑑へ
-					case 4:
+					case HOME_POPUP_DICTIONARY:
 						isLockScreen = true;
 						LoadSceneEvent("CharaDictionaryView");
 						break;
 
 					// 部屋編集へ
-					case 5:
+					case HOME_POPUP_BTN_REARRANGE_ROOM:
 						isLockScreen = true;
 						LoadSceneEvent("RearrangeRoomView");
 						break;
 
 					// メインメニューへ
-					case 6:
+					case HOME_POPUP_BTN_CLOSE:
 						DeletePopup();
 						hmmode	= HMDefine.HMGM_MAIN;
 						hmstep	= HMDefine.HMGS_MAIN_DISP;
-						hmstat	= 0;
+						hmstat	= HOME_VIEW_STAT_NONE;
 						isLockScreen = false;
 						break;
 				}
 				break;
 			case HMDefine.HMGS_SUBMENU_LIFECYCLE:
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
 					hmmode	= HMDefine.HMGM_MAIN;
 					hmstep	= HMDefine.HMGS_MAIN_DISP;
-					hmstat	= 0;
+					hmstat	= HOME_VIEW_STAT_NONE;
 					isLockScreen = true;
 					subMenusPopup.IsLockScreen = false;
 				}
@@ -1205,7 +1205,7 @@ public class HomeView : BaseView
 				soundManager.StopVoice();
 				soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
 				hmstep	= HMDefine.HMGS_EVENT_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupEventMainPrefab);
 				var mainScene = popupObj.GetComponent<HMPopupEventMain>();
@@ -1220,79 +1220,79 @@ public class HomeView : BaseView
 			// イベントのメイン系処理
 			case HMDefine.HMGS_EVENT_DISP:
 				switch (hmstat) {
-					case 9:
+					case HOME_POPUP_BTN_EVENT_DETAIL:
 						DeletePopup();
 
 						hmstep	= HMDefine.HMGS_EVENT_DETAIL_DISP;
-						hmstat	= 0;
+						hmstat	= HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupEventDetailPrefab);
 						break;
 
 					// 通常海域
-					case 10:
-						hmstat = 0;
+					case HOME_POPUP_BTN_EVENT_AREASELECT:
+						hmstat = HOME_VIEW_STAT_NONE;
 						TakeCapture();
 						LoadSceneEvent("AreaSelectView");
 						break;
 
 					// オーダー報酬判定
-					case 11:
-						hmstat = 0;
+					case HOME_POPUP_BTN_EVENT_ORDERLIST:
+						hmstat = HOME_VIEW_STAT_NONE;
 						sceneLoader.OrderListViewStartTab = 5;
 						LoadSceneEvent("OrderListView");
 						break;
 
-					case 12:
+					case HOME_POPUP_BTN_EVENT_CHARA_RECOVER:
 						DeletePopup();
 
 						hmstep = HMDefine.HMGS_EVENT_CHARA_RECOVER_CONF;
-						hmstat = 0;
+						hmstat = HOME_VIEW_STAT_NONE;
 
 						soundManager.StopVoice();
 
 						CreatePopup(popupEventCharaRecoverConfPrefab);
 						break;
 
-					case 14:
+					case HOME_POPUP_BTN_EVENT_SERIALCODE_LIST:
 						DeletePopup();
 						hmstep = HMDefine.HMGS_EVENT_SERIALCODE_LIST;
-						hmstat = 0;
+						hmstat = HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupEventSerialCodeListPrefab);
 						break;
 
-					case 15:
-						hmstat = 0;
+					case HOME_POPUP_BTN_EVENT_PVP:
+						hmstat = HOME_VIEW_STAT_NONE;
 						LoadSceneEvent("PVPView");
 						break;
 
-					case 16:
-						hmstat = 0;
+					case HOME_POPUP_BTN_LIMITED_PRODUCTION:
+						hmstat = HOME_VIEW_STAT_NONE;
 						sceneLoader.ivStartFunction = IVDefine.InvestigationStartFunction.SpecialGirlMake;
 						LoadSceneEvent("InvestigationView");
 						break;
 
-					case 17:
-						hmstat = 0;
+					case HomePopupBtnSPEquipMake:
+						hmstat = HOME_VIEW_STAT_NONE;
 						sceneLoader.ivStartFunction = IVDefine.InvestigationStartFunction.SPEquipMake;
 						LoadSceneEvent("InvestigationView");
 						break;
 
-					case 18:
-						hmstat = 0;
+					case HomePopupBtnRaid:
+						hmstat = HOME_VIEW_STAT_NONE;
 						LoadSceneEvent("RaidView");
 						break;
 
-					case 19:
-						hmstat = 0;
+					case HomePopupBtnElection:
+						hmstat = HOME_VIEW_STAT_NONE;
 						LoadSceneEvent("ElectionView");
 						break;
 
 					// メインメニューへ
-					case 6:
+					case HOME_POPUP_BTN_CLOSE:
 						hmstep = HMDefine.HMGS_EVENT_CLOSE;
-						hmstat = 0;
+						hmstat = HOME_VIEW_STAT_NONE;
 
 						soundManager.StopVoice();
 						soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
@@ -1304,9 +1304,9 @@ public class HomeView : BaseView
 
 			// イベントボタン詳細へ
 			case HMDefine.HMGS_EVENT_DETAIL_DISP:
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					hmstep	= HMDefine.HMGS_EVENT_INIT;
-					hmstat	= 0;
+					hmstat	= HOME_VIEW_STAT_NONE;
 				}
 				break;
 
@@ -1316,22 +1316,22 @@ public class HomeView : BaseView
 					DeletePopup();
 
 					hmstep = HMDefine.HMGS_EVENT_CHARA_RECOVER_DONE;
-					hmstat = 0;
+					hmstat = HOME_VIEW_STAT_NONE;
 
 					CreatePopup(popupEventCharaRecoverDonePrefab);
 				}
 
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					hmstep	= HMDefine.HMGS_EVENT_INIT;
-					hmstat	= 0;
+					hmstat	= HOME_VIEW_STAT_NONE;
 				}
 				break;
 
 			// キャラ回復完了ポップ
 			case HMDefine.HMGS_EVENT_CHARA_RECOVER_DONE:
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					hmstep	= HMDefine.HMGS_EVENT_INIT;
-					hmstat	= 0;
+					hmstat	= HOME_VIEW_STAT_NONE;
 				}
 				break;
 
@@ -1340,7 +1340,7 @@ public class HomeView : BaseView
 				DeletePopup();
 				hmmode	= HMDefine.HMGM_MAIN;
 				hmstep	= HMDefine.HMGS_MAIN_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
 				break;
@@ -1354,16 +1354,16 @@ public class HomeView : BaseView
 			case HMDefine.HMGS_LIFECYCLE_INIT:
 				DeletePopup();
 				hmstep	= HMDefine.HMGS_LIFECYCLE_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupLifeCyclePrefab);
 				break;
 
 			// ライフサイクル画面の処理
 			case HMDefine.HMGS_LIFECYCLE_DISP:
-				if (hmstat == 6) {
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					hmstep = HMDefine.HMGS_LIFECYCLE_CLOSE;
-					hmstat = 0;
+					hmstat = HOME_VIEW_STAT_NONE;
 				}
 				break;
 
@@ -1373,7 +1373,7 @@ public class HomeView : BaseView
 
 				hmmode	= HMDefine.HMGM_MAIN;
 				hmstep	= HMDefine.HMGS_MAIN_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
 				break;
@@ -1387,7 +1387,7 @@ public class HomeView : BaseView
 			case HMDefine.HMGS_NEWSLIST_INIT:
 				DeletePopup();
 				hmstep	= HMDefine.HMGS_NEWSLIST_DISP;
-				hmstat	= 0;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				ShowNewsPopup(true);
 				break;
@@ -1400,7 +1400,7 @@ public class HomeView : BaseView
 			case HMDefine.HMGS_NEWSLIST_CLOSE:
 				hmmode		= HMDefine.HMGM_MAIN;
 				hmstep		= HMDefine.HMGS_MAIN_DISP;
-				hmstat		= 0;
+				hmstat		= HOME_VIEW_STAT_NONE;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
 				break;
