@@ -206,41 +206,39 @@ public class HMPopupEventMain : BasePopup
                         break;
 
                     case BTN_AREASELECT:
-                        // These hmstat values are read by HomeView, which moves to the matching
-                        // event screen.
-                        HomeView.hmstat = 10;
+                        HomeView.hmstat = HomeView.HOME_POPUP_BTN_EVENT_AREASELECT;
                         break;
 
                     case BTN_ORDERLIST:
-                        HomeView.hmstat = 11;
+                        HomeView.hmstat = HomeView.HOME_POPUP_BTN_EVENT_ORDERLIST;
                         break;
 
                     case BTN_RECOVER:
-                        HomeView.hmstat = 12;
+                        HomeView.hmstat = HomeView.HOME_POPUP_BTN_EVENT_CHARA_RECOVER;
                         break;
 
                     case BTN_SERIALCODE:
-                        HomeView.hmstat = 14;
+                        HomeView.hmstat = HomeView.HOME_POPUP_BTN_EVENT_SERIALCODE_LIST;
                         break;
 
                     case BTN_PVP:
-                        HomeView.hmstat = 15;
+                        HomeView.hmstat = HomeView.HOME_POPUP_BTN_EVENT_PVP;
                         break;
 
                     case BTN_LIMITED_PRODUCTION:
-                        HomeView.hmstat = 16;
+                        HomeView.hmstat = HomeView.HOME_POPUP_BTN_LIMITED_PRODUCTION;
                         break;
 
                     case BtnSPEquipMake:
-                        HomeView.hmstat = 17;
+                        HomeView.hmstat = HomeView.HomePopupBtnSPEquipMake;
                         break;
 
                     case BtnRaid:
-                        HomeView.hmstat = 18;
+                        HomeView.hmstat = HomeView.HomePopupBtnRaid;
                         break;
 
                     case BtnElection:
-                        HomeView.hmstat = 19;
+                        HomeView.hmstat = HomeView.HomePopupBtnElection;
                         break;
 
                     case BtnElectionNotice:
@@ -802,7 +800,7 @@ public class HMPopupEventMain : BasePopup
 
     public void BattalionDissolveAnimationEnd()
     {
-        HomeView.hmstat = 6;
+        HomeView.hmstat = HomeView.HOME_POPUP_BTN_CLOSE;
         Destroy(gameObject);
     }
 }

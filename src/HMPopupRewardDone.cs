@@ -81,7 +81,7 @@ public class HMPopupRewardDone : MonoBehaviour
 		// The close button is only polled once the screen lock is off.
 		if (btnClose.ClickAction())
 		{
-			Main.hmstat = 6;
+			Main.hmstat = HomeView.HOME_POPUP_BTN_CLOSE;
 		}
 
 	}
@@ -198,7 +198,7 @@ public class HMPopupRewardDone : MonoBehaviour
 	//通信失敗
 	private void OnAcceptWWWError()
 	{
-		Main.hmstat = 6;
+		Main.hmstat = HomeView.HOME_POPUP_BTN_CLOSE;
 		btnClose.gameObject.SetActive(true);
 		isLoadFinished = true;
 	}
