@@ -2190,7 +2190,7 @@ public class HomeView : BaseView
 			Image img = Instantiate(Resources.Load<Image>("Prefabs/HomeView/CostLight"));
 			img.transform.SetParent(transBCCosts);
 			img.transform.localScale = Vector3.one;
-			img.transform.localPosition = new Vector3((float)(20 * i), 0, 0);
+			img.transform.localPosition = new Vector3(HMDefine.BCLightGapX * i, 0, 0);
 			if (i < pvpCost.now) {
 				img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.yellow];
 			}
@@ -2213,7 +2213,7 @@ public class HomeView : BaseView
 			Image img = Instantiate(Resources.Load<Image>("Prefabs/HomeView/CostLight"));
 			img.transform.SetParent(transRCTrans);
 			img.transform.localScale = Vector3.one;
-			img.transform.localPosition = new Vector3((float)(20 * i), 0, 0);
+			img.transform.localPosition = new Vector3(HMDefine.BCLightGapX * i, 0, 0);
 			if (i < raidCost.now) {
 				if (encount == 0) {
 					img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.yellow];
