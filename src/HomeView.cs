@@ -2240,17 +2240,17 @@ public class HomeView : BaseView
 		if (alm.encount == 0) {
 			RCEncount.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.None];
 
-			if (alm.per >= 100) {
+			if (alm.per >= HMDefine.AlarmBigProbability) {
 				msgMove.SetStringAndStartMove("警報値【危】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger]);
 				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger];
 				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Danger];
 			}
-			else if (alm.per >= 80) {
+			else if (alm.per >= HMDefine.AlarmHighProbability) {
 				msgMove.SetStringAndStartMove("警報値【高】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.High]);
 				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.High];
 				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.High];
 			}
-			else if (alm.per >= 60) {
+			else if (alm.per >= HMDefine.AlarmMiddleProbability) {
 				msgMove.SetStringAndStartMove("警報値【中】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Middle]);
 				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Middle];
 				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Middle];
