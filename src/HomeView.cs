@@ -462,7 +462,7 @@ public class HomeView : BaseView
 								}
 
 								if (btn == btnManeuver) {
-									btn.IsEnable = appData.playerPersonalData.lv >= 5;
+									btn.IsEnable = appData.playerPersonalData.lv >= CommonDef.AllowToExercisesLevel;
 									if (btn.IsEnable == false) {
 										btnManeuver.SetLockInfo(HomeManeuversButton.LockInfo.None);
 									}
@@ -471,7 +471,7 @@ public class HomeView : BaseView
 								}
 
 								if (btn == btnPvP) {
-									btn.IsEnable = appData.playerPersonalData.lv >= 10;
+									btn.IsEnable = appData.playerPersonalData.lv >= CommonDef.PermitPVPLv;
 									if (btn.IsEnable == false) {
 										btnPvP.GetComponent<BaloonCtrl>().PlayAnim();
 									}
@@ -1782,7 +1782,7 @@ public class HomeView : BaseView
 				eventInfoList = hmResponsedat.evnt;
 
 				// 機動部隊
-				if (hmResPlayerData.lv < 5) {
+				if (hmResPlayerData.lv < CommonDef.AllowToExercisesLevel) {
 					btnManeuver.IsEnable = false;
 
 					if (tutorialFlag == false) {
@@ -1791,7 +1791,7 @@ public class HomeView : BaseView
 				}
 
 				// PvP
-				if (hmResPlayerData.lv < 10) {
+				if (hmResPlayerData.lv < CommonDef.PermitPVPLv) {
 					DebugEx.Log("無許可");
 					btnPvP.IsEnable = false;
 
@@ -1801,7 +1801,7 @@ public class HomeView : BaseView
 				}
 
 				// メインメニューロック関連
-				mainFunction.LockTargetMenuBtn(MainFunction.MenuId.MenuPVP, (hmResPlayerData.lv >= 10));
+				mainFunction.LockTargetMenuBtn(MainFunction.MenuId.MenuPVP, (hmResPlayerData.lv >= CommonDef.PermitPVPLv));
 
 				// 報酬数
 				rewardCount = hmResponsedat.rct;
