@@ -2317,14 +2317,14 @@ public class HomeView : BaseView
 
 		soundManager.PlayVoice(voiceHomeComing);
 
-		// Right after the finish tutorial, the bingo popup is opened. On platform codes 4 and 7
+		// Right after the finish tutorial, the bingo popup is opened. On Nijiyome and GameCity
 		// the step is held at one that has no case until the PFTutorialFinish request completes.
 		// The request's result is not checked before going on.
 		if (isTutorialEnd) {
 			hmmode = HMDefine.HMGM_MISSIONBINGO;
 
 			// ソーシャルゲーム用のチュートリアルFinは通さない
-			if (Quarotor.Common.Network.WWWDef.GetPlatformCode() == 4 || Quarotor.Common.Network.WWWDef.GetPlatformCode() == 7) {
+			if (Quarotor.Common.Network.WWWDef.GetPlatformCode() == (int)WWWDef.Platform.Nijiyome || Quarotor.Common.Network.WWWDef.GetPlatformCode() == (int)WWWDef.Platform.GameCity) {
 				hmstep = HMDefine.HMGS_MISSIONBINGO_PF_TUTOFIN;
 				isLockScreen = true;
 				StartCoroutine(WaitForPFTutorialFinish());

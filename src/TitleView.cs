@@ -763,9 +763,9 @@ public class TitleView : BaseView
 		// called again after each one finishes.
 		if(string.IsNullOrEmpty(this.appData.PlayerID) == true)
 		{
-			// Platform code 4 offers account takeover before name entry. The Newgame choice still
+			// Nijiyome offers account takeover before name entry. The Newgame choice still
 			// leads to name entry.
-			if(WWWDef.GetPlatformCode() == 4)
+			if(WWWDef.GetPlatformCode() == (int)WWWDef.Platform.Nijiyome)
 			{
 				this.ShowPFTakeoverPopup();
 			}
