@@ -464,16 +464,16 @@ public class HMPopupScrollNews : BasePopup
     float rmx = ( Screen.width - Camera.main.pixelRect.xMax ) / 2.0f;
     float rmy = ( Screen.height - Camera.main.pixelRect.yMax ) / 2.0f;
 
-    // Scales against a 1280x720 layout, using the side that limits the fit, and adds half of any
-    // letterbox gap around the camera rect.
-    float bansize = Screen.height * 1280f / 720f;
+    // Scales against the default screen size, using the side that limits the fit, and adds half
+    // of any letterbox gap around the camera rect.
+    float bansize = Screen.height * CommonDef.DefaultScreenWidth / CommonDef.DefaultScreenHeight;
     if ( bansize > Screen.width )
     {
-      rate = Screen.width / 1280f;
+      rate = Screen.width / CommonDef.DefaultScreenWidth;
     }
     else
     {
-      rate = Screen.height / 720f;
+      rate = Screen.height / CommonDef.DefaultScreenHeight;
     }
 
     //何故だか中央の黒帯と重なる時がある。round遷移中にwebview表示した時に問題有
