@@ -36,8 +36,8 @@ public class HomeView : BaseView
 	public const int HOME_POPUP_BTN_NONE				= 0;
 
 	/// <summary>
-	/// These numbers are also the values that popups write into hmstat. For example, 6 closes in
-	/// every popup handler here.
+	/// These numbers are also the values that popups write into hmstat. For example,
+	/// HOME_POPUP_BTN_CLOSE closes in every popup handler here.
 	/// </summary>
 	public const int HOME_POPUP_BTN_GET_REWARD			= 1;
 
@@ -51,10 +51,6 @@ public class HomeView : BaseView
 	public const int HOME_POPUP_BTN_NOTICE				= 8;
 	public const int HOME_POPUP_BTN_MISSION				= 17;
 	public const int HOME_POPUP_BTN_EVENT_DETAIL		= 9;
-	/// <summary>
-	/// 10 to 13 are also used as hmstep values of the main screen: 10 start, 11 idle, 12 character
-	/// touch, 13 waiting for the UI animation. Changing them changes the main screen flow.
-	/// </summary>
 	public const int HOME_POPUP_BTN_EVENT_AREASELECT	= 10;
 	public const int HOME_POPUP_BTN_EVENT_ORDERLIST		= 11;
 	public const int HOME_POPUP_BTN_EVENT_CHARA_RECOVER		= 12;
@@ -362,9 +358,9 @@ public class HomeView : BaseView
 		// The screen stays locked until preparation finishes and no startup popup is open.
 		isLockScreen = true;
 
-		hmmode = 0;
-		hmstep = 0;
-		hmstat = 0;
+		hmmode = HMDefine.HMGM_INIT;
+		hmstep = HMDefine.HMGS_INIT;
+		hmstat = HOME_VIEW_STAT_NONE;
 
 		isPrepared = false;
 		soliloquyCount = 0f;
@@ -426,9 +422,8 @@ public class HomeView : BaseView
 			if (appData.homeTutorialType == TutorialDef.HomeStartTutorial.Finish) {
 				if (homeTutorial.UpdateMessage()) {
 					if (homeTutorial.ClickAction()) {
-						// Here TextIndex is compared with the value 10. The tutorial ends when the
-						// finish text reaches index 10.
-						if (homeTutorial.TextIndex != HOME_POPUP_BTN_EVENT_AREASELECT) {
+						// The tutorial ends when TextIndex reaches the finish text's page count.
+						if (homeTutorial.TextIndex != HMDefine.TutorialFinishTextPageNum) {
 							homeTutorial.ShowNext();
 							homeTutorial.DecodeCommand();
 						}
@@ -467,7 +462,7 @@ public class HomeView : BaseView
 								}
 
 								if (btn == btnManeuver) {
-									btn.IsEnable = appData.playerPersonalData.lv >= 5;
+									btn.IsEnable = appData.playerPersonalData.lv >= CommonDef.AllowToExercisesLevel;
 									if (btn.IsEnable == false) {
 										btnManeuver.SetLockInfo(HomeManeuversButton.LockInfo.None);
 									}
@@ -476,7 +471,7 @@ public class HomeView : BaseView
 								}
 
 								if (btn == btnPvP) {
-									btn.IsEnable = appData.playerPersonalData.lv >= 10;
+									btn.IsEnable = appData.playerPersonalData.lv >= CommonDef.PermitPVPLv;
 									if (btn.IsEnable == false) {
 										btnPvP.GetComponent<BaloonCtrl>().PlayAnim();
 									}
@@ -569,40 +564,40 @@ public class HomeView : BaseView
 		}
 
 		// この段階で hmmode = 0(初期化) の場合は、hmmode = 1(Main画面) へ
-		if (hmmode == 0) {
-			// The first frame after preparation enters the main screen at step 10.
-			hmmode	= 1;
-			hmstep	= HOME_POPUP_BTN_EVENT_AREASELECT;
-			hmstat	= 0;
+		if (hmmode == HMDefine.HMGM_INIT) {
+			// The first frame after preparation enters the main screen.
+			hmmode	= HMDefine.HMGM_MAIN;
+			hmstep	= HMDefine.HMGS_MAIN_INIT;
+			hmstat	= HOME_VIEW_STAT_NONE;
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 2) {
+		if (hmmode == HMDefine.HMGM_REWARD) {
 			DoHomePopupReward();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 4) {
+		if (hmmode == HMDefine.HMGM_MISSIONBINGO) {
 			DoHomePopupMissionBingo();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 3) {
+		if (hmmode == HMDefine.HMGM_SUBMENU) {
 			DoHomePopupSubmenu();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 7) {
+		if (hmmode == HMDefine.HMGM_EVENT_MAIN) {
 			DoHomePopupEventMain();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 8) {
+		if (hmmode == HMDefine.HMGM_LIFECYCLE) {
 			DoHomePopupLifeCycle();
 		}
 
 		// ------------------------------------------------------
-		if (hmmode == 9) {
+		if (hmmode == HMDefine.HMGM_NEWSLIST) {
 			DoHomePopupNewsList();
 		}
 
@@ -613,13 +608,13 @@ public class HomeView : BaseView
 		}
 
 		// 遠征情報リロード
-		if (hmmode == 4) {
+		if (hmmode == HMDefine.DispatchResVoiceReloadPhase) {
 			UpdateDispatchReload();
 			return;
 		}
 
 		// 入渠情報リロード
-		if (hmmode == 5) {
+		if (hmmode == HMDefine.LeaderResReloadPhase) {
 			UpdateRepairReload();
 			return;
 		}
@@ -631,7 +626,7 @@ public class HomeView : BaseView
 		// --------------------
 		// メイン画面表示中
 		// --------------------
-		if (hmmode == 1) {
+		if (hmmode == HMDefine.HMGM_MAIN) {
 			DoHomeMainDisp();
 			return;
 		}
@@ -676,9 +671,9 @@ public class HomeView : BaseView
 				break;
 
 			case HomeSubMenusPanel.Action.LifeCycle:
-				hmmode	= 3;
-				hmstep	= 37;
-				hmstat	= 0;
+				hmmode	= HMDefine.HMGM_SUBMENU;
+				hmstep	= HMDefine.HMGS_SUBMENU_LIFECYCLE;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupLifeCyclePrefab);
 				break;
@@ -708,13 +703,13 @@ public class HomeView : BaseView
 
 		switch (hmstep) {
 			// メイン画面を開始
-			case 10:
-				hmstep = HOME_POPUP_BTN_EVENT_ORDERLIST;
-				hmstat = 0;
+			case HMDefine.HMGS_MAIN_INIT:
+				hmstep = HMDefine.HMGS_MAIN_DISP;
+				hmstat = HOME_VIEW_STAT_NONE;
 				break;
 
 			// メイン画面で操作待ち状態
-			case 11:
+			case HMDefine.HMGS_MAIN_DISP:
 				if (characterImage.sprite == null) {
 					break;
 				}
@@ -769,31 +764,31 @@ public class HomeView : BaseView
 
 				if (!tutorialFlag && mainFunction.PlayerInfoPanel.ClickAction()) {
 					soundManager.PlaySE(GenAudioRes.SEClips.DecideNormal);
-					hmstep	= HOME_POPUP_BTN_EVENT_CHARA_RECOVER_DO;
+					hmstep	= HMDefine.HMGS_MAIN_WAIT;
 					StartUIShowHideAnimation(true);
 				}
 				break;
 
 			// UI表示切替アニメーションの完了待ち
-			case 13:
+			case HMDefine.HMGS_MAIN_WAIT:
 				bool waitAllUIAnim = isFinishedPlayerInfoPanelAnim;
 				waitAllUIAnim &= isFinishedMaterialPanelAnim;
 				waitAllUIAnim &= isFinishedAllUIAnim;
 
 				if (waitAllUIAnim) {
 					// もし最初の非表示アニメの場合だけ移行チェック有り
-					hmstep = (isHideAnim == true) ? HOME_POPUP_BTN_EVENT_CHARA_RECOVER : HOME_POPUP_BTN_EVENT_ORDERLIST;
+					hmstep = (isHideAnim == true) ? HMDefine.HMGS_MAIN_HIDE : HMDefine.HMGS_MAIN_DISP;
 				}
 				break;
 
 			// 立ち絵タッチの動作
-			case 12:
+			case HMDefine.HMGS_MAIN_HIDE:
 				if (charaTouchArea.ActionClickUp()) {
 					charaBounder.StartBound();
 					soundManager.PlayVoice(voiceTouch);
 				}
 				else if (inputManager.GetSingleTouchUp()) {
-					hmstep	= HOME_POPUP_BTN_EVENT_CHARA_RECOVER_DO;
+					hmstep	= HMDefine.HMGS_MAIN_WAIT;
 					StartUIShowHideAnimation(false);
 				}
 				break;
@@ -858,8 +853,8 @@ public class HomeView : BaseView
 			}
 
 			if (blinkBtn == btnReward) {
-				hmmode	= 2;
-				hmstep	= 20;
+				hmmode	= HMDefine.HMGM_REWARD;
+				hmstep	= HMDefine.HMGS_REWARD_INIT;
 			}
 
 			if (blinkBtn == btnPvP) {
@@ -895,8 +890,8 @@ public class HomeView : BaseView
 					eventPanel.Init(EventBase.Action.PushBannerEvent, eventInfoList[pnlEventBanner.selectedBanner].url);
 				}
 				else {		// ノーマル表示
-					hmmode	= 7;
-					hmstep	= 70;
+					hmmode	= HMDefine.HMGM_EVENT_MAIN;
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
 				}
 			}
 
@@ -905,8 +900,8 @@ public class HomeView : BaseView
 				soundManager.StopVoice();
 
 				if (tutorialFlag == false && appData.playerPersonalData.lv <= 15) {
-					hmmode = 8;
-					hmstep = 80;
+					hmmode = HMDefine.HMGM_LIFECYCLE;
+					hmstep = HMDefine.HMGS_LIFECYCLE_INIT;
 				}
 			}
 
@@ -915,8 +910,8 @@ public class HomeView : BaseView
 				soundManager.StopVoice();
 
 				if (tutorialFlag == false) {
-					hmmode = 9;
-					hmstep = 90;
+					hmmode = HMDefine.HMGM_NEWSLIST;
+					hmstep = HMDefine.HMGS_NEWSLIST_INIT;
 				}
 			}
 
@@ -961,8 +956,8 @@ public class HomeView : BaseView
 			}
 
 			if (btnMissionBingo != null && blinkBtn == btnMissionBingo) {
-				hmmode	= 4;
-				hmstep	= 41;
+				hmmode	= HMDefine.HMGM_MISSIONBINGO;
+				hmstep	= HMDefine.HMGS_MISSiONBINGO_INIT;
 			}
 
 			// Every handled press locks the screen. The target screen or animation callback must
@@ -977,18 +972,18 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// 報酬リストを開始
-			case 20:
-				hmstep	= 21;
-				hmstat	= 0;
+			case HMDefine.HMGS_REWARD_INIT:
+				hmstep	= HMDefine.HMGS_REWARD_LIST_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupRewardListPrefab);
 				break;
 
 			// 報酬リスト系の処理（報酬単体 or 全報酬受け取り）
-			case 21:
+			case HMDefine.HMGS_REWARD_LIST_DISP:
 				switch (hmstat) {
 					// 報酬単体受け取り
-					case 1:
+					case HOME_POPUP_BTN_GET_REWARD:
 						// The selected reward and the count are read before DeletePopup destroys
 						// the list popup.
 						selRewardData = popupObj.GetComponent<HMPopupReward>().GetSelectedData;
@@ -996,8 +991,8 @@ public class HomeView : BaseView
 
 						DeletePopup();
 
-						hmstep	= 22;
-						hmstat	= 0;
+						hmstep	= HMDefine.HMGS_REWARD_CONF;
+						hmstat	= HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupRewardConfPrefab);
 
@@ -1007,13 +1002,13 @@ public class HomeView : BaseView
 						break;
 
 					// 全報酬受け取り
-					case 2:
+					case HOME_POPUP_BTN_GET_ALLREWARDS:
 						int rewardCnt2 = popupObj.GetComponent<HMPopupReward>().GetRewardsCount();
 
 						DeletePopup();
 
-						hmstep	= 22;
-						hmstat	= 0;
+						hmstep	= HMDefine.HMGS_REWARD_CONF;
+						hmstat	= HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupRewardConfPrefab);
 
@@ -1023,22 +1018,22 @@ public class HomeView : BaseView
 						break;
 
 					// リスト単体画面を閉じる
-					case 6:
-						hmmode	= 1;
-						hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
-						hmstat	= 0;
+					case HOME_POPUP_BTN_CLOSE:
+						hmmode	= HMDefine.HMGM_MAIN;
+						hmstep	= HMDefine.HMGS_MAIN_DISP;
+						hmstat	= HOME_VIEW_STAT_NONE;
 						isLockScreen = false;
 						break;
 				}
 				break;
 
 			// 報酬確認画面
-			case 22:
-				if (hmstat == 6) {
+			case HMDefine.HMGS_REWARD_CONF:
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					DeletePopup();
 
-					hmstep	= 21;
-					hmstat	= 0;
+					hmstep	= HMDefine.HMGS_REWARD_LIST_DISP;
+					hmstat	= HOME_VIEW_STAT_NONE;
 
 					CreatePopup(popupRewardListPrefab);
 				}
@@ -1050,9 +1045,9 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// ミッションビンゴ開始
-			case 41:
-				hmstep	= 42;
-				hmstat	= 0;
+			case HMDefine.HMGS_MISSiONBINGO_INIT:
+				hmstep	= HMDefine.HMGS_MISSIONBINGO_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				soundManager.StopVoice();
 
@@ -1073,8 +1068,8 @@ public class HomeView : BaseView
 				break;
 
 			// ビンゴ画面を閉じる
-			case 42:
-				if (hmstat == 6) {
+			case HMDefine.HMGS_MISSIONBINGO_DISP:
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					DeletePopup();
 
 					// isNextBingo is set from outside this class. When it is false the bingo
@@ -1091,9 +1086,9 @@ public class HomeView : BaseView
 						}
 					}
 
-					hmmode	= 1;
-					hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
-					hmstat	= 0;
+					hmmode	= HMDefine.HMGM_MAIN;
+					hmstep	= HMDefine.HMGS_MAIN_DISP;
+					hmstat	= HOME_VIEW_STAT_NONE;
 					isLockScreen = false;
 				}
 				break;
@@ -1103,41 +1098,41 @@ public class HomeView : BaseView
 	private void DoHomePopupSubmenu()
 	{
 		switch (hmstep) {
-			case 30:
-				hmstep		= 31;
-				hmstat		= 0;
+			case HMDefine.HMGS_SUBMENU_INIT:
+				hmstep		= HMDefine.HMGS_SUBMENU_DISP;
+				hmstat		= HOME_VIEW_STAT_NONE;
 				break;
-			case 31:
+			case HMDefine.HMGS_SUBMENU_DISP:
 				switch (hmstat) {
 					// キャラ図鑑へ
-					case 4:
+					case HOME_POPUP_DICTIONARY:
 						isLockScreen = true;
 						LoadSceneEvent("CharaDictionaryView");
 						break;
 
 					// 部屋編集へ
-					case 5:
+					case HOME_POPUP_BTN_REARRANGE_ROOM:
 						isLockScreen = true;
 						LoadSceneEvent("RearrangeRoomView");
 						break;
 
 					// メインメニューへ
-					case 6:
+					case HOME_POPUP_BTN_CLOSE:
 						DeletePopup();
-						hmmode	= 1;
-						hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
-						hmstat	= 0;
+						hmmode	= HMDefine.HMGM_MAIN;
+						hmstep	= HMDefine.HMGS_MAIN_DISP;
+						hmstat	= HOME_VIEW_STAT_NONE;
 						isLockScreen = false;
 						break;
 				}
 				break;
-			case 37:
-				if (hmstat == 6) {
+			case HMDefine.HMGS_SUBMENU_LIFECYCLE:
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
 					popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
-					hmmode	= 1;
-					hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
-					hmstat	= 0;
+					hmmode	= HMDefine.HMGM_MAIN;
+					hmstep	= HMDefine.HMGS_MAIN_DISP;
+					hmstat	= HOME_VIEW_STAT_NONE;
 					isLockScreen = true;
 					subMenusPopup.IsLockScreen = false;
 				}
@@ -1206,11 +1201,11 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// イベントのメイン開始
-			case 70:
+			case HMDefine.HMGS_EVENT_INIT:
 				soundManager.StopVoice();
 				soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
-				hmstep	= 71;
-				hmstat	= 0;
+				hmstep	= HMDefine.HMGS_EVENT_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupEventMainPrefab);
 				var mainScene = popupObj.GetComponent<HMPopupEventMain>();
@@ -1223,81 +1218,81 @@ public class HomeView : BaseView
 				break;
 
 			// イベントのメイン系処理
-			case 71:
+			case HMDefine.HMGS_EVENT_DISP:
 				switch (hmstat) {
-					case 9:
+					case HOME_POPUP_BTN_EVENT_DETAIL:
 						DeletePopup();
 
-						hmstep	= 72;
-						hmstat	= 0;
+						hmstep	= HMDefine.HMGS_EVENT_DETAIL_DISP;
+						hmstat	= HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupEventDetailPrefab);
 						break;
 
 					// 通常海域
-					case 10:
-						hmstat = 0;
+					case HOME_POPUP_BTN_EVENT_AREASELECT:
+						hmstat = HOME_VIEW_STAT_NONE;
 						TakeCapture();
 						LoadSceneEvent("AreaSelectView");
 						break;
 
 					// オーダー報酬判定
-					case 11:
-						hmstat = 0;
+					case HOME_POPUP_BTN_EVENT_ORDERLIST:
+						hmstat = HOME_VIEW_STAT_NONE;
 						sceneLoader.OrderListViewStartTab = 5;
 						LoadSceneEvent("OrderListView");
 						break;
 
-					case 12:
+					case HOME_POPUP_BTN_EVENT_CHARA_RECOVER:
 						DeletePopup();
 
-						hmstep = 73;
-						hmstat = 0;
+						hmstep = HMDefine.HMGS_EVENT_CHARA_RECOVER_CONF;
+						hmstat = HOME_VIEW_STAT_NONE;
 
 						soundManager.StopVoice();
 
 						CreatePopup(popupEventCharaRecoverConfPrefab);
 						break;
 
-					case 14:
+					case HOME_POPUP_BTN_EVENT_SERIALCODE_LIST:
 						DeletePopup();
-						hmstep = 76;
-						hmstat = 0;
+						hmstep = HMDefine.HMGS_EVENT_SERIALCODE_LIST;
+						hmstat = HOME_VIEW_STAT_NONE;
 
 						CreatePopup(popupEventSerialCodeListPrefab);
 						break;
 
-					case 15:
-						hmstat = 0;
+					case HOME_POPUP_BTN_EVENT_PVP:
+						hmstat = HOME_VIEW_STAT_NONE;
 						LoadSceneEvent("PVPView");
 						break;
 
-					case 16:
-						hmstat = 0;
+					case HOME_POPUP_BTN_LIMITED_PRODUCTION:
+						hmstat = HOME_VIEW_STAT_NONE;
 						sceneLoader.ivStartFunction = IVDefine.InvestigationStartFunction.SpecialGirlMake;
 						LoadSceneEvent("InvestigationView");
 						break;
 
-					case 17:
-						hmstat = 0;
+					case HomePopupBtnSPEquipMake:
+						hmstat = HOME_VIEW_STAT_NONE;
 						sceneLoader.ivStartFunction = IVDefine.InvestigationStartFunction.SPEquipMake;
 						LoadSceneEvent("InvestigationView");
 						break;
 
-					case 18:
-						hmstat = 0;
+					case HomePopupBtnRaid:
+						hmstat = HOME_VIEW_STAT_NONE;
 						LoadSceneEvent("RaidView");
 						break;
 
-					case 19:
-						hmstat = 0;
+					case HomePopupBtnElection:
+						hmstat = HOME_VIEW_STAT_NONE;
 						LoadSceneEvent("ElectionView");
 						break;
 
 					// メインメニューへ
-					case 6:
-						hmstep = 75;
-						hmstat = 0;
+					case HOME_POPUP_BTN_CLOSE:
+						hmstep = HMDefine.HMGS_EVENT_CLOSE;
+						hmstat = HOME_VIEW_STAT_NONE;
 
 						soundManager.StopVoice();
 						soundManager.PlayBGM(GenAudioRes.BGMClips.MainMenu);
@@ -1308,44 +1303,44 @@ public class HomeView : BaseView
 				break;
 
 			// イベントボタン詳細へ
-			case 72:
-				if (hmstat == 6) {
-					hmstep	= 70;
-					hmstat	= 0;
+			case HMDefine.HMGS_EVENT_DETAIL_DISP:
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
+					hmstat	= HOME_VIEW_STAT_NONE;
 				}
 				break;
 
 			// キャラ回復ポップ
-			case 73:
+			case HMDefine.HMGS_EVENT_CHARA_RECOVER_CONF:
 				if (hmstat == HOME_POPUP_BTN_EVENT_CHARA_RECOVER_DO) {
 					DeletePopup();
 
-					hmstep = 74;
-					hmstat = 0;
+					hmstep = HMDefine.HMGS_EVENT_CHARA_RECOVER_DONE;
+					hmstat = HOME_VIEW_STAT_NONE;
 
 					CreatePopup(popupEventCharaRecoverDonePrefab);
 				}
 
-				if (hmstat == 6) {
-					hmstep	= 70;
-					hmstat	= 0;
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
+					hmstat	= HOME_VIEW_STAT_NONE;
 				}
 				break;
 
 			// キャラ回復完了ポップ
-			case 74:
-				if (hmstat == 6) {
-					hmstep	= 70;
-					hmstat	= 0;
+			case HMDefine.HMGS_EVENT_CHARA_RECOVER_DONE:
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
+					hmstep	= HMDefine.HMGS_EVENT_INIT;
+					hmstat	= HOME_VIEW_STAT_NONE;
 				}
 				break;
 
 			// メインメニューへ
-			case 75:
+			case HMDefine.HMGS_EVENT_CLOSE:
 				DeletePopup();
-				hmmode	= 1;
-				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
-				hmstat	= 0;
+				hmmode	= HMDefine.HMGM_MAIN;
+				hmstep	= HMDefine.HMGS_MAIN_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
 				break;
@@ -1356,29 +1351,29 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// ライフサイクル
-			case 80:
+			case HMDefine.HMGS_LIFECYCLE_INIT:
 				DeletePopup();
-				hmstep	= 81;
-				hmstat	= 0;
+				hmstep	= HMDefine.HMGS_LIFECYCLE_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				CreatePopup(popupLifeCyclePrefab);
 				break;
 
 			// ライフサイクル画面の処理
-			case 81:
-				if (hmstat == 6) {
-					hmstep = 82;
-					hmstat = 0;
+			case HMDefine.HMGS_LIFECYCLE_DISP:
+				if (hmstat == HOME_POPUP_BTN_CLOSE) {
+					hmstep = HMDefine.HMGS_LIFECYCLE_CLOSE;
+					hmstat = HOME_VIEW_STAT_NONE;
 				}
 				break;
 
 			// メインメニューへ
-			case 82:
+			case HMDefine.HMGS_LIFECYCLE_CLOSE:
 				popupObj.GetComponent<Animator>().Play("BattalionDissolvePopupOut");
 
-				hmmode	= 1;
-				hmstep	= HOME_POPUP_BTN_EVENT_ORDERLIST;
-				hmstat	= 0;
+				hmmode	= HMDefine.HMGM_MAIN;
+				hmstep	= HMDefine.HMGS_MAIN_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
 				break;
@@ -1389,23 +1384,23 @@ public class HomeView : BaseView
 	{
 		switch (hmstep) {
 			// 新着リポート
-			case 90:
+			case HMDefine.HMGS_NEWSLIST_INIT:
 				DeletePopup();
-				hmstep	= 91;
-				hmstat	= 0;
+				hmstep	= HMDefine.HMGS_NEWSLIST_DISP;
+				hmstat	= HOME_VIEW_STAT_NONE;
 
 				ShowNewsPopup(true);
 				break;
 
 			// おしらせ表示中
-			case 91:
+			case HMDefine.HMGS_NEWSLIST_DISP:
 				break;
 
 			// メインメニューへ
-			case 92:
-				hmmode		= 1;
-				hmstep		= HOME_POPUP_BTN_EVENT_ORDERLIST;
-				hmstat		= 0;
+			case HMDefine.HMGS_NEWSLIST_CLOSE:
+				hmmode		= HMDefine.HMGM_MAIN;
+				hmstep		= HMDefine.HMGS_MAIN_DISP;
+				hmstat		= HOME_VIEW_STAT_NONE;
 				isLockScreen = false;
 				characterImage.GetComponent<Collider2D>().enabled	= true;
 				break;
@@ -1787,7 +1782,7 @@ public class HomeView : BaseView
 				eventInfoList = hmResponsedat.evnt;
 
 				// 機動部隊
-				if (hmResPlayerData.lv < 5) {
+				if (hmResPlayerData.lv < CommonDef.AllowToExercisesLevel) {
 					btnManeuver.IsEnable = false;
 
 					if (tutorialFlag == false) {
@@ -1796,7 +1791,7 @@ public class HomeView : BaseView
 				}
 
 				// PvP
-				if (hmResPlayerData.lv < 10) {
+				if (hmResPlayerData.lv < CommonDef.PermitPVPLv) {
 					DebugEx.Log("無許可");
 					btnPvP.IsEnable = false;
 
@@ -1806,7 +1801,7 @@ public class HomeView : BaseView
 				}
 
 				// メインメニューロック関連
-				mainFunction.LockTargetMenuBtn(MainFunction.MenuId.MenuPVP, (hmResPlayerData.lv >= 10));
+				mainFunction.LockTargetMenuBtn(MainFunction.MenuId.MenuPVP, (hmResPlayerData.lv >= CommonDef.PermitPVPLv));
 
 				// 報酬数
 				rewardCount = hmResponsedat.rct;
@@ -2195,7 +2190,7 @@ public class HomeView : BaseView
 			Image img = Instantiate(Resources.Load<Image>("Prefabs/HomeView/CostLight"));
 			img.transform.SetParent(transBCCosts);
 			img.transform.localScale = Vector3.one;
-			img.transform.localPosition = new Vector3((float)(20 * i), 0, 0);
+			img.transform.localPosition = new Vector3(HMDefine.BCLightGapX * i, 0, 0);
 			if (i < pvpCost.now) {
 				img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.yellow];
 			}
@@ -2218,7 +2213,7 @@ public class HomeView : BaseView
 			Image img = Instantiate(Resources.Load<Image>("Prefabs/HomeView/CostLight"));
 			img.transform.SetParent(transRCTrans);
 			img.transform.localScale = Vector3.one;
-			img.transform.localPosition = new Vector3((float)(20 * i), 0, 0);
+			img.transform.localPosition = new Vector3(HMDefine.BCLightGapX * i, 0, 0);
 			if (i < raidCost.now) {
 				if (encount == 0) {
 					img.color = HMDefine.EventTxtColor[(int)HMDefine.EventPanel.yellow];
@@ -2245,17 +2240,17 @@ public class HomeView : BaseView
 		if (alm.encount == 0) {
 			RCEncount.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.None];
 
-			if (alm.per >= 100) {
+			if (alm.per >= HMDefine.AlarmBigProbability) {
 				msgMove.SetStringAndStartMove("警報値【危】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger]);
 				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Danger];
 				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Danger];
 			}
-			else if (alm.per >= 80) {
+			else if (alm.per >= HMDefine.AlarmHighProbability) {
 				msgMove.SetStringAndStartMove("警報値【高】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.High]);
 				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.High];
 				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.High];
 			}
-			else if (alm.per >= 60) {
+			else if (alm.per >= HMDefine.AlarmMiddleProbability) {
 				msgMove.SetStringAndStartMove("警報値【中】マグマ軍の遊撃要塞を観測しました。", HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Middle]);
 				RCSallyImg.color = HMDefine.RaidAlarmColor[(int)HMDefine.AlarmColor.Middle];
 				btnSally.transform.FindChild("imgBlink").GetComponent<Image>().color = HMDefine.RaidAlarmDarkColor[(int)HMDefine.AlarmColor.Middle];
@@ -2322,20 +2317,20 @@ public class HomeView : BaseView
 
 		soundManager.PlayVoice(voiceHomeComing);
 
-		// Right after the finish tutorial, the bingo popup is opened through mode 4 and step 41.
-		// On platform codes 4 and 7 the step is held at 40, which has no case, until the
-		// PFTutorialFinish request completes. The request's result is not checked before going on.
+		// Right after the finish tutorial, the bingo popup is opened. On Nijiyome and GameCity
+		// the step is held at one that has no case until the PFTutorialFinish request completes.
+		// The request's result is not checked before going on.
 		if (isTutorialEnd) {
-			hmmode = 4;
+			hmmode = HMDefine.HMGM_MISSIONBINGO;
 
 			// ソーシャルゲーム用のチュートリアルFinは通さない
-			if (Quarotor.Common.Network.WWWDef.GetPlatformCode() == 4 || Quarotor.Common.Network.WWWDef.GetPlatformCode() == 7) {
-				hmstep = 40;
+			if (Quarotor.Common.Network.WWWDef.GetPlatformCode() == (int)WWWDef.Platform.Nijiyome || Quarotor.Common.Network.WWWDef.GetPlatformCode() == (int)WWWDef.Platform.GameCity) {
+				hmstep = HMDefine.HMGS_MISSIONBINGO_PF_TUTOFIN;
 				isLockScreen = true;
 				StartCoroutine(WaitForPFTutorialFinish());
 			}
 			else {
-				hmstep = 41;
+				hmstep = HMDefine.HMGS_MISSiONBINGO_INIT;
 				uiRoot.FindChild("OrderInfo/TopMessageWindow/Messages").GetComponent<MoveText>().StartMove();
 			}
 		}
@@ -2351,7 +2346,7 @@ public class HomeView : BaseView
 		}
 
 		isLockScreen	= false;
-		hmstep			= 41;
+		hmstep			= HMDefine.HMGS_MISSiONBINGO_INIT;
 		uiRoot.FindChild("OrderInfo/TopMessageWindow/Messages").GetComponent<MoveText>().StartMove();
 	}
 
@@ -2543,7 +2538,7 @@ public class HomeView : BaseView
 		dispatchResPopup = null;
 
 		if (dispatchResultList.Count > 0) {
-			hmmode = 4;
+			hmmode = HMDefine.DispatchResVoiceReloadPhase;
 			dispatchReloadStep = HMDefine.DisPatchReloadStep.Start;
 			loadPanel.ShowUp(0f);
 			return;
@@ -2691,7 +2686,7 @@ public class HomeView : BaseView
 		newsPopup = null;
 
 		isLockScreen = false;
-		hmstep = 92;
+		hmstep = HMDefine.HMGS_NEWSLIST_CLOSE;
 	}
 
 	// 出撃可否のエラーチェック
@@ -2840,8 +2835,8 @@ public class HomeView : BaseView
 				break;
 
 			case EventBase.Action.PushBannerEvent:
-				hmmode	= 7;
-				hmstep	= 70;
+				hmmode	= HMDefine.HMGM_EVENT_MAIN;
+				hmstep	= HMDefine.HMGS_EVENT_INIT;
 				break;
 
 			case EventBase.Action.HomePlayEvent:
@@ -2944,11 +2939,11 @@ public class HomeView : BaseView
 		// 修復関連
 		foreach(RepairLineTimer repaieLineTask in repairInfoList) {
 			if (repaieLineTask.UpdateTimer()) {
-				// A finished repair of the current leader switches to mode 5 to reload the
+				// A finished repair of the current leader switches hmmode to reload the
 				// leader's image and voice. The early return skips the investigation checks for
 				// this frame.
 				if (appData.playerPersonalData.leader != null && repaieLineTask.UniqueID == appData.playerPersonalData.leader.uid) {
-					hmmode = 5;
+					hmmode = HMDefine.LeaderResReloadPhase;
 					repairReloadStep = HMDefine.RepairReloadStep.Start;
 					return;
 				}
@@ -3007,7 +3002,7 @@ public class HomeView : BaseView
 				break;
 
 			case HMDefine.DisPatchReloadStep.Finish:
-				hmmode = 1;
+				hmmode = HMDefine.HMGM_MAIN;
 				loadPanel.Hide(0f);
 
 				ShowDispatchResultPopup();
@@ -3061,7 +3056,7 @@ public class HomeView : BaseView
 				break;
 
 			case HMDefine.RepairReloadStep.Finish:
-				hmmode = 1;
+				hmmode = HMDefine.HMGM_MAIN;
 				loadPanel.Hide(0f);
 			
 				soundManager.PlayVoice(repairedLeaderVoice);
@@ -3467,8 +3462,8 @@ public class HomeView : BaseView
 
 	public void MoveToRewardState()
 	{
-		hmmode	= 2;
-		hmstep	= 20;
+		hmmode	= HMDefine.HMGM_REWARD;
+		hmstep	= HMDefine.HMGS_REWARD_INIT;
 		viewAnimator.SetBool(AnimatorParamNameSideMenuOut, true);
 	}
 	#endregion
