@@ -91,8 +91,8 @@ public class ManeuverView : BaseView
 		isConnecting = false;
 		mainFunction = SingletonMonoBehaviour<MainFunction>.Instance;
 		
-		mnvmode = 0;
-		mnvstep = 0;
+		mnvmode = MNVDefine.MNVGM_INIT;
+		mnvstep = MNVDefine.MNVGS_INIT;
 		mnvstat = 0;
 	}
 	
@@ -111,12 +111,12 @@ public class ManeuverView : BaseView
 				HideLoadCircle();
 				switch (requestType) {
 					case WWWDef.APIType.ManeuverList:
-						mnvmode = 5;
+						mnvmode = MNVDefine.MNVGM_CHANGE_SCENE_HOME;
 						SwitchView(mnvmode);
 						break;
 					default:
-						mnvmode = 1;
-						mnvstep = 13;
+						mnvmode = MNVDefine.MNVGM_OPPONENT_SEL;
+						mnvstep = MNVDefine.MNVGS_OPP_SEL_INIT;
 						mnvstat = 0;
 						SwitchView(mnvmode);
 						break;
@@ -161,20 +161,20 @@ public class ManeuverView : BaseView
 		
 		// Mode 0 is the state set in Start; the first Update moves it to opponent selection,
 		// starting at the list request.
-		if (mnvmode == 0) {
-			mnvmode = 1;
-			mnvstep = 10;
+		if (mnvmode == MNVDefine.MNVGM_INIT) {
+			mnvmode = MNVDefine.MNVGM_OPPONENT_SEL;
+			mnvstep = MNVDefine.MNVGS_OPP_SEL_LOAD;
 			SwitchView(mnvmode);
 		}
 		
 		//対戦相手選択
-		if (mnvmode == 1) {
+		if (mnvmode == MNVDefine.MNVGM_OPPONENT_SEL) {
 			DoOpponentSelect();
 			return;
 		}
 		
 		//ユニット選択
-		if (mnvmode == 2) {
+		if (mnvmode == MNVDefine.MNVGM_OPPONENT_UNIT_DISP) {
 			DoOpponentUnitDisp();
 			return;
 		}
@@ -183,32 +183,32 @@ public class ManeuverView : BaseView
 	private void DoOpponentSelect()
 	{
 		switch (mnvstep) {
-			case 10:
+			case MNVDefine.MNVGS_OPP_SEL_LOAD:
 				PostRequest(WWWDef.APIType.ManeuverList);
-				mnvstep = 11;
+				mnvstep = MNVDefine.MNVGS_OPP_SEL_RES_LOAD;
 				mnvstat = 0;
 				break;
-			case 11:
+			case MNVDefine.MNVGS_OPP_SEL_RES_LOAD:
 				// Step is set to 13 before parsing so that a tutorial flag can override it to 12,
 				// loading tutorial assets before the normal preload.
-				mnvstep = 13;
+				mnvstep = MNVDefine.MNVGS_OPP_SEL_INIT;
 				GetJSONManeuverListData();
 				if (opponentListData.tuto == 1) {
-					mnvstep = 12;
+					mnvstep = MNVDefine.MNVGS_OPP_SEL_TUTORIAL_INIT;
 					return;
 				}
 				break;
-			case 12:
+			case MNVDefine.MNVGS_OPP_SEL_TUTORIAL_INIT:
 				if (!UpdateResourceLoadingPhase_Tutorial()) {
 					return;
 				}
-				mnvstep = 13;
+				mnvstep = MNVDefine.MNVGS_OPP_SEL_INIT;
 				break;
-			case 13:
+			case MNVDefine.MNVGS_OPP_SEL_INIT:
 				if (!UpdateResourceLoadingPhase()) {
 					return;
 				}
-				mnvstep = 14;
+				mnvstep = MNVDefine.MNVGS_OPP_SEL;
 				mnvstat = 0;
 				winOpponentSelect.CreateOpponentList();
 				// The tutorial opens only after the list exists, and locks the canvases so the
@@ -220,13 +220,13 @@ public class ManeuverView : BaseView
 					return;
 				}
 				break;
-			case 14:
+			case MNVDefine.MNVGS_OPP_SEL:
 				// Mode 14 waits for OpponentNode or OpponentSelect to write OPP_SEL_BTN_DECIDE
 				// into mnvstat.
 				switch (mnvstat) {
 					case OpponentSelect.OPP_SEL_BTN_DECIDE:
-						mnvmode = 2;
-						mnvstep = 20;
+						mnvmode = MNVDefine.MNVGM_OPPONENT_UNIT_DISP;
+						mnvstep = MNVDefine.MNVGS_OPP_UNIT_LOAD;
 						mnvstat = 0;
 						SwitchView(mnvmode);
 						break;
@@ -238,24 +238,24 @@ public class ManeuverView : BaseView
 	private void DoOpponentUnitDisp()
 	{
 		switch (mnvstep) {
-			case 20:
+			case MNVDefine.MNVGS_OPP_UNIT_LOAD:
 				// The unit list request is always made for the first unit (idx 1) when this screen
 				// opens.
 				selUnitID = 0;
 				PostRequest(WWWDef.APIType.ManeuverPlayerUnitList);
-				mnvstep = 21;
+				mnvstep = MNVDefine.MNVGS_OPP_UNIT_RES_LOAD;
 				mnvstat = 0;
 				break;
-			case 21:
-				mnvstep = 22;
+			case MNVDefine.MNVGS_OPP_UNIT_RES_LOAD:
+				mnvstep = MNVDefine.MNVGS_OPP_UNIT_DISP_INIT;
 				GetJSONManeuverUnitInfoData();
 				break;
 				
-			case 22:
+			case MNVDefine.MNVGS_OPP_UNIT_DISP_INIT:
 				if (!UpdateResourceLoadingPhase_UnitMember()) {
 					return;
 				}
-				mnvstep = 23;
+				mnvstep = MNVDefine.MNVGS_OPP_UNIT_CONF;
 				mnvstat = 0;
 				winOpponentUnitDisp.CreateDispUnit();
 				winOpponentUnitDisp.DisableManeuverStartBtn();
@@ -264,7 +264,7 @@ public class ManeuverView : BaseView
 				winOpponentUnitDisp.CreateOpponentUnitInfo();
 				break;
 				
-			case 23:
+			case MNVDefine.MNVGS_OPP_UNIT_CONF:
 				// mnvstat 1 comes from ManeuverUnitCell (switch shown unit, selUnitID already set)
 				// and 2 from ManeuverStartBtn; the value is cleared after any case so a click is
 				// handled once.
@@ -272,40 +272,40 @@ public class ManeuverView : BaseView
 					case 1:
 						PostRequest(WWWDef.APIType.ManeuverPlayerUnitList);
 						winOpponentUnitDisp.DisableManeuverStartBtn();
-						mnvstep = 24;
+						mnvstep = MNVDefine.MNVGS_OPP_UNIT_SEL_RES_LOAD;
 					break;
 						
 					case 2:
 						PostRequest(WWWDef.APIType.ManeuverStart);
-						mnvstep = 26;
+						mnvstep = MNVDefine.MNVGS_OPP_UNIT_BTL_START;
 						break;
 				}
 				
 				mnvstat = 0;
 				break;
 				
-			case 24:
-				mnvstep = 25;
+			case MNVDefine.MNVGS_OPP_UNIT_SEL_RES_LOAD:
+				mnvstep = MNVDefine.MNVGS_OPP_UNIT_SEL;
 				GetJSONManeuverUnitInfoData();
 				// PrepareDispUnit runs before the reload so the new selection is shown while the
 				// unit's assets preload in step 25.
 				winOpponentUnitDisp.PrepareDispUnit(selUnitID);
 				break;	
 
-			case 25:
+			case MNVDefine.MNVGS_OPP_UNIT_SEL:
 				if (!UpdateResourceLoadingPhase_UnitMember()) {
 					return;
 				}
-				mnvstep = 23;
+				mnvstep = MNVDefine.MNVGS_OPP_UNIT_CONF;
 				winOpponentUnitDisp.CreateUnitInfo();
 				break;	
 				
-			case 26:
+			case MNVDefine.MNVGS_OPP_UNIT_BTL_START:
 				GetJSONManeuverStartData();
 				// The voice comes from the unit resources loaded in step 22 or 25, so this must
 				// follow a unit preload.
 				soundManager.PlayVoice(MNVUnitResManager.Instance.GetUnitVoice());
-				mnvmode = 6;
+				mnvmode = MNVDefine.MNVGM_CHANGE_SCENE_COMBAT;
 				SwitchView(mnvmode);
 				break;
 		}
@@ -316,8 +316,8 @@ public class ManeuverView : BaseView
 		GameObject myCan = GameObject.Find("Canvas_Monitor");
 		if (myCan != null){
 			switch (mnvmode) {
-				case 1: myCan.transform.FindChild("monitor").FindChild("desc_str").GetComponent<UnityEngine.UI.Text>().text = "演習相手を選択してください";break;
-				case 2: myCan.transform.FindChild("monitor").FindChild("desc_str").GetComponent<UnityEngine.UI.Text>().text = "演習に参加する部隊を選択してください"; break;
+				case MNVDefine.MNVGM_OPPONENT_SEL: myCan.transform.FindChild("monitor").FindChild("desc_str").GetComponent<UnityEngine.UI.Text>().text = "演習相手を選択してください";break;
+				case MNVDefine.MNVGM_OPPONENT_UNIT_DISP: myCan.transform.FindChild("monitor").FindChild("desc_str").GetComponent<UnityEngine.UI.Text>().text = "演習に参加する部隊を選択してください"; break;
 			}
 		}
 
@@ -336,13 +336,13 @@ public class ManeuverView : BaseView
 	public void DoBackView()
 	{
 		switch (mnvmode) {
-			case 1:
-				mnvmode = 5;
+			case MNVDefine.MNVGM_OPPONENT_SEL:
+				mnvmode = MNVDefine.MNVGM_CHANGE_SCENE_HOME;
 				SwitchView(mnvmode);
 				break;
-			case 2:
-				mnvmode = 1;
-				mnvstep = 10;
+			case MNVDefine.MNVGM_OPPONENT_UNIT_DISP:
+				mnvmode = MNVDefine.MNVGM_OPPONENT_SEL;
+				mnvstep = MNVDefine.MNVGS_OPP_SEL_LOAD;
 				mnvstat = 0;
 				// Selection is reset so a stale opponent is not carried into the next list.
 				SelectPlayerData = new OpponentInfo();
@@ -355,11 +355,11 @@ public class ManeuverView : BaseView
 	{
 		// Views 5 and 6 leave this scene; 1 and 2 are in-scene windows, and opening one always
 		// closes the other.
-		if (changeView == 5) {
+		if (changeView == MNVDefine.MNVGM_CHANGE_SCENE_HOME) {
 			sceneLoader.LoadNextScene("HomeView", SceneLoader.SwitchType.FadeToBlack, 0.1f);
 			return;
 		}
-		if (changeView == 6) {
+		if (changeView == MNVDefine.MNVGM_CHANGE_SCENE_COMBAT) {
 			SetIsLockClickableObj(true);
 			// The start data must be stored before the loading view begins, since the combat scene
 			// reads it from appData.
@@ -368,13 +368,13 @@ public class ManeuverView : BaseView
 			loadView.InitWithSceneName("CombatView");
 			return;
 		}
-		if (changeView == 1) {
+		if (changeView == MNVDefine.MNVGM_OPPONENT_SEL) {
 			winOpponentSelect.Open();
 			SwitchMonitorDescStr();
 		} else {
 			winOpponentSelect.Close();
 		}
-		if (changeView == 2) {
+		if (changeView == MNVDefine.MNVGM_OPPONENT_UNIT_DISP) {
 			winOpponentUnitDisp.Open();
 			SwitchMonitorDescStr();
 			UAEventSender.SendViewCallEvent("MNVUnitSelect");
