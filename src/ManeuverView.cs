@@ -93,7 +93,7 @@ public class ManeuverView : BaseView
 		
 		mnvmode = MNVDefine.MNVGM_INIT;
 		mnvstep = MNVDefine.MNVGS_INIT;
-		mnvstat = 0;
+		mnvstat = MANEUVER_VIEW_STAT_NONE;
 	}
 	
 	void Update()
@@ -117,7 +117,7 @@ public class ManeuverView : BaseView
 					default:
 						mnvmode = MNVDefine.MNVGM_OPPONENT_SEL;
 						mnvstep = MNVDefine.MNVGS_OPP_SEL_INIT;
-						mnvstat = 0;
+						mnvstat = MANEUVER_VIEW_STAT_NONE;
 						SwitchView(mnvmode);
 						break;
 				}
@@ -186,7 +186,7 @@ public class ManeuverView : BaseView
 			case MNVDefine.MNVGS_OPP_SEL_LOAD:
 				PostRequest(WWWDef.APIType.ManeuverList);
 				mnvstep = MNVDefine.MNVGS_OPP_SEL_RES_LOAD;
-				mnvstat = 0;
+				mnvstat = MANEUVER_VIEW_STAT_NONE;
 				break;
 			case MNVDefine.MNVGS_OPP_SEL_RES_LOAD:
 				// Step is set to 13 before parsing so that a tutorial flag can override it to 12,
@@ -209,7 +209,7 @@ public class ManeuverView : BaseView
 					return;
 				}
 				mnvstep = MNVDefine.MNVGS_OPP_SEL;
-				mnvstat = 0;
+				mnvstat = MANEUVER_VIEW_STAT_NONE;
 				winOpponentSelect.CreateOpponentList();
 				// The tutorial opens only after the list exists, and locks the canvases so the
 				// player cannot pick an opponent until the tutorial ends.
@@ -227,7 +227,7 @@ public class ManeuverView : BaseView
 					case OpponentSelect.OPP_SEL_BTN_DECIDE:
 						mnvmode = MNVDefine.MNVGM_OPPONENT_UNIT_DISP;
 						mnvstep = MNVDefine.MNVGS_OPP_UNIT_LOAD;
-						mnvstat = 0;
+						mnvstat = MANEUVER_VIEW_STAT_NONE;
 						SwitchView(mnvmode);
 						break;
 				}
@@ -244,7 +244,7 @@ public class ManeuverView : BaseView
 				selUnitID = 0;
 				PostRequest(WWWDef.APIType.ManeuverPlayerUnitList);
 				mnvstep = MNVDefine.MNVGS_OPP_UNIT_RES_LOAD;
-				mnvstat = 0;
+				mnvstat = MANEUVER_VIEW_STAT_NONE;
 				break;
 			case MNVDefine.MNVGS_OPP_UNIT_RES_LOAD:
 				mnvstep = MNVDefine.MNVGS_OPP_UNIT_DISP_INIT;
@@ -256,7 +256,7 @@ public class ManeuverView : BaseView
 					return;
 				}
 				mnvstep = MNVDefine.MNVGS_OPP_UNIT_CONF;
-				mnvstat = 0;
+				mnvstat = MANEUVER_VIEW_STAT_NONE;
 				winOpponentUnitDisp.CreateDispUnit();
 				winOpponentUnitDisp.DisableManeuverStartBtn();
 				winOpponentUnitDisp.PrepareDispUnit(selUnitID);
@@ -269,7 +269,7 @@ public class ManeuverView : BaseView
 				// and 2 from ManeuverStartBtn; the value is cleared after any case so a click is
 				// handled once.
 				switch (mnvstat) {
-					case 1:
+					case OpponentUnitDisp.OPP_UNIT_BTN_SEL:
 						PostRequest(WWWDef.APIType.ManeuverPlayerUnitList);
 						winOpponentUnitDisp.DisableManeuverStartBtn();
 						mnvstep = MNVDefine.MNVGS_OPP_UNIT_SEL_RES_LOAD;
@@ -281,7 +281,7 @@ public class ManeuverView : BaseView
 						break;
 				}
 				
-				mnvstat = 0;
+				mnvstat = MANEUVER_VIEW_STAT_NONE;
 				break;
 				
 			case MNVDefine.MNVGS_OPP_UNIT_SEL_RES_LOAD:
@@ -343,7 +343,7 @@ public class ManeuverView : BaseView
 			case MNVDefine.MNVGM_OPPONENT_UNIT_DISP:
 				mnvmode = MNVDefine.MNVGM_OPPONENT_SEL;
 				mnvstep = MNVDefine.MNVGS_OPP_SEL_LOAD;
-				mnvstat = 0;
+				mnvstat = MANEUVER_VIEW_STAT_NONE;
 				// Selection is reset so a stale opponent is not carried into the next list.
 				SelectPlayerData = new OpponentInfo();
 				SwitchView(mnvmode);
