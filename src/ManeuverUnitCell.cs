@@ -48,9 +48,8 @@ public class ManeuverUnitCell : UGUIMenuButton
 	protected override void ActionDone()
 	{
 		if (_OpponentUnitDisp != null) {
-			// Action 1 asks ManeuverView to reload and show the unit numbered maneuverUnitID
-			// (zero-based).
-			_OpponentUnitDisp.ActionSelBtn(1, maneuverUnitID);
+			// Asks ManeuverView to reload and show the unit numbered maneuverUnitID (zero-based).
+			_OpponentUnitDisp.ActionSelBtn(OpponentUnitDisp.OPP_UNIT_BTN_SEL, maneuverUnitID);
 		}
 		//遷移が始まると操作効かなくなるのでPrepareのみ共通的に先に行っておく
 		Prepare();
