@@ -59,8 +59,8 @@ public class OpponentSelect : MNVBaseView
 		int max = manueverView.opponentListData.opponents.Count;
 		// At most five opponents are shown; node index equals list index, so selOpponentID stays
 		// valid.
-		if (max > 5) {
-			max = 5;
+		if (max > MNVResDefine.OPPONENT_NODE_NUM_MAX) {
+			max = MNVResDefine.OPPONENT_NODE_NUM_MAX;
 		}
 		
 		//一行つくる
