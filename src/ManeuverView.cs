@@ -364,7 +364,7 @@ public class ManeuverView : BaseView
 			// The start data must be stored before the loading view begins, since the combat scene
 			// reads it from appData.
 			appData.sortieStartData = maneuverStartData;
-			LoadingView loadView = GameObject.Instantiate(UnityEngine.Resources.Load<LoadingView>("Prefabs/Common/View/LoadingView")) as LoadingView;
+			LoadingView loadView = GameObject.Instantiate(UnityEngine.Resources.Load<LoadingView>("Prefabs/Common/View/LoadingView"));
 			loadView.InitWithSceneName("CombatView");
 			return;
 		}
@@ -385,7 +385,7 @@ public class ManeuverView : BaseView
 	
 	private void SetTutorialPanel()
 	{
-		tutorialPanel = TutorialBase.Instantiate(UnityEngine.Resources.Load<TutorialBase>("Prefabs/Tutorial/ManeuverTutorial")) as TutorialBase;
+		tutorialPanel = TutorialBase.Instantiate(UnityEngine.Resources.Load<TutorialBase>("Prefabs/Tutorial/ManeuverTutorial"));
 		tutorialPanel.transform.SetParent(SingletonMonoBehaviour<GlobalBox>.Instance.GlobalCanvasUIRoot);
 		tutorialPanel.transform.localScale = Vector3.one;
 		tutorialPanel.transform.localPosition = Vector3.zero;
