@@ -34,7 +34,7 @@ public class OpponentSelect : MNVBaseView
 	{
 		GameObject canvas = GameObject.Find("Canvas");
 		if(canvas != null) {
-			maneuverListViewObj = Instantiate(maneuverListViewPrefab) as GameObject;
+			maneuverListViewObj = Instantiate(maneuverListViewPrefab);
 			maneuverListViewObj.transform.SetParent(canvas.transform);
 			maneuverListViewObj.transform.localScale = Vector3.one;
 			// Divides the prefab offset by 100 after parenting to fit the canvas scale; the list

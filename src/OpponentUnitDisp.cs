@@ -219,7 +219,7 @@ public class OpponentUnitDisp : MNVBaseView
 
 	private GameObject CreateUI(GameObject prefab)
 	{
-		GameObject obj = Instantiate(prefab) as GameObject;
+		GameObject obj = Instantiate(prefab);
 		obj.transform.SetParent(transform);
 		obj.transform.localScale = Vector3.one;
 		obj.transform.localPosition = Vector3.zero;
