@@ -159,12 +159,12 @@ public class MNVResManager : MonoBehaviour {
         var existSPList = unitBanner.FindAll(
                  (b) => { return (b.chid == unitMember.chid); }
              );
-        Sprite spanner = null;
+        Sprite bannerSprite = null;
         if (existSPList.Count > 0)
         {
-            spanner = existSPList[0].unitBannerSprite;
+            bannerSprite = existSPList[0].unitBannerSprite;
         }
-        return spanner;
+        return bannerSprite;
     }
 
 

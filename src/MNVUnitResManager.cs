@@ -180,13 +180,13 @@ public class MNVUnitResManager : MonoBehaviour {
         var existSPList = unitBanner.FindAll(
                  (b) => { return (b.uid == unitMember.uid); }
              );
-        Sprite spanner = null;
+        Sprite bannerSprite = null;
         if (existSPList.Count > 0)
         {
             //0番目が画像
-            spanner = existSPList[0].unitBannerSprites[0];
+            bannerSprite = existSPList[0].unitBannerSprites[0];
         }
-        return spanner;
+        return bannerSprite;
     }
     
     //UnitのVoice取得関数 ※ランダムに2種類から選び、AudioClipを返す
