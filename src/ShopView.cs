@@ -64,7 +64,7 @@ public class ShopView : BaseView {
 	private GameObject refPfbMain;          // Shop獲得時演出用
 	private GameObject goCommonUI;          // Shop獲得時演出中は非表示に
 
-	private int shpmode = 0;
+	private int shpmode = SHPDefine.SHPGM_INIT;
 	private int shpstep;
 
 	public int shpstat = SHOP_VIEW_STAT_NONE;
@@ -224,10 +224,9 @@ public class ShopView : BaseView {
 	 */
 	private void InitShopMode()
 	{
-		shpmode = 0;
-		// Step 1000 is the resource preload. Mode 0 in DoShopMode sets it again before showing the
-		// list.
-		shpstep = 1000;
+		shpmode = SHPDefine.SHPGM_INIT;
+		// Mode 0 in DoShopMode sets this step again before showing the list.
+		shpstep = SHPDefine.SHPGS_SHP_RESOURCE_INIT;
 		shpstat = SHOP_VIEW_STAT_NONE;   // カテゴリの選択状態
 	}
 
@@ -489,14 +488,14 @@ public class ShopView : BaseView {
 	{
 		switch (shpmode) {
 		// 初期化状態
-		case 0:
+		case SHPDefine.SHPGM_INIT:
 			// 表示シーンの切り替え
-			shpmode = 1;
-			shpstep = 1000;
+			shpmode = SHPDefine.SHPGM_SHOP_LIST;
+			shpstep = SHPDefine.SHPGS_SHP_RESOURCE_INIT;
 			SwitchView (shpmode);
 			break;
 		// ショップリスト表示
-		case 1:
+		case SHPDefine.SHPGM_SHOP_LIST:
 			this.DoShopListDisp ();
 			break;
 		// 仮想通貨リスト表示
@@ -514,7 +513,7 @@ public class ShopView : BaseView {
 	{
 		switch (shpstep) {
 		// 情報ロード
-		case 1000:
+		case SHPDefine.SHPGS_SHP_RESOURCE_INIT:
 			// Preloads run in a fixed order: clerk voices, then clerk images, then tutorial
 			// images. Each starts once, is polled every frame, and break leaves the step until it
 			// reports done.
@@ -580,19 +579,19 @@ public class ShopView : BaseView {
 			}
 
 			// 通常動作
-			shpstep = 1001;
+			shpstep = SHPDefine.SHPGS_SHP_WWW_INIT;
 			shpstat = 0;
 			break;
 
 		// 画面の更新
-		case 1001:
+		case SHPDefine.SHPGS_SHP_WWW_INIT:
 			StartPostShopInfoSequence ();
-			shpstep = 10;
+			shpstep = SHPDefine.SHPGS_SHP_LIST_INIT;
 			shpstat = SHOP_VIEW_STAT_NONE;
 			break;
 
 		//	通常動作シーケンス
-		case 10:
+		case SHPDefine.SHPGS_SHP_LIST_INIT:
 
 			if (!isEnterScene) {
 				return;
@@ -631,20 +630,20 @@ public class ShopView : BaseView {
 			}
 
 			// 初期化ステップに移動する
-			shpstep = 11;
+			shpstep = SHPDefine.SHPGS_SHP_SHOPGIRL_EFF;
 			shpstat = SHOP_VIEW_STAT_NONE;
 			break;
 
-		case 11:
+		case SHPDefine.SHPGS_SHP_SHOPGIRL_EFF:
 			loadPanel.Hide(0f);
 			this.resourceManager.Release ();
 
 			// 基本的に待機しているだけのny堂
-			shpstep = 12;
+			shpstep = SHPDefine.SHPGS_SHP_LIST_DISP;
 			shpstat = SHOP_VIEW_STAT_NONE;
 			break;
 
-		case 12:
+		case SHPDefine.SHPGS_SHP_LIST_DISP:
 
 			// バナー切り替えの確認
 			if ((this.bannerTimer += Time.deltaTime) >= ShopView.BannerChangeSeconds) {
@@ -670,8 +669,8 @@ public class ShopView : BaseView {
 				CreatePopup (winShopListDisp.GetPrefabPopupItemBuyConf ());
 				break;
 			case 2:
-				shpmode = 2;
-				shpstep = 20;
+				shpmode = SHPDefine.SHPGM_HAVING_ITEM_DISP;
+				shpstep = SHPDefine.SHPGS_ITM_LIST_INIT;
 				shpstat = SHOP_VIEW_STAT_NONE;
 				SwitchView (shpmode);
 				break;
@@ -919,15 +918,15 @@ public class ShopView : BaseView {
 		// Mode 1 starts the exit; 5 exists only as the exit marker, and isExitSceneLock sends
 		// input to UpdateExitScene. Mode 2 goes back to step 10, which replays the entrance.
 		switch (shpmode) {
-		case 1:
-			shpmode = 5;
+		case SHPDefine.SHPGM_SHOP_LIST:
+			shpmode = SHPDefine.SHPGM_CHANGE_SCENE_HOME;
 			SwitchView(shpmode);
 			btnVMBuy.gameObject.SetActive (false);
 			this.isExitSceneLock = true;
 			break;
-		case 2:
-			shpmode = 1;
-			shpstep = 10;
+		case SHPDefine.SHPGM_HAVING_ITEM_DISP:
+			shpmode = SHPDefine.SHPGM_SHOP_LIST;
+			shpstep = SHPDefine.SHPGS_SHP_LIST_INIT;
 			shpstat = 0;
 			SwitchView (shpmode);
 			break;
@@ -966,7 +965,7 @@ public class ShopView : BaseView {
 	/// <param name="changeView">Change view mode.</param>
 	private void SwitchView(int changeView) {
 		// 退場演出
-		if (changeView == 5) {
+		if (changeView == SHPDefine.SHPGM_CHANGE_SCENE_HOME) {
 			// 音声の再生(推奨画面への遷移前)
 			if (voiceSalesClerk != null) {
 				if (hasPurchased) {
@@ -980,7 +979,7 @@ public class ShopView : BaseView {
 			return;
 		}
 
-		if (changeView == 1) {
+		if (changeView == SHPDefine.SHPGM_SHOP_LIST) {
 			// ショップ一覧
 			winShopListDisp.Open();
 			btnVMBuy.gameObject.SetActive(true);
@@ -1311,8 +1310,8 @@ public class ShopView : BaseView {
 		btnVMBuy.gameObject.SetActive(true);
 		loadPanel.Hide();
 		LockButtons(false);
-		shpmode = 1;
-		shpstep = 12;
+		shpmode = SHPDefine.SHPGM_SHOP_LIST;
+		shpstep = SHPDefine.SHPGS_SHP_LIST_DISP;
 		shpstat = SHOP_VIEW_STAT_NONE;
 	}
 
@@ -1320,7 +1319,7 @@ public class ShopView : BaseView {
 	/// 効果終了時に呼ばれる
 	/// </summary>
 	public void EndOfTheGetEffect() {
-		shpstep = 12;
+		shpstep = SHPDefine.SHPGS_SHP_LIST_DISP;
 		shpstat = SHOP_VIEW_STAT_NONE;
 	}
 	#endregion
