@@ -580,7 +580,7 @@ public class ShopView : BaseView {
 
 			// 通常動作
 			shpstep = SHPDefine.SHPGS_SHP_WWW_INIT;
-			shpstat = 0;
+			shpstat = SHOP_VIEW_STAT_NONE;
 			break;
 
 		// 画面の更新
@@ -668,7 +668,7 @@ public class ShopView : BaseView {
 
 				CreatePopup (winShopListDisp.GetPrefabPopupItemBuyConf ());
 				break;
-			case 2:
+			case ShopListDisp.SHOP_LIST_BTN_MOVE_ITEM_LIST:
 				shpmode = SHPDefine.SHPGM_HAVING_ITEM_DISP;
 				shpstep = SHPDefine.SHPGS_ITM_LIST_INIT;
 				shpstat = SHOP_VIEW_STAT_NONE;
@@ -927,7 +927,7 @@ public class ShopView : BaseView {
 		case SHPDefine.SHPGM_HAVING_ITEM_DISP:
 			shpmode = SHPDefine.SHPGM_SHOP_LIST;
 			shpstep = SHPDefine.SHPGS_SHP_LIST_INIT;
-			shpstat = 0;
+			shpstat = SHOP_VIEW_STAT_NONE;
 			SwitchView (shpmode);
 			break;
 		}
