@@ -428,8 +428,8 @@ public class ShopView : BaseView {
     /// </summary>
     private void OnResponseBaseInfo() {
 		DebugEx.Log("基本情報取得");
-		string jsonTGlpResult = netManager.GetReponsJSON();
-		responseBaseInfo = JsonUtil.Deserialize<SHPResponseBaseInfo>(jsonTGlpResult);
+		string jsonStr = netManager.GetReponsJSON();
+		responseBaseInfo = JsonUtil.Deserialize<SHPResponseBaseInfo>(jsonStr);
 		// The closed-shop path still sets isLoadPhase, so the loading sequence runs and unlocks
 		// the screen without items.
 		if (responseBaseInfo.state == (int)ShopStatus.UnableBuying) {
