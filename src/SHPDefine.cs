@@ -28,7 +28,7 @@ public class SHPDefine : MonoBehaviour {
     public const int SHPGS_SHP_SHOPGIRL_EFF  = 11;   // ショップガール演出フェーズ
     /// <summary>
     /// After a successful purchase the list is fetched again, and this phase covers the screen
-    /// until the refreshed list is shown. The popup close button also sets this value.
+    /// until the refreshed list is shown.
     /// </summary>
     public const int SHPGS_SHP_LIST_DISP     = 12;   // 購入成功時のリストの再取得からリスト表示までの画面良い入れる用。
     public const int SHPGS_SHP_LIST_CHANGE   = 13;   // 購入処理直前　リストの操作が可能な状態から各アイテムのボタンも操作できなくするフェーズ

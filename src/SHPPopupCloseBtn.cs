@@ -13,7 +13,6 @@ public class SHPPopupCloseBtn : UGUIMenuButton {
 
     protected override void ActionDone()
     {
-        // Closing a popup returns to the list refresh phase instead of the buy phases.
-        ShopView.shpstat = SHPDefine.SHPGS_SHP_LIST_DISP;
+        ShopView.shpstat = ShopListDisp.SHOP_LIST_BTN_CLOSE;
     }
 }
