@@ -83,9 +83,9 @@ public class SHPDefine : MonoBehaviour {
     {
         // A null detail array throws here, so callers must pass items whose detail is filled.
         foreach( SHPItemDetail detail in item.detail ) {
-            // Kind 5 counts as a character unless UODef marks its img_cid as a remodeling-material
-            // unit; material units are not treated as characters.
-            if ( detail.kind == 5 && UODef.IsRemodelingMaterialUnit( detail.img_cid ) == false ) {
+            // A character counts unless UODef marks its img_cid as a remodeling-material unit;
+            // material units are not treated as characters.
+            if ( detail.kind == SHPUtil.DetailKindChara && UODef.IsRemodelingMaterialUnit( detail.img_cid ) == false ) {
                 return true;
             }
         }
@@ -97,9 +97,8 @@ public class SHPDefine : MonoBehaviour {
     public static bool IsContainEquipment( SHPItem item )
     {
         foreach( SHPItemDetail detail in item.detail ) {
-            // Kinds 6, 7, 8 and 9 all count as equipment; the order of the checks does not affect
-            // the result.
-            if ( detail.kind == 6 || detail.kind == 9 || detail.kind == 7 || detail.kind == 8 ) {
+            // The order of the checks does not affect the result.
+            if ( detail.kind == SHPUtil.DetailKindArms || detail.kind == SHPUtil.DetailKindOmamori || detail.kind == SHPUtil.DetailKindVehicle || detail.kind == SHPUtil.DetailKindSoukou ) {
                 return true;
             }
         }
