@@ -24,6 +24,6 @@ public class SHPArmsOKBtn : UGUIMenuButton {
     protected override void ActionDone()
     {
         // Resets the shop state machine once the click action finishes.
-        Main.shpstat = 0;
+        Main.shpstat = ShopView.SHOP_VIEW_STAT_NONE;
     }
 }

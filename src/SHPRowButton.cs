@@ -204,8 +204,7 @@ public class SHPRowButton : UGUIMenuButton {
 
     protected override void ActionDone()
     {
-        // 1 is the action code passed to ShopListDisp for a row choice.
-        Panel.ActionSelBtn( 1, selectedItemID );
+        Panel.ActionSelBtn( ShopListDisp.SHOP_LIST_BTN_SEL_ITEM, selectedItemID );
         Prepare();
         OnPointerEnter();
     }
