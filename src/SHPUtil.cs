@@ -148,7 +148,7 @@ public class SHPUtil : MonoBehaviour {
 	public static Sprite GetItemIcon(string filename) {
 		// Resources.Load returns null for a missing path, and that null triggers the fallback to
 		// the default icon.
-		Sprite icon = (Sprite)Resources.Load<Sprite>(LoadItemImageDir + filename);
+		Sprite icon = Resources.Load<Sprite>(LoadItemImageDir + filename);
 
 		if(icon == null) {
 			DebugEx.Log("Not Found Image");
@@ -164,7 +164,7 @@ public class SHPUtil : MonoBehaviour {
     public static Sprite GetItemIcon(int gno)
     {
         string path = LoadItemImageDir + "item_icon_" + gno;
-        Sprite icon = (Sprite)Resources.Load<Sprite>(path);
+        Sprite icon = Resources.Load<Sprite>(path);
         if (icon == null)
         {
             icon = Resources.Load<Sprite>(LoadItemImageDir + DefaultIcon);
@@ -177,7 +177,7 @@ public class SHPUtil : MonoBehaviour {
     /// </summary>
     public static Sprite GetOwnItemIcon(string filename) {
 		string path = LoadItemImageDir + filename;
-		Sprite icon = (Sprite)Resources.Load<Sprite>(path);
+		Sprite icon = Resources.Load<Sprite>(path);
 		if(icon == null) {
 			icon = Resources.Load<Sprite>(LoadItemImageDir + DefaultIcon);
 		}
