@@ -327,7 +327,7 @@ public class ShopListDisp : SHPBaseView {
         const int RowSpace = 176;
         int cnt = 0;
         foreach (var i in items) {
-            var row = Instantiate (rowDataPrefab) as NewSHPDataRow;
+            var row = Instantiate (rowDataPrefab);
             row.transform.SetParent (scrItems.content.transform, false);
             row.SetData (i);
 
