@@ -315,7 +315,7 @@ public class SHPVMConfirmPopup : BasePopup {
 
 	// 商品の内容確認ボタン押下　陸上自衛官、復旧資材
 	private GameObject CreatePopupUnitDetail() {
-		CharacterInfoPopup popup = (CharacterInfoPopup)Instantiate(Resources.Load<CharacterInfoPopup>("Prefabs/Common/Popup/CharacterInfoPopup"));
+		CharacterInfoPopup popup = Instantiate(Resources.Load<CharacterInfoPopup>("Prefabs/Common/Popup/CharacterInfoPopup"));
 		popup.transform.SetParent(transform.parent, false);
 		popup.name = "CharacterInfoPopup";
 		popup.Init (Panel.GetSelectedItem ());
@@ -334,7 +334,7 @@ public class SHPVMConfirmPopup : BasePopup {
 	}
 	// 商品の内容確認ボタン押下　装備品
 	private GameObject CreatePopupEquipDetail() {
-		GameObject popup = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Common/Popup/EquipmentInfoPopup"));
+		GameObject popup = Instantiate(Resources.Load<GameObject>("Prefabs/Common/Popup/EquipmentInfoPopup"));
 		popup.transform.SetParent(transform.parent, false);
 
         // The dummy arms object is created but not passed to the popup.
