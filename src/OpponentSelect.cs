@@ -34,7 +34,7 @@ public class OpponentSelect : MNVBaseView
 	{
 		GameObject canvas = GameObject.Find("Canvas");
 		if(canvas != null) {
-			maneuverListViewObj = Instantiate(maneuverListViewPrefab) as GameObject;
+			maneuverListViewObj = Instantiate(maneuverListViewPrefab);
 			maneuverListViewObj.transform.SetParent(canvas.transform);
 			maneuverListViewObj.transform.localScale = Vector3.one;
 			// Divides the prefab offset by 100 after parenting to fit the canvas scale; the list
@@ -59,8 +59,8 @@ public class OpponentSelect : MNVBaseView
 		int max = manueverView.opponentListData.opponents.Count;
 		// At most five opponents are shown; node index equals list index, so selOpponentID stays
 		// valid.
-		if (max > 5) {
-			max = 5;
+		if (max > MNVResDefine.OPPONENT_NODE_NUM_MAX) {
+			max = MNVResDefine.OPPONENT_NODE_NUM_MAX;
 		}
 		
 		//一行つくる
