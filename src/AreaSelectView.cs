@@ -120,7 +120,7 @@ public class AreaSelectView : BaseView
 		mainFunction = SingletonMonoBehaviour<MainFunction>.Instance;
 
 		// 出撃地域選択モード割り当て
-		asmode				= 0;
+		asmode				= ASDefine.ASGM_INIT;
 		asstep				= 0;
 		asstat				= 0;
 
@@ -186,13 +186,13 @@ public class AreaSelectView : BaseView
 					if(bkTransition != null){
 						GameObject.Destroy(bkTransition);
 					}
-					asmode = 6;
+					asmode = ASDefine.ASGM_CHANGE_SCENE_HOME;
 					SwitchView(asmode);
 				}else{
 					// バックアップデータがある場合はホームに戻る
 					if(bkTransition != null){
 						GameObject.Destroy(bkTransition);
-						asmode = 6;
+						asmode = ASDefine.ASGM_CHANGE_SCENE_HOME;
 						SwitchView(asmode);
 					}else{
 						// バックアップデータがないのでBACKキーしたときの遷移先に合わせる
@@ -238,12 +238,12 @@ public class AreaSelectView : BaseView
 		}
 		
 		// 初回時は出撃地域選択遷移
-		if(asmode == 0) {
+		if(asmode == ASDefine.ASGM_INIT) {
 			// MaterialInfo非表示
 			SingletonMonoBehaviour<MainFunction>.Instance.HideMaterialInfo();
 			
 			// 出撃地域選択操作追加
-			asmode	= 1;
+			asmode	= ASDefine.ASGM_JURISDICTION_SEL;
 			asstep	= AS_POPUP_BTN_OK;
 			isSelectExpeditionTab = false;
 
@@ -306,25 +306,25 @@ public class AreaSelectView : BaseView
 		}
 		
 		// 管轄地域選択操作
-		if(asmode == 1){
+		if(asmode == ASDefine.ASGM_JURISDICTION_SEL){
 			DoJurisdictionAreaSelect();
 			return;
 		}
 		
 		// 都道府県選択操作
-		if(asmode == 2){
+		if(asmode == ASDefine.ASGM_PREFECTURES_SEL){
 			DoPrefecturesAreaSelect();
 			return;
 		}
 		
 		// ヘックスマップ選択操作
-		if(asmode == 3){
+		if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 			DoHexAreaSelect();
 			return;
 		}
 		
 		// 遠征地域選択操作
-		if(asmode == 4){
+		if(asmode == ASDefine.ASGM_EXPEDITION){
 			DoExpedictionAreaSelect();
 			return;
 		}
@@ -362,7 +362,7 @@ public class AreaSelectView : BaseView
 			bkstep++;
 			break;
 		case 1:	// サービス提供状態確認と保存データ読み込み
-			if(asmode == 3){
+			if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 				// Resuming after returning from unit selection still re-fetches the allow list, so
 				// the saved IDs can be checked against current server data in step 2 before the
 				// map is rebuilt.
@@ -373,7 +373,7 @@ public class AreaSelectView : BaseView
 				selMapID = SingletonMonoBehaviour<AreaSelectData>.Instance.selMapID;
 				isSelectEventArea = SingletonMonoBehaviour<AreaSelectData>.Instance.isEventMap;
 			}
-			if(asmode == 4){
+			if(asmode == ASDefine.ASGM_EXPEDITION){
 				PostRequest(WWWDef.APIType.SortieAllowList);
 				int backupStep = bkTransition.GetComponent<BackupTransition>().backupStep;
 				// Only a saved step of exactly 40 replays the expedition-done popup. Any other
@@ -389,7 +389,7 @@ public class AreaSelectView : BaseView
 			bkstep++;
 			break;
 		case 2:	// 保存データ保持と画面切り替え指定
-			if(asmode == 3){
+			if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 				// 上部で取得した保存データが新しいデータで使えるか確認する
 				GetJSONAreaData();
 				// Only event maps are validated here. A saved event area that the server no longer
@@ -409,13 +409,13 @@ public class AreaSelectView : BaseView
 						SingletonMonoBehaviour<AreaSelectData>.Instance.ClearAreaData();
 						isBackupFirst = false;
 						bkstep = 0;
-						asmode = 1;
+						asmode = ASDefine.ASGM_JURISDICTION_SEL;
 						asstep = AS_POPUP_BTN_OK;
 						SwitchView( asmode );
 					}
 				}
 			}
-			if(asmode == 4){
+			if(asmode == ASDefine.ASGM_EXPEDITION){
 				GetJSONAreaData();
 			}
 			// This is set to 3 even after the fallback above has cleared isBackupFirst. Because
@@ -505,7 +505,7 @@ public class AreaSelectView : BaseView
 						// event map is loaded.
 						if(jrsData.area[selAreaNum].pref.Length > 1){
 							// 選択管轄地域に都道府県が複数ある場合のみ都道府県選択を表示
-							asmode = 2;
+							asmode = ASDefine.ASGM_PREFECTURES_SEL;
 							asstep = 20;
 							asstat = AREA_SELECT_STAT_NONE;
 							SwitchView(asmode);
@@ -515,7 +515,7 @@ public class AreaSelectView : BaseView
 						}else{
 							// 都道府県が複数ない場合都道府県選択をとばす
 							selPrefectureID = jrsData.area[selAreaNum].pref[0].id;
-							asmode = 3;
+							asmode = ASDefine.ASGM_HEXAREA_SEL;
 							asstep = 30;
 							asstat = AREA_SELECT_STAT_NONE;
 
@@ -530,7 +530,7 @@ public class AreaSelectView : BaseView
 						}
 					}else{
 						// 遠征の場合
-						asmode = 4;
+						asmode = ASDefine.ASGM_EXPEDITION;
 						asstep = 41;
 						asstat = AREA_SELECT_STAT_NONE;
 						selExpdAreaID = -1;
@@ -571,7 +571,7 @@ public class AreaSelectView : BaseView
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
-					asmode = 3;
+					asmode = ASDefine.ASGM_HEXAREA_SEL;
 					asstep = 30;
 					asstat = AREA_SELECT_STAT_NONE;
 					SwitchView(asmode);
@@ -638,7 +638,7 @@ public class AreaSelectView : BaseView
 						resourceLoadStep = ResourceLoadStep.GetData;
 						asstep = 34;
 					}else{
-						SwitchView( 5 );
+						SwitchView( ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL );
 						asstat = AREA_SELECT_STAT_NONE;
 					}
 					break;
@@ -656,7 +656,7 @@ public class AreaSelectView : BaseView
 			if(bossTutorialPanel.ClickAction()){
 				if(bossTutorialPanel.IsLastLine()){
 					bossTutorialPanel.Hide(true);
-					SwitchView( 5 );
+					SwitchView( ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL );
 					asstat = AREA_SELECT_STAT_NONE;
 				}else{
 					bossTutorialPanel.ShowNext();
@@ -703,7 +703,7 @@ public class AreaSelectView : BaseView
 				switch(asstat){
 				case 1:		// 出撃個別開始
 					selExpdAreaID = winExpeditionAreaSel.SelectedExpeditionID;
-					SwitchView(5);
+					SwitchView(ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL);
 					winExpeditionAreaSel.RenewExpeditionInfoMoveScene();
 					asstat = AREA_SELECT_STAT_NONE;
 					break;
@@ -834,13 +834,13 @@ public class AreaSelectView : BaseView
 	public void ClickUpBackBtn()
 	{
 		switch(asmode){
-			case 1:
+			case ASDefine.ASGM_JURISDICTION_SEL:
 				winJurisdictionAreaSel.isPushConfBtn = true;
 				break;
-			case 2:
+			case ASDefine.ASGM_PREFECTURES_SEL:
 				winPrefecturesAreaSel.isPushConfBtn = true;
 				break;
-			case 3:
+			case ASDefine.ASGM_HEXAREA_SEL:
 				winHexAreaSel.isPushConfBtn = true;
 				break;
 		}
@@ -852,20 +852,20 @@ public class AreaSelectView : BaseView
 	public void DoBackView() {
 		
 		// 管轄地域選択の場合
-		if(asmode == 1) {
-			asmode = 6;
+		if(asmode == ASDefine.ASGM_JURISDICTION_SEL) {
+			asmode = ASDefine.ASGM_CHANGE_SCENE_HOME;
 			// 画面切り替え演出
 			SetIsLockClickableObj(false);
 			SwitchView(asmode);
 			
 		}
 		// 都道府県選択or遠征地域選択の場合は地域選択に戻る
-		else if(asmode == 2 || asmode == 4){
+		else if(asmode == ASDefine.ASGM_PREFECTURES_SEL || asmode == ASDefine.ASGM_EXPEDITION){
 			isSelectExpeditionTab = false;
-			if(asmode == 4){
+			if(asmode == ASDefine.ASGM_EXPEDITION){
 				isSelectExpeditionTab = true;
 			}
-			asmode = 1;
+			asmode = ASDefine.ASGM_JURISDICTION_SEL;
 			asstep = AS_POPUP_BTN_OK;
 			asstat = AREA_SELECT_STAT_NONE;
 			
@@ -873,7 +873,7 @@ public class AreaSelectView : BaseView
 			SwitchView(asmode);
 		}
 		// ヘックスマップ選択の場合
-		else if(asmode == 3) {
+		else if(asmode == ASDefine.ASGM_HEXAREA_SEL) {
 			// As on the way in, the area index lookup depends on selJrsAreaID being present in the
 			// current jrsData.
 			int selAreaNum = -1;
@@ -888,13 +888,13 @@ public class AreaSelectView : BaseView
 			// screen and returns to the overview.
 			if(jrsData.area[selAreaNum].pref.Length > 1){
 				// 都道府県が複数ある場合は都道府県選択
-				asmode = 2;
+				asmode = ASDefine.ASGM_PREFECTURES_SEL;
 				asstep = 20;
 				asstat = AREA_SELECT_STAT_NONE;
 			}else{
 				// 都道府県が複数ない場合は管轄地域選択に戻る
 				isSelectExpeditionTab = false;
-				asmode = 1;
+				asmode = ASDefine.ASGM_JURISDICTION_SEL;
 				asstep = AS_POPUP_BTN_OK;
 				asstat = AREA_SELECT_STAT_NONE;
 				// 画面切り替え演出
@@ -923,7 +923,7 @@ public class AreaSelectView : BaseView
 	
 	// 画面切り替え指示
 	private void SwitchView(int changeView) {
-		if(changeView == 6){
+		if(changeView == ASDefine.ASGM_CHANGE_SCENE_HOME){
 			// キャプチャ削除
 			DeleteCapturreTexture();
 
@@ -937,7 +937,7 @@ public class AreaSelectView : BaseView
 
 		}
 		// 出撃艦選択に遷移。バックアップ
-		else if(changeView == 5){
+		else if(changeView == ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL){
 			DeleteCapturreTexture();
 			GameObject bkTransition = GameObject.Find("BackupTransition");
 			if(bkTransition != null){
@@ -950,10 +950,10 @@ public class AreaSelectView : BaseView
 
 			// 出撃選択モードで保持クラス初期化
 			switch(asmode){
-				case 3:
+				case ASDefine.ASGM_HEXAREA_SEL:
 					CreateSelectAreaData();
 					break;
-				case 4:
+				case ASDefine.ASGM_EXPEDITION:
 					CreateExpeditionAreaData();
 					break;
 			}
@@ -967,7 +967,7 @@ public class AreaSelectView : BaseView
 			SwitchViewNameDisp(changeView);
 
 			// 管轄地域Objの表示非表示
-			if( changeView == 1 ){
+			if( changeView == ASDefine.ASGM_JURISDICTION_SEL ){
 				SetLiveIconVisible(true);
 				winJurisdictionAreaSel.Open();
 			}else{ 
@@ -975,7 +975,7 @@ public class AreaSelectView : BaseView
 			}
 
 			// 都道府県Objの表示非表示
-			if( changeView == 2 ){
+			if( changeView == ASDefine.ASGM_PREFECTURES_SEL ){
 				winPrefecturesAreaSel.Open();
 				UAEventSender.SendViewCallEvent( "ASPrefecturesSelect" );
 			}else{
@@ -983,7 +983,7 @@ public class AreaSelectView : BaseView
 			}
 			
 			// ヘックスマップObjの表示非表示
-			if( changeView == 3 ){
+			if( changeView == ASDefine.ASGM_HEXAREA_SEL ){
 				winHexAreaSel.Open();
 				UAEventSender.SendViewCallEvent( "ASHexAreaSelect" );
 			}else{
@@ -991,7 +991,7 @@ public class AreaSelectView : BaseView
 			}
 
 			// 遠征地域Objの表示非表示
-			if(changeView == 4){
+			if(changeView == ASDefine.ASGM_EXPEDITION){
 				SetLiveIconVisible(false);
 				winExpeditionAreaSel.Open();
 				UAEventSender.SendViewCallEvent( "ASExpedition" );
@@ -1007,7 +1007,7 @@ public class AreaSelectView : BaseView
 
 		if(objViewName != null){
 			switch(changeView){
-				case 4:
+				case ASDefine.ASGM_EXPEDITION:
 					objViewName.GetComponent<TextMesh>().text = "派遣地域選択";
 					break;
 				default:
