@@ -53,9 +53,8 @@ public class ASPopupOKBtn : UGUIMenuButton
 	/// </summary>
 	protected override void ActionDone()
 	{
-		// Closing the popup sends the view back to region loading (10) before input is unlocked
-		// again.
-		Main.asstat = ASDefine.ASGS_JRS_LOAD;
+		// Any non-zero asstat makes AreaSelectView close the popup; input is then unlocked again.
+		Main.asstat = AreaSelectView.AS_POPUP_BTN_OK;
 		SetIsLockClickableObj( false );
 	}
 }

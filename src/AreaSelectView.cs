@@ -244,7 +244,7 @@ public class AreaSelectView : BaseView
 			
 			// 出撃地域選択操作追加
 			asmode	= ASDefine.ASGM_JURISDICTION_SEL;
-			asstep	= AS_POPUP_BTN_OK;
+			asstep	= ASDefine.ASGS_JRS_LOAD;
 			isSelectExpeditionTab = false;
 
 			// 出撃前調査
@@ -410,7 +410,7 @@ public class AreaSelectView : BaseView
 						isBackupFirst = false;
 						bkstep = 0;
 						asmode = ASDefine.ASGM_JURISDICTION_SEL;
-						asstep = AS_POPUP_BTN_OK;
+						asstep = ASDefine.ASGS_JRS_LOAD;
 						SwitchView( asmode );
 					}
 				}
@@ -436,7 +436,7 @@ public class AreaSelectView : BaseView
 	// 管轄地域選択画面の動作
 	private void DoJurisdictionAreaSelect(){
 		// 操作初回時には通信から
-		if(asstep == AS_POPUP_BTN_OK){
+		if(asstep == ASDefine.ASGS_JRS_LOAD){
 			PostRequest(WWWDef.APIType.SortieAllowList);
 			asstep = 11;
 
@@ -866,7 +866,7 @@ public class AreaSelectView : BaseView
 				isSelectExpeditionTab = true;
 			}
 			asmode = ASDefine.ASGM_JURISDICTION_SEL;
-			asstep = AS_POPUP_BTN_OK;
+			asstep = ASDefine.ASGS_JRS_LOAD;
 			asstat = AREA_SELECT_STAT_NONE;
 			
 			// 画面切り替え演出
@@ -895,7 +895,7 @@ public class AreaSelectView : BaseView
 				// 都道府県が複数ない場合は管轄地域選択に戻る
 				isSelectExpeditionTab = false;
 				asmode = ASDefine.ASGM_JURISDICTION_SEL;
-				asstep = AS_POPUP_BTN_OK;
+				asstep = ASDefine.ASGS_JRS_LOAD;
 				asstat = AREA_SELECT_STAT_NONE;
 				// 画面切り替え演出
 				SwitchView(asmode);
