@@ -121,7 +121,7 @@ public class AreaSelectView : BaseView
 
 		// 出撃地域選択モード割り当て
 		asmode				= ASDefine.ASGM_INIT;
-		asstep				= 0;
+		asstep				= ASDefine.ASGS_INIT;
 		asstat				= 0;
 
 		stepTimer = new TimeTrigger();
@@ -367,7 +367,7 @@ public class AreaSelectView : BaseView
 				// the saved IDs can be checked against current server data in step 2 before the
 				// map is rebuilt.
 				PostRequest(WWWDef.APIType.SortieAllowList);
-				asstep = 30;
+				asstep = ASDefine.ASGS_HEX_LOAD;
 				selJrsAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selJrsAreaID;
 				selPrefectureID = SingletonMonoBehaviour<AreaSelectData>.Instance.selPrefectureID;
 				selMapID = SingletonMonoBehaviour<AreaSelectData>.Instance.selMapID;
@@ -376,12 +376,12 @@ public class AreaSelectView : BaseView
 			if(asmode == ASDefine.ASGM_EXPEDITION){
 				PostRequest(WWWDef.APIType.SortieAllowList);
 				int backupStep = bkTransition.GetComponent<BackupTransition>().backupStep;
-				// Only a saved step of exactly 40 replays the expedition-done popup. Any other
+				// Only a saved ASGS_EXPD_DONE_EFF step replays the expedition-done popup. Any other
 				// saved step goes straight to reloading the dispatch list.
-				if(backupStep == 40){
-					asstep = 40;
+				if(backupStep == ASDefine.ASGS_EXPD_DONE_EFF){
+					asstep = ASDefine.ASGS_EXPD_DONE_EFF;
 				}else{
-					asstep = 41;
+					asstep = ASDefine.ASGS_EXPD_LOAD;
 				}
 				selJrsAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selJrsAreaID;
 				selExpdAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selExpdAreaID;
@@ -438,7 +438,7 @@ public class AreaSelectView : BaseView
 		// 操作初回時には通信から
 		if(asstep == ASDefine.ASGS_JRS_LOAD){
 			PostRequest(WWWDef.APIType.SortieAllowList);
-			asstep = 11;
+			asstep = ASDefine.ASGS_JRS_INIT;
 
 			// タブを固定する
 			GameObject tabObj = GameObject.Find("tabArea");
@@ -446,8 +446,8 @@ public class AreaSelectView : BaseView
 				tabObj.transform.GetComponent<Animator>().speed = 0;
 			}
 		}
-		else if(asstep == 11){
-			asstep = 13;
+		else if(asstep == ASDefine.ASGS_JRS_INIT){
+			asstep = ASDefine.ASGS_JRS_SEL;
 			asstat = AREA_SELECT_STAT_NONE;
 			
 			GetJSONAreaData();
@@ -455,13 +455,13 @@ public class AreaSelectView : BaseView
 			winJurisdictionAreaSel.CreateScrollView( true != isSelectExpeditionTab );
 
 			// When tuto is 1, the map is shown but all input is locked until the tutorial
-			// resources load in step 12 and the tutorial panel finishes.
+			// resources load in step ASGS_JRS_TUTORIAL_INIT and the tutorial panel finishes.
 			if(jrsData.tuto == 1){
 				// チュートリアルの場合は、選択を出来なくしておく
 				SetCanvasLock(true);
 				SetTutorialBtnLock(true);
 				winJurisdictionAreaSel.JapanMapCtrl.SetLockArea(true);
-				asstep = 12;
+				asstep = ASDefine.ASGS_JRS_TUTORIAL_INIT;
 				return;
 			}
 
@@ -472,16 +472,16 @@ public class AreaSelectView : BaseView
 			SingletonMonoBehaviour<MainFunction>.Instance.LockMenuBtn(false);
 		}
 		// チュートリアル追加
-		else if(asstep == 12){
+		else if(asstep == ASDefine.ASGS_JRS_TUTORIAL_INIT){
 			// ロード演出
 			if(!UpdateResourceLoadingPhase_Tutorial()) return;
 
 			SetTutorialPanel();
 			isTutorial = true;
-			asstep = 13;
+			asstep = ASDefine.ASGS_JRS_SEL;
 		}
 		// 管轄地域選択操作
-		else if(asstep == 13){
+		else if(asstep == ASDefine.ASGS_JRS_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
@@ -506,7 +506,7 @@ public class AreaSelectView : BaseView
 						if(jrsData.area[selAreaNum].pref.Length > 1){
 							// 選択管轄地域に都道府県が複数ある場合のみ都道府県選択を表示
 							asmode = ASDefine.ASGM_PREFECTURES_SEL;
-							asstep = 20;
+							asstep = ASDefine.ASGS_PRF_INIT;
 							asstat = AREA_SELECT_STAT_NONE;
 							SwitchView(asmode);
 
@@ -516,7 +516,7 @@ public class AreaSelectView : BaseView
 							// 都道府県が複数ない場合都道府県選択をとばす
 							selPrefectureID = jrsData.area[selAreaNum].pref[0].id;
 							asmode = ASDefine.ASGM_HEXAREA_SEL;
-							asstep = 30;
+							asstep = ASDefine.ASGS_HEX_LOAD;
 							asstat = AREA_SELECT_STAT_NONE;
 
 							// イベント作戦かどうか探る
@@ -531,7 +531,7 @@ public class AreaSelectView : BaseView
 					}else{
 						// 遠征の場合
 						asmode = ASDefine.ASGM_EXPEDITION;
-						asstep = 41;
+						asstep = ASDefine.ASGS_EXPD_LOAD;
 						asstat = AREA_SELECT_STAT_NONE;
 						selExpdAreaID = -1;
 						
@@ -546,8 +546,8 @@ public class AreaSelectView : BaseView
 	
 	// 都道府県選択画面の動作
 	private void DoPrefecturesAreaSelect(){
-		if(asstep == 20){
-			asstep = 21;
+		if(asstep == ASDefine.ASGS_PRF_INIT){
+			asstep = ASDefine.ASGS_PRF_EFF_ZOOM;
 			asstat = AREA_SELECT_STAT_NONE;
 			winPrefecturesAreaSel.CreateJrsAreaGroup( selJrsAreaID );
 
@@ -559,20 +559,20 @@ public class AreaSelectView : BaseView
 			soundManager.StopVoice();
 			soundManager.PlaySE(seList[0]);
 		}
-		else if(asstep == 21){
+		else if(asstep == ASDefine.ASGS_PRF_EFF_ZOOM){
 			if(stepTimer.IsEnd()){
-				asstep = 22;
+				asstep = ASDefine.ASGS_PRF_SEL;
 				winPrefecturesAreaSel.CreateScrollView();		// スクロールビュー生成
 				
 				soundManager.PlayVoice(voiceList[1]);
 			}
 		}
-		else if(asstep == 22){
+		else if(asstep == ASDefine.ASGS_PRF_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
 					asmode = ASDefine.ASGM_HEXAREA_SEL;
-					asstep = 30;
+					asstep = ASDefine.ASGS_HEX_LOAD;
 					asstat = AREA_SELECT_STAT_NONE;
 					SwitchView(asmode);
 					break;
@@ -584,28 +584,28 @@ public class AreaSelectView : BaseView
 	// ヘックス地域選択画面の動作
 	private void DoHexAreaSelect()
 	{
-		if(asstep == 30){
+		if(asstep == ASDefine.ASGS_HEX_LOAD){
 			if( IsSelectEventArea ){
 				// EventSortieMapで使うHexMapデータを取得する
 				PostRequest(WWWDef.APIType.EventSortieMap);
 				// An event map needs two responses in order, EventSortieMap and then
-				// SortieAreaGlidList. Step 32 parses the first before sending the second, because
-				// both share lblResult.
-				asstep = 32;	// 取得完了を待たないとcanvas>hexareaウィンドウ内のグリッドが無いのでスルー
+				// SortieAreaGlidList. Step ASGS_HEX_EVENT_LOAD parses the first before sending the
+				// second, because both share lblResult.
+				asstep = ASDefine.ASGS_HEX_EVENT_LOAD;	// 取得完了を待たないとcanvas>hexareaウィンドウ内のグリッドが無いのでスルー
 			}else{
 				// 出撃作戦のマップ選択ではAPI SortieAreaGlidListを使う
 				PostRequest(WWWDef.APIType.SortieAreaGlidList);
-				asstep = 31;	// HexMap表示処理ステップ
+				asstep = ASDefine.ASGS_HEX_INIT;	// HexMap表示処理ステップ
 			}
 		}
-		else if( asstep == 32 ){
+		else if( asstep == ASDefine.ASGS_HEX_EVENT_LOAD ){
 			GetJSONEventHexMapData();
 			PostRequest(WWWDef.APIType.SortieAreaGlidList);
-			asstep = 31;	// HexMap表示処理ステップ
+			asstep = ASDefine.ASGS_HEX_INIT;	// HexMap表示処理ステップ
 		}
-		else if(asstep == 31){
+		else if(asstep == ASDefine.ASGS_HEX_INIT){
 			GetJSONHexMapData();	// HexMap表示処理ステップ
-			asstep = 33;
+			asstep = ASDefine.ASGS_HEX_SEL;
 			asstat = AREA_SELECT_STAT_NONE;
 			
 			// 初回はデフォルトで選択中のマップにズームさせる
@@ -625,7 +625,7 @@ public class AreaSelectView : BaseView
 				soundManager.PlayVoice(voiceList[2]);
 			}
 		}
-		else if(asstep == 33){
+		else if(asstep == ASDefine.ASGS_HEX_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
@@ -636,7 +636,7 @@ public class AreaSelectView : BaseView
 					if(1==hexData.tuto && winHexAreaSel.CheckDispBossGauge(true)){
 						// ローディング追加
 						resourceLoadStep = ResourceLoadStep.GetData;
-						asstep = 34;
+						asstep = ASDefine.ASGS_HEX_TUTORIAL_INIT;
 					}else{
 						SwitchView( ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL );
 						asstat = AREA_SELECT_STAT_NONE;
@@ -644,13 +644,13 @@ public class AreaSelectView : BaseView
 					break;
 				}
 			}
-		}else if(asstep == 34){
+		}else if(asstep == ASDefine.ASGS_HEX_TUTORIAL_INIT){
 			// ロード演出
 			if(!UpdateResourceLoadingPhase_Tutorial()) return;
 
 			SetBossTutorialPanel();
 			asstep++;
-		}else if(asstep == 35){
+		}else if(asstep == ASDefine.ASGS_HEX_TUTORIAL){
 			bossTutorialPanel.UpdateMessage();
 
 			if(bossTutorialPanel.ClickAction()){
@@ -674,19 +674,19 @@ public class AreaSelectView : BaseView
 	}
 	
 	private void DoExpedictionAreaSelect(){
-		if(asstep == 40){
+		if(asstep == ASDefine.ASGS_EXPD_DONE_EFF){
 			selExpdAreaID = -1;
 			CreatePopupExpedictionDone();
-			asstep = 41;
+			asstep = ASDefine.ASGS_EXPD_LOAD;
 			asstat = AREA_SELECT_STAT_NONE;
-		}else if(asstep == 41){
+		}else if(asstep == ASDefine.ASGS_EXPD_LOAD){
 			PostRequest(WWWDef.APIType.DispatchList);
-			asstep = 42;
-		}else if(asstep == 42){
+			asstep = ASDefine.ASGS_EXPD_INIT;
+		}else if(asstep == ASDefine.ASGS_EXPD_INIT){
 			// 物理操作LOCK解除
 			this.SetCanvasLock ( false );
 
-			asstep = 43;
+			asstep = ASDefine.ASGS_EXPD_SEL;
 			asstat = AREA_SELECT_STAT_NONE;
 
 			GetJSONDispatchData();
@@ -698,7 +698,7 @@ public class AreaSelectView : BaseView
 			if(selExpdAreaID != -1){
 				winExpeditionAreaSel.SelectExpeditionNode(selExpdAreaID);
 			}
-		}else if(asstep == 43){
+		}else if(asstep == ASDefine.ASGS_EXPD_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 出撃個別開始
@@ -889,7 +889,7 @@ public class AreaSelectView : BaseView
 			if(jrsData.area[selAreaNum].pref.Length > 1){
 				// 都道府県が複数ある場合は都道府県選択
 				asmode = ASDefine.ASGM_PREFECTURES_SEL;
-				asstep = 20;
+				asstep = ASDefine.ASGS_PRF_INIT;
 				asstat = AREA_SELECT_STAT_NONE;
 			}else{
 				// 都道府県が複数ない場合は管轄地域選択に戻る
@@ -1073,7 +1073,7 @@ public class AreaSelectView : BaseView
 		// requires tuto to be 1.
 		if( 0==hexData.tuto ){
 			resourceLoadStep = ResourceLoadStep.GetData;
-			asstep = 34;
+			asstep = ASDefine.ASGS_HEX_TUTORIAL_INIT;
 			return true;
 		}
 
