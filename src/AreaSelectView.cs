@@ -272,7 +272,7 @@ public class AreaSelectView : BaseView
 				case 4:
 					// バックアップモードの場合は初回バックアップ読み込みから開始
 					isBackupFirst = true;
-					bkstep = 0;
+					bkstep = ASDefine.ASGM_BK_INIT;
 					return;
 				}
 			}
@@ -357,15 +357,15 @@ public class AreaSelectView : BaseView
 			return;
 		}
 		switch(bkstep){
-		case 0:	// バックアップモード
+		case ASDefine.ASGM_BK_INIT:	// バックアップモード
 			asmode = bkTransition.GetComponent<BackupTransition>().backupMode;
 			bkstep++;
 			break;
-		case 1:	// サービス提供状態確認と保存データ読み込み
+		case ASDefine.ASGM_BK_REQUEST:	// サービス提供状態確認と保存データ読み込み
 			if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 				// Resuming after returning from unit selection still re-fetches the allow list, so
-				// the saved IDs can be checked against current server data in step 2 before the
-				// map is rebuilt.
+				// the saved IDs can be checked against current server data in step ASGM_BK_GET_JSON
+				// before the map is rebuilt.
 				PostRequest(WWWDef.APIType.SortieAllowList);
 				asstep = ASDefine.ASGS_HEX_LOAD;
 				selJrsAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selJrsAreaID;
@@ -388,7 +388,7 @@ public class AreaSelectView : BaseView
 			}
 			bkstep++;
 			break;
-		case 2:	// 保存データ保持と画面切り替え指定
+		case ASDefine.ASGM_BK_GET_JSON:	// 保存データ保持と画面切り替え指定
 			if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 				// 上部で取得した保存データが新しいデータで使えるか確認する
 				GetJSONAreaData();
@@ -408,7 +408,7 @@ public class AreaSelectView : BaseView
 					if( !isEffectJrsArea ){
 						SingletonMonoBehaviour<AreaSelectData>.Instance.ClearAreaData();
 						isBackupFirst = false;
-						bkstep = 0;
+						bkstep = ASDefine.ASGM_BK_INIT;
 						asmode = ASDefine.ASGM_JURISDICTION_SEL;
 						asstep = ASDefine.ASGS_JRS_LOAD;
 						SwitchView( asmode );
@@ -418,11 +418,12 @@ public class AreaSelectView : BaseView
 			if(asmode == ASDefine.ASGM_EXPEDITION){
 				GetJSONAreaData();
 			}
-			// This is set to 3 even after the fallback above has cleared isBackupFirst. Because
-			// Update stops calling this method at that point, step 3 never runs after a fallback.
-			bkstep = 3;
+			// This is set to ASGM_BK_SET_INFO even after the fallback above has cleared isBackupFirst.
+			// Because Update stops calling this method at that point, that step never runs after a
+			// fallback.
+			bkstep = ASDefine.ASGM_BK_SET_INFO;
 			break;
-		case 3: // 画面切り替え
+		case ASDefine.ASGM_BK_SET_INFO: // 画面切り替え
 			// The backup mode is reset to 0 before switching, so a later entry into this screen
 			// starts normally unless the unit selection screen sets the flags again.
 			bkTransition.GetComponent<BackupTransition>().backupMode = 0;
