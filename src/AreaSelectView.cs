@@ -133,7 +133,7 @@ public class AreaSelectView : BaseView
 		if(bkTransition == null){
 			bkTransition = Instantiate(backupTransitionPrefab);
 			bkTransition.name = "BackupTransition";
-			bkTransition.transform.GetComponent<BackupTransition>().backupMode = 0;
+			bkTransition.transform.GetComponent<BackupTransition>().backupMode = BackupTransition.BK_MODE_NONE;
 			DontDestroyOnLoad(bkTransition);
 		}
 
@@ -253,23 +253,23 @@ public class AreaSelectView : BaseView
 			// 出撃画面戻りかどうか
 			if(SingletonMonoBehaviour<AreaSelectData>.Instance.isSelectArea){
 				BackupTransition bkTrans = bkTransition.GetComponent<BackupTransition>();
-				bkTrans.backupMode = 3;
+				bkTrans.backupMode = ASDefine.ASGM_HEXAREA_SEL;
 			}
 			if(SingletonMonoBehaviour<AreaSelectData>.Instance.isSelectExpd){
 				BackupTransition bkTrans = bkTransition.GetComponent<BackupTransition>();
-				bkTrans.backupMode = 4;
+				bkTrans.backupMode = ASDefine.ASGM_EXPEDITION;
 			}
 
 			// バックアップデータがあるかどうか
 			if(bkTransition != null){
-				// Modes 3 and 4 mean the screen was left toward unit selection. In that case the
-				// normal overview start is skipped and the backup load sequence rebuilds the state
-				// frame by frame.
+				// The hex and expedition modes mean the screen was left toward unit selection. In
+				// that case the normal overview start is skipped and the backup load sequence
+				// rebuilds the state frame by frame.
 				switch(bkTransition.GetComponent<BackupTransition>().backupMode){
-				case 0:
+				case BackupTransition.BK_MODE_NONE:
 					break;
-				case 3:
-				case 4:
+				case ASDefine.ASGM_HEXAREA_SEL:
+				case ASDefine.ASGM_EXPEDITION:
 					// バックアップモードの場合は初回バックアップ読み込みから開始
 					isBackupFirst = true;
 					bkstep = ASDefine.ASGM_BK_INIT;
@@ -424,9 +424,9 @@ public class AreaSelectView : BaseView
 			bkstep = ASDefine.ASGM_BK_SET_INFO;
 			break;
 		case ASDefine.ASGM_BK_SET_INFO: // 画面切り替え
-			// The backup mode is reset to 0 before switching, so a later entry into this screen
-			// starts normally unless the unit selection screen sets the flags again.
-			bkTransition.GetComponent<BackupTransition>().backupMode = 0;
+			// The backup mode is reset to BK_MODE_NONE before switching, so a later entry into this
+			// screen starts normally unless the unit selection screen sets the flags again.
+			bkTransition.GetComponent<BackupTransition>().backupMode = BackupTransition.BK_MODE_NONE;
 			isBackupFirst = false;
 			// 画面切り替え指定に合わせた画面切り替え
 			SwitchView(asmode);
