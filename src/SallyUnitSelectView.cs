@@ -179,7 +179,7 @@ public class SallyUnitSelectView : BaseView {
 		case 10://出撃部隊取得
 			selUnitID = 0;
 			//持ち寄りイベントの内火力スポイベントの場合
-			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupMode==4){
+			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 				selUnitID = 1;
 			}
 			//情報取得
@@ -218,7 +218,7 @@ public class SallyUnitSelectView : BaseView {
 			susstat = 0;
 			//出撃部隊表示
 			if(backupObj!=null){
-				if(backupObj.GetComponent<BackupTransition>().backupMode == 3){
+				if(backupObj.GetComponent<BackupTransition>().backupMode == ASDefine.ASGM_HEXAREA_SEL){
 					winSallyUnitSel.PrepareSallyOptionRightSpace();
 					isSupportRequest = false;
 				}else{
@@ -232,7 +232,7 @@ public class SallyUnitSelectView : BaseView {
 			winSallyUnitSel.CreateUnitInfo();
 			//火力スポイベントの場合
 			if(backupObj!=null){
-				if(backupObj.GetComponent<BackupTransition>().backupMode==4){
+				if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 					winSallyUnitSel.HideMainUnitTab();
 				} else {
 					winSallyUnitSel.sallyOptionPanel.ChangeScout((int)SingletonMonoBehaviour<AreaSelectData>.Instance.selectScout);
@@ -299,7 +299,7 @@ public class SallyUnitSelectView : BaseView {
 				// cleared, so pressing start does nothing.
 				if(backupObj!=null){
 					//持ち寄りイベント内の部隊選択の場合
-					if(backupObj.GetComponent<BackupTransition>().backupMode==4){
+					if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 
 						PostRequest(WWWDef.APIType.DispatchDo);
 						susstep = 17;
@@ -375,13 +375,13 @@ public class SallyUnitSelectView : BaseView {
 	}
 
 	void SwitchView(int changeView){
-		// Mode 2 needs backupObj: backupMode 3 loads CombatView through LoadingView with
-		// sortieStartData in appData, and backupMode 4 goes back to area select with backupStep
-		// 40.
+		// Mode 2 needs backupObj: the hex backupMode loads CombatView through LoadingView with
+		// sortieStartData in appData, and the expedition backupMode goes back to area select with
+		// backupStep ASGS_EXPD_DONE_EFF.
 		if (changeView == 2) {
 			if(backupObj!=null){
 				//通常ステージ侵攻の場合
-				if(backupObj.GetComponent<BackupTransition>().backupMode==3){
+				if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_HEXAREA_SEL){
 					this.SetIsLockClickableObj( true );
 					// appData carries sortieStartData into the next scene.
 					appData.sortieStartData = sortieStartData;
@@ -398,10 +398,10 @@ public class SallyUnitSelectView : BaseView {
 					Destroy (backupObj);
 				}
 				//火力調整ポイントの場合
-				if(backupObj.GetComponent<BackupTransition>().backupMode==4){
+				if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 					this.SetIsLockClickableObj( true );
 					SceneManager.LoadScene("AreaSelectView");
-					backupObj.GetComponent<BackupTransition>().backupStep = 40;
+					backupObj.GetComponent<BackupTransition>().backupStep = ASDefine.ASGS_EXPD_DONE_EFF;
 					this.DeleteObjFromExpeditionAreaSelect();
 				}
 			}
