@@ -19,7 +19,7 @@ public class AreaSelectView : BaseView
 	public const int AS_POPUP_BTN_OK = 10;
 
 	[SerializeField]
-	private AudioClip[] seList = new AudioClip[1];
+	private AudioClip[] seList = new AudioClip[ASResDefine.AS_SE_NUM];
 
 	[SerializeField]
 	JurisdictionAreaSel winJurisdictionAreaSel;		// 管轄地域選択表示クラス
@@ -64,7 +64,7 @@ public class AreaSelectView : BaseView
 
 	public TimeTrigger stepTimer;			// ステップ間待ち時間
 
-	[SerializeField]	AudioClip[] voiceList = new AudioClip[3];	// ボイスリスト
+	[SerializeField]	AudioClip[] voiceList = new AudioClip[ASResDefine.AS_OPERATOR_VOICE_NUM];	// ボイスリスト
 
 	private GameObject popupObj;				// ポップアップオブジェクト
 	private GameObject popupBGObj;				// ポップアップBGオブジェクト
@@ -467,7 +467,7 @@ public class AreaSelectView : BaseView
 			}
 
 			soundManager.StopVoice();
-			soundManager.PlayVoice(voiceList[0]);
+			soundManager.PlayVoice(voiceList[ASResDefine.AS_OPERATOR_VOICE_SEL_JRS]);
 			
 			// 全画面操作UNLOCK
 			SingletonMonoBehaviour<MainFunction>.Instance.LockMenuBtn(false);
@@ -558,14 +558,14 @@ public class AreaSelectView : BaseView
 			
 			// SE再生
 			soundManager.StopVoice();
-			soundManager.PlaySE(seList[0]);
+			soundManager.PlaySE(seList[ASResDefine.AS_SE_MAP_ZOOMUP]);
 		}
 		else if(asstep == ASDefine.ASGS_PRF_EFF_ZOOM){
 			if(stepTimer.IsEnd()){
 				asstep = ASDefine.ASGS_PRF_SEL;
 				winPrefecturesAreaSel.CreateScrollView();		// スクロールビュー生成
 				
-				soundManager.PlayVoice(voiceList[1]);
+				soundManager.PlayVoice(voiceList[ASResDefine.AS_OPERATOR_VOICE_SEL_PRF]);
 			}
 		}
 		else if(asstep == ASDefine.ASGS_PRF_SEL){
@@ -620,10 +620,10 @@ public class AreaSelectView : BaseView
 			soundManager.StopVoice();
 			// The fourth voice clip is optional. Event maps fall back to the normal map voice when
 			// the list holds only three clips.
-			if( IsSelectEventArea && 3 < voiceList.Length ){
-				soundManager.PlayVoice(voiceList[3]);
+			if( IsSelectEventArea && ASResDefine.AS_EVENT_VOICE_SEL_HEX < voiceList.Length ){
+				soundManager.PlayVoice(voiceList[ASResDefine.AS_EVENT_VOICE_SEL_HEX]);
 			}else{
-				soundManager.PlayVoice(voiceList[2]);
+				soundManager.PlayVoice(voiceList[ASResDefine.AS_OPERATOR_VOICE_SEL_HEX]);
 			}
 		}
 		else if(asstep == ASDefine.ASGS_HEX_SEL){
