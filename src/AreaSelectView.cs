@@ -722,7 +722,7 @@ public class AreaSelectView : BaseView
 			// 出現するポップアップがどれかでポップアップ背景のサイズを調整する
 			SetPopupBG(true);
 			
-			popupObj = (GameObject)Instantiate(popupExpeditionDonePrefab);
+			popupObj = Instantiate(popupExpeditionDonePrefab);
 			popupObj.transform.SetParent(cvsPop.transform);
 			
 			UAEventSender.SendViewCallEvent( "ASPopupExpeditionDone" );
@@ -754,7 +754,7 @@ public class AreaSelectView : BaseView
 		GameObject cvsPop = GameObject.Find("Canvas_Popup");
 		if(cvsPop != null){
 			if(isDisp){
-				popupBGObj = (GameObject)Instantiate(popupBGPrefab);
+				popupBGObj = Instantiate(popupBGPrefab);
 				popupBGObj.transform.SetParent(cvsPop.transform);
 			}else{
 				if(popupBGObj != null){
