@@ -123,11 +123,11 @@ public class SallyUnitSelectView : BaseView {
 				case WWWDef.APIType.CombatStart:
 				case WWWDef.APIType.DispatchDo:
 						susstep = 13;
-						susstat = 0;
+						susstat = UNIT_SELECT_STAT_NONE;
 					break;
 				default:
 					susmode = 3;
-					susstat = 0;
+					susstat = UNIT_SELECT_STAT_NONE;
 					SwitchView (susmode);
 					break;
 				}
@@ -189,7 +189,7 @@ public class SallyUnitSelectView : BaseView {
 				PostRequest(WWWDef.APIType.CombatPlayerUnitList);
 			}
 			susstep = 11;
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			break;
 		// Step 11 is reached only after isConnecting has cleared, so connectResultData holds the
 		// unit list reply here.
@@ -215,7 +215,7 @@ public class SallyUnitSelectView : BaseView {
 			}
 
 			susstep = 13;
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			//出撃部隊表示
 			if(backupObj!=null){
 				if(backupObj.GetComponent<BackupTransition>().backupMode == ASDefine.ASGM_HEXAREA_SEL){
@@ -282,19 +282,19 @@ public class SallyUnitSelectView : BaseView {
 				}
 			}
 
-			if(susstat == 0) {
+			if(susstat == UNIT_SELECT_STAT_NONE) {
 				return;
 			}
 			switch (susstat) {
-			case 1://バイク数選択の人数選択
+			case SallyUnitSel.SALLY_UNIT_BTN_SEL://バイク数選択の人数選択
 				// Refetches the list for the newly selected unit. Step 14 then stores it and
 				// redraws.
 				PostRequest(WWWDef.APIType.CombatPlayerUnitList);
 				winSallyUnitSel.SetEnableBattleStartBtn(false);
 				susstep = 14;//情報を取得成功していればダメージ計算を行う
-				susstat = 0;
+				susstat = UNIT_SELECT_STAT_NONE;
 				break;
-			case 2://出撃開始
+			case SallyUnitSel.SALLY_UNIT_BTN_START://出撃開始
 				// With no BackupTransition object no request is sent, and susstat is still
 				// cleared, so pressing start does nothing.
 				if(backupObj!=null){
@@ -309,7 +309,7 @@ public class SallyUnitSelectView : BaseView {
 						susstep = 16;
 					}
 				}
-				susstat = 0;
+				susstat = UNIT_SELECT_STAT_NONE;
 				break;
 			}
 			break;
@@ -347,7 +347,7 @@ public class SallyUnitSelectView : BaseView {
 			soundManager.PlayVoice ( SUSResManager.Instance.GetUnitVoice( false ) ) ;
 			susmode = 2;
 			SwitchView (susmode);
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			break;
 		}
 	}
@@ -362,7 +362,7 @@ public class SallyUnitSelectView : BaseView {
 		switch (susmode) {
 		case 1:
 			SwitchView (3);
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			break;
 		}
 	}
