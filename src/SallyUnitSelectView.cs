@@ -252,10 +252,10 @@ public class SallyUnitSelectView : BaseView {
 
 			soundManager.StopVoice ();
 			// 火力スポのボイスにする
-			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupIsSelEvent && (voiceList.Length > 1)) {
-				soundManager.PlayVoice (voiceList[1]);
+			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupIsSelEvent && (voiceList.Length > SUSResDefine.SUS_EVENT_VOICE_SEL_UNIT)) {
+				soundManager.PlayVoice (voiceList[SUSResDefine.SUS_EVENT_VOICE_SEL_UNIT]);
 			} else {
-				soundManager.PlayVoice(voiceList[0]);
+				soundManager.PlayVoice(voiceList[SUSResDefine.SUS_OPERATOR_VOICE_SEL_UNIT]);
 			}
 			break;
 		case 13:
