@@ -122,7 +122,7 @@ public class AreaSelectView : BaseView
 		// 出撃地域選択モード割り当て
 		asmode				= ASDefine.ASGM_INIT;
 		asstep				= ASDefine.ASGS_INIT;
-		asstat				= 0;
+		asstat				= AREA_SELECT_STAT_NONE;
 
 		stepTimer = new TimeTrigger();
 
