@@ -19,7 +19,7 @@ public class AreaSelectView : BaseView
 	public const int AS_POPUP_BTN_OK = 10;
 
 	[SerializeField]
-	private AudioClip[] seList = new AudioClip[1];
+	private AudioClip[] seList = new AudioClip[ASResDefine.AS_SE_NUM];
 
 	[SerializeField]
 	JurisdictionAreaSel winJurisdictionAreaSel;		// 管轄地域選択表示クラス
@@ -64,7 +64,7 @@ public class AreaSelectView : BaseView
 
 	public TimeTrigger stepTimer;			// ステップ間待ち時間
 
-	[SerializeField]	AudioClip[] voiceList = new AudioClip[3];	// ボイスリスト
+	[SerializeField]	AudioClip[] voiceList = new AudioClip[ASResDefine.AS_OPERATOR_VOICE_NUM];	// ボイスリスト
 
 	private GameObject popupObj;				// ポップアップオブジェクト
 	private GameObject popupBGObj;				// ポップアップBGオブジェクト
@@ -120,9 +120,9 @@ public class AreaSelectView : BaseView
 		mainFunction = SingletonMonoBehaviour<MainFunction>.Instance;
 
 		// 出撃地域選択モード割り当て
-		asmode				= 0;
-		asstep				= 0;
-		asstat				= 0;
+		asmode				= ASDefine.ASGM_INIT;
+		asstep				= ASDefine.ASGS_INIT;
+		asstat				= AREA_SELECT_STAT_NONE;
 
 		stepTimer = new TimeTrigger();
 
@@ -133,7 +133,7 @@ public class AreaSelectView : BaseView
 		if(bkTransition == null){
 			bkTransition = Instantiate(backupTransitionPrefab);
 			bkTransition.name = "BackupTransition";
-			bkTransition.transform.GetComponent<BackupTransition>().backupMode = 0;
+			bkTransition.transform.GetComponent<BackupTransition>().backupMode = BackupTransition.BK_MODE_NONE;
 			DontDestroyOnLoad(bkTransition);
 		}
 
@@ -186,13 +186,13 @@ public class AreaSelectView : BaseView
 					if(bkTransition != null){
 						GameObject.Destroy(bkTransition);
 					}
-					asmode = 6;
+					asmode = ASDefine.ASGM_CHANGE_SCENE_HOME;
 					SwitchView(asmode);
 				}else{
 					// バックアップデータがある場合はホームに戻る
 					if(bkTransition != null){
 						GameObject.Destroy(bkTransition);
-						asmode = 6;
+						asmode = ASDefine.ASGM_CHANGE_SCENE_HOME;
 						SwitchView(asmode);
 					}else{
 						// バックアップデータがないのでBACKキーしたときの遷移先に合わせる
@@ -238,13 +238,13 @@ public class AreaSelectView : BaseView
 		}
 		
 		// 初回時は出撃地域選択遷移
-		if(asmode == 0) {
+		if(asmode == ASDefine.ASGM_INIT) {
 			// MaterialInfo非表示
 			SingletonMonoBehaviour<MainFunction>.Instance.HideMaterialInfo();
 			
 			// 出撃地域選択操作追加
-			asmode	= 1;
-			asstep	= AS_POPUP_BTN_OK;
+			asmode	= ASDefine.ASGM_JURISDICTION_SEL;
+			asstep	= ASDefine.ASGS_JRS_LOAD;
 			isSelectExpeditionTab = false;
 
 			// 出撃前調査
@@ -253,26 +253,26 @@ public class AreaSelectView : BaseView
 			// 出撃画面戻りかどうか
 			if(SingletonMonoBehaviour<AreaSelectData>.Instance.isSelectArea){
 				BackupTransition bkTrans = bkTransition.GetComponent<BackupTransition>();
-				bkTrans.backupMode = 3;
+				bkTrans.backupMode = ASDefine.ASGM_HEXAREA_SEL;
 			}
 			if(SingletonMonoBehaviour<AreaSelectData>.Instance.isSelectExpd){
 				BackupTransition bkTrans = bkTransition.GetComponent<BackupTransition>();
-				bkTrans.backupMode = 4;
+				bkTrans.backupMode = ASDefine.ASGM_EXPEDITION;
 			}
 
 			// バックアップデータがあるかどうか
 			if(bkTransition != null){
-				// Modes 3 and 4 mean the screen was left toward unit selection. In that case the
-				// normal overview start is skipped and the backup load sequence rebuilds the state
-				// frame by frame.
+				// The hex and expedition modes mean the screen was left toward unit selection. In
+				// that case the normal overview start is skipped and the backup load sequence
+				// rebuilds the state frame by frame.
 				switch(bkTransition.GetComponent<BackupTransition>().backupMode){
-				case 0:
+				case BackupTransition.BK_MODE_NONE:
 					break;
-				case 3:
-				case 4:
+				case ASDefine.ASGM_HEXAREA_SEL:
+				case ASDefine.ASGM_EXPEDITION:
 					// バックアップモードの場合は初回バックアップ読み込みから開始
 					isBackupFirst = true;
-					bkstep = 0;
+					bkstep = ASDefine.ASGM_BK_INIT;
 					return;
 				}
 			}
@@ -306,25 +306,25 @@ public class AreaSelectView : BaseView
 		}
 		
 		// 管轄地域選択操作
-		if(asmode == 1){
+		if(asmode == ASDefine.ASGM_JURISDICTION_SEL){
 			DoJurisdictionAreaSelect();
 			return;
 		}
 		
 		// 都道府県選択操作
-		if(asmode == 2){
+		if(asmode == ASDefine.ASGM_PREFECTURES_SEL){
 			DoPrefecturesAreaSelect();
 			return;
 		}
 		
 		// ヘックスマップ選択操作
-		if(asmode == 3){
+		if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 			DoHexAreaSelect();
 			return;
 		}
 		
 		// 遠征地域選択操作
-		if(asmode == 4){
+		if(asmode == ASDefine.ASGM_EXPEDITION){
 			DoExpedictionAreaSelect();
 			return;
 		}
@@ -357,39 +357,39 @@ public class AreaSelectView : BaseView
 			return;
 		}
 		switch(bkstep){
-		case 0:	// バックアップモード
+		case ASDefine.ASGM_BK_INIT:	// バックアップモード
 			asmode = bkTransition.GetComponent<BackupTransition>().backupMode;
 			bkstep++;
 			break;
-		case 1:	// サービス提供状態確認と保存データ読み込み
-			if(asmode == 3){
+		case ASDefine.ASGM_BK_REQUEST:	// サービス提供状態確認と保存データ読み込み
+			if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 				// Resuming after returning from unit selection still re-fetches the allow list, so
-				// the saved IDs can be checked against current server data in step 2 before the
-				// map is rebuilt.
+				// the saved IDs can be checked against current server data in step ASGM_BK_GET_JSON
+				// before the map is rebuilt.
 				PostRequest(WWWDef.APIType.SortieAllowList);
-				asstep = 30;
+				asstep = ASDefine.ASGS_HEX_LOAD;
 				selJrsAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selJrsAreaID;
 				selPrefectureID = SingletonMonoBehaviour<AreaSelectData>.Instance.selPrefectureID;
 				selMapID = SingletonMonoBehaviour<AreaSelectData>.Instance.selMapID;
 				isSelectEventArea = SingletonMonoBehaviour<AreaSelectData>.Instance.isEventMap;
 			}
-			if(asmode == 4){
+			if(asmode == ASDefine.ASGM_EXPEDITION){
 				PostRequest(WWWDef.APIType.SortieAllowList);
 				int backupStep = bkTransition.GetComponent<BackupTransition>().backupStep;
-				// Only a saved step of exactly 40 replays the expedition-done popup. Any other
+				// Only a saved ASGS_EXPD_DONE_EFF step replays the expedition-done popup. Any other
 				// saved step goes straight to reloading the dispatch list.
-				if(backupStep == 40){
-					asstep = 40;
+				if(backupStep == ASDefine.ASGS_EXPD_DONE_EFF){
+					asstep = ASDefine.ASGS_EXPD_DONE_EFF;
 				}else{
-					asstep = 41;
+					asstep = ASDefine.ASGS_EXPD_LOAD;
 				}
 				selJrsAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selJrsAreaID;
 				selExpdAreaID = SingletonMonoBehaviour<AreaSelectData>.Instance.selExpdAreaID;
 			}
 			bkstep++;
 			break;
-		case 2:	// 保存データ保持と画面切り替え指定
-			if(asmode == 3){
+		case ASDefine.ASGM_BK_GET_JSON:	// 保存データ保持と画面切り替え指定
+			if(asmode == ASDefine.ASGM_HEXAREA_SEL){
 				// 上部で取得した保存データが新しいデータで使えるか確認する
 				GetJSONAreaData();
 				// Only event maps are validated here. A saved event area that the server no longer
@@ -408,24 +408,25 @@ public class AreaSelectView : BaseView
 					if( !isEffectJrsArea ){
 						SingletonMonoBehaviour<AreaSelectData>.Instance.ClearAreaData();
 						isBackupFirst = false;
-						bkstep = 0;
-						asmode = 1;
-						asstep = AS_POPUP_BTN_OK;
+						bkstep = ASDefine.ASGM_BK_INIT;
+						asmode = ASDefine.ASGM_JURISDICTION_SEL;
+						asstep = ASDefine.ASGS_JRS_LOAD;
 						SwitchView( asmode );
 					}
 				}
 			}
-			if(asmode == 4){
+			if(asmode == ASDefine.ASGM_EXPEDITION){
 				GetJSONAreaData();
 			}
-			// This is set to 3 even after the fallback above has cleared isBackupFirst. Because
-			// Update stops calling this method at that point, step 3 never runs after a fallback.
-			bkstep = 3;
+			// This is set to ASGM_BK_SET_INFO even after the fallback above has cleared isBackupFirst.
+			// Because Update stops calling this method at that point, that step never runs after a
+			// fallback.
+			bkstep = ASDefine.ASGM_BK_SET_INFO;
 			break;
-		case 3: // 画面切り替え
-			// The backup mode is reset to 0 before switching, so a later entry into this screen
-			// starts normally unless the unit selection screen sets the flags again.
-			bkTransition.GetComponent<BackupTransition>().backupMode = 0;
+		case ASDefine.ASGM_BK_SET_INFO: // 画面切り替え
+			// The backup mode is reset to BK_MODE_NONE before switching, so a later entry into this
+			// screen starts normally unless the unit selection screen sets the flags again.
+			bkTransition.GetComponent<BackupTransition>().backupMode = BackupTransition.BK_MODE_NONE;
 			isBackupFirst = false;
 			// 画面切り替え指定に合わせた画面切り替え
 			SwitchView(asmode);
@@ -436,9 +437,9 @@ public class AreaSelectView : BaseView
 	// 管轄地域選択画面の動作
 	private void DoJurisdictionAreaSelect(){
 		// 操作初回時には通信から
-		if(asstep == AS_POPUP_BTN_OK){
+		if(asstep == ASDefine.ASGS_JRS_LOAD){
 			PostRequest(WWWDef.APIType.SortieAllowList);
-			asstep = 11;
+			asstep = ASDefine.ASGS_JRS_INIT;
 
 			// タブを固定する
 			GameObject tabObj = GameObject.Find("tabArea");
@@ -446,8 +447,8 @@ public class AreaSelectView : BaseView
 				tabObj.transform.GetComponent<Animator>().speed = 0;
 			}
 		}
-		else if(asstep == 11){
-			asstep = 13;
+		else if(asstep == ASDefine.ASGS_JRS_INIT){
+			asstep = ASDefine.ASGS_JRS_SEL;
 			asstat = AREA_SELECT_STAT_NONE;
 			
 			GetJSONAreaData();
@@ -455,33 +456,33 @@ public class AreaSelectView : BaseView
 			winJurisdictionAreaSel.CreateScrollView( true != isSelectExpeditionTab );
 
 			// When tuto is 1, the map is shown but all input is locked until the tutorial
-			// resources load in step 12 and the tutorial panel finishes.
+			// resources load in step ASGS_JRS_TUTORIAL_INIT and the tutorial panel finishes.
 			if(jrsData.tuto == 1){
 				// チュートリアルの場合は、選択を出来なくしておく
 				SetCanvasLock(true);
 				SetTutorialBtnLock(true);
 				winJurisdictionAreaSel.JapanMapCtrl.SetLockArea(true);
-				asstep = 12;
+				asstep = ASDefine.ASGS_JRS_TUTORIAL_INIT;
 				return;
 			}
 
 			soundManager.StopVoice();
-			soundManager.PlayVoice(voiceList[0]);
+			soundManager.PlayVoice(voiceList[ASResDefine.AS_OPERATOR_VOICE_SEL_JRS]);
 			
 			// 全画面操作UNLOCK
 			SingletonMonoBehaviour<MainFunction>.Instance.LockMenuBtn(false);
 		}
 		// チュートリアル追加
-		else if(asstep == 12){
+		else if(asstep == ASDefine.ASGS_JRS_TUTORIAL_INIT){
 			// ロード演出
 			if(!UpdateResourceLoadingPhase_Tutorial()) return;
 
 			SetTutorialPanel();
 			isTutorial = true;
-			asstep = 13;
+			asstep = ASDefine.ASGS_JRS_SEL;
 		}
 		// 管轄地域選択操作
-		else if(asstep == 13){
+		else if(asstep == ASDefine.ASGS_JRS_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
@@ -505,8 +506,8 @@ public class AreaSelectView : BaseView
 						// event map is loaded.
 						if(jrsData.area[selAreaNum].pref.Length > 1){
 							// 選択管轄地域に都道府県が複数ある場合のみ都道府県選択を表示
-							asmode = 2;
-							asstep = 20;
+							asmode = ASDefine.ASGM_PREFECTURES_SEL;
+							asstep = ASDefine.ASGS_PRF_INIT;
 							asstat = AREA_SELECT_STAT_NONE;
 							SwitchView(asmode);
 
@@ -515,8 +516,8 @@ public class AreaSelectView : BaseView
 						}else{
 							// 都道府県が複数ない場合都道府県選択をとばす
 							selPrefectureID = jrsData.area[selAreaNum].pref[0].id;
-							asmode = 3;
-							asstep = 30;
+							asmode = ASDefine.ASGM_HEXAREA_SEL;
+							asstep = ASDefine.ASGS_HEX_LOAD;
 							asstat = AREA_SELECT_STAT_NONE;
 
 							// イベント作戦かどうか探る
@@ -530,8 +531,8 @@ public class AreaSelectView : BaseView
 						}
 					}else{
 						// 遠征の場合
-						asmode = 4;
-						asstep = 41;
+						asmode = ASDefine.ASGM_EXPEDITION;
+						asstep = ASDefine.ASGS_EXPD_LOAD;
 						asstat = AREA_SELECT_STAT_NONE;
 						selExpdAreaID = -1;
 						
@@ -546,8 +547,8 @@ public class AreaSelectView : BaseView
 	
 	// 都道府県選択画面の動作
 	private void DoPrefecturesAreaSelect(){
-		if(asstep == 20){
-			asstep = 21;
+		if(asstep == ASDefine.ASGS_PRF_INIT){
+			asstep = ASDefine.ASGS_PRF_EFF_ZOOM;
 			asstat = AREA_SELECT_STAT_NONE;
 			winPrefecturesAreaSel.CreateJrsAreaGroup( selJrsAreaID );
 
@@ -557,22 +558,22 @@ public class AreaSelectView : BaseView
 			
 			// SE再生
 			soundManager.StopVoice();
-			soundManager.PlaySE(seList[0]);
+			soundManager.PlaySE(seList[ASResDefine.AS_SE_MAP_ZOOMUP]);
 		}
-		else if(asstep == 21){
+		else if(asstep == ASDefine.ASGS_PRF_EFF_ZOOM){
 			if(stepTimer.IsEnd()){
-				asstep = 22;
+				asstep = ASDefine.ASGS_PRF_SEL;
 				winPrefecturesAreaSel.CreateScrollView();		// スクロールビュー生成
 				
-				soundManager.PlayVoice(voiceList[1]);
+				soundManager.PlayVoice(voiceList[ASResDefine.AS_OPERATOR_VOICE_SEL_PRF]);
 			}
 		}
-		else if(asstep == 22){
+		else if(asstep == ASDefine.ASGS_PRF_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
-					asmode = 3;
-					asstep = 30;
+					asmode = ASDefine.ASGM_HEXAREA_SEL;
+					asstep = ASDefine.ASGS_HEX_LOAD;
 					asstat = AREA_SELECT_STAT_NONE;
 					SwitchView(asmode);
 					break;
@@ -584,28 +585,28 @@ public class AreaSelectView : BaseView
 	// ヘックス地域選択画面の動作
 	private void DoHexAreaSelect()
 	{
-		if(asstep == 30){
+		if(asstep == ASDefine.ASGS_HEX_LOAD){
 			if( IsSelectEventArea ){
 				// EventSortieMapで使うHexMapデータを取得する
 				PostRequest(WWWDef.APIType.EventSortieMap);
 				// An event map needs two responses in order, EventSortieMap and then
-				// SortieAreaGlidList. Step 32 parses the first before sending the second, because
-				// both share lblResult.
-				asstep = 32;	// 取得完了を待たないとcanvas>hexareaウィンドウ内のグリッドが無いのでスルー
+				// SortieAreaGlidList. Step ASGS_HEX_EVENT_LOAD parses the first before sending the
+				// second, because both share lblResult.
+				asstep = ASDefine.ASGS_HEX_EVENT_LOAD;	// 取得完了を待たないとcanvas>hexareaウィンドウ内のグリッドが無いのでスルー
 			}else{
 				// 出撃作戦のマップ選択ではAPI SortieAreaGlidListを使う
 				PostRequest(WWWDef.APIType.SortieAreaGlidList);
-				asstep = 31;	// HexMap表示処理ステップ
+				asstep = ASDefine.ASGS_HEX_INIT;	// HexMap表示処理ステップ
 			}
 		}
-		else if( asstep == 32 ){
+		else if( asstep == ASDefine.ASGS_HEX_EVENT_LOAD ){
 			GetJSONEventHexMapData();
 			PostRequest(WWWDef.APIType.SortieAreaGlidList);
-			asstep = 31;	// HexMap表示処理ステップ
+			asstep = ASDefine.ASGS_HEX_INIT;	// HexMap表示処理ステップ
 		}
-		else if(asstep == 31){
+		else if(asstep == ASDefine.ASGS_HEX_INIT){
 			GetJSONHexMapData();	// HexMap表示処理ステップ
-			asstep = 33;
+			asstep = ASDefine.ASGS_HEX_SEL;
 			asstat = AREA_SELECT_STAT_NONE;
 			
 			// 初回はデフォルトで選択中のマップにズームさせる
@@ -619,13 +620,13 @@ public class AreaSelectView : BaseView
 			soundManager.StopVoice();
 			// The fourth voice clip is optional. Event maps fall back to the normal map voice when
 			// the list holds only three clips.
-			if( IsSelectEventArea && 3 < voiceList.Length ){
-				soundManager.PlayVoice(voiceList[3]);
+			if( IsSelectEventArea && ASResDefine.AS_EVENT_VOICE_SEL_HEX < voiceList.Length ){
+				soundManager.PlayVoice(voiceList[ASResDefine.AS_EVENT_VOICE_SEL_HEX]);
 			}else{
-				soundManager.PlayVoice(voiceList[2]);
+				soundManager.PlayVoice(voiceList[ASResDefine.AS_OPERATOR_VOICE_SEL_HEX]);
 			}
 		}
-		else if(asstep == 33){
+		else if(asstep == ASDefine.ASGS_HEX_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 遷移先選択処理
@@ -636,27 +637,27 @@ public class AreaSelectView : BaseView
 					if(1==hexData.tuto && winHexAreaSel.CheckDispBossGauge(true)){
 						// ローディング追加
 						resourceLoadStep = ResourceLoadStep.GetData;
-						asstep = 34;
+						asstep = ASDefine.ASGS_HEX_TUTORIAL_INIT;
 					}else{
-						SwitchView( 5 );
+						SwitchView( ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL );
 						asstat = AREA_SELECT_STAT_NONE;
 					}
 					break;
 				}
 			}
-		}else if(asstep == 34){
+		}else if(asstep == ASDefine.ASGS_HEX_TUTORIAL_INIT){
 			// ロード演出
 			if(!UpdateResourceLoadingPhase_Tutorial()) return;
 
 			SetBossTutorialPanel();
 			asstep++;
-		}else if(asstep == 35){
+		}else if(asstep == ASDefine.ASGS_HEX_TUTORIAL){
 			bossTutorialPanel.UpdateMessage();
 
 			if(bossTutorialPanel.ClickAction()){
 				if(bossTutorialPanel.IsLastLine()){
 					bossTutorialPanel.Hide(true);
-					SwitchView( 5 );
+					SwitchView( ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL );
 					asstat = AREA_SELECT_STAT_NONE;
 				}else{
 					bossTutorialPanel.ShowNext();
@@ -674,19 +675,19 @@ public class AreaSelectView : BaseView
 	}
 	
 	private void DoExpedictionAreaSelect(){
-		if(asstep == 40){
+		if(asstep == ASDefine.ASGS_EXPD_DONE_EFF){
 			selExpdAreaID = -1;
 			CreatePopupExpedictionDone();
-			asstep = 41;
+			asstep = ASDefine.ASGS_EXPD_LOAD;
 			asstat = AREA_SELECT_STAT_NONE;
-		}else if(asstep == 41){
+		}else if(asstep == ASDefine.ASGS_EXPD_LOAD){
 			PostRequest(WWWDef.APIType.DispatchList);
-			asstep = 42;
-		}else if(asstep == 42){
+			asstep = ASDefine.ASGS_EXPD_INIT;
+		}else if(asstep == ASDefine.ASGS_EXPD_INIT){
 			// 物理操作LOCK解除
 			this.SetCanvasLock ( false );
 
-			asstep = 43;
+			asstep = ASDefine.ASGS_EXPD_SEL;
 			asstat = AREA_SELECT_STAT_NONE;
 
 			GetJSONDispatchData();
@@ -698,12 +699,12 @@ public class AreaSelectView : BaseView
 			if(selExpdAreaID != -1){
 				winExpeditionAreaSel.SelectExpeditionNode(selExpdAreaID);
 			}
-		}else if(asstep == 43){
+		}else if(asstep == ASDefine.ASGS_EXPD_SEL){
 			if(asstat != AREA_SELECT_STAT_NONE){
 				switch(asstat){
 				case 1:		// 出撃個別開始
 					selExpdAreaID = winExpeditionAreaSel.SelectedExpeditionID;
-					SwitchView(5);
+					SwitchView(ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL);
 					winExpeditionAreaSel.RenewExpeditionInfoMoveScene();
 					asstat = AREA_SELECT_STAT_NONE;
 					break;
@@ -721,7 +722,7 @@ public class AreaSelectView : BaseView
 			// 出現するポップアップがどれかでポップアップ背景のサイズを調整する
 			SetPopupBG(true);
 			
-			popupObj = (GameObject)Instantiate(popupExpeditionDonePrefab);
+			popupObj = Instantiate(popupExpeditionDonePrefab);
 			popupObj.transform.SetParent(cvsPop.transform);
 			
 			UAEventSender.SendViewCallEvent( "ASPopupExpeditionDone" );
@@ -753,7 +754,7 @@ public class AreaSelectView : BaseView
 		GameObject cvsPop = GameObject.Find("Canvas_Popup");
 		if(cvsPop != null){
 			if(isDisp){
-				popupBGObj = (GameObject)Instantiate(popupBGPrefab);
+				popupBGObj = Instantiate(popupBGPrefab);
 				popupBGObj.transform.SetParent(cvsPop.transform);
 			}else{
 				if(popupBGObj != null){
@@ -834,13 +835,13 @@ public class AreaSelectView : BaseView
 	public void ClickUpBackBtn()
 	{
 		switch(asmode){
-			case 1:
+			case ASDefine.ASGM_JURISDICTION_SEL:
 				winJurisdictionAreaSel.isPushConfBtn = true;
 				break;
-			case 2:
+			case ASDefine.ASGM_PREFECTURES_SEL:
 				winPrefecturesAreaSel.isPushConfBtn = true;
 				break;
-			case 3:
+			case ASDefine.ASGM_HEXAREA_SEL:
 				winHexAreaSel.isPushConfBtn = true;
 				break;
 		}
@@ -852,28 +853,28 @@ public class AreaSelectView : BaseView
 	public void DoBackView() {
 		
 		// 管轄地域選択の場合
-		if(asmode == 1) {
-			asmode = 6;
+		if(asmode == ASDefine.ASGM_JURISDICTION_SEL) {
+			asmode = ASDefine.ASGM_CHANGE_SCENE_HOME;
 			// 画面切り替え演出
 			SetIsLockClickableObj(false);
 			SwitchView(asmode);
 			
 		}
 		// 都道府県選択or遠征地域選択の場合は地域選択に戻る
-		else if(asmode == 2 || asmode == 4){
+		else if(asmode == ASDefine.ASGM_PREFECTURES_SEL || asmode == ASDefine.ASGM_EXPEDITION){
 			isSelectExpeditionTab = false;
-			if(asmode == 4){
+			if(asmode == ASDefine.ASGM_EXPEDITION){
 				isSelectExpeditionTab = true;
 			}
-			asmode = 1;
-			asstep = AS_POPUP_BTN_OK;
+			asmode = ASDefine.ASGM_JURISDICTION_SEL;
+			asstep = ASDefine.ASGS_JRS_LOAD;
 			asstat = AREA_SELECT_STAT_NONE;
 			
 			// 画面切り替え演出
 			SwitchView(asmode);
 		}
 		// ヘックスマップ選択の場合
-		else if(asmode == 3) {
+		else if(asmode == ASDefine.ASGM_HEXAREA_SEL) {
 			// As on the way in, the area index lookup depends on selJrsAreaID being present in the
 			// current jrsData.
 			int selAreaNum = -1;
@@ -888,14 +889,14 @@ public class AreaSelectView : BaseView
 			// screen and returns to the overview.
 			if(jrsData.area[selAreaNum].pref.Length > 1){
 				// 都道府県が複数ある場合は都道府県選択
-				asmode = 2;
-				asstep = 20;
+				asmode = ASDefine.ASGM_PREFECTURES_SEL;
+				asstep = ASDefine.ASGS_PRF_INIT;
 				asstat = AREA_SELECT_STAT_NONE;
 			}else{
 				// 都道府県が複数ない場合は管轄地域選択に戻る
 				isSelectExpeditionTab = false;
-				asmode = 1;
-				asstep = AS_POPUP_BTN_OK;
+				asmode = ASDefine.ASGM_JURISDICTION_SEL;
+				asstep = ASDefine.ASGS_JRS_LOAD;
 				asstat = AREA_SELECT_STAT_NONE;
 				// 画面切り替え演出
 				SwitchView(asmode);
@@ -923,7 +924,7 @@ public class AreaSelectView : BaseView
 	
 	// 画面切り替え指示
 	private void SwitchView(int changeView) {
-		if(changeView == 6){
+		if(changeView == ASDefine.ASGM_CHANGE_SCENE_HOME){
 			// キャプチャ削除
 			DeleteCapturreTexture();
 
@@ -937,7 +938,7 @@ public class AreaSelectView : BaseView
 
 		}
 		// 出撃艦選択に遷移。バックアップ
-		else if(changeView == 5){
+		else if(changeView == ASDefine.ASGM_CHANGE_SCENE_SALLY_UNIT_SEL){
 			DeleteCapturreTexture();
 			GameObject bkTransition = GameObject.Find("BackupTransition");
 			if(bkTransition != null){
@@ -950,10 +951,10 @@ public class AreaSelectView : BaseView
 
 			// 出撃選択モードで保持クラス初期化
 			switch(asmode){
-				case 3:
+				case ASDefine.ASGM_HEXAREA_SEL:
 					CreateSelectAreaData();
 					break;
-				case 4:
+				case ASDefine.ASGM_EXPEDITION:
 					CreateExpeditionAreaData();
 					break;
 			}
@@ -967,7 +968,7 @@ public class AreaSelectView : BaseView
 			SwitchViewNameDisp(changeView);
 
 			// 管轄地域Objの表示非表示
-			if( changeView == 1 ){
+			if( changeView == ASDefine.ASGM_JURISDICTION_SEL ){
 				SetLiveIconVisible(true);
 				winJurisdictionAreaSel.Open();
 			}else{ 
@@ -975,7 +976,7 @@ public class AreaSelectView : BaseView
 			}
 
 			// 都道府県Objの表示非表示
-			if( changeView == 2 ){
+			if( changeView == ASDefine.ASGM_PREFECTURES_SEL ){
 				winPrefecturesAreaSel.Open();
 				UAEventSender.SendViewCallEvent( "ASPrefecturesSelect" );
 			}else{
@@ -983,7 +984,7 @@ public class AreaSelectView : BaseView
 			}
 			
 			// ヘックスマップObjの表示非表示
-			if( changeView == 3 ){
+			if( changeView == ASDefine.ASGM_HEXAREA_SEL ){
 				winHexAreaSel.Open();
 				UAEventSender.SendViewCallEvent( "ASHexAreaSelect" );
 			}else{
@@ -991,7 +992,7 @@ public class AreaSelectView : BaseView
 			}
 
 			// 遠征地域Objの表示非表示
-			if(changeView == 4){
+			if(changeView == ASDefine.ASGM_EXPEDITION){
 				SetLiveIconVisible(false);
 				winExpeditionAreaSel.Open();
 				UAEventSender.SendViewCallEvent( "ASExpedition" );
@@ -1007,7 +1008,7 @@ public class AreaSelectView : BaseView
 
 		if(objViewName != null){
 			switch(changeView){
-				case 4:
+				case ASDefine.ASGM_EXPEDITION:
 					objViewName.GetComponent<TextMesh>().text = "派遣地域選択";
 					break;
 				default:
@@ -1073,7 +1074,7 @@ public class AreaSelectView : BaseView
 		// requires tuto to be 1.
 		if( 0==hexData.tuto ){
 			resourceLoadStep = ResourceLoadStep.GetData;
-			asstep = 34;
+			asstep = ASDefine.ASGS_HEX_TUTORIAL_INIT;
 			return true;
 		}
 

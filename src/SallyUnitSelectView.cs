@@ -123,11 +123,11 @@ public class SallyUnitSelectView : BaseView {
 				case WWWDef.APIType.CombatStart:
 				case WWWDef.APIType.DispatchDo:
 						susstep = 13;
-						susstat = 0;
+						susstat = UNIT_SELECT_STAT_NONE;
 					break;
 				default:
 					susmode = 3;
-					susstat = 0;
+					susstat = UNIT_SELECT_STAT_NONE;
 					SwitchView (susmode);
 					break;
 				}
@@ -179,7 +179,7 @@ public class SallyUnitSelectView : BaseView {
 		case 10://出撃部隊取得
 			selUnitID = 0;
 			//持ち寄りイベントの内火力スポイベントの場合
-			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupMode==4){
+			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 				selUnitID = 1;
 			}
 			//情報取得
@@ -189,7 +189,7 @@ public class SallyUnitSelectView : BaseView {
 				PostRequest(WWWDef.APIType.CombatPlayerUnitList);
 			}
 			susstep = 11;
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			break;
 		// Step 11 is reached only after isConnecting has cleared, so connectResultData holds the
 		// unit list reply here.
@@ -215,10 +215,10 @@ public class SallyUnitSelectView : BaseView {
 			}
 
 			susstep = 13;
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			//出撃部隊表示
 			if(backupObj!=null){
-				if(backupObj.GetComponent<BackupTransition>().backupMode == 3){
+				if(backupObj.GetComponent<BackupTransition>().backupMode == ASDefine.ASGM_HEXAREA_SEL){
 					winSallyUnitSel.PrepareSallyOptionRightSpace();
 					isSupportRequest = false;
 				}else{
@@ -232,7 +232,7 @@ public class SallyUnitSelectView : BaseView {
 			winSallyUnitSel.CreateUnitInfo();
 			//火力スポイベントの場合
 			if(backupObj!=null){
-				if(backupObj.GetComponent<BackupTransition>().backupMode==4){
+				if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 					winSallyUnitSel.HideMainUnitTab();
 				} else {
 					winSallyUnitSel.sallyOptionPanel.ChangeScout((int)SingletonMonoBehaviour<AreaSelectData>.Instance.selectScout);
@@ -252,10 +252,10 @@ public class SallyUnitSelectView : BaseView {
 
 			soundManager.StopVoice ();
 			// 火力スポのボイスにする
-			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupIsSelEvent && (voiceList.Length > 1)) {
-				soundManager.PlayVoice (voiceList[1]);
+			if(backupObj != null && backupObj.GetComponent<BackupTransition>().backupIsSelEvent && (voiceList.Length > SUSResDefine.SUS_EVENT_VOICE_SEL_UNIT)) {
+				soundManager.PlayVoice (voiceList[SUSResDefine.SUS_EVENT_VOICE_SEL_UNIT]);
 			} else {
-				soundManager.PlayVoice(voiceList[0]);
+				soundManager.PlayVoice(voiceList[SUSResDefine.SUS_OPERATOR_VOICE_SEL_UNIT]);
 			}
 			break;
 		case 13:
@@ -282,24 +282,24 @@ public class SallyUnitSelectView : BaseView {
 				}
 			}
 
-			if(susstat == 0) {
+			if(susstat == UNIT_SELECT_STAT_NONE) {
 				return;
 			}
 			switch (susstat) {
-			case 1://バイク数選択の人数選択
+			case SallyUnitSel.SALLY_UNIT_BTN_SEL://バイク数選択の人数選択
 				// Refetches the list for the newly selected unit. Step 14 then stores it and
 				// redraws.
 				PostRequest(WWWDef.APIType.CombatPlayerUnitList);
 				winSallyUnitSel.SetEnableBattleStartBtn(false);
 				susstep = 14;//情報を取得成功していればダメージ計算を行う
-				susstat = 0;
+				susstat = UNIT_SELECT_STAT_NONE;
 				break;
-			case 2://出撃開始
+			case SallyUnitSel.SALLY_UNIT_BTN_START://出撃開始
 				// With no BackupTransition object no request is sent, and susstat is still
 				// cleared, so pressing start does nothing.
 				if(backupObj!=null){
 					//持ち寄りイベント内の部隊選択の場合
-					if(backupObj.GetComponent<BackupTransition>().backupMode==4){
+					if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 
 						PostRequest(WWWDef.APIType.DispatchDo);
 						susstep = 17;
@@ -309,7 +309,7 @@ public class SallyUnitSelectView : BaseView {
 						susstep = 16;
 					}
 				}
-				susstat = 0;
+				susstat = UNIT_SELECT_STAT_NONE;
 				break;
 			}
 			break;
@@ -347,7 +347,7 @@ public class SallyUnitSelectView : BaseView {
 			soundManager.PlayVoice ( SUSResManager.Instance.GetUnitVoice( false ) ) ;
 			susmode = 2;
 			SwitchView (susmode);
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			break;
 		}
 	}
@@ -362,7 +362,7 @@ public class SallyUnitSelectView : BaseView {
 		switch (susmode) {
 		case 1:
 			SwitchView (3);
-			susstat = 0;
+			susstat = UNIT_SELECT_STAT_NONE;
 			break;
 		}
 	}
@@ -375,13 +375,13 @@ public class SallyUnitSelectView : BaseView {
 	}
 
 	void SwitchView(int changeView){
-		// Mode 2 needs backupObj: backupMode 3 loads CombatView through LoadingView with
-		// sortieStartData in appData, and backupMode 4 goes back to area select with backupStep
-		// 40.
+		// Mode 2 needs backupObj: the hex backupMode loads CombatView through LoadingView with
+		// sortieStartData in appData, and the expedition backupMode goes back to area select with
+		// backupStep ASGS_EXPD_DONE_EFF.
 		if (changeView == 2) {
 			if(backupObj!=null){
 				//通常ステージ侵攻の場合
-				if(backupObj.GetComponent<BackupTransition>().backupMode==3){
+				if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_HEXAREA_SEL){
 					this.SetIsLockClickableObj( true );
 					// appData carries sortieStartData into the next scene.
 					appData.sortieStartData = sortieStartData;
@@ -398,10 +398,10 @@ public class SallyUnitSelectView : BaseView {
 					Destroy (backupObj);
 				}
 				//火力調整ポイントの場合
-				if(backupObj.GetComponent<BackupTransition>().backupMode==4){
+				if(backupObj.GetComponent<BackupTransition>().backupMode==ASDefine.ASGM_EXPEDITION){
 					this.SetIsLockClickableObj( true );
 					SceneManager.LoadScene("AreaSelectView");
-					backupObj.GetComponent<BackupTransition>().backupStep = 40;
+					backupObj.GetComponent<BackupTransition>().backupStep = ASDefine.ASGS_EXPD_DONE_EFF;
 					this.DeleteObjFromExpeditionAreaSelect();
 				}
 			}
