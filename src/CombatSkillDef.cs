@@ -357,7 +357,7 @@ public class CombatSkillDef
 		if (enemyUnits != null) {
 			// `girlType - 1 == 0` selects units whose girlType value is 1. The same test is used
 			// throughout this file.
-			var pcUnits = enemyUnits.Where (cu => (int) cu.Data.girlType - 1 == 0).ToList ();
+			var pcUnits = enemyUnits.Where (cu => cu.Data.girlType - 1 == 0).ToList ();
 
 			// （プレイヤー女体）隊可倍将鼓ペア効果
 			if (unit.Data.skill[0].val3 == 0) {
@@ -381,7 +381,7 @@ public class CombatSkillDef
 		}
 		
 		if (enemyUnits != null) {
-			var pcUnits = enemyUnits.Where (cu => (int) cu.Data.girlType - 1 == 0).ToList ();
+			var pcUnits = enemyUnits.Where (cu => cu.Data.girlType - 1 == 0).ToList ();
 
 			// （プレイヤー女体）隊可倍将鼓ペア効果
 			if (!unit.Data.turnSkillActivate) {
@@ -442,8 +442,8 @@ public class CombatSkillDef
 
 			case Kind.KouhanKyoukaKoguraSp:
 			case Kind.KouhanKyoukaAsakaSp:
-				var playerPCUnits = combatView.PlayerUnits.Where (cu => (int) cu.Data.girlType - 1 == 0).ToList ();
-				var enemyPCUnits = combatView.EnemyUnits.Where (cu => (int) cu.Data.girlType - 1 == 0).ToList ();
+				var playerPCUnits = combatView.PlayerUnits.Where (cu => cu.Data.girlType - 1 == 0).ToList ();
+				var enemyPCUnits = combatView.EnemyUnits.Where (cu => cu.Data.girlType - 1 == 0).ToList ();
 
 				var pcUnits =  unit.position == 0 ? playerPCUnits : enemyPCUnits ;
 				CombatUnitObj[] spUnits = null;
@@ -494,10 +494,10 @@ public class CombatSkillDef
 						return new CombatUnitObj[] { skillUnit };
 
 					case Target.PlayerBase:
-						return players.Where( cu => (int)cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return players.Where( cu => cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.PlayerWeapon:
-						return players.Where( cu => (int)cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return players.Where( cu => cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.PlayerSol:
 						return players.Where( cu => ( cu.Data.unitClass == UnitDef.UnitClass.Infantry ||
@@ -529,11 +529,11 @@ public class CombatSkillDef
 					case Target.PlayerGarrisonAndArmorWG:
 						// These garrison filters do not require the unit to be controllable,
 						// unlike most cases above.
-						return players.Where( cu => (int)cu.Data.girlType - 1 == 0
-										|| ( (int)cu.Data.girlType - 1 == 1 && cu.Data.unitClass == UnitDef.UnitClass.Armar ) ).ToArray();
+						return players.Where( cu => cu.Data.girlType - 1 == 0
+										|| ( cu.Data.girlType - 1 == 1 && cu.Data.unitClass == UnitDef.UnitClass.Armar ) ).ToArray();
 
 					case Target.PlayerGarrisonWithoutFlying:
-						return players.Where( cu => (int)cu.Data.girlType - 1 == 0 && !( cu.Data.unitClass == UnitDef.UnitClass.MechanizedInfantryFlying ) ).ToArray();
+						return players.Where( cu => cu.Data.girlType - 1 == 0 && !( cu.Data.unitClass == UnitDef.UnitClass.MechanizedInfantryFlying ) ).ToArray();
 				}
 				// 敵側
 			} else if ( skillUnit.position == CombatUnitObj.Position.Enemy ) {
@@ -548,10 +548,10 @@ public class CombatSkillDef
 						return new CombatUnitObj[] { skillUnit };
 
 					case Target.PlayerBase:
-						return enemies.Where( cu => (int)cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return enemies.Where( cu => cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.PlayerWeapon:
-						return enemies.Where( cu => (int)cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return enemies.Where( cu => cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.PlayerSol:
 						return enemies.Where( cu => ( cu.Data.unitClass == UnitDef.UnitClass.Infantry ||
@@ -578,11 +578,11 @@ public class CombatSkillDef
 										cu.Data.unitClass == UnitDef.UnitClass.MechanizedInfantryFlying ) && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.PlayerGarrisonAndArmorWG:
-						return enemies.Where( cu => (int)cu.Data.girlType - 1 == 0
-										|| ( (int)cu.Data.girlType - 1 == 1 && cu.Data.unitClass == UnitDef.UnitClass.Armar ) ).ToArray();
+						return enemies.Where( cu => cu.Data.girlType - 1 == 0
+										|| ( cu.Data.girlType - 1 == 1 && cu.Data.unitClass == UnitDef.UnitClass.Armar ) ).ToArray();
 
 					case Target.PlayerGarrisonWithoutFlying:
-						return enemies.Where( cu => (int)cu.Data.girlType - 1 == 0 && !( cu.Data.unitClass == UnitDef.UnitClass.MechanizedInfantryFlying ) ).ToArray();
+						return enemies.Where( cu => cu.Data.girlType - 1 == 0 && !( cu.Data.unitClass == UnitDef.UnitClass.MechanizedInfantryFlying ) ).ToArray();
 				}
 			}
 		}
@@ -602,10 +602,10 @@ public class CombatSkillDef
 						return new CombatUnitObj[] { skillUnit };
 
 					case Target.EnemyBase:
-						return enemies.Where( cu => (int)cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return enemies.Where( cu => cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.EnemyWeapon:
-						return enemies.Where( cu => (int)cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return enemies.Where( cu => cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.EnemySol:
 						return enemies.Where( cu => ( cu.Data.unitClass == UnitDef.UnitClass.Infantry ||
@@ -635,7 +635,7 @@ public class CombatSkillDef
 					case Target.EnemyLeaderAndSol:
 						// The leader is included along with every unit passing the girlType-1
 						// test, with no controllable filter.
-						return enemies.Where( cu =>  cu.Data.idx == 1 || (int)cu.Data.girlType - 1 == 0 ).ToArray();
+						return enemies.Where( cu =>  cu.Data.idx == 1 || cu.Data.girlType - 1 == 0 ).ToArray();
 
 					default:
 						break;
@@ -653,10 +653,10 @@ public class CombatSkillDef
 						return new CombatUnitObj[] { skillUnit };
 
 					case Target.EnemyBase:
-						return players.Where( cu => (int)cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return players.Where( cu => cu.Data.girlType - 1 == 0 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.EnemyWeapon:
-						return players.Where( cu => (int)cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
+						return players.Where( cu => cu.Data.girlType - 1 == 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.EnemySol:
 						return players.Where( cu => ( cu.Data.unitClass == UnitDef.UnitClass.Infantry ||
@@ -684,7 +684,7 @@ public class CombatSkillDef
 						return players.Where( cu => cu.Data.idx != 1 && cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
 
 					case Target.EnemyLeaderAndSol:
-						return players.Where( cu =>  cu.Data.idx == 1 || (int)cu.Data.girlType - 1 == 0 ).ToArray();
+						return players.Where( cu =>  cu.Data.idx == 1 || cu.Data.girlType - 1 == 0 ).ToArray();
 					default:
 						break;
 				}
