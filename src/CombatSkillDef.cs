@@ -329,9 +329,9 @@ public class CombatSkillDef
 			}
 		}
 
-		// Position 0 takes `PlayerUnits`, anything else `EnemyUnits`. Despite its name, this
+		// Side Player takes `PlayerUnits`, anything else `EnemyUnits`. Despite its name, this
 		// variable is the list for the unit's own side.
-		var enemyUnits =  unit.position == 0 ? combatView.PlayerUnits : combatView.EnemyUnits ;
+		var enemyUnits =  unit.position == CombatUnitObj.Position.Player ? combatView.PlayerUnits : combatView.EnemyUnits ;
 
 		// 全隊可倍將鼓判定
 		if ( unit.Data.skill[0].val3 == 0 ) {
@@ -434,7 +434,7 @@ public class CombatSkillDef
 				var playerUnits = GetOrderedControlUnits( combatView.PlayerUnits );
 				var enemyUnits = GetOrderedControlUnits( combatView.EnemyUnits );
 				// Only controllable units on the caster's side, sorted by `idx`.
-				var targetUnits =  unit.position == 0 ? playerUnits : enemyUnits ;
+				var targetUnits =  unit.position == CombatUnitObj.Position.Player ? playerUnits : enemyUnits ;
 				var units = new CombatUnitObj[targetUnits.Count];
 				units = targetUnits.ToArray();
 
@@ -445,7 +445,7 @@ public class CombatSkillDef
 				var playerPCUnits = combatView.PlayerUnits.Where (cu => cu.Data.girlType - 1 == 0).ToList ();
 				var enemyPCUnits = combatView.EnemyUnits.Where (cu => cu.Data.girlType - 1 == 0).ToList ();
 
-				var pcUnits =  unit.position == 0 ? playerPCUnits : enemyPCUnits ;
+				var pcUnits =  unit.position == CombatUnitObj.Position.Player ? playerPCUnits : enemyPCUnits ;
 				CombatUnitObj[] spUnits = null;
 				// Returns null rather than an empty array when no unit on the caster's side passes
 				// the girlType test.
@@ -481,7 +481,7 @@ public class CombatSkillDef
 			var skillTarget = GetUnitSkillTarget( skillUnit );
 
 			// プレイヤー側
-			if ( (int)skillUnit.position == 0 ) {
+			if ( skillUnit.position == CombatUnitObj.Position.Player ) {
 				switch ( skillTarget ) {
 					case Target.PlayerAll:
 						return players.Where( cu => cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
@@ -590,7 +590,7 @@ public class CombatSkillDef
 		if ( IsOwnDebuffSkill( skillUnit ) ) {
 			var skillTarget = GetUnitSkillTarget( skillUnit );
 			// プレイヤー側
-			if ( (int)skillUnit.position == 0 ) {
+			if ( skillUnit.position == CombatUnitObj.Position.Player ) {
 				switch ( skillTarget ) {
 					case Target.EnemyAll:
 						return enemies.Where( cu => cu.Data.unitType == UnitDef.UnitType.Controllable ).ToArray();
@@ -747,7 +747,7 @@ public class CombatSkillDef
 		}
 
 		GameObject go = null;
-		if ( (int)unit.position == 0 ) {
+		if ( unit.position == CombatUnitObj.Position.Player ) {
 			go = GameObject.Instantiate( Resources.Load<GameObject>( "Prefabs/CombatView/CharacterCutIn/PlayerSkillActivate" ) );
 		}
 		if ( unit.position == CombatUnitObj.Position.Enemy ) {
@@ -767,7 +767,7 @@ public class CombatSkillDef
 			var lblSkillName = go.transform.Find( "Canvas/basePanel/lblSkillName" ).GetComponent<Text>();
 			lblSkillName.text = GetUnitSkill( unit ).title;
 
-			if ( (int)unit.position == 0 ) {
+			if ( unit.position == CombatUnitObj.Position.Player ) {
 				// Indexes by the unit's own `idx - 1`. An `idx` outside 1 to 7 throws
 				// `IndexOutOfRangeException`.
 				baseRectTran.anchoredPosition = PlayerSkillNamePos[unit.Data.idx - 1];
@@ -819,7 +819,7 @@ public class CombatSkillDef
 
 			// Placement follows the target's side and `idx`, not the caster's. Each target gets
 			// its own instance.
-			if ( (int)targetUnit.position == 0 ) {
+			if ( targetUnit.position == CombatUnitObj.Position.Player ) {
 				baseRectTran.anchoredPosition = PlayerSkillNamePos[targetUnit.Data.idx - 1];
 				Effect.transform.localPosition = PlayerIconEffectPos[targetUnit.Data.idx - 1];
 				AnimObj.transform.localPosition = PlayerSkillIconAnimPos[targetUnit.Data.idx - 1];
@@ -864,7 +864,7 @@ public class CombatSkillDef
 
 			skillIcon.sprite = GetZenKaryokuIcon();
 
-			if ( (int)targetUnit.position == 0 ) {
+			if ( targetUnit.position == CombatUnitObj.Position.Player ) {
 				baseRectTran.anchoredPosition = PlayerSkillNamePos[targetUnit.Data.idx - 1];
 				Effect.transform.localPosition = PlayerIconEffectPos[targetUnit.Data.idx - 1];
 				AnimObj.transform.localPosition = PlayerSkillIconAnimPos[targetUnit.Data.idx - 1];
@@ -912,7 +912,7 @@ public class CombatSkillDef
 
 			skillIcon.sprite = GetSkillIcon( skillUnit );
 
-			if ( (int)targetUnit.position == 0 ) {
+			if ( targetUnit.position == CombatUnitObj.Position.Player ) {
 				baseRectTran.anchoredPosition = PlayerSkillNamePos[targetUnit.Data.idx - 1];
 				Effect.transform.localPosition = PlayerIconEffectPos[targetUnit.Data.idx - 1];
 				AnimObj.transform.localPosition = PlayerSkillIconAnimPos[targetUnit.Data.idx - 1];

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A unit on the combat field: its side, its combat data, its SD image and the weapon it used
-/// last. Side Player is 0, so callers may test "position == 0".
+/// last.
 /// </summary>
 public class CombatUnitObj : MonoBehaviour
 {
