@@ -295,7 +295,7 @@ public class HMEventPointExPopup : BasePopup
         //popupCallBack
         if (PopUpActCallBack != null)
         {
-            PopUpActCallBack((int)selectedAction);
+            PopUpActCallBack(selectedAction);
         }
 
         Destroy(gameObject);
@@ -408,7 +408,7 @@ public class HMEventPointExPopup : BasePopup
             //popupCallBack
             if (PopUpActCallBack != null)
             {
-                PopUpActCallBack((int)selectedAction);
+                PopUpActCallBack(selectedAction);
             }
 
             Destroy(gameObject);
@@ -425,7 +425,7 @@ public class HMEventPointExPopup : BasePopup
         yield return WaitForLoadAssetBundles();
 
         // UI類非表示
-        listCanvas = FindObjectsOfType<Canvas>() as Canvas[];
+        listCanvas = FindObjectsOfType<Canvas>();
         // Saves each canvas's enabled state so OnClickEffectDone can restore it in the same order.
         canvasEnables = new bool[listCanvas.Length];
         int index = 0;
@@ -552,7 +552,7 @@ public class HMEventPointExPopup : BasePopup
         //popupCallBack
         if (PopUpActCallBack != null)
         {
-            PopUpActCallBack((int)selectedAction);
+            PopUpActCallBack(selectedAction);
         }
 
         Destroy(gameObject);
