@@ -607,7 +607,7 @@ public class EquipmentPopup : BaseView
     void ChangePage(int pageNo)
     {
         int setNum = 8;
-        int restData = equipmentDataList.Count - (int)(pageNo * 8);
+        int restData = equipmentDataList.Count - pageNo * 8;
 
         if (restData < 8)
         {
@@ -756,8 +756,8 @@ public class EquipmentPopup : BaseView
 
                 // The vehicle view shows the unit's own class next to the class the picked vehicle
                 // gives.
-                VehicleKindStr1.text = UODef.GetUnitClassStr((int)selectedUnit.cls);
-                VehicleKindStr2.text = UODef.GetUnitClassStr((int)equipment.EquipArmsData.cls);
+                VehicleKindStr1.text = UODef.GetUnitClassStr(selectedUnit.cls);
+                VehicleKindStr2.text = UODef.GetUnitClassStr(equipment.EquipArmsData.cls);
 
                 commonParamStr1 = MakeParam(commonParamStr1, baseData.move, equipment.EquipArmsData.move);
                 commonParamStr2 = MakeParam(commonParamStr2, baseData.add_def, equipment.EquipArmsData.add_def);
@@ -837,8 +837,8 @@ public class EquipmentPopup : BaseView
                 // 各パラメータ
                 VehicleParamCostStr = MakeParam(VehicleParamCostStr, baseData.cost_fuel, equipmentData.cost_fuel, ParamType.TypeCost);
 
-                VehicleKindStr1.text = UODef.GetUnitClassStr((int)selectedUnit.cls);
-                VehicleKindStr2.text = UODef.GetUnitClassStr((int)equipmentData.cls);
+                VehicleKindStr1.text = UODef.GetUnitClassStr(selectedUnit.cls);
+                VehicleKindStr2.text = UODef.GetUnitClassStr(equipmentData.cls);
 
                 commonParamStr1 = MakeParam(commonParamStr1, baseData.move, equipmentData.move);
                 commonParamStr2 = MakeParam(commonParamStr2, baseData.add_def, equipmentData.add_def);
