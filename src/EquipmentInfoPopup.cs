@@ -100,9 +100,9 @@ public class EquipmentInfoPopup : BasePopup {
 	/// Plus means better than the baseline and minus means worse; for cost and reload a higher
 	/// number counts as worse.
 	/// </summary>
-	private Color32 paramNormalColor = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
-	private Color32 paramPlusColor = new Color32((byte)50, (byte)255, (byte)248, (byte)255);
-	private Color32 paramMinusColor = new Color32((byte)255, (byte)112, (byte)68, (byte)255);
+	private Color32 paramNormalColor = new Color32(255, 255, 255, 255);
+	private Color32 paramPlusColor = new Color32(50, 255, 248, 255);
+	private Color32 paramMinusColor = new Color32(255, 112, 68, 255);
 
 	private Animator animator ;
 	/// <summary>
