@@ -125,7 +125,7 @@ public class ARDiscardListPanel : UGUIPanel
             if (this.refRaycaster == null)
             {
                 // Search starts from the parent, so a raycaster on this object itself is not used.
-                this.refRaycaster = ((Component)base.transform.parent).GetComponentInParent<GraphicRaycaster>();
+                this.refRaycaster = base.transform.parent.GetComponentInParent<GraphicRaycaster>();
             }
             return this.refRaycaster;
         }
