@@ -257,7 +257,7 @@ public class ARMakePopupPlanList : MonoBehaviour {
 	GameObject CreatePopupEquipDetail (int armsIndex)
 	{
 
-		GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Common/Popup/EquipmentInfoPopup")) as GameObject;
+		GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Common/Popup/EquipmentInfoPopup"));
 		go.transform.SetParent(base.transform.parent, false);
 		
 		go.GetComponent<EquipmentInfoPopup>().Init(armList.arms[armsIndex].kind, armList.arms[armsIndex].id);

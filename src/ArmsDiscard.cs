@@ -147,9 +147,9 @@ public class ArmsDiscard : IVBaseView {
 	public void CreatePanel() {
 		Transform transCanvas = TransCanvas;
 		if(transCanvas != null) {
-			this.armsDiscardListPanelObj = (GameObject)Instantiate(armsDiscardListPanelPrefab);
+			this.armsDiscardListPanelObj = Instantiate(armsDiscardListPanelPrefab);
 			this.armsDiscardListPanelObj.transform.SetParent(transCanvas, false);
-			this.armsDiscardInfoPanelObj = (GameObject)Instantiate(armsDiscardInfoPanelPrefab);
+			this.armsDiscardInfoPanelObj = Instantiate(armsDiscardInfoPanelPrefab);
 			this.armsDiscardInfoPanelObj.transform.SetParent(transCanvas, false);
 		}
 	}
@@ -178,7 +178,7 @@ public class ArmsDiscard : IVBaseView {
 		}
 
 		if(this.armsDiscardListPanelObj != null) {
-			this.armsDiscardListViewObj = (GameObject)Instantiate(armsDiscardListViewPrefab);
+			this.armsDiscardListViewObj = Instantiate(armsDiscardListViewPrefab);
 			this.armsDiscardListViewObj.transform.SetParent(this.armsDiscardListPanelObj.transform, false);
 		
 			//スクロールビュー初期化
@@ -674,7 +674,7 @@ public class ArmsDiscard : IVBaseView {
 	/// </summary>
 	/// <returns>The popup conf.</returns>
 	public GameObject CreatePopupDisArmsConf() {
-		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(this.popupDisArmsConfPrefab);
+		GameObject popup = UnityEngine.Object.Instantiate(this.popupDisArmsConfPrefab);
 		// Each popup also sends a view event named after it.
 		UAEventSender.SendViewCallEvent("IVPopupARDisConf");
 		return popup;
@@ -685,7 +685,7 @@ public class ArmsDiscard : IVBaseView {
 	/// </summary>
 	/// <returns>The popup done.</returns>
 	public GameObject CreatePopupDisArmsDone() {
-		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(this.popupDisArmsDonePrefab);
+		GameObject popup = UnityEngine.Object.Instantiate(this.popupDisArmsDonePrefab);
 		UAEventSender.SendViewCallEvent("IVPopupARDisDone");
 		return popup;
 	}
