@@ -31,7 +31,7 @@ public class BRCompliteDisp : BRBaseView
 	public void CreateOpenMapChipEffect(){
 		// Must run before the other methods here, which all do nothing while openMapChipEffObj is
 		// null.
-		openMapChipEffObj = Instantiate( openMapChipEffPrefab ) as GameObject;
+		openMapChipEffObj = Instantiate( openMapChipEffPrefab );
 		openMapChipEffObj.transform.SetParent( transform );
 
 		// The chip index is offset by 4 into both name tables, so receiveSelMapChipData of 0 reads

@@ -127,7 +127,7 @@ public class BREventPointGet : BasePopup
     public static BREventPointGet CreatePopup(Transform parent, CombatResult.EventPoint resData)
     {
         // Every popup made here starts its load and staging at once through SetData.
-        BREventPointGet popup = (BREventPointGet)UnityEngine.Object.Instantiate(Resources.Load<BREventPointGet>(EvPtGetPrefabPath));
+        BREventPointGet popup = UnityEngine.Object.Instantiate(Resources.Load<BREventPointGet>(EvPtGetPrefabPath));
         popup.SetTransform(parent);
         popup.SetData(resData);
 
@@ -193,7 +193,7 @@ public class BREventPointGet : BasePopup
         {
             // Each row is cloned from the template and stacked downward from the template's own
             // position, each one its own height lower.
-            EvCapPointRow dtlRow = (EvCapPointRow)Instantiate(BaseRow);
+            EvCapPointRow dtlRow = Instantiate(BaseRow);
             dtlRow.CashTransform.SetParent(BaseRow.CashTransform.parent);
             dtlRow.CashTransform.localScale = Vector3.one;
 

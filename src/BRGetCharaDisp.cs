@@ -25,7 +25,7 @@ public class BRGetCharaDisp : BRBaseView
 	// 入手キャラDispObjの作成処理
 	//--------------------------------
 	public void CreateObtainChara(){
-		obtainCharaObj = Instantiate( obtainCharaPrefab ) as GameObject;
+		obtainCharaObj = Instantiate( obtainCharaPrefab );
 		obtainCharaObj.transform.SetParent( transform );
 
 		// The same sprite is set on both the picture and the silhouette, so the prefab decides how
