@@ -14,7 +14,7 @@ public class CheckView : BaseView
 	{
 		// 画像が確認できるだけのシーン
 		CheckResLoad load = Instantiate(
-			checkPrefabPath) as CheckResLoad;
+			checkPrefabPath);
 		// The window is put under the given canvas with unit scale and zero position so it is not
 		// displaced by the parent's transform.
 		load.transform.SetParent(transCanvas);

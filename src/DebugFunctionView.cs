@@ -448,7 +448,7 @@ public class DebugFunctionView : BaseView
                 foreach (var bm in unitJSONData.ownlist_chara.member)
                 {
                     ViewTitleName.text = "キャラレベル変更";
-                    var prefabGO = GameObject.Instantiate(Resources.Load<GameObject>(DebugContentBasePrefub)) as GameObject;
+                    var prefabGO = GameObject.Instantiate(Resources.Load<GameObject>(DebugContentBasePrefub));
                     var canvasTransform = GameObject.Find("Canvas/SubScrollView/Content");
                     prefabGO.transform.SetParent(canvasTransform.transform);
 
@@ -475,7 +475,7 @@ public class DebugFunctionView : BaseView
 
                 foreach (var c in resCDList.charas)
                 {
-                    var prefabGO = GameObject.Instantiate(Resources.Load<DebugContentBase>(DebugContentBasePrefub)) as DebugContentBase;
+                    var prefabGO = GameObject.Instantiate(Resources.Load<DebugContentBase>(DebugContentBasePrefub));
                     var canvasTransform = GameObject.Find("Canvas/SubScrollView/Content").transform;
                     prefabGO.transform.SetParent(canvasTransform);
 
