@@ -178,7 +178,7 @@ public class PromotionResultPopup : BaseView
 		
 		case ViewPhase.PromotionEffectStart:		// 昇進演出開始
 			// 昇進のエフェクト作成
-			promotionEffectsObj = (GameObject)Instantiate(promotionEffectsPrefab);
+			promotionEffectsObj = Instantiate(promotionEffectsPrefab);
 			// Parented to the popup so the effect is destroyed along with it.
 			promotionEffectsObj.transform.SetParent(this.transform);
 

@@ -135,7 +135,7 @@ public class PurgationDonePopup : BaseView
 			
 		case ViewPhase.PurgationEffectStart:		// 昇進演出開始
 			// 昇進のエフェクト作成
-			purgationEffectsObj = (GameObject)Instantiate(purgationEffectsPrefab);
+			purgationEffectsObj = Instantiate(purgationEffectsPrefab);
 			purgationEffectsObj.transform.SetParent(this.transform);
 			
 			// ダイアログを出すまで待つ
