@@ -194,7 +194,7 @@ public class IVExchangeConfPopup : BasePopup
     {
         FinishHideAnimation();
 
-        if (PopUpActCallBack != null) PopUpActCallBack((int)selectedAction);
+        if (PopUpActCallBack != null) PopUpActCallBack(selectedAction);
 
         Destroy(gameObject);
     }
@@ -285,7 +285,7 @@ public class IVExchangeConfPopup : BasePopup
         else
         {
             if (PopUpActCallBack != null)
-                PopUpActCallBack((int)(selectedAction));
+                PopUpActCallBack(selectedAction);
 
             Destroy(gameObject);
         }
@@ -303,7 +303,7 @@ public class IVExchangeConfPopup : BasePopup
 
         goCharaEffect = LoadCharaJoinEffect();
 
-        soundManager.PlaySE(Resources.Load<AudioClip>("Sounds/JINGLE/jingle_getunit") as AudioClip);
+        soundManager.PlaySE(Resources.Load<AudioClip>("Sounds/JINGLE/jingle_getunit"));
 
         mainFunction.HideMenuList();
         int index = 0;
@@ -400,7 +400,7 @@ public class IVExchangeConfPopup : BasePopup
         Destroy(goCharaEffect);
 
         if (PopUpActCallBack != null)
-            PopUpActCallBack((int)(selectedAction));
+            PopUpActCallBack(selectedAction);
 
         Destroy(gameObject);
     }
