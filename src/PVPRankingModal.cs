@@ -277,7 +277,7 @@ public class PVPRankingModal : PVPSlideInModalBase {
 	/// <param name="param">リクエストパラメータ</param>
 	private void ReadResponse(string jsonStr, RequestParamPVPRanking param)
 	{
-		ResPVPRanking response = JsonUtil.Deserialize<ResPVPRanking>((string)jsonStr);
+		ResPVPRanking response = JsonUtil.Deserialize<ResPVPRanking>(jsonStr);
 		// クラス情報は常に現在のクラス情報にする
 		pvpClassInfo = response.info;
 		
