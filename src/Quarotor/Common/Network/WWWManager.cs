@@ -167,7 +167,7 @@ namespace Quarotor.Common.Network
             // Every POST is wrapped in the same envelope of player, platform, version, session and
             // smartphone flag; hcd is set only when a takeover code is present.
             PostParam.pid = AppData.Instance.PlayerID;
-            PostParam.pf = (int)WWWDef.GetPlatformCode();
+            PostParam.pf = WWWDef.GetPlatformCode();
 
             PostParam.ver = AppData.GetVersion(false);
             PostParam.gsid = AppData.Instance.SessionID;
@@ -198,7 +198,7 @@ namespace Quarotor.Common.Network
             GeneralPostParam<T> PostParam = new GeneralPostParam<T>();
 
             PostParam.pid = AppData.Instance.PlayerID;
-            PostParam.pf = (int)WWWDef.GetPlatformCode();
+            PostParam.pf = WWWDef.GetPlatformCode();
 
             PostParam.ver = AppData.GetVersion(false);
             PostParam.gsid = AppData.Instance.SessionID;   // セッションGUID
@@ -229,7 +229,7 @@ namespace Quarotor.Common.Network
 
             // 差し替え
             PostParam.pid = pid;
-            PostParam.pf = (int)WWWDef.GetPlatformCode();
+            PostParam.pf = WWWDef.GetPlatformCode();
 
             PostParam.ver = AppData.GetVersion(false);
             PostParam.gsid = AppData.Instance.SessionID;   // セッションGUID
@@ -629,7 +629,7 @@ namespace Quarotor.Common.Network
             GeneralPostParam<T> PostParam = new GeneralPostParam<T>();
 
             PostParam.pid = AppData.Instance.PlayerID;
-            PostParam.pf = (int)WWWDef.GetPlatformCode();
+            PostParam.pf = WWWDef.GetPlatformCode();
             PostParam.ver = AppData.GetVersion(false);
 
             PostParam.gsid = AppData.Instance.SessionID;   // セッションGUID
