@@ -340,9 +340,7 @@ public class DebugFunctionView : BaseView
     /// </summary>
     private APIType GetApi(DebugId debugId)
     {
-        APIType api = APIType.ErrorApi;
-        
-        return api;
+        return APIType.ErrorApi;
     }
 
     private void SetIsUsedUGUIBtnAll(bool isUsed)
@@ -355,8 +353,7 @@ public class DebugFunctionView : BaseView
 
     private UODef.CharaList MakeWWWCharaList()
     { 
-        var charaList = new UODef.CharaList { pid = 1, idx = 0 };
-        return charaList;
+        return new UODef.CharaList { pid = 1, idx = 0 };
     }
 
     /// <summary>
