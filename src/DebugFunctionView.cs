@@ -480,10 +480,9 @@ public class DebugFunctionView : BaseView
 
                     prefabGO.transform.FindChild("ValueStr").gameObject.SetActive(true);
                     prefabGO.SendValue = c.chid;
-                    // The row's id is set to DispCharaNum (10), which is the value of
-                    // DebugFunc_AddChara, so the do button sends an add-character request with the
-                    // character id as SendValue.
-                    prefabGO.debugFunctionId = DispCharaNum;
+                    // The do button sends an add-character request with the character id as
+                    // SendValue.
+                    prefabGO.debugFunctionId = (int)DebugId.DebugFunc_AddChara;
 
                     prefabGO.transform.localScale = Vector3.one;
                     prefabGO.transform.localPosition = new Vector3(prefabGO.transform.localPosition.x, prefabGO.transform.localPosition.y, 0);
