@@ -407,8 +407,7 @@ public class CommonRes
     /// </summary>
     static int ConvertItemID(int itemID)
     {
-        int id = itemID;
-        if (id == SP74MakeItemID) {
+        if (itemID == SP74MakeItemID) {
             return SPMakeItemID;
         }
 
