@@ -49,17 +49,17 @@ public class BackHomeBtn : SpriteMenuButton
         }
         // These objects are found by name and removed before the scene changes, so they do not
         // carry over into HomeView.
-        GameObject of = GameObject.Find ("CaptureTex");
-        if (of != null) {
-            Destroy(of);
+        GameObject captureTex = GameObject.Find ("CaptureTex");
+        if (captureTex != null) {
+            Destroy(captureTex);
         }
-        GameObject of2 = GameObject.Find ("expeditionInfo(Clone)");
-        if( of2 != null ){
-            GameObject.Destroy( of2 );
+        GameObject expeditionInfo = GameObject.Find ("expeditionInfo(Clone)");
+        if( expeditionInfo != null ){
+            GameObject.Destroy( expeditionInfo );
         }
-        GameObject of3 = GameObject.Find ("BackupTransition(Clone)");
-        if (of3 != null) {
-        	Destroy(of3);
+        GameObject backupTransition = GameObject.Find ("BackupTransition(Clone)");
+        if (backupTransition != null) {
+        	Destroy(backupTransition);
         }
         // LoadScene completes on a later frame, so the lines below still run on this button first.
         UnityEngine.SceneManagement.SceneManager.LoadScene( "HomeView" );
