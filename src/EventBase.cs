@@ -482,7 +482,7 @@ public class EventBase : MonoBehaviour
         // Splitting on '\n' alone keeps a trailing '\r' on CRLF files. The Trim below removes it
         // before any StartsWith check runs.
         string[] lines = textDat.text.Split('\n');
-        bool f = false;
+        bool isInSection = false;
         for (int i = 0; i < lines.Length; ++i) {
             DebugEx.Log("line[" + i + "]: " + lines[i]);
             string line = lines[i];
@@ -500,14 +500,14 @@ public class EventBase : MonoBehaviour
                 str = line.Substring(openq, closeq - openq);
             }
             // Lines before "Section" are ignored, and "Section" itself only opens the block. str
-            // is computed before this check, but nothing uses it until f is set.
+            // is computed before this check, but nothing uses it until isInSection is set.
             if (line.StartsWith("Section")) {
-                f = true;
+                isInSection = true;
                 continue;
             }
 
             // シナリオ開始
-            if (!f) continue;
+            if (!isInSection) continue;
             // オペレータ名
             if (line.StartsWith("SpeakerOp")) {
                 this.speakerNameOp = str;
@@ -523,7 +523,7 @@ public class EventBase : MonoBehaviour
             // シナリオ終了
             else if (line.StartsWith("End")) {
                 this.lineCount = textList.Count;
-                f = false;
+                isInSection = false;
                 break;
             }
             // コメント
