@@ -21,12 +21,12 @@ public class ARMakePopupPlanList : MonoBehaviour {
 	private int nowPage = 0;
 	
 	/// <summary>
-	/// Mode 2 is treated as special production; only then is the detail button shown.
+	/// Only in special production is the detail button shown.
 	/// </summary>
 	private bool IsSpecialMake {
 		get {
 			ArmsMake _ArmsMake = GameObject.Find ("root/ArmsMakeDisp").GetComponent<ArmsMake> ();
-			return _ArmsMake.arMakeMode == 2;
+			return _ArmsMake.arMakeMode == IVResDefine.AR_MAKE_MODE_SPECIAL;
 		}
 	} 
 
