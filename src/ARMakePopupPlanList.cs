@@ -231,8 +231,8 @@ public class ARMakePopupPlanList : MonoBehaviour {
 		btn.Prepare ();
 
 		for (int i = 0; i < 6; i++) {
-			UGUIMenuButton test = transform.FindChild("popupPanel/listDispArea/plan" + (i + 1).ToString() + "/ButtonDetail").GetComponent<UGUIMenuButton>();			
-			detailBtnList.Add(test);
+			UGUIMenuButton detailBtn = transform.FindChild("popupPanel/listDispArea/plan" + (i + 1).ToString() + "/ButtonDetail").GetComponent<UGUIMenuButton>();			
+			detailBtnList.Add(detailBtn);
 		}
 		
 		int cnt = 0;
