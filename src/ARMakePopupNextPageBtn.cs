@@ -24,7 +24,7 @@ public class ARMakePopupNextPageBtn : UGUIMenuButton {
 		SetIsLockClickableObj(false);
 		
 		if (_ARMakePopupPlanList != null) {
-			_ARMakePopupPlanList.ActionPageBtn(1);
+			_ARMakePopupPlanList.ActionPageBtn(ARMakePopupPlanList.IV_AR_MAKE_POPUP_BTN_PAGE_NEXT);
 		}
 		
 	}

@@ -24,7 +24,7 @@ public class ARMakePopupPrevPageBtn : UGUIMenuButton {
 		SetIsLockClickableObj(false);
 		
 		if (_ARMakePopupPlanList != null) {
-			_ARMakePopupPlanList.ActionPageBtn(0);
+			_ARMakePopupPlanList.ActionPageBtn(ARMakePopupPlanList.IV_AR_MAKE_POPUP_BTN_PAGE_PREV);
 		}
 	}
 }
