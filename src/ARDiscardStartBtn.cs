@@ -40,7 +40,7 @@ public class ARDiscardStartBtn : UGUIMenuButton
     {
         if (_ArmsDiscard != null)
         {
-            _ArmsDiscard.ActionSelBtn(1);
+            _ArmsDiscard.ActionSelBtn(ArmsDiscard.IV_AR_DIS_BTN_START);
         }
         SetIsLockClickableObj(false);
         base.Prepare();
