@@ -145,9 +145,9 @@ public class ArmsDevelop : IVBaseView
             {
                 if(armsDevSelBtnObj[xIdx, yIdx] != null)
                 {
-                    // Status 1 is taken as "can develop"; any other status freezes the arrow's
-                    // animation.
-                    if(armsDevSelBtnObj[xIdx, yIdx].GetComponent<ArmsDevIconBtn>().Status == 1)
+                    // Only a selectable status is taken as "can develop"; any other status freezes
+                    // the arrow's animation.
+                    if(armsDevSelBtnObj[xIdx, yIdx].GetComponent<ArmsDevIconBtn>().Status == IVResDefine.ICON_STATUS_SELECTABLE)
                     {
                         isDevelop = true;
                     }
