@@ -102,7 +102,7 @@ public class BRNextBtn : SpriteMenuButton
     IsOn = !isOn;
 
     // ボタン押下時、シーケンスを次に進める
-    main.brstat = 1;
+    main.brstat = BattleResultView.BATTLE_RESULT_STAT_NEXT;
   }
 
   /// <summary>

@@ -485,7 +485,7 @@ public class BRSetPoint : MonoBehaviour
       case GetPointStep.Finish:
         getPointStep = GetPointStep.None;
         // 次のステータスへ。
-        BtlResultView.brstat = 1;
+        BtlResultView.brstat = BattleResultView.BATTLE_RESULT_STAT_NEXT;
         break;
 
     }

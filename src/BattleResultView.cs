@@ -1495,7 +1495,7 @@ public class BattleResultView : BaseView
 	{
 		yield return new WaitForSeconds(time);
 
-		brstat = 1;
+		brstat = BATTLE_RESULT_STAT_NEXT;
 	}
 
 	public void InvisibleBarTop()
