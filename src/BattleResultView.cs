@@ -91,7 +91,7 @@ public class BattleResultView : BaseView
 	[SerializeField]
 	private List<AudioClip> seList = new List<AudioClip>();
 	[SerializeField]
-	private AudioClip[] voiceList = new AudioClip[2];
+	private AudioClip[] voiceList = new AudioClip[BRResDefine.BR_OPERATOR_VOICE_NUM];
 	private UGUIMenuButton btnNext;
 	private UGUIMenuButton btnDisp;
 	public GameObject commonUIObj;
@@ -1123,7 +1123,7 @@ public class BattleResultView : BaseView
 					isMissionComp = false;
 					CreateNextBtn();
 					soundManager.StopVoice();
-					soundManager.PlayVoice(voiceList[1]);
+					soundManager.PlayVoice(voiceList[BRResDefine.BR_OPERATOR_VOICE_DEFENSE_WAR]);
 				}
 				break;
 			case (int)BattleResultDef.BattleResultType.C_CompNextWait:
