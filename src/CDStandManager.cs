@@ -179,8 +179,7 @@ public class CDStandManager : MonoBehaviour {
 		}
 		// 戻るボタン
 		if ( CloseBtn.ClickAction() ) {
-			// 10 matches CharaDictionaryDisp.CD_DICT_BTN_CLOSE.
-			DictionaryView.cdStand = 10;
+			DictionaryView.cdStand = CharaDictionaryDisp.CD_DICT_BTN_CLOSE;
 			InfoManager.OverrayImage.enabled = false;
 		}
 		// 次へ
