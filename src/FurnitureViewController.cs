@@ -57,7 +57,7 @@ public class FurnitureBuyBtn : UGUIMenuButton
 		base.isFocuce = false;
 		IsOn = !IsOn;
 		if(furnitureListDisp != null ){
-			furnitureListDisp.ActionSelBtn(1);
+			furnitureListDisp.ActionSelBtn(FurnitureListDisp.FURNITURE_LIST_BUY);
 		}
         base.Prepare ();
         base.OnPointerEnter ();
@@ -104,7 +104,7 @@ public class FurnitureChangeBtn : UGUIMenuButton
 		base.isFocuce = false;
 		IsOn = !IsOn;
 		if(furnitureListDisp != null ){
-			furnitureListDisp.ActionSelBtn(2);
+			furnitureListDisp.ActionSelBtn(FurnitureListDisp.FURNITURE_LIST_CHANGE);
 		}
 		base.Prepare ();
 		base.OnPointerEnter ();
