@@ -908,7 +908,6 @@ public class CharacterInfoPopup : BaseView
 
     private ResourceLoadStep resourceLoadStep;
     private LoadStep loadStep;
-    static Dictionary<string, int> sb;
 
     private void ReloadUnitDetail()
     {
