@@ -31,8 +31,7 @@ public static class PVPDef
 
 	#region 文字色
 	/// <summary>
-	/// Index into PVPSkillColor. PlayerInfomationPanel indexes the table directly: 1 for the player
-	/// side, 2 for the enemy side.
+	/// Index into PVPSkillColor.
 	/// </summary>
 	public enum PVPColorIndex
 	{

@@ -97,16 +97,15 @@ public class PlayerInfomationPanel : PlayerAbilityPanel
         if (isPlayer)
         {
             lblPlayerName.text = AppData.Instance.playerPersonalData.name + " Lv." + AppData.Instance.playerPersonalData.lv;
-            // The turn label colour comes from the PVP skill colour table: index 1 for the player
-            // side and index 2 for the enemy side.
-            lblTurnNum.color = PVPDef.PVPSkillColor[1];
+            // The turn label colour comes from the PVP skill colour table.
+            lblTurnNum.color = PVPDef.PVPSkillColor[(int)PVPDef.PVPColorIndex.ally];
             SetSelectUnitName(AppData.Instance.combatGameData.playerUnitName);
         }
         else
         {
             // Enemy name and level come from the sortie start data rather than the combat data.
             lblPlayerName.text = AppData.Instance.sortieStartData.enemy_unit.playerName + " Lv." + AppData.Instance.sortieStartData.enemy_unit.playerLv;
-            lblTurnNum.color = PVPDef.PVPSkillColor[2];
+            lblTurnNum.color = PVPDef.PVPSkillColor[(int)PVPDef.PVPColorIndex.enemy];
             SetSelectUnitName(AppData.Instance.combatGameData.enemyUnitName);
         }
     }
