@@ -49,8 +49,8 @@ public class PVPClassInfoPanel : UGUIPanel {
         lblTotalCombat.text = string.Format("{0:#,0}回", classInfo.total);
 
         // クラス
-        int index = (int)classInfo.cls_prev == 0 ? 6 : (int)classInfo.cls_prev - 1;
-        // cls_prev 0 takes the last slot (index 6) and values 1 to 6 take 0 to 5, so spriteClass
+        int index = classInfo.cls_prev == PVPDef.PVPClass.Champion ? 6 : (int)classInfo.cls_prev - 1;
+        // The champion takes the last slot (index 6) and values 1 to 6 take 0 to 5, so spriteClass
         // needs at least seven entries in that order.
         imgUserClass.sprite = spriteClass[index];
 
