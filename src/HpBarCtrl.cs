@@ -13,7 +13,7 @@ public class HpBarCtrl : CustomBehaviour
 	/// Kept so HpVarUpdate can re-apply the last value; it is stored even when hp is zero or less
 	/// and the rest of setHp is skipped.
 	/// </summary>
-	private int _hp;						// 受け取ったHP値 ※DGDH_67 ADD
+	private int _hp;						// 受け取ったHP値
 	private int _maxHp;						// 最大HP値
 	void OnDestroy() {
 		Resources.UnloadUnusedAssets();
@@ -26,7 +26,7 @@ public class HpBarCtrl : CustomBehaviour
 	{
 		Slider slider = GetComponent<Slider>();
 		// Assumes maxValue was already set by setHp; Slider clamps value to its current range.
-		slider.value = (float)_hp; // ※DGDH_67 変更
+		slider.value = (float)_hp;
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ public class HpBarCtrl : CustomBehaviour
 	}
 	public void setHp(int hp, int maxHp, bool isExp)
 	{
-		_hp = hp; // ※DGDH_67 追加
+		_hp = hp;
 		_maxHp = maxHp;
 		// At zero or negative HP the slider value and colours are left as they were.
 		if(hp <= 0) return;
@@ -53,7 +53,7 @@ public class HpBarCtrl : CustomBehaviour
 
 		// Value is set before maxValue, so while the old maximum is lower it gets clamped;
 		// HpVarUpdate re-applies _hp afterwards.
-		slider.value = (float) _hp;			// ※DGDH_67 変更
+		slider.value = (float) _hp;
 		slider.maxValue = (float) maxHp;
 
 		if (isExp) {
@@ -80,7 +80,7 @@ public class HpBarCtrl : CustomBehaviour
 		}
 
 		// Sets the value again now that maxValue is final, undoing any clamp from line 53.
-		HpVarUpdate();		// ※DGDH_67 追加
+		HpVarUpdate();
 
 	}
 }
