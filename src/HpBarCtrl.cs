@@ -65,13 +65,13 @@ public class HpBarCtrl : CustomBehaviour
 		// and hp * 100 overflows above about 21 million.
 		int persent = (hp * 100) / maxHp;
 
-		if (persent <= 25){
+		if (persent <= RLDefine.BadlyDamageRate){
 			baseColor = commonParams.colorBadlyDamaged;
 		}
-		else if (persent <= 50){
+		else if (persent <= RLDefine.HalfDamageRate){
 			baseColor = commonParams.colorHalfDamaged;
 		}
-		else if (persent <= 75){
+		else if (persent <= RLDefine.SlightDamagedRate){
 			baseColor = commonParams.colorSlightDamaged;
 		}
 
