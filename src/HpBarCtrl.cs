@@ -79,7 +79,8 @@ public class HpBarCtrl : CustomBehaviour
 		baseFillImg.color = baseColor;
 		}
 
-		// Sets the value again now that maxValue is final, undoing any clamp from line 53.
+		// Sets the value again now that maxValue is final, undoing any clamp from the first
+		// assignment above.
 		HpVarUpdate();
 
 	}
