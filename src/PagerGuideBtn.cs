@@ -27,8 +27,7 @@ public class PagerGuideBtn : UGUIMenuButton
 			this.pageNo = value;
 			// Index 0 is shown as "1", index 4 as "5".
 			int workPage = this.pageNo + 1;
-			string value_set = workPage.ToString();
-			this.transform.FindChild("Text").gameObject.GetComponent<Text>().text = value_set;
+			this.transform.FindChild("Text").gameObject.GetComponent<Text>().text = workPage.ToString();
 		}
 	}
 
