@@ -1630,14 +1630,14 @@ public class Organization : BaseView {
 	private UODef.UnitMemberDo MakeWWWUnitMemberDoParam() {
 			
 		if (isPvPBattalionMode) {
-			int curd = 0;
-			int adjid = pvpReplacementUnit.uid;
+			int currentUid = 0;
+			int incomingUid = pvpReplacementUnit.uid;
 			foreach (var pvpUnit in PvPBattalionUnits) {
 				if (pvpUnit.BattalionNo - 1 == pvpReplacementBattalionNo) {
 					if (pvpUnit.UnitData != null) {
-						curd = pvpUnit.UnitData.uid;          
+						currentUid = pvpUnit.UnitData.uid;          
 						if (pvpUnit.UnitData.uid == pvpReplacementUnit.uid) {
-							adjid = 0;      
+							incomingUid = 0;      
 						}                     
 					}
 				}
@@ -1647,18 +1647,18 @@ public class Organization : BaseView {
 			param.pid = 1;
 			param.uidx = selectBattalionNo + 1;
 			param.midx = pvpReplacementBattalionNo + 1;
-			param.bcid = curd;
-			param.ecid = adjid;
+			param.bcid = currentUid;
+			param.ecid = incomingUid;
 			return param;
 		} else {
-			int curd = 0;
-			int adjid = replacementUnit.uid;
+			int currentUid = 0;
+			int incomingUid = replacementUnit.uid;
 			foreach (var unit in BattalionUnits) {
 				if (unit.BattalionNo - 1 == replacementBattalionNo) {
 					if (unit.UnitData != null) {
-						curd = unit.UnitData.uid;          
+						currentUid = unit.UnitData.uid;          
 						if (unit.UnitData.uid == replacementUnit.uid) {
-							adjid = 0;      
+							incomingUid = 0;      
 						}                     
 					}
 				}
@@ -1667,8 +1667,8 @@ public class Organization : BaseView {
 			param.pid = 1;
 			param.uidx = selectBattalionNo + 1;
 			param.midx = replacementBattalionNo + 1;
-			param.bcid = curd;		
-			param.ecid = adjid;
+			param.bcid = currentUid;		
+			param.ecid = incomingUid;
 			return param;
 		}
 	}
