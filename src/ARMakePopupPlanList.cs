@@ -21,12 +21,12 @@ public class ARMakePopupPlanList : MonoBehaviour {
 	private int nowPage = 0;
 	
 	/// <summary>
-	/// Mode 2 is treated as special production; only then is the detail button shown.
+	/// Only in special production is the detail button shown.
 	/// </summary>
 	private bool IsSpecialMake {
 		get {
 			ArmsMake _ArmsMake = GameObject.Find ("root/ArmsMakeDisp").GetComponent<ArmsMake> ();
-			return _ArmsMake.arMakeMode == 2;
+			return _ArmsMake.arMakeMode == IVResDefine.AR_MAKE_MODE_SPECIAL;
 		}
 	} 
 
@@ -231,8 +231,8 @@ public class ARMakePopupPlanList : MonoBehaviour {
 		btn.Prepare ();
 
 		for (int i = 0; i < 6; i++) {
-			UGUIMenuButton test = transform.FindChild("popupPanel/listDispArea/plan" + (i + 1).ToString() + "/ButtonDetail").GetComponent<UGUIMenuButton>();			
-			detailBtnList.Add(test);
+			UGUIMenuButton detailBtn = transform.FindChild("popupPanel/listDispArea/plan" + (i + 1).ToString() + "/ButtonDetail").GetComponent<UGUIMenuButton>();			
+			detailBtnList.Add(detailBtn);
 		}
 		
 		int cnt = 0;
@@ -257,7 +257,7 @@ public class ARMakePopupPlanList : MonoBehaviour {
 	GameObject CreatePopupEquipDetail (int armsIndex)
 	{
 
-		GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Common/Popup/EquipmentInfoPopup")) as GameObject;
+		GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Common/Popup/EquipmentInfoPopup"));
 		go.transform.SetParent(base.transform.parent, false);
 		
 		go.GetComponent<EquipmentInfoPopup>().Init(armList.arms[armsIndex].kind, armList.arms[armsIndex].id);

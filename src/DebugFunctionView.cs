@@ -340,9 +340,7 @@ public class DebugFunctionView : BaseView
     /// </summary>
     private APIType GetApi(DebugId debugId)
     {
-        APIType api = APIType.ErrorApi;
-        
-        return api;
+        return APIType.ErrorApi;
     }
 
     private void SetIsUsedUGUIBtnAll(bool isUsed)
@@ -355,8 +353,7 @@ public class DebugFunctionView : BaseView
 
     private UODef.CharaList MakeWWWCharaList()
     { 
-        var charaList = new UODef.CharaList { pid = 1, idx = 0 };
-        return charaList;
+        return new UODef.CharaList { pid = 1, idx = 0 };
     }
 
     /// <summary>
@@ -448,7 +445,7 @@ public class DebugFunctionView : BaseView
                 foreach (var bm in unitJSONData.ownlist_chara.member)
                 {
                     ViewTitleName.text = "キャラレベル変更";
-                    var prefabGO = GameObject.Instantiate(Resources.Load<GameObject>(DebugContentBasePrefub)) as GameObject;
+                    var prefabGO = GameObject.Instantiate(Resources.Load<GameObject>(DebugContentBasePrefub));
                     var canvasTransform = GameObject.Find("Canvas/SubScrollView/Content");
                     prefabGO.transform.SetParent(canvasTransform.transform);
 
@@ -475,7 +472,7 @@ public class DebugFunctionView : BaseView
 
                 foreach (var c in resCDList.charas)
                 {
-                    var prefabGO = GameObject.Instantiate(Resources.Load<DebugContentBase>(DebugContentBasePrefub)) as DebugContentBase;
+                    var prefabGO = GameObject.Instantiate(Resources.Load<DebugContentBase>(DebugContentBasePrefub));
                     var canvasTransform = GameObject.Find("Canvas/SubScrollView/Content").transform;
                     prefabGO.transform.SetParent(canvasTransform);
 
@@ -483,10 +480,9 @@ public class DebugFunctionView : BaseView
 
                     prefabGO.transform.FindChild("ValueStr").gameObject.SetActive(true);
                     prefabGO.SendValue = c.chid;
-                    // The row's id is set to DispCharaNum (10), which is the value of
-                    // DebugFunc_AddChara, so the do button sends an add-character request with the
-                    // character id as SendValue.
-                    prefabGO.debugFunctionId = DispCharaNum;
+                    // The do button sends an add-character request with the character id as
+                    // SendValue.
+                    prefabGO.debugFunctionId = (int)DebugId.DebugFunc_AddChara;
 
                     prefabGO.transform.localScale = Vector3.one;
                     prefabGO.transform.localPosition = new Vector3(prefabGO.transform.localPosition.x, prefabGO.transform.localPosition.y, 0);
