@@ -739,7 +739,7 @@ public class UODef{
         // Writing back into the list it is reading is safe here because LINQ's OrderBy buffers the
         // whole source on first enumeration, so the sorted sequence is fixed before any slot is
         // overwritten. The caller's list object is reordered in place and also returned.
-        foreach (var m in a.Select((v, i) => new ms<BattalionUnit_Equip_Arms, int>(v, i)))
+        foreach (var m in a.Select((v, i) => new IndexedValue<BattalionUnit_Equip_Arms, int>(v, i)))
         {
             equipList[m.Index] = m.Value;
         }
@@ -775,7 +775,7 @@ public class UODef{
         // Same in-place write-back as the equipment sort: OrderBy has already buffered every
         // element, so overwriting unitDataList by index does not disturb the order being
         // enumerated. Callers holding this list see it reordered.
-        foreach (var m in a.Select((v, i) => new ms<BattalionMember, int>(v, i))){
+        foreach (var m in a.Select((v, i) => new IndexedValue<BattalionMember, int>(v, i))){
             unitDataList[m.Index] = m.Value;
         }
 		// Descending order is produced by reversing the ascending result, so every tie-breaker

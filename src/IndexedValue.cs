@@ -1,7 +1,7 @@
 /// <summary>
 /// 値とその位置の組. LINQのSelect((v, i) => ...)で並びを書き戻すときに使う.
 /// </summary>
-public class ms<T0, T1>
+public class IndexedValue<T0, T1>
 {
 	#region Property
 	/// <summary>
@@ -16,7 +16,7 @@ public class ms<T0, T1>
 	#endregion // Property
 
 	#region Method
-	public ms(T0 value, T1 index)
+	public IndexedValue(T0 value, T1 index)
 	{
 		Value = value;
 		Index = index;
