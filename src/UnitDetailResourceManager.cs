@@ -57,7 +57,7 @@ public class UnitDetailResourceManager : MonoBehaviour {
 
         // The two paths are queued in this order, and IsPreloadFinished reads the card from the
         // first and the voice bundle from the second.
-        bundleManager.LoadAssetBundles(bundlePathList.ToArray(), w_final: true);
+        bundleManager.LoadAssetBundles(bundlePathList.ToArray(), isUseCache: true);
     }
     
     /// <summary>

@@ -192,13 +192,13 @@ namespace Quarotor.Common.Resource
 		}
 
 		/// <summary>
-		/// 複数バンドルのロード開始. w_final is the cache flag of LoadAssetBundle, for each path.
+		/// 複数バンドルのロード開始. isUseCache is the cache flag of LoadAssetBundle, for each path.
 		/// </summary>
-		public void LoadAssetBundles(string[] bundlePaths, bool w_final)
+		public void LoadAssetBundles(string[] bundlePaths, bool isUseCache)
 		{
 			foreach (string bundlePath in bundlePaths)
 			{
-				LoadAssetBundle(bundlePath, w_final);
+				LoadAssetBundle(bundlePath, isUseCache);
 			}
 		}
 
