@@ -79,10 +79,10 @@ public class WGMakeListResManager : MonoBehaviour {
 	public bool IsPreloadFinished ()
 	{
 		//ロード完了判定
-		ABDef.LoadState isTmpLoad = bundleManager.UpdateLoadState ();
+		ABDef.LoadState loadState = bundleManager.UpdateLoadState ();
 		// Call this each frame until it returns true. Sprites are only built once loading
 		// succeeds.
-		if (isTmpLoad == ABDef.LoadState.Success) {
+		if (loadState == ABDef.LoadState.Success) {
 			//キャラリストデータ作成
 			int listNum = _InvestigationView.wgMakeCharaListData.chara.Length;
 			int cnt = 0;

@@ -111,8 +111,8 @@ public class WGMakeSPCharaResManager : MonoBehaviour {
 	public bool IsPreloadFinished()
     {
 		// Polled until every bundle is loaded; before that it returns false and fills nothing.
-		ABDef.LoadState isLoaded = bundleManager.UpdateLoadState();
-		if (isLoaded == ABDef.LoadState.Success)
+		ABDef.LoadState loadState = bundleManager.UpdateLoadState();
+		if (loadState == ABDef.LoadState.Success)
         {
 			int bundleCount = 0;
 
