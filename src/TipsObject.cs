@@ -66,10 +66,10 @@ public class TipsObject : MonoBehaviour
 
 	private string ReplaceTipsText(string text)
 	{
-		string text2 = text.Replace("<BR>", "\n");
-		text2 = text2.Replace("<br>", "\n");
-		text2 = text2.Replace("\t", string.Empty);
-		return text2.Trim();
+		string replaced = text.Replace("<BR>", "\n");
+		replaced = replaced.Replace("<br>", "\n");
+		replaced = replaced.Replace("\t", string.Empty);
+		return replaced.Trim();
 	}
 
 	private void SetTipsCharaDirection(string imgID)
