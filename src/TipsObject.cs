@@ -74,10 +74,9 @@ public class TipsObject : MonoBehaviour
 
 	private void SetTipsCharaDirection(string imgID)
 	{
-		string key = imgID;
 		// Mirrors the whole panel, then flips the picture and the text back with their own -1
 		// scales, so the layout is mirrored while the sprite and text still read normally.
-		if (key != null && (key == "74shiki" || key == "ichigaya_02"))
+		if (imgID != null && (imgID == "74shiki" || imgID == "ichigaya_02"))
 		{
 			base.transform.localPosition = new Vector3(0f, -200f, 0f);
 			base.transform.localScale = new Vector3(-1f, 1f, 1f);
