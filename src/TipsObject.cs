@@ -43,7 +43,7 @@ public class TipsObject : MonoBehaviour
 		imgTipsChara.sprite = sprite;
 		lblTips.text = text;
 		SetTipsCharaDirection(imgID);
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		return true;
 	}
 
@@ -78,8 +78,8 @@ public class TipsObject : MonoBehaviour
 		// scales, so the layout is mirrored while the sprite and text still read normally.
 		if (imgID != null && (imgID == "74shiki" || imgID == "ichigaya_02"))
 		{
-			base.transform.localPosition = new Vector3(0f, -200f, 0f);
-			base.transform.localScale = new Vector3(-1f, 1f, 1f);
+			transform.localPosition = new Vector3(0f, -200f, 0f);
+			transform.localScale = new Vector3(-1f, 1f, 1f);
 			imgTipsChara.transform.localScale = new Vector3(-1f, 1f, 1f);
 			lblTips.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}
