@@ -88,7 +88,7 @@ public class UGUIInputFieldSupporter : MonoBehaviour
 		// 入力文字の文字数が定数を上回っていたら
 		if (characterLength > this.maxOfCharacterLength) 
 		{
-			string str2 = string.Empty;
+			string clipped = string.Empty;
 			characterLength = 0;
 			for (int i = 0; i <str.Length; i++) 
 			{
@@ -113,12 +113,12 @@ public class UGUIInputFieldSupporter : MonoBehaviour
 				
 				// The loop keeps characters up to, but not including, the one that would pass the
 				// limit. Either way a wide character is never split.
-				str2 += str[i].ToString();
+				clipped += str[i].ToString();
 			}
 			
 			// Setting the text fires onValueChanged again; the second pass is already within the
 			// limit, so it stops there.
-			this.inputField.text = str2;
+			this.inputField.text = clipped;
 		}
 	}
 
