@@ -726,10 +726,10 @@ namespace Quarotor.Common.Resource
                 CacheManager.GetInstance().UpdateCacheAfterDL(fileName, fileCRCExtension);
 
                 // crc値でURLをパラメタライズする
-                string ivery = "?crc=" + crc.ToString();
+                string crcQuery = "?crc=" + crc.ToString();
                 // The CRC is added as a query so each CRC requests a distinct URL. The URL must
                 // have no query of its own, or a second "?" follows.
-                url += ivery;
+                url += crcQuery;
                 url += Quarotor.Common.Network.WWWDef.GetMobileQuery(url);
 
                 // A cache hit returns an instance that is already done and has no request and no
