@@ -253,13 +253,13 @@ public class UnitBanner : MonoBehaviour
 		for(int i = 0; i < LinkUnit.Data.weapons.Count; i++){
 			slot = new EquipSlot();
 			slot.kind = 1;
-			slot.type = (int)LinkUnit.Data.weapons[i].kind;
+			slot.type = LinkUnit.Data.weapons[i].kind;
 			listSlot.Add(slot);
 		}
 		for(int i = 0; i < LinkUnit.Data.vehicles.Count; i++){
 			slot = new EquipSlot();
 			slot.kind = 2;
-			slot.type = (int)LinkUnit.Data.vehicles[i].kindType;
+			slot.type = LinkUnit.Data.vehicles[i].kindType;
 			listSlot.Add(slot);
 		}
 		for(int i = 0; i < LinkUnit.Data.armors.Count; i++){
