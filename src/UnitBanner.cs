@@ -239,7 +239,7 @@ public class UnitBanner : MonoBehaviour
 	}
 	//-----バナーの部位処理
 	private void SetEquipSlot(){
-		// Slots are listed weapons, then vehicles, then armors, then items; kind 1-4 marks the
+		// Slots are listed weapons, then vehicles, then armors, then items; kind marks the
 		// group, and every armor uses type 1.
 		List<EquipSlot> listSlot = new List<EquipSlot>();
 		EquipSlot slot = new EquipSlot();
@@ -252,25 +252,25 @@ public class UnitBanner : MonoBehaviour
 
 		for(int i = 0; i < LinkUnit.Data.weapons.Count; i++){
 			slot = new EquipSlot();
-			slot.kind = 1;
+			slot.kind = (int)WeaponDef.EquipKind.Firearms;
 			slot.type = LinkUnit.Data.weapons[i].kind;
 			listSlot.Add(slot);
 		}
 		for(int i = 0; i < LinkUnit.Data.vehicles.Count; i++){
 			slot = new EquipSlot();
-			slot.kind = 2;
+			slot.kind = (int)WeaponDef.EquipKind.Vehicle;
 			slot.type = LinkUnit.Data.vehicles[i].kindType;
 			listSlot.Add(slot);
 		}
 		for(int i = 0; i < LinkUnit.Data.armors.Count; i++){
 			slot = new EquipSlot();
-			slot.kind = 3;
+			slot.kind = (int)WeaponDef.EquipKind.Armord;
 			slot.type = 1;
 			listSlot.Add(slot);
 		}
 		for(int i = 0; i < LinkUnit.Data.items.Count; i++){
 			slot = new EquipSlot();
-			slot.kind = 4;
+			slot.kind = (int)WeaponDef.EquipKind.CarringItem;
 			slot.type = (int)LinkUnit.Data.items[i].kindType;
 			listSlot.Add(slot);
 		}
