@@ -236,7 +236,7 @@ public class UnitInformationLongObj : MonoBehaviour
 			//小隊スロットにアイコンを表示する為、部隊カテゴリを取得
 			
 			string charaKindPath = UnitDef.GetCharacterKindImagePath( unitData.kind - 1 , unitData.mrg );
-			charaKind.sprite = Resources.Load<Sprite>(charaKindPath) as Sprite;
+			charaKind.sprite = Resources.Load<Sprite>(charaKindPath);
 			
 			//部隊デッキ番号表示
 			if(Data.unit_no > 0 && Data.unit_no <= 4){
@@ -259,7 +259,7 @@ public class UnitInformationLongObj : MonoBehaviour
 			// is hidden otherwise.
 			if( unitData.state != 0 ){
 				charaStatePath = UODef.GetCharacterStateImagePath( unitData.state );
-				charaState.sprite = Resources.Load<Sprite>(charaStatePath) as Sprite; 
+				charaState.sprite = Resources.Load<Sprite>(charaStatePath); 
 			}
 			GameObject charaStateObj = this.transform.Find ("unitParameter/charaState").gameObject;
 
