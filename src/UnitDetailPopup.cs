@@ -844,11 +844,11 @@ public class UnitDetailPopup : BaseView {
 					// 300 becomes "900", and an unparsable value with the same cost gives "-300".
 					int tmpInt = 0;
 					if( !int.TryParse( mainFunction.PlayerFuel, out tmpInt ) ) { tmpInt = 0; }
-					mainFunction.PlayerFuel = ( tmpInt - (int)promotionRankData.ful ).ToString();
+					mainFunction.PlayerFuel = ( tmpInt - promotionRankData.ful ).ToString();
 					if( !int.TryParse( mainFunction.PlayerAmmo, out tmpInt ) ) { tmpInt = 0; }
-					mainFunction.PlayerAmmo = ( tmpInt - (int)promotionRankData.amm ).ToString();
+					mainFunction.PlayerAmmo = ( tmpInt - promotionRankData.amm ).ToString();
 					if( !int.TryParse( mainFunction.PlayerSteel, out tmpInt ) ) { tmpInt = 0; }
-					mainFunction.PlayerSteel = ( tmpInt - (int)promotionRankData.stl ).ToString();
+					mainFunction.PlayerSteel = ( tmpInt - promotionRankData.stl ).ToString();
 					OpenPromotionResultPopup();
 					currentViewPhase = ViewPhase.ViewPromotionResultPopup;
 					break;
@@ -1098,7 +1098,7 @@ public class UnitDetailPopup : BaseView {
 		raderChart.SetDispPower( SelectedUnit.ptl.total );
 
 		//戦力数値をタブのラベルにセット
-		( btnTabPower.Label as Text ).text = string.Format( "戦力[{0}]", SelectedUnit.ptl.total );
+		btnTabPower.Label.text = string.Format( "戦力[{0}]", SelectedUnit.ptl.total );
 
 		//制作画面の場合は好感度を表示しない
 		if( isFromGirlsMake )
