@@ -754,7 +754,7 @@ public class UnitList : BaseView {
             SortUtil.MultipleSort(this.unitDataList,
                 SortUtil.CreateCharaSortList((UODef.SortMenuList)this.sortType, orderType)
                 ).ToList();
-        transform.FindChild("UnitListBase/sortStr").gameObject.GetComponent<Text>().text = UODef.SortMenuListStr[(int)sortType];
+        transform.FindChild("UnitListBase/sortStr").gameObject.GetComponent<Text>().text = UODef.SortMenuListStr[sortType];
 
         StartCoroutine(WaitForLoadChara());
     }
