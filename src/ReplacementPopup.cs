@@ -503,7 +503,7 @@ public class ReplacementPopup : BaseView
 		if(isPvPReplacement)
 		{
 			pvpFixUnit = GameObject.Instantiate(Resources.Load<PvPUnitInformationLongObj>("Prefabs/UnitOrganizationView/Organization/PvP/PvPUnitInformationLong"));
-			Transform parentTrans = base.gameObject.transform.FindChild("unitFixArea");
+			Transform parentTrans = gameObject.transform.FindChild("unitFixArea");
 			pvpFixUnit.transform.SetParent(parentTrans);
 			pvpFixUnit.transform.localScale = Vector3.one;
 			pvpFixUnit.transform.localPosition = new Vector3(323.7f, 164.4f, 0);
@@ -511,7 +511,7 @@ public class ReplacementPopup : BaseView
 		else
 		{
 			fixUnit = GameObject.Instantiate(Resources.Load<UnitInformationLongObj>("Prefabs/UnitOrganizationView/Organization/unitInformationLong"));
-			Transform parentTrans = base.gameObject.transform.FindChild("unitFixArea");
+			Transform parentTrans = gameObject.transform.FindChild("unitFixArea");
 			fixUnit.transform.SetParent(parentTrans);
 			fixUnit.transform.localScale = Vector3.one;
 			fixUnit.transform.localPosition = new Vector3(323.7f, 164.4f, 0);
@@ -662,7 +662,7 @@ public class ReplacementPopup : BaseView
 	public void MakePagerGuide()
 	{
 		int guideMax = 5;
-		Transform parent = base.gameObject.transform.FindChild("unitListArea/Pager");
+		Transform parent = gameObject.transform.FindChild("unitListArea/Pager");
 		for(int i = 0; i < guideMax; i++)
 		{
 			PagerGuideBtn pagerBtn = GameObject.Instantiate(Resources.Load<PagerGuideBtn>("Prefabs/UnitOrganizationView/Common/PagerGuideBtn"));
