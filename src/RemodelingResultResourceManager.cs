@@ -133,13 +133,12 @@ public class RemodelingResultResourceManager : MonoBehaviour
     /// <returns>演出用ボイスの取得</returns>
     public AudioClip GetUnitVoice()
     {
-        AudioClip tmp = null;
         if (playerUnitVoiceList.Count > 0)
         {
             // Returns the remodeling voice type from the first voice manager.
             return playerUnitVoiceList[0].GetVoiceClip(VoiceDef.VoiceType._remodeling);
         }
-        return tmp;
+        return null;
     }
 
 }

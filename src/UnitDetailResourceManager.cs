@@ -105,14 +105,13 @@ public class UnitDetailResourceManager : MonoBehaviour {
     /// </summary>
     public AudioClip GetUnitVoice()
     {
-        AudioClip voice = null;
         if (playerUnitVoiceList.Count > 0)
         {
             // Range with ints excludes the upper bound, so with a count of 2 each detail line is
             // picked half the time.
             return (UnityEngine.Random.Range(0, UnitDetailVoiceDiffCount) == 0) ? playerUnitVoiceList[0].GetVoiceClip(VoiceDef.VoiceType._detail1) : playerUnitVoiceList[0].GetVoiceClip(VoiceDef.VoiceType._detail2); 
         }
-        return voice;
+        return null;
     }
 
     private void ReleaseData()
