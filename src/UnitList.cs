@@ -231,7 +231,7 @@ public class UnitList : BaseView {
             AllUnitNum.text = "" + unitDataListCount + "/" + unitJSONData.ownlist_chara.have_max.ToString();
             // Ten members per page. The last argument is not used inside SetPagerGuide, which
             // always caps the window at five buttons.
-            SetPagerGuide(unitDataListCount, 10, 5);
+            SetPagerGuide(unitDataListCount, UODef.MaxOfUnitAllList, 5);
             BtnLockManager.SetLockAll(false);
             currentViewPhase = ViewPhase.UnitList;
             break;
@@ -340,7 +340,7 @@ public class UnitList : BaseView {
 
     private void MakeUnitsListPanel() {
         // Builds the ten reusable slots once. ChangePage only refills and shows them.
-        for (int i = 0; i < 5 * 2; i++) {
+        for (int i = 0; i < UODef.MaxOfUnitAllList; i++) {
             var obj = Instantiate<UnitInfomationSmallObj>(
                 Resources.Load<UnitInfomationSmallObj>("Prefabs/UnitOrganizationView/Organization/UnitInfomationSmall")
                 );
@@ -356,16 +356,16 @@ public class UnitList : BaseView {
     }
 
     private void ChangePage(int pageNo) {
-        int num = 5 * 2;
-        int nokori = unitDataListCount - (pageNo) * 10;
-        if (nokori < 10) {
-            num = unitDataListCount - 10 * (pageNo);
+        int num = UODef.MaxOfUnitAllList;
+        int nokori = unitDataListCount - (pageNo) * UODef.MaxOfUnitAllList;
+        if (nokori < UODef.MaxOfUnitAllList) {
+            num = unitDataListCount - UODef.MaxOfUnitAllList * (pageNo);
         }
-        num = 5 * 2;
+        num = UODef.MaxOfUnitAllList;
         // Index in unitDataList of the first member on the page. For example, page 2 starts at 20.
-        int ptr = 10 * (pageNo);
+        int ptr = UODef.MaxOfUnitAllList * (pageNo);
         //クリア
-        for (int i = 0; i < 10; i++) {
+        for (int i = 0; i < UODef.MaxOfUnitAllList; i++) {
             Units[i].ClearPanel();
             Units[i].transform.gameObject.SetActive(false);
         }
@@ -542,7 +542,7 @@ public class UnitList : BaseView {
         unitDataListCount = unitDataList.Count;
         DeletedUnitUid = new List<int>();
         AllUnitNum.text = "" + unitDataList.Count + "/" + unitJSONData.ownlist_chara.have_max.ToString();
-        SetPagerGuide(unitDataList.Count, 10, 5);
+        SetPagerGuide(unitDataList.Count, UODef.MaxOfUnitAllList, 5);
         // Keeps the current page valid after the page count shrinks. For example, with 21 members
         // on page index 2, removing one leaves 20 members, so maxPage becomes 2 and the page moves
         // back to index 1.
@@ -769,8 +769,8 @@ public class UnitList : BaseView {
     /// is the range 20 to 22, three members.
     /// </summary>
     private List<BattalionMember> GetDispUnit() {
-        int startPtr = (pageIndex) * 10;
-        int endPtr = startPtr + 10;
+        int startPtr = (pageIndex) * UODef.MaxOfUnitAllList;
+        int endPtr = startPtr + UODef.MaxOfUnitAllList;
         if (endPtr > unitDataListCount) {
             endPtr = unitDataListCount;
         }
