@@ -231,7 +231,7 @@ public class UnitList : BaseView {
             AllUnitNum.text = "" + unitDataListCount + "/" + unitJSONData.ownlist_chara.have_max.ToString();
             // Ten members per page. The last argument is not used inside SetPagerGuide, which
             // always caps the window at five buttons.
-            SetPagerGuide(unitDataListCount, UODef.MaxOfUnitAllList, 5);
+            SetPagerGuide(unitDataListCount, UODef.MaxOfUnitAllList, UODef.MaxOfPagerGuide);
             BtnLockManager.SetLockAll(false);
             currentViewPhase = ViewPhase.UnitList;
             break;
@@ -542,7 +542,7 @@ public class UnitList : BaseView {
         unitDataListCount = unitDataList.Count;
         DeletedUnitUid = new List<int>();
         AllUnitNum.text = "" + unitDataList.Count + "/" + unitJSONData.ownlist_chara.have_max.ToString();
-        SetPagerGuide(unitDataList.Count, UODef.MaxOfUnitAllList, 5);
+        SetPagerGuide(unitDataList.Count, UODef.MaxOfUnitAllList, UODef.MaxOfPagerGuide);
         // Keeps the current page valid after the page count shrinks. For example, with 21 members
         // on page index 2, removing one leaves 20 members, so maxPage becomes 2 and the page moves
         // back to index 1.
@@ -559,7 +559,7 @@ public class UnitList : BaseView {
     /// PageNo is provisional. SetPagerGuide sets it again once the count is known.
     /// </summary>
     public void MakePagerGuide() {
-        int guideMax = 5;
+        int guideMax = UODef.MaxOfPagerGuide;
 
         var pagerObj = gameObject.transform.FindChild("UnitListBase/Pager").gameObject;
         for (int i = 0; i < guideMax; i++) {
@@ -606,7 +606,7 @@ public class UnitList : BaseView {
         }
         // Up to five numbered buttons are shown, starting at page 0. ReloadPagerGuideBtn renumbers
         // them when there are more than five pages.
-        int num = 5;
+        int num = UODef.MaxOfPagerGuide;
         if (maxPage < num) {
             num = maxPage;
         }
@@ -641,7 +641,7 @@ public class UnitList : BaseView {
         bool pagerReLockFlg = false;
 
         //進めるボタン数が５より少ない場合簡易で作る
-        if (maxPage > 5) {
+        if (maxPage > UODef.MaxOfPagerGuide) {
             if (pageIndex == 0) {
                 arrayHead = 0;
                 pagerReLockFlg = true;
