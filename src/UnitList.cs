@@ -100,7 +100,7 @@ public class UnitList : BaseView {
     private float startY = 77.3f;
     private float xGap = 210.1064f;
     private float yGap = -211.1f;
-    private int colNum = 5;
+    private int colNum = UODef.MaxOfUnitList;
 
     private List<int> deletedUnitUid = new List<int>();
     public UnitOrganizationJSONData UnitJSONData {
