@@ -373,7 +373,7 @@ public class RemodelingPopup : BasePopup {
             ReloadExpGauge(remodelingUnitExpGauge, remodelingUnit.exp, remodelingUnit.exp_max);
 
             // Both the rows per page and the visible guide buttons are 5.
-            SetPagerGuide(unitDataList.Count, 5, 5);
+            SetPagerGuide(unitDataList.Count, 5, UODef.MaxOfPagerGuide);
             currentViewPhase = ViewPhase.RemodelingPopup;
 			break;
 		//
@@ -1250,7 +1250,7 @@ public class RemodelingPopup : BasePopup {
         ReloadSourceArea();
 
         // ページャーのリロード
-        SetPagerGuide(unitDataList.Count, 5, 5);
+        SetPagerGuide(unitDataList.Count, 5, UODef.MaxOfPagerGuide);
 
         // Removing materials can shrink the page count. Clamping keeps the current page valid, for
         // example page 3 becomes page 2 when only 3 pages remain.
@@ -1269,7 +1269,7 @@ public class RemodelingPopup : BasePopup {
     /// </summary>
     public void MakePagerGuide()
     {
-        int dispPagerBtnMaxCnt = 5;
+        int dispPagerBtnMaxCnt = UODef.MaxOfPagerGuide;
 
         var parent = gameObject.transform.FindChild("listArea/Pager").gameObject;
 		for (int i = 0; i < dispPagerBtnMaxCnt; ++i) {
@@ -1312,9 +1312,9 @@ public class RemodelingPopup : BasePopup {
         }
 
         // ボタンに表示するページ数を超えた場合、表示上限を超えないようにする
-        int viewBtnMaxCnt = 5;
+        int viewBtnMaxCnt = UODef.MaxOfPagerGuide;
 
-        if (maxPage < 5) {
+        if (maxPage < UODef.MaxOfPagerGuide) {
             viewBtnMaxCnt = maxPage;
         }
 
@@ -1351,7 +1351,7 @@ public class RemodelingPopup : BasePopup {
         // With more than 5 pages, the 5 guide buttons slide as a window around the current page.
         // The page is centred when possible and clamped at both ends. For example, with 10 pages,
         // page 5 shows 3 to 7, and page 9 shows 5 to 9.
-        if (maxPage > 5) {
+        if (maxPage > UODef.MaxOfPagerGuide) {
             if (pageIndex == 0) {
                 btnPageNo = 0;
                 isFlip = true;
