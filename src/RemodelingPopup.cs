@@ -625,7 +625,7 @@ public class RemodelingPopup : BasePopup {
     /// </summary>
     private void MakeSourceArea()
     {
-        for (int i = 0; i < 6; i++) {
+        for (int i = 0; i < UODef.MaxOfMaterialUnitNum; i++) {
 			var obj = Instantiate(Resources.Load<MaterialPanel>("Prefabs/UnitOrganizationView/Organization/MaterialPanel"));
 			var parent = gameObject.transform.FindChild("sourceArea").gameObject;
 			obj.transform.SetParent(parent.transform);
@@ -658,7 +658,7 @@ public class RemodelingPopup : BasePopup {
         if (!isAlreadySelected) {
             // A 7th selection is silently ignored. setSelectedMaterialUnitFrame gives such rows
             // the NG sound.
-            if(selectedMaterialUnit.Count < 6) {
+            if(selectedMaterialUnit.Count < UODef.MaxOfMaterialUnitNum) {
                 selectedMaterialUnit.Add(member);
                 ReloadAddParam(member, true);
                 // The third argument is isRelease, so false means this is an addition.
@@ -696,7 +696,7 @@ public class RemodelingPopup : BasePopup {
 				Units[i].btnListSelect.ActPlaySound = GenAudioRes.SEClips.DecideNormal;
 			    // When 6 materials are selected, unselected rows play the NG sound and selected
 			    // rows play Cancel, since clicking them still deselects.
-			    if(selectedMaterialUnit.Count >= 6) {
+			    if(selectedMaterialUnit.Count >= UODef.MaxOfMaterialUnitNum) {
 					Units[i].btnListSelect.ActPlaySound = GenAudioRes.SEClips.NGAct;
 			    }
 				
@@ -902,7 +902,7 @@ public class RemodelingPopup : BasePopup {
     /// </summary>
     public void ReloadSourceArea()
     {
-		for (int i = 0; i < 6; ++i) {
+		for (int i = 0; i < UODef.MaxOfMaterialUnitNum; ++i) {
 			if (i < selectedMaterialUnit.Count) {
                 selectedMaterialUnitObj[i].SetMaterialData(selectedMaterialUnit[i]);
             } else {
