@@ -245,7 +245,7 @@ public class ReplacementPopup : BaseView
 
 		case ViewPhase.PrepareData:
 			loadPanel.Hide(0.1f);
-			SetPagerGuide(unitDataListCount, 5, 5);
+			SetPagerGuide(unitDataListCount, 5, UODef.MaxOfPagerGuide);
 			currentViewPhase = ViewPhase.ReplacementPopup;
 			
 			break;
@@ -661,7 +661,7 @@ public class ReplacementPopup : BaseView
 	// ページャガイドを作成
 	public void MakePagerGuide()
 	{
-		int guideMax = 5;
+		int guideMax = UODef.MaxOfPagerGuide;
 		Transform parent = gameObject.transform.FindChild("unitListArea/Pager");
 		for(int i = 0; i < guideMax; i++)
 		{
@@ -705,7 +705,7 @@ public class ReplacementPopup : BaseView
 			maxPage = 1;
 		}
 		
-		int pagerGuideNum = 5;
+		int pagerGuideNum = UODef.MaxOfPagerGuide;
 		
 		if(maxPage < pagerGuideNum)
 		{
@@ -742,7 +742,7 @@ public class ReplacementPopup : BaseView
 		bool isPagerGuide = false;
 		// With five pages or fewer, the buttons keep the page numbers 0..n-1 that SetPagerGuide
 		// gave them. Only the highlight is updated.
-		if(maxPage > 5)
+		if(maxPage > UODef.MaxOfPagerGuide)
 		{
 			if(pageIndex == 0)
 			{
