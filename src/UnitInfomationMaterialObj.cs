@@ -121,7 +121,7 @@ public class UnitInfomationMaterialObj : MonoBehaviour {
 
             // Only squad numbers 1 to 4 have an icon, taken from a 0-based table; for example
             // unit_no 3 reads entry 2, and 0 or anything above 4 hides the icon.
-            if (0 < Data.unit_no && Data.unit_no <= 4)
+            if (0 < Data.unit_no && Data.unit_no <= UODef.MaxOfBattalion)
             {
                 charaBattlationNo.GetComponent<Image>().sprite = Resources.Load<Sprite>(UODef.battalionNoIcon[Data.unit_no - 1]);
                 charaBattlationNo.gameObject.SetActive(true);

@@ -96,7 +96,7 @@ public class UnitInfomationSmallObj : MonoBehaviour
 		charaKind.sprite = Resources.Load<Sprite>(UnitDef.GetCharacterKindImagePath(unitData.kind - 1, unitData.mrg));
 
 		// Squad numbers 1 to 4 have an icon; others hide it.
-		if (unitData.unit_no > 0 && unitData.unit_no <= 4) {
+		if (unitData.unit_no > 0 && unitData.unit_no <= UODef.MaxOfBattalion) {
 			charaBattlationNo.sprite = Resources.Load<Sprite>(UODef.battalionNoIcon[unitData.unit_no - 1]);
 			charaBattlationNo.gameObject.SetActive(true);
 		} else {
