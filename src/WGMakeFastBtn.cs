@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Button that sends its row number to WeaponGirlMake as action 3.
+/// Button that sends its row number to WeaponGirlMake as the fast-make action.
 /// </summary>
 public class WGMakeFastBtn : Quarotor.Common.GUI.UGUIMenuButton {
 
@@ -49,7 +49,7 @@ public class WGMakeFastBtn : Quarotor.Common.GUI.UGUIMenuButton {
 	protected override void ActionDone () {
 		//　武器娘Makeメイン処理への通知
 		if(_WeaponGirlMake != null) {
-			_WeaponGirlMake.ActionSelBtn(3, lineNum);
+			_WeaponGirlMake.ActionSelBtn(CircleMemberDef.WEAPON_GIRL_LINEUP.FAST, lineNum);
 		}
 		SetIsLockClickableObj(false);
 		base.Prepare ();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Button that sends action 5 to WeaponGirlMake, with -1 as the row.
+/// Button that sends the list action to WeaponGirlMake, with -1 as the row.
 /// </summary>
 public class WGMakeListBtn : Quarotor.Common.GUI.UGUIMenuButton {
 
@@ -19,7 +19,7 @@ public class WGMakeListBtn : Quarotor.Common.GUI.UGUIMenuButton {
 	protected override void ActionDone () {
 		//　武器娘Makeメイン処理への通知
 		if(_WeaponGirlMake != null) {
-			_WeaponGirlMake.ActionSelBtn(5, -1);
+			_WeaponGirlMake.ActionSelBtn(CircleMemberDef.WEAPON_GIRL_LINEUP.LIST, -1);
 		}
 		base.Prepare ();
 		// Restore the hover look only if the pointer is still over the button.
