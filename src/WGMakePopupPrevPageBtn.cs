@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Previous-page button. It calls ActionPageBtn with IV_WG_MAKE_POPUP_BTN_PAGE_PREV (0).
+/// Previous-page button. It calls ActionPageBtn with IV_WG_MAKE_POPUP_BTN_PAGE_PREV.
 /// </summary>
 public class WGMakePopupPrevPageBtn : Quarotor.Common.GUI.UGUIMenuButton {
 
@@ -19,7 +19,7 @@ public class WGMakePopupPrevPageBtn : Quarotor.Common.GUI.UGUIMenuButton {
 		SetIsLockClickableObj(false);
 		//　武器娘Makeメイン処理への通知
 		if(_WGMakePopupPlanList != null) {
-			_WGMakePopupPlanList.ActionPageBtn (0);
+			_WGMakePopupPlanList.ActionPageBtn (WGMakePopupPlanList.IV_WG_MAKE_POPUP_BTN_PAGE_PREV);
 		}
 	}
 }
