@@ -88,14 +88,14 @@ public class RLCheckBoxBtn : MonoBehaviour
 				}
 				switch (LineView.currentTabNo)
 				{
-						case 0: //repair tab
+						case RLDefine.SwitchTabNumRepair:
 								if (tmpJSON.repair_info.items.rapidrepair <= 0)
 								{
 										CheckBtn.IsUsed = true;
 										CheckBtn.IsEnable = false;
 								}
 								break;
-						case 1: //revival tab
+						case RLDefine.SwitchTabNumRevival:
 								if (tmpJSON.repair_info.items.rapidrepair < tmpJSON.rev.need)
 								{
 										CheckBtn.IsUsed = true;
