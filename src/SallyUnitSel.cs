@@ -523,10 +523,10 @@ public class SallyUnitSel : SUSBaseView {
 	
 	//ユニット選択画面ボタン押下時アクション
 	public void ActionSelBtn( int selBtn, int selUnitID){
-		// The unit id is stored only for button 1 (SALLY_UNIT_BTN_SEL); other buttons change only
+		// The unit id is stored only for SALLY_UNIT_BTN_SEL; other buttons change only
 		// the state.
 		susView.susstat = selBtn;
-		if(selBtn == 1){
+		if(selBtn == SALLY_UNIT_BTN_SEL){
 			susView.selUnitID = selUnitID;
 		}
 	}
