@@ -166,9 +166,9 @@ public class ABDef
 		//各キャラ
 		for ( int i = 0; i < FirstDLCharaList.Length; i++ ) {
 			string charaID = FirstDLCharaList[i];
-			// UnitState values from None up to int 3 are covered, so each character adds stand and
+			// UnitState values from None up to HURT are covered, so each character adds stand and
 			// banner paths for every state.
-			for ( var state = UnitDef.UnitState.None; (int)state <= 3; state++ ) {
+			for ( var state = UnitDef.UnitState.None; (int)state <= (int)UnitDef.CharacterStateWithOnlyHP.HURT; state++ ) {
 				assetList.Add(UnitDef.GetStandImagePath(state, charaID));
 				assetList.Add(UnitDef.Get158BannerIconPath(state, charaID));
 				assetList.Add(UnitDef.Get188BannerIconPath(state, charaID));
