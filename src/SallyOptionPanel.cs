@@ -109,13 +109,13 @@ public class SallyOptionPanel : CustomBehaviour
 
         switch (susView.scoutType)
         {
-        case 0:
+        case (int)SUSResDefine.ScoutType.None:
 			chageResult = sallyUnitScoutInfo.SetItemInfo ((SUSResDefine.ScoutType)susView.scoutType, 0);
             break;
-        case 1:
+        case (int)SUSResDefine.ScoutType.Bike:
 			chageResult = sallyUnitScoutInfo.SetItemInfo ((SUSResDefine.ScoutType)susView.scoutType, susView.sallyUnitInfoData.item.scbike);
             break;
-        case 2:
+        case (int)SUSResDefine.ScoutType.Helicopter:
 			chageResult = sallyUnitScoutInfo.SetItemInfo ((SUSResDefine.ScoutType)susView.scoutType, susView.sallyUnitInfoData.item.scheli);
             break;
         }
@@ -134,13 +134,13 @@ public class SallyOptionPanel : CustomBehaviour
         {
             switch (susView.scoutType)
             {
-            case 0:
+            case (int)SUSResDefine.ScoutType.None:
                 sallyUnitSet.SetEnableBattleStartBtn(enable && isEnableSally);
                 break;
-            case 1:
+            case (int)SUSResDefine.ScoutType.Bike:
                 sallyUnitSet.SetEnableBattleStartBtn(isEnableBike && isEnableSally);
                 break;
-            case 2:
+            case (int)SUSResDefine.ScoutType.Helicopter:
                 sallyUnitSet.SetEnableBattleStartBtn(isEnableHeli && isEnableSally);
                 break;
             }
@@ -151,6 +151,6 @@ public class SallyOptionPanel : CustomBehaviour
     {
         sallyUnitScoutInfo.SetTutorialMode();
         // The tutorial forces the bike scout.
-        ChangeScout(1);
+        ChangeScout((int)SUSResDefine.ScoutType.Bike);
     }
 }
