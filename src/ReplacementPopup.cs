@@ -245,7 +245,7 @@ public class ReplacementPopup : BaseView
 
 		case ViewPhase.PrepareData:
 			loadPanel.Hide(0.1f);
-			SetPagerGuide(unitDataListCount, 5, 5);
+			SetPagerGuide(unitDataListCount, 5, UODef.MaxOfPagerGuide);
 			currentViewPhase = ViewPhase.ReplacementPopup;
 			
 			break;
@@ -503,7 +503,7 @@ public class ReplacementPopup : BaseView
 		if(isPvPReplacement)
 		{
 			pvpFixUnit = GameObject.Instantiate(Resources.Load<PvPUnitInformationLongObj>("Prefabs/UnitOrganizationView/Organization/PvP/PvPUnitInformationLong"));
-			Transform parentTrans = base.gameObject.transform.FindChild("unitFixArea");
+			Transform parentTrans = gameObject.transform.FindChild("unitFixArea");
 			pvpFixUnit.transform.SetParent(parentTrans);
 			pvpFixUnit.transform.localScale = Vector3.one;
 			pvpFixUnit.transform.localPosition = new Vector3(323.7f, 164.4f, 0);
@@ -511,7 +511,7 @@ public class ReplacementPopup : BaseView
 		else
 		{
 			fixUnit = GameObject.Instantiate(Resources.Load<UnitInformationLongObj>("Prefabs/UnitOrganizationView/Organization/unitInformationLong"));
-			Transform parentTrans = base.gameObject.transform.FindChild("unitFixArea");
+			Transform parentTrans = gameObject.transform.FindChild("unitFixArea");
 			fixUnit.transform.SetParent(parentTrans);
 			fixUnit.transform.localScale = Vector3.one;
 			fixUnit.transform.localPosition = new Vector3(323.7f, 164.4f, 0);
@@ -661,8 +661,8 @@ public class ReplacementPopup : BaseView
 	// ページャガイドを作成
 	public void MakePagerGuide()
 	{
-		int guideMax = 5;
-		Transform parent = base.gameObject.transform.FindChild("unitListArea/Pager");
+		int guideMax = UODef.MaxOfPagerGuide;
+		Transform parent = gameObject.transform.FindChild("unitListArea/Pager");
 		for(int i = 0; i < guideMax; i++)
 		{
 			PagerGuideBtn pagerBtn = GameObject.Instantiate(Resources.Load<PagerGuideBtn>("Prefabs/UnitOrganizationView/Common/PagerGuideBtn"));
@@ -705,7 +705,7 @@ public class ReplacementPopup : BaseView
 			maxPage = 1;
 		}
 		
-		int pagerGuideNum = 5;
+		int pagerGuideNum = UODef.MaxOfPagerGuide;
 		
 		if(maxPage < pagerGuideNum)
 		{
@@ -742,7 +742,7 @@ public class ReplacementPopup : BaseView
 		bool isPagerGuide = false;
 		// With five pages or fewer, the buttons keep the page numbers 0..n-1 that SetPagerGuide
 		// gave them. Only the highlight is updated.
-		if(maxPage > 5)
+		if(maxPage > UODef.MaxOfPagerGuide)
 		{
 			if(pageIndex == 0)
 			{

@@ -43,7 +43,7 @@ public class TipsObject : MonoBehaviour
 		imgTipsChara.sprite = sprite;
 		lblTips.text = text;
 		SetTipsCharaDirection(imgID);
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		return true;
 	}
 
@@ -66,21 +66,20 @@ public class TipsObject : MonoBehaviour
 
 	private string ReplaceTipsText(string text)
 	{
-		string text2 = text.Replace("<BR>", "\n");
-		text2 = text2.Replace("<br>", "\n");
-		text2 = text2.Replace("\t", string.Empty);
-		return text2.Trim();
+		string replaced = text.Replace("<BR>", "\n");
+		replaced = replaced.Replace("<br>", "\n");
+		replaced = replaced.Replace("\t", string.Empty);
+		return replaced.Trim();
 	}
 
 	private void SetTipsCharaDirection(string imgID)
 	{
-		string key = imgID;
 		// Mirrors the whole panel, then flips the picture and the text back with their own -1
 		// scales, so the layout is mirrored while the sprite and text still read normally.
-		if (key != null && (key == "74shiki" || key == "ichigaya_02"))
+		if (imgID != null && (imgID == "74shiki" || imgID == "ichigaya_02"))
 		{
-			base.transform.localPosition = new Vector3(0f, -200f, 0f);
-			base.transform.localScale = new Vector3(-1f, 1f, 1f);
+			transform.localPosition = new Vector3(0f, -200f, 0f);
+			transform.localScale = new Vector3(-1f, 1f, 1f);
 			imgTipsChara.transform.localScale = new Vector3(-1f, 1f, 1f);
 			lblTips.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}

@@ -100,7 +100,7 @@ public class UnitList : BaseView {
     private float startY = 77.3f;
     private float xGap = 210.1064f;
     private float yGap = -211.1f;
-    private int colNum = 5;
+    private int colNum = UODef.MaxOfUnitList;
 
     private List<int> deletedUnitUid = new List<int>();
     public UnitOrganizationJSONData UnitJSONData {
@@ -231,7 +231,7 @@ public class UnitList : BaseView {
             AllUnitNum.text = "" + unitDataListCount + "/" + unitJSONData.ownlist_chara.have_max.ToString();
             // Ten members per page. The last argument is not used inside SetPagerGuide, which
             // always caps the window at five buttons.
-            SetPagerGuide(unitDataListCount, 10, 5);
+            SetPagerGuide(unitDataListCount, UODef.MaxOfUnitAllList, UODef.MaxOfPagerGuide);
             BtnLockManager.SetLockAll(false);
             currentViewPhase = ViewPhase.UnitList;
             break;
@@ -340,7 +340,7 @@ public class UnitList : BaseView {
 
     private void MakeUnitsListPanel() {
         // Builds the ten reusable slots once. ChangePage only refills and shows them.
-        for (int i = 0; i < 5 * 2; i++) {
+        for (int i = 0; i < UODef.MaxOfUnitAllList; i++) {
             var obj = Instantiate<UnitInfomationSmallObj>(
                 Resources.Load<UnitInfomationSmallObj>("Prefabs/UnitOrganizationView/Organization/UnitInfomationSmall")
                 );
@@ -356,16 +356,16 @@ public class UnitList : BaseView {
     }
 
     private void ChangePage(int pageNo) {
-        int num = 5 * 2;
-        int nokori = unitDataListCount - (pageNo) * 10;
-        if (nokori < 10) {
-            num = unitDataListCount - 10 * (pageNo);
+        int num = UODef.MaxOfUnitAllList;
+        int nokori = unitDataListCount - (pageNo) * UODef.MaxOfUnitAllList;
+        if (nokori < UODef.MaxOfUnitAllList) {
+            num = unitDataListCount - UODef.MaxOfUnitAllList * (pageNo);
         }
-        num = 5 * 2;
+        num = UODef.MaxOfUnitAllList;
         // Index in unitDataList of the first member on the page. For example, page 2 starts at 20.
-        int ptr = 10 * (pageNo);
+        int ptr = UODef.MaxOfUnitAllList * (pageNo);
         //クリア
-        for (int i = 0; i < 10; i++) {
+        for (int i = 0; i < UODef.MaxOfUnitAllList; i++) {
             Units[i].ClearPanel();
             Units[i].transform.gameObject.SetActive(false);
         }
@@ -542,7 +542,7 @@ public class UnitList : BaseView {
         unitDataListCount = unitDataList.Count;
         DeletedUnitUid = new List<int>();
         AllUnitNum.text = "" + unitDataList.Count + "/" + unitJSONData.ownlist_chara.have_max.ToString();
-        SetPagerGuide(unitDataList.Count, 10, 5);
+        SetPagerGuide(unitDataList.Count, UODef.MaxOfUnitAllList, UODef.MaxOfPagerGuide);
         // Keeps the current page valid after the page count shrinks. For example, with 21 members
         // on page index 2, removing one leaves 20 members, so maxPage becomes 2 and the page moves
         // back to index 1.
@@ -559,7 +559,7 @@ public class UnitList : BaseView {
     /// PageNo is provisional. SetPagerGuide sets it again once the count is known.
     /// </summary>
     public void MakePagerGuide() {
-        int guideMax = 5;
+        int guideMax = UODef.MaxOfPagerGuide;
 
         var pagerObj = gameObject.transform.FindChild("UnitListBase/Pager").gameObject;
         for (int i = 0; i < guideMax; i++) {
@@ -606,7 +606,7 @@ public class UnitList : BaseView {
         }
         // Up to five numbered buttons are shown, starting at page 0. ReloadPagerGuideBtn renumbers
         // them when there are more than five pages.
-        int num = 5;
+        int num = UODef.MaxOfPagerGuide;
         if (maxPage < num) {
             num = maxPage;
         }
@@ -641,7 +641,7 @@ public class UnitList : BaseView {
         bool pagerReLockFlg = false;
 
         //進めるボタン数が５より少ない場合簡易で作る
-        if (maxPage > 5) {
+        if (maxPage > UODef.MaxOfPagerGuide) {
             if (pageIndex == 0) {
                 arrayHead = 0;
                 pagerReLockFlg = true;
@@ -754,7 +754,7 @@ public class UnitList : BaseView {
             SortUtil.MultipleSort(this.unitDataList,
                 SortUtil.CreateCharaSortList((UODef.SortMenuList)this.sortType, orderType)
                 ).ToList();
-        transform.FindChild("UnitListBase/sortStr").gameObject.GetComponent<Text>().text = UODef.SortMenuListStr[(int)sortType];
+        transform.FindChild("UnitListBase/sortStr").gameObject.GetComponent<Text>().text = UODef.SortMenuListStr[sortType];
 
         StartCoroutine(WaitForLoadChara());
     }
@@ -769,8 +769,8 @@ public class UnitList : BaseView {
     /// is the range 20 to 22, three members.
     /// </summary>
     private List<BattalionMember> GetDispUnit() {
-        int startPtr = (pageIndex) * 10;
-        int endPtr = startPtr + 10;
+        int startPtr = (pageIndex) * UODef.MaxOfUnitAllList;
+        int endPtr = startPtr + UODef.MaxOfUnitAllList;
         if (endPtr > unitDataListCount) {
             endPtr = unitDataListCount;
         }
