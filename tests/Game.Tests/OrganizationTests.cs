@@ -164,10 +164,30 @@ namespace Game.Tests
 			Assert.Equal("RPG-7", Text(g, Detail + "equipList[1]/nameVal"));
 		}
 	
-		/// <summary>The discharge popup's yes, then the check popup's yes: the chosen character is sent.</summary>
-		static void Discharge(TestGame g, string popup, int cid)
+		const string DischargeBox = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
+
+		/// <summary>The unit list → the discharge popup, once its row (unitInformationLong(Clone)#n) shows.</summary>
+		static void OpenDischarge(TestGame g, string row)
 		{
-			g.Click(popup + "btnPopupYes");
+			ToUnitList(g);
+			g.Click(List + "btnDischarge");
+			g.WaitFor("listArea/" + row + "/charaNameVal");
+			g.Frames(30);
+		}
+
+		/// <summary>The discharge popup's row is chosen: its name shows as the one to discharge.</summary>
+		static void Choose(TestGame g, string row, string name)
+		{
+			Assert.Equal(name, Text(g, DischargeBox + "listArea/" + row + "/charaNameVal"));
+			g.Click(DischargeBox + "listArea/" + row + "/btnListSelect");
+			g.Frames(30);
+			Assert.Equal(name, Text(g, DischargeBox + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
+		}
+
+		/// <summary>The discharge popup's yes, then the check popup's yes: the chosen character is sent.</summary>
+		static void Discharge(TestGame g, int cid)
+		{
+			g.Click(DischargeBox + "btnPopupYes");
 			g.WaitFor("DischargeCheckPopup(Clone)/btnPopupYes");
 			g.Frames(10);
 			g.Click(Popups + "DischargeCheckPopup(Clone)/btnPopupYes");
@@ -178,20 +198,14 @@ namespace Game.Tests
 		public void DischargeSendsTheChosenCharacterAndLeavesOutTheProtectedOne()
 		{
 			using var g = Open();
-			ToUnitList(g);
-			g.Click(List + "btnDischarge");
-			const string d = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
-			g.WaitFor("listArea/unitInformationLong(Clone)/charaNameVal");
-			g.Frames(30);
+			const string d = DischargeBox;
+			OpenDischarge(g, "unitInformationLong(Clone)");
 			// ツバサ is protected (prt 1): she is not in the list to choose from
-			Assert.Equal("カエデ", Text(g, d + "listArea/unitInformationLong(Clone)/charaNameVal"));
 			Assert.DoesNotContain(d + "listArea/unitInformationLong(Clone)/charaNameVal \"ツバサ\"", g.Screen);
 			Assert.DoesNotContain("\"ツバサ\"", string.Join("\n", g.Screen.Split('\n').Where(l => l.Contains("DischargePopup"))));
 
-			g.Click(d + "listArea/unitInformationLong(Clone)/btnListSelect");
-			g.Frames(30);
-			Assert.Equal("カエデ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
-			Discharge(g, d, 1007);
+			Choose(g, "unitInformationLong(Clone)", "カエデ");
+			Discharge(g, 1007);
 			g.WaitFor("DischargeResultPopup(Clone)/fuelVal \"10\"");
 
 			// back on the unit list, カエデ is gone from it
@@ -209,16 +223,10 @@ namespace Game.Tests
 		public void DischargeAfterASortTakesTheChosenCharacterOffTheList()
 		{
 			using var g = Open();
-			ToUnitList(g);
-			g.Click(List + "btnDischarge");
-			const string d = "UnitOrganizationView/Canvas/DischargePopup(Clone)/";
-			g.WaitFor("listArea/unitInformationLong(Clone)#5/charaNameVal");
-			g.Frames(30);
+			const string d = DischargeBox;
+			OpenDischarge(g, "unitInformationLong(Clone)#5");
 			// サキ, the fifth, is chosen; the sort by Lv. (ascending) then moves her to the third place
-			Assert.Equal("サキ", Text(g, d + "listArea/unitInformationLong(Clone)#5/charaNameVal"));
-			g.Click(d + "listArea/unitInformationLong(Clone)#5/btnListSelect");
-			g.Frames(30);
-			Assert.Equal("サキ", Text(g, d + "sourceArea/unitInformationLong(Clone)/charaNameVal"));
+			Choose(g, "unitInformationLong(Clone)#5", "サキ");
 			g.Click(d + "btnSort");
 			g.WaitFor("baseSortBtn(Clone)#3/lblMenu");
 			g.Frames(10);
@@ -230,7 +238,7 @@ namespace Game.Tests
 			g.WaitFor("sortStr \"Lv.\"");
 			g.WaitFor("listArea/unitInformationLong(Clone)#3/charaNameVal \"サキ\"");
 
-			Discharge(g, d, 1003);
+			Discharge(g, 1003);
 			g.WaitFor("DischargeResultPopup(Clone)/fuelVal");
 			g.Frames(30);
 			g.Click(Popups + "DischargeResultPopup(Clone)/btnPopupYes");
