@@ -32,10 +32,8 @@ public class EnemyFocusCircleRot : MonoBehaviour {
     while (true) {
       float addDegree = 360.0f / roundTime;
       float nextDegree = CircleImage.transform.eulerAngles.z + (addDegree * Time.deltaTime);
-      // Below 180 degrees the step is applied twice, so that half of the turn runs at double
-      // speed.
-      if(nextDegree < 180.0f) {
-        nextDegree += addDegree * Time.deltaTime;
+      if(nextDegree < 0.0f) {
+        nextDegree += 360.0f;
       }
       if(nextDegree > 360.0f) {
         nextDegree -= 360.0f;
