@@ -46,10 +46,10 @@ public class InfoPart : MonoBehaviour {
         iconPath = "prm_move";
         break;
       case CombatDef.InfomationType.ParamDex:
-        iconPath = "prm_Avoidance";
+        iconPath = "prm_hit";
         break;
       case CombatDef.InfomationType.ParamEva:
-        iconPath = "prm_hit";
+        iconPath = "prm_Avoidance";
         break;
       case CombatDef.InfomationType.ParamLuck:
         iconPath = "prm_luck";
