@@ -134,8 +134,10 @@ public class PVPUnitAndChartPopup : UnitAndRaderPopup {
 	/// </summary>
 	/// <returns>The success.</returns>
 	private IEnumerator ConnectSuccess() {
+		ReadResponse(netManager.GetReponsJSON());
 		//配置キャラクターのサムネイル情報を読み込む
 		yield return WaitForLoadThumbnail(charaList);
+		SetCharaData();
 		yield break;
 	}
 	
