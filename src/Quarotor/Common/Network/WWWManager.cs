@@ -431,11 +431,11 @@ namespace Quarotor.Common.Network
             {
                 case WWWDef.ErrorHandledAct.None:
                     // None は、コールバックして終了
+                    state = WWWDef.WWWState.Finish;
                     if (errorPopClosed != null)
                     {
                         errorPopClosed.Invoke();
                     }
-                    state = WWWDef.WWWState.Finish;
                     MainFunction.Instance.LockMenuBtn(false);
                     break;
 
