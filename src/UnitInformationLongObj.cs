@@ -307,9 +307,10 @@ public class UnitInformationLongObj : MonoBehaviour
 			
 			
 			HpBarCtrl hpctrl = hpbar.GetComponent<HpBarCtrl>();
-			// A unit with hp at or below 0 keeps the bar's previous colour and value (see
-			// HpBarCtrl).
+			// A unit with hp at or below 0 keeps the bar's previous colour (see HpBarCtrl);
+			// HpVarUpdate redraws the value.
 			hpctrl.setHp(unitData.hp, unitData.hp_max);
+			hpctrl.HpVarUpdate();
 			
 			GameObject unitParameter = this.transform.Find ("unitParameter").gameObject;
 			unitParameter.SetActive(true);
