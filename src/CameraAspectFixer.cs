@@ -57,8 +57,8 @@ public class CameraAspectFixer : MonoBehaviour
 			if (mainCamera != null)
 			{
 				subCameras = mainCamera.GetComponentsInChildren<Camera>();
-				return;
 			}
+			return;
 		}
 		
 		if (IsChangeAspect())
