@@ -56,7 +56,7 @@ public class PVPRuleManager : BaseModal {
 	/// <summary>初期化処理</summary>
 	private void Init()
 	{
-		// Page count comes from the pager buttons. ruleImgList needs at least that many sprites.
+		// Page count comes from the pager buttons; a page with no loaded sprite shows no image.
 		pageMaxIndex = btnList.Count - 1;
 		for(int index = 0; index < btnList.Count; index++) {
 			btnList[index].onClick = OnClickPager;
@@ -126,7 +126,7 @@ public class PVPRuleManager : BaseModal {
 	/// <summary>更新</summary>
 	private void PageUpdate() {
 		imgRule.enabled = true;
-		imgRule.sprite = ruleImgList[pageIndex];
+		imgRule.sprite = (pageIndex < ruleImgList.Length) ? ruleImgList[pageIndex] : null;
 		if(pageIndex <= 0) {
 			btnPrev.IsEnable = false;
 			btnPrev.IsUsed = true;
@@ -155,13 +155,15 @@ public class PVPRuleManager : BaseModal {
 		
 		// リソースリストからリソースをダウンロード
 		bundleManager.LoadAssetBundles(bundles.ToArray(), true);
+		ABDef.LoadState loadState;
 		do {
 			yield return null;
 			//ダウンロード終了まで待つ
-		} while (bundleManager.UpdateLoadState() != ABDef.LoadState.Success);
+			loadState = bundleManager.UpdateLoadState();
+		} while (loadState != ABDef.LoadState.Success && loadState != ABDef.LoadState.Error);
 		
-		// アセットのロード
-		ruleImgList = bundleManager.LoaderList[bundlePath].GetBundleAssets<Sprite>();
+		// アセットのロード; a failed load leaves no pages, so the rule image stays blank
+		ruleImgList = (loadState == ABDef.LoadState.Success) ? bundleManager.LoaderList[bundlePath].GetBundleAssets<Sprite>() : new Sprite[0];
 		
 		// 読み込みリスト破棄
 		bundleManager.ReleaseLoaderList();

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Quarotor.Common.Resource;
 using Quarotor.Foundation;
@@ -26,6 +27,16 @@ namespace Game.Tests
 				g.Frames(15);
 			}
 			Assert.DoesNotContain(text, g.Screen);
+		}
+
+		/// <summary>The server goes down and the bundles the title stored are gone, so a bundle asked for now fails to load.</summary>
+		internal static void ServerDownAndCacheGone(TestGame g)
+		{
+			g.Server.Stop();
+			foreach (string file in Directory.GetFiles(CacheWWWC.GetCacheDirPath(), "*", SearchOption.AllDirectories))
+			{
+				File.Delete(file);
+			}
 		}
 
 		[Fact]
@@ -104,6 +115,20 @@ namespace Game.Tests
 					g.ClickUntil(Popups + "/RaidRulePopup(Clone)/btnList[" + (page - 1) + "]", "imgRule [image: raidtutorial_0" + page + "]");
 				}
 				ClickUntilGone(g, Popups + "/RaidRulePopup(Clone)/btnClose", "RaidRulePopup");
+			}
+		}
+
+		[Fact]
+		public void ARuleWhoseImagesFailToLoadOpensBlankAndCloses()
+		{
+			using (TestGame g = Start())
+			{
+				ServerDownAndCacheGone(g);
+				g.Click(Window + "/btnRule");
+				g.WaitFor("RaidRulePopup(Clone)/imgRule");
+				g.Click(Popups + "/RaidRulePopup(Clone)/btnNext");
+				ClickUntilGone(g, Popups + "/RaidRulePopup(Clone)/btnClose", "RaidRulePopup");
+				Assert.DoesNotContain("raidtutorial", g.Screen);
 			}
 		}
 

@@ -48,13 +48,13 @@ namespace Quarotor.Raid
 		}
 
 		/// <summary>
-		/// ruleSpriteList must hold an element at pageIndex. The page count comes from btnList, not
-		/// from the number of loaded sprites.
+		/// The page count comes from btnList, not from the number of loaded sprites; a page with no
+		/// loaded sprite shows no image.
 		/// </summary>
 		private void PageUpdate()
 		{
 			imgRule.enabled = true;
-			imgRule.sprite = ruleSpriteList[pageIndex];
+			imgRule.sprite = ( pageIndex < ruleSpriteList.Length ) ? ruleSpriteList[pageIndex] : null;
 			if( pageIndex <= 0 )
 			{
 				btnPrev.IsEnable = false;
@@ -166,12 +166,15 @@ namespace Quarotor.Raid
 			bundles.Add( bundlePath );
 
 			bundleManager.LoadAssetBundles( bundles.ToArray(), true );
+			ABDef.LoadState loadState;
 			do
 			{
 				yield return null;
+				loadState = bundleManager.UpdateLoadState();
 			}
-			while( bundleManager.UpdateLoadState() != ABDef.LoadState.Success );
-			ruleSpriteList = bundleManager.LoaderList[ bundlePath ].GetBundleAssets<Sprite>();
+			while( loadState != ABDef.LoadState.Success && loadState != ABDef.LoadState.Error );
+			// A failed load leaves no pages: the rule image stays blank and the popup can be closed.
+			ruleSpriteList = ( loadState == ABDef.LoadState.Success ) ? bundleManager.LoaderList[ bundlePath ].GetBundleAssets<Sprite>() : new Sprite[ 0 ];
 			bundleManager.ReleaseLoaderList();
 			
 		}
