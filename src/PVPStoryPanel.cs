@@ -73,13 +73,17 @@ public class PVPStoryPanel : BaseModal {
 		
 		// リソースリストからリソースをダウンロード
 		bundleManager.LoadAssetBundles(bundles.ToArray(), true);
+		ABDef.LoadState loadState;
 		do {
 			yield return null;
 			//ダウンロード終了まで待つ
-		} while (bundleManager.UpdateLoadState() != ABDef.LoadState.Success);
+			loadState = bundleManager.UpdateLoadState();
+		} while (loadState != ABDef.LoadState.Success && loadState != ABDef.LoadState.Error);
 		
-		// アセットのロード
-		storyBoadImg = bundleManager.LoaderList[bundlePath].GetBundleAssets<Sprite>()[0];
+		// アセットのロード; after a failed load the story image stays blank
+		if (loadState == ABDef.LoadState.Success) {
+			storyBoadImg = bundleManager.LoaderList[bundlePath].GetBundleAssets<Sprite>()[0];
+		}
 		
 		bundleManager.ReleaseLoaderList();
 	}

@@ -97,6 +97,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RuleAndStoryWhoseImagesFailToLoadOpenBlankAndClose()
+		{
+			using (TestGame g = Start())
+			{
+				RaidTests.ServerDownAndCacheGone(g);
+				g.Click(Main + "/btnRule");
+				g.WaitFor("PVPRuleRoot(Clone)/imgRule");
+				RaidTests.ClickUntilGone(g, Main + "/btnBack", "PVPRuleRoot");
+				g.Click(Main + "/btnStory");
+				g.WaitFor("PVPStoryRoot(Clone)/imgStory");
+				RaidTests.ClickUntilGone(g, Popups + "/PVPStoryRoot(Clone)/btnClose", "PVPStoryRoot");
+				Assert.DoesNotContain("pvptutorial", g.Screen);
+			}
+		}
+
+		[Fact]
 		public void TheShownPagesButtonStaysSelectedWhenClicked()
 		{
 			using (TestGame g = Start())
