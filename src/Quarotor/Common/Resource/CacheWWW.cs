@@ -46,6 +46,10 @@ namespace Quarotor.Common.Resource
                 /// stops after about 5.5 s with nothing queued.
                 /// </summary>
                 private const int AbortSleepCounts = 10;
+                /// <summary>
+                /// A failed write is tried again at most this many times before its record is dropped.
+                /// </summary>
+                private const int SaveRetryCounts = 10;
 
                 private static CacheManager cacheManager = null;
                 /// <summary>
@@ -222,6 +226,7 @@ namespace Quarotor.Common.Resource
                 {
                     public string savePath;
                     public byte[] saveBuff;
+                    public int failCount;
                     public CacheRecord(string path, byte[] buff) { savePath = path; saveBuff = buff; }
                 }
 
@@ -266,15 +271,19 @@ namespace Quarotor.Common.Resource
                             }
                             catch
                             {
-                                // A failed write is queued again at the back. If a newer save for
-                                // the same path arrived meanwhile, the failed record is dropped in
-                                // favour of it.
+                                // A failed write is queued again at the back, up to SaveRetryCounts
+                                // times. A record given up, or dropped in favour of a newer save for
+                                // the same path that arrived meanwhile, stops counting in the total.
                                 lock (syncObj)
                                 {
-                                    if (false == refSaveCache.ContainsKey(record.savePath))
+                                    if (false == refSaveCache.ContainsKey(record.savePath) && ++record.failCount <= SaveRetryCounts)
                                     {
                                         refSaveCache.Add(record.savePath, record);
                                         saveQueue.Enqueue(record);
+                                    }
+                                    else
+                                    {
+                                        Interlocked.Add(ref queueTotalSize, -record.saveBuff.Length);
                                     }
                                 }
                             }

@@ -48,6 +48,10 @@ namespace Quarotor.Common.Resource
                 /// checks at 500 ms means about 5.5 s idle before the thread exits.
                 /// </summary>
                 private const int AbortSleepCounts = 10;
+                /// <summary>
+                /// A failed write is tried again at most this many times before its record is dropped.
+                /// </summary>
+                private const int SaveRetryCounts = 10;
 
                 private static CacheManager cacheManager = null;
                 /// <summary>
@@ -251,6 +255,7 @@ namespace Quarotor.Common.Resource
                 {
                     public string savePath;
                     public byte[] saveBuff;
+                    public int failCount;
                     public CacheRecord(string path, byte[] buff) { savePath = path; saveBuff = buff; }
                 }
 
@@ -288,14 +293,19 @@ namespace Quarotor.Common.Resource
                             }
                             catch
                             {
-                                // A failed write goes back to the queue unless a newer save for
-                                // that path is already pending.
+                                // A failed write goes back to the queue, up to SaveRetryCounts times,
+                                // unless a newer save for that path is already pending; a record
+                                // not queued again stops counting in the total.
                                 lock (syncObj)
                                 {
-                                    if (false == refSaveCache.ContainsKey(record.savePath))
+                                    if (false == refSaveCache.ContainsKey(record.savePath) && ++record.failCount <= SaveRetryCounts)
                                     {
                                         refSaveCache.Add(record.savePath, record);
                                         saveQueue.Enqueue(record);
+                                    }
+                                    else
+                                    {
+                                        queueTotalSize -= record.saveBuff.Length;
                                     }
                                 }
                             }
